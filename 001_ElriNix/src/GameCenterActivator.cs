@@ -1,0 +1,21 @@
+using UnityEngine;
+
+public class GameCenterActivator : MonoBehaviour
+{
+    public void SetVisibility()
+    {
+        SetFriend(Core.userInfoReset);
+    }   
+
+	public void Perform()
+    {
+        SoundManagerController.PlaySound(SoundType.sndClick02);
+        // Opens achievements with no state or level check.
+        DialogController.ShowAchievementsDialog(false, 0); 
+    }
+
+        public void SetFriend(bool vis)
+    {
+        guiTexture.enabled = !vis;
+    }
+}

@@ -1,0 +1,127 @@
+using UnityEngine;
+using System.Xml;
+using System.IO;
+
+/// <summary>
+/// Places lake animation prefabs from the "lakeAnim" layout, using libraryItemName as the prefab
+/// child name as it stands.
+/// </summary>
+public class allLakeAnimParse : MonoBehaviour
+{
+	public GameObject lakeAnim;
+	public float scale = 106.0f;
+
+	void Awake ()
+	{
+	}
+	
+	void Start ()
+	{
+	}
+	
+	
+	/// <summary>
+	/// Nothing shown calls Init. Missing attributes default to 0 for each instance, and the Point
+	/// is added to the matrix translation.
+	/// </summary>
+	private void Init()
+	{		
+		StringReader sr = null;
+		
+		TextAsset t = (TextAsset)Resources.Load("lakeAnim", typeof(TextAsset));
+		sr = new StringReader(t.text);
+		
+		ESDebug.Log("Loading Symbol 2");
+		XmlReader reader = XmlReader.Create(sr);
+		
+		float tx = 0, ty=0;		
+		float x=0, y=0;
+		string libraryItemName=string.Empty;
+		
+		while (reader.Read())
+		{
+			if(reader.NodeType == XmlNodeType.Element)
+			if(reader.Name == "DOMSymbolInstance")
+			{
+				libraryItemName = reader.GetAttribute("libraryItemName", string.Empty);			
+				reader.ReadToFollowing("Matrix");
+				
+				string _x = reader.GetAttribute("tx", string.Empty);			
+				if (_x != null)
+				{
+					tx = float.Parse(_x);
+				}
+				else
+				 {
+					tx = 0;
+				}
+				
+				string _y = reader.GetAttribute("ty", string.Empty);
+				if (_y != null)
+				{
+					ty = float.Parse(_y);
+				}
+				else
+				 {
+						ty = 0;
+				}
+				
+				reader.ReadToFollowing("Point");
+				
+				string x_s = reader.GetAttribute("x", string.Empty);			
+				if (x_s != null)
+				{
+					x = float.Parse(x_s);
+				}
+				else
+				 {
+					x = 0;
+				}
+				
+				string y_s = reader.GetAttribute("y", string.Empty);
+				if (y_s != null)
+				{
+					y = float.Parse(y_s);
+				}
+				else
+				 {
+						y = 0;
+				}
+				
+				Vector3 pos;
+				pos.x = 0;
+				pos.y = 0;
+				pos.z = 0;
+				
+					Transform findPrefab = lakeAnim.transform.Find(libraryItemName);
+					if(findPrefab == null)
+					{
+						ESDebug.Log(" Lake Anim FUCK !!!!!  " + libraryItemName);
+						continue;
+					}
+					
+					// The clone is made at the origin so its prefab offset can be subtracted when
+					// computing the move below.
+					Transform clone = (Transform)Instantiate(findPrefab, pos, findPrefab.rotation);
+					
+					clone.parent = this.transform;
+					
+					// Uses the same 4.2 and 6.65 offsets as the character parser, so the two
+					// layers line up.
+					pos.x = -0.01f * (tx + x ) - clone.transform.position.x +4.2f;
+					pos.y = 0 - clone.transform.position.y + 1.5f;
+					pos.z = -0.01f * (ty + y )  	- clone.transform.position.z +6.65f;
+
+					// Translate GameObject - X-X, Y-Z, Z-Y
+					clone.transform.Translate(pos.x, pos.z, pos.y);
+			}
+		}
+	}
+	
+	
+	// Update is called once per frame
+	void Update ()
+	{
+	
+	}
+}

@@ -1,0 +1,8 @@
+/// <summary>
+/// Kinds of fireworks effect.
+/// </summary>
+public enum FireWorkType
+{
+	smallWhite,
+	bigBang
+}
