@@ -437,7 +437,7 @@ public class BoostController
         collectionUsed = true;
         // The collection time is in milliseconds; division by 1000 gives seconds like the other
         // start times.
-        boost.startTime = (int)(System.Convert.ToDouble(tbl[((int)CoreConstants.COLLECTION_IDS.boost_collection_used).ToString()])/1000);
+        boost.startTime = (int)(System.Convert.ToDouble(tbl[(18).ToString()])/1000);
         boost.useTime = (int)Core.getConstant("COLLECTION_USE_TIME");
         useBoosts[a] = boost;
 		useBoosts[a].Use();

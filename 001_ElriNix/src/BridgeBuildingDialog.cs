@@ -48,7 +48,7 @@ public class BridgeBuildingDialog : Dialog
 		addFriend = Core.loadTexture("GUI/buttons/menu/addFriend");
 		friendPanel = Core.loadTexture("GUI/panels/friendPanel");
 		
-		typeDialog = DIALOG_TYPES.BRIDGE_BUILDING;
+		typeDialog = DialogTypes.BRIDGE_BUILDING;
 		width = dlgWidth;
 		height = dlgHeight;
 

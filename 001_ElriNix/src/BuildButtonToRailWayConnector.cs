@@ -423,14 +423,14 @@ public class BuildButtonToRailWayConnector : MouseHandler
             {
                 // addGold or addMoney returning false means the charge failed; nothing is changed
                 // in that case.
-                if (!Core.addGold(-moneyExp.cost, (int)analitycMethodIdEnum.BUY_RAIL + MenuPanel.Instance.railsID))
+                if (!Core.addGold(-moneyExp.cost, StatType.RailBuildBegin + MenuPanel.Instance.railsID))
                 {
                     return;
                 }
             }
             else
             {
-                if (!Core.addMoney(-(moneyExp.cost - getPrevCostExp().cost), (int)analitycMethodIdEnum.BUY_RAIL + MenuPanel.Instance.railsID))
+                if (!Core.addMoney(-(moneyExp.cost - getPrevCostExp().cost), StatType.RailBuildBegin + MenuPanel.Instance.railsID))
                 {
                     return;
                 }
@@ -440,7 +440,7 @@ public class BuildButtonToRailWayConnector : MouseHandler
             // old level.
             if (!moneyExp.isGold)
             {
-                Core.addExp((((MoneyExp)moneyExp).exp - getPrevCostExp().exp), (int)analitycMethodIdEnum.BUY_RAIL + MenuPanel.Instance.railsID);
+                Core.addExp((((MoneyExp)moneyExp).exp - getPrevCostExp().exp), StatType.RailBuildBegin + MenuPanel.Instance.railsID);
                 Functions.fallingStars(-(((MoneyExp)moneyExp).cost - getPrevCostExp().cost), ((MoneyExp)moneyExp).exp - getPrevCostExp().exp, myTransform.position + new Vector3(0, 0.5f, 0));
             }
             else

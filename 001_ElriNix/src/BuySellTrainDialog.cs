@@ -426,7 +426,7 @@ public class BuySellTrainDialog : Dialog
 	public override void OnNoBtnClicked()
 	{
 		// The No button does nothing until the task controller has been set up.
-		if(TaskController.ControllerState == ETaskControllerState.CS_NOT_INIT)
+		if(TaskController.ControllerState == 0)
 		{
 			return;
 		}

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using SimpleJSON;
 
 public class CollectionDialog : Dialog
 {	
@@ -47,7 +46,7 @@ public class CollectionDialog : Dialog
 		width = dlgWidth;
 		height = dlgHeight;
 		title = _("Collections");
-		typeDialog=(int)TypeDialog.TYPE_COLLECTIONS;
+		typeDialog=67;
 		base.BasicStart();
 		CollectionPanelFonTex = Core.loadTexture("GUI/panels/resfon");
 		CollectionPanelTex = Core.loadTexture("GUI/panels/formboost");

@@ -39,7 +39,7 @@ public class CongratulationsCollectionCollectedDialog : Dialog
         height = dlgHeight;
         width = dlgWidth;
         
-        typeDialog = (int)DailyPanelState.CONGRATULATING;
+        typeDialog = 102;
         isNO = false;
 
         panel = Core.loadTexture("GUI/panels/oo01o");

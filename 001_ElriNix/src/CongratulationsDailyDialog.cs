@@ -73,7 +73,7 @@ public class CongratulationsDailyDialog : Dialog
        
        Dialog.LoadTextures();
        
-       typeDialog=(int)DailyPanelState.DAILY_CONGRATULATING;
+       typeDialog=DialogTypes.DAILY_CONGRATULATING;
        isNO=false;
             
        Arrow = Core.loadTexture("GUI/task/arrow");

@@ -27,7 +27,7 @@ public class ExitGameDialog : Dialog
 	void Awake()
 	{
 		Dialog.LoadTextures();
-		typeDialog = DialogType.QUEST;
+		typeDialog = 35;
 	
 		Girl =  Core.loadTexture("GUI/girl/deta4ca02");
 		

@@ -48,7 +48,7 @@ public class ExtrasDialog : Dialog
 		width = dlgWidth;
 		height = dlgHeight;
 		
-		typeDialog = DialogType.MESSAGE;
+		typeDialog = DialogTypes.EXTRAS;
 		
 		BasicStart();
 		

@@ -20,7 +20,7 @@ public class FortuneDialog : Dialog
 		LoadTextures();
 		height		= dlgHeight;
 		width		= dlgWidth;
-		typeDialog 	= (int)DialogsTypes.FORTUNE;
+		typeDialog 	= 20;
 		BasicStart();
 		title = _("addFuture");
 		GetInfo();

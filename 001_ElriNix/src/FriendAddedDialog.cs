@@ -28,7 +28,7 @@ public class FriendAddedDialog : Dialog
 		
 		width = dlgWidth;
 		height = dlgHeight;
-		typeDialog = (int)DialogsTypes.FRIEND_ADD;
+		typeDialog = 2;
 		isNO = false;
 	    BasicStart();
 		panel = Core.loadTexture("GUI/panels/qwe");

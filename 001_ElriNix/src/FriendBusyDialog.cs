@@ -23,7 +23,7 @@ public class FriendBusyDialog : Dialog
 	private void Awake()
 	{		
 		LoadTextures();
-		typeDialog = (int)DialogsTypes.FRIEND_BUSY;
+		typeDialog = 23;
 		// If the texture fails to load, isLoaded stays false and DialogInit draws nothing.
 		if(LoadResources())
 		{

@@ -20,7 +20,7 @@ public class GetBonusCodeDialog : Dialog
 		
 		width = dlgWidth;
 		height = dlgHeight;
-		typeDialog = (int)DialogsTypes.BONUS_CODE;
+		typeDialog = 126;
 		isNO = false;
 	    BasicStart();
 		

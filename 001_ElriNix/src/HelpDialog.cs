@@ -34,7 +34,7 @@ public class HelpDialog : Dialog
 		width = dlgWidth;
 		height = dlgHeight;
 		title = _("kakBtn");
-		typeDialog = (int)DialogsTypes.HELP;
+		typeDialog = DialogTypes.Help;
 	    BasicStart();		
 	
 		// All four arrays are indexed by entry, so adding a question means raising this count and

@@ -45,7 +45,7 @@ public class HelpFriendsDialog : Dialog
 
         LoadTextures();
 
-        this.typeDialog = DialogEnum.specialDialog;
+        this.typeDialog = 121;
 
         height = dlgHeight;
         width = dlgWidth;

@@ -1,5 +1,4 @@
 using UnityEngine;
-using DialogData;
 
 public class PanelObjects : UIDialog
 {

@@ -413,7 +413,7 @@ public class QuestCreator : MonoBehaviour
         Task tsk = GetTask(dailyId);
         if (tsk != null)
         {
-            if (type == (int)SupplyType.Production)
+            if (type == 0)
             {
                 if ((tsk.DailyId == "sellSpecificResource") || (tsk.DailyId == "PromoActionSellResource") || (tsk.DailyId == "VictoryQuest" && tsk.LocalStep == 1))
                 {
@@ -439,7 +439,7 @@ public class QuestCreator : MonoBehaviour
                     }
                 }
             }
-            else if (type == (int)SupplyType.Ware)
+            else if (type == 1)
             {
                 if (tsk.DailyId == "launchContract")
                 {
@@ -462,7 +462,7 @@ public class QuestCreator : MonoBehaviour
                     }
                 }
             }
-            else if (type == (int)SupplyType.UnlockedResource)
+            else if (type == 2)
             {
                 if (tsk.DailyId == "unlockGoods")
                 {
@@ -483,7 +483,7 @@ public class QuestCreator : MonoBehaviour
         Task tsk = GetTask(dailyId);
         if (tsk != null)
         {
-            if (type == (int)SupplyType.ExpressWork)
+            if (type == 3)
             {
                 if ((tsk.DailyId == "connectStations") && (tsk.LocalStep == 0))
                 {

@@ -287,7 +287,7 @@ public class SceneLoader : MonoBehaviour, IInitializable
                 // The timestamps are in milliseconds, so 86400000 is one day between new-version
                 // prompts.
                 if (Core.getTime() - Convert.ToDouble(Core.getRealUserInfo()["lastShowNewVersionDialog"]) > 86400000 &&
-                        Convert.ToBoolean(Core.getRealUserInfo()["newVersionAvailable"]) && TaskData.GetInt("ControllerState") != (int)ControllerState.Hospital)
+                        Convert.ToBoolean(Core.getRealUserInfo()["newVersionAvailable"]) && TaskData.GetInt("ControllerState") != 0)
                 {
                     Core.getRealUserInfo()["newVersionAvailable"] = false;
                     Core.getRealUserInfo()["lastShowNewVersionDialog"] = Core.getTime().ToString();

@@ -1158,7 +1158,7 @@ public partial class TaskController : MonoBehaviour
 		baseResId--;
 		string taskName = QuestCreator.CreateGrandparentsSaleTask(resId, baseResId, stationId, isSpecialRes, minutes, loot);
 		// Special-resource sales are stored under a separate quest type.
-		bool ret = AddTaskToCurrent(taskName, (isSpecialRes == true) ? (int)QuestTypes.GrandparentsSaleSpecial : (int)QuestTypes.GrandparentsSale);
+		bool ret = AddTaskToCurrent(taskName, (isSpecialRes == true) ? (int)QuestType.GrandparentsSellSpecialResource : (int)QuestType.GrandparentsSellResource);
 		
 		if (ret)
 		{
@@ -1192,7 +1192,7 @@ public partial class TaskController : MonoBehaviour
 		// Transport type is set before the task is created, so creation sees it.
 		Quests.SetTransportTaskQuestType(2);
 		string taskName = QuestCreator.CreateGiftMoveTask(startCityId);
-		bool ret = AddTaskToCurrent(taskName, (int)QuestTypes.NewYearMove);
+		bool ret = AddTaskToCurrent(taskName, (int)QuestType.MoveGift);
 		
 		if (ret)
 		{
@@ -1227,7 +1227,7 @@ public partial class TaskController : MonoBehaviour
 	public static bool TryAddVictoryTask(int startCityId, int resId, int stationId, float minutes, string loot)
 	{
 		string taskName = QuestCreator.CreateVictoryQuestTask(startCityId, resId, stationId, minutes, loot);
-		bool ret = AddTaskToCurrent(taskName, (int)QuestTypes.TransportVictoryDelivery);
+		bool ret = AddTaskToCurrent(taskName, (int)QuestType.VictoryQuest);
 		// Here the transport type is set only after the add attempt.
 		Quests.SetTransportTaskQuestType(6);
 		if (ret)
@@ -1261,7 +1261,7 @@ public partial class TaskController : MonoBehaviour
 	public static bool TryAddValentineMoveTask(int startCityId)
 	{
 		string taskName = QuestCreator.CreateValentineMoveTask(startCityId);
-		bool ret = AddTaskToCurrent(taskName, (int)QuestTypes.ValentineMove);
+		bool ret = AddTaskToCurrent(taskName, (int)QuestType.MoveValentine);
 		
 		if (ret)
 		{
@@ -1303,7 +1303,7 @@ public partial class TaskController : MonoBehaviour
 		// Stores the start time in seconds, since Core.getTime is divided by 1000.
 		TaskData.SetString("lastTimeSpectacle", (Core.getTime() / 1000).ToString());
 		string taskName = QuestCreator.CreateArtistsMoveTask(startCityId);
-		bool ret = AddTaskToCurrent(taskName, (int)QuestTypes.ArtistsMove);
+		bool ret = AddTaskToCurrent(taskName, (int)QuestType.MoveArtists);
 	
 		if (ret)
 		{
@@ -1336,7 +1336,7 @@ public partial class TaskController : MonoBehaviour
 	{
 		Quests.SetTransportTaskQuestType(0);
 		string taskName = QuestCreator.CreateTransportTest();
-		bool ret = AddTaskToCurrent(taskName, (int)QuestTypes.Transportation);
+		bool ret = AddTaskToCurrent(taskName, (int)QuestType.Transportation);
 		
 		if (ret)
 		{
@@ -1372,7 +1372,7 @@ public partial class TaskController : MonoBehaviour
 		resId--;
 		baseResId--;
 		string taskName = QuestCreator.CreateThanksgivingSaleTask(resId, baseResId, stationId, isSpecialRes, minutes, loot);
-		bool ret = AddTaskToCurrent(taskName, (isSpecialRes == true) ? (int)QuestTypes.ThanksgivingDaySaleSpecial : (int)QuestTypes.ThanksgivingDaySale);
+		bool ret = AddTaskToCurrent(taskName, (isSpecialRes == true) ? (int)QuestType.ThanksgivingSellSpecialResource : (int)QuestType.ThanksgivingSellResource);
 		
 		if (ret)
 		{
@@ -2200,7 +2200,7 @@ public partial class TaskController : MonoBehaviour
 				&& QuestCreator.GetTaskById("GroundhogDayQuest") == null
 				&& Core.getLevel() > 5)
 			{
-				TaskController.OnForceCheckTasks("daily_" + ((int) QuestTypes.GroundhogDay).ToString());
+				TaskController.OnForceCheckTasks("daily_" + ((int) QuestType.GroundhogDayQuest).ToString());
 				Groundhog.Instance.SpawnGroundhog();
 			}
 			if (CheckTaskName("PatrickDaySale")
@@ -2245,7 +2245,7 @@ public partial class TaskController : MonoBehaviour
 				double timeDiff = curTime - lastVisitTime;
 				if (timeDiff >= Marathon.TimeInterval)
 				{
-					TaskController.OnForceCheckTasks("daily_" + ((int) QuestTypes.SpecialDaily).ToString());
+					TaskController.OnForceCheckTasks("daily_" + ((int) QuestType.DailySpesialQuest).ToString());
 				}
 			}
 		}
@@ -2521,7 +2521,7 @@ public partial class TaskController : MonoBehaviour
 				&& (!QuestCreator.lastQuests.Contains("unlockMap"))
 				&& level >= (unlockTerrLevel - 1))
 			{
-				TaskController.OnForceCheckTasks("daily_" + ((int)QuestTypes.UnlockMap).ToString());
+				TaskController.OnForceCheckTasks("daily_" + ((int)QuestType.UnlockMap).ToString());
 			}
 		}
 		// проверить - выдавать ли задание на последнюю ветку
@@ -2533,7 +2533,7 @@ public partial class TaskController : MonoBehaviour
 			{
 				if (level >= nextUnlockLevel - 1)
 				{
-					TaskController.OnForceCheckTasks("daily_" + ((int) QuestTypes.UnlockRails).ToString());
+					TaskController.OnForceCheckTasks("daily_" + ((int) QuestType.UnlockRails).ToString());
 				}
 			}
 		}
@@ -2545,7 +2545,7 @@ public partial class TaskController : MonoBehaviour
 			{
 				if (level >= nextUnlockLevel - 1)
 				{
-					TaskController.OnForceCheckTasks("daily_" + ((int) QuestTypes.UnlockTrain).ToString());
+					TaskController.OnForceCheckTasks("daily_" + ((int) QuestType.UnlockTrain).ToString());
 				}
 			} else {
 				ESDebug.LogWarning ("Error getting the Train Unlock Level");
@@ -2556,14 +2556,14 @@ public partial class TaskController : MonoBehaviour
 			&& !QuestCreator.lastQuests.Contains("decorationSet")
 			&& GameInfo.GetDecorationToSet() != -1)
 		{
-			TaskController.OnForceCheckTasks("daily_" + ((int) QuestTypes.DecorationSet).ToString());
+			TaskController.OnForceCheckTasks("daily_" + ((int) QuestType.DecorationSet).ToString());
 		}
 		if (level >= 10)
 		{
 			
 			if (TaskData.GetInt("WasSendAirshipQuestActive", 0) == 0)
 			{
-				TaskController.OnForceCheckTasks("daily_" + ((int) QuestTypes.SendAirship).ToString());
+				TaskController.OnForceCheckTasks("daily_" + ((int) QuestType.SendAirship).ToString());
 			}
 		}
 		if (level >= 8)
@@ -2575,7 +2575,7 @@ public partial class TaskController : MonoBehaviour
 				&& ObstaclesController.IsSpaceAvailableForObstacle()
 				&& !GameInfo.DoHaveObstacleOfType(ObstacleType.ObstacleTree))
 			{
-				TaskController.OnForceCheckTasks("daily_" + ((int) QuestTypes.FallenTree).ToString());
+				TaskController.OnForceCheckTasks("daily_" + ((int) QuestType.FallenTree).ToString());
 			}
 		}
 		if (level >= 7)
@@ -2583,7 +2583,7 @@ public partial class TaskController : MonoBehaviour
 			if (!ObstaclesController.IsBanditsIntroduced()
 				&& ObstaclesController.IsSpaceAvailableForObstacle())
 			{
-				TaskController.OnForceCheckTasks("daily_" + ((int) QuestTypes.Bandits).ToString());
+				TaskController.OnForceCheckTasks("daily_" + ((int) QuestType.Bandits).ToString());
 			}
 		}
 		if (level >= 6)
@@ -2609,7 +2609,7 @@ public partial class TaskController : MonoBehaviour
 			{
 				if (!MainSocialController.IsProfileFilled())
 				{
-					TaskController.OnForceCheckTasks("daily_" + ((int)QuestTypes.FillProfile).ToString());
+					TaskController.OnForceCheckTasks("daily_" + ((int)QuestType.FillProfile).ToString());
 				} else
 				{
 					TaskData.SetInt("fillProfileQuestActive", 1);
@@ -2627,14 +2627,14 @@ public partial class TaskController : MonoBehaviour
 			if (!dailyQuests.Contains("catchBirds")
 				&& !QuestCreator.lastQuests.Contains("catchBirds"))
 			{
-				TaskController.OnForceCheckTasks("daily_" + ((int)QuestTypes.CatchBirds).ToString());
+				TaskController.OnForceCheckTasks("daily_" + ((int)QuestType.CatchBrids).ToString());
 			}
 		}
 		if (ObstaclesController.IsBanditsIntroduced()
 			&& (DataServerCS.GetSheriffStarsCount() == 0)
 			&& (Core.getServerTime() - PlayerPrefs.GetFloat("LastCreateSherifStarQuest", 0) > 3600))
 		{
-			TaskController.OnForceCheckTasksByType((int)QuestTypes.BuySheriffStar);
+			TaskController.OnForceCheckTasksByType((int)QuestType.SherifStarQuest);
 		}
 		// Social quest milestones, shown only if some network is still not connected.
 		if (level == 2
@@ -3159,7 +3159,7 @@ public partial class TaskController : MonoBehaviour
 	{
 		if (QuestCreator.GetTaskById("SocialQuest") == null)
 		{
-			OnForceCheckTasksByType((int) QuestTypes.SocialQuest);
+			OnForceCheckTasksByType((int) QuestType.SocialAction);
 		}
 	}
 }

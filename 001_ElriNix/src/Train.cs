@@ -230,7 +230,7 @@ public class Train : TrainBase{
 		prevBoostSmokeTime = (int)(Core.getTime()/1000);
 		BoostSmokeTime = (int)(Core.getTime()/1000);
 
-		if (TaskController.ControllerState == ControllerState.FIRST)
+		if (TaskController.ControllerState == 0)
 		{
 			tutorialSpeedUp = true;
 		}
@@ -282,9 +282,9 @@ public class Train : TrainBase{
 				bagLoot = (int)Core.getConstant("BAG_CLICK_MONEY_COUNT");
 
 				// decoration
-				int decorationFirstEffect = GameInfo.GetDecorationCountByIdForSelf(BONUS_ID.COUNTRY) * System.Convert.ToInt32(Decorations.bonuses[Decorations.GetIndexById(BONUS_ID.COUNTRY)].ToString());
-				int decorationSecondEffect = GameInfo.GetDecorationCountByIdForSelf(BONUS_ID.COUNTRY_3) * System.Convert.ToInt32(Decorations.bonuses[Decorations.GetIndexById(BONUS_ID.COUNTRY_3)].ToString());
-				int decorationThirdEffect = GameInfo.GetDecorationCountByIdForSelf(BONUS_ID.COUNTRY_2) * System.Convert.ToInt32(Decorations.bonuses[Decorations.GetIndexById(BONUS_ID.COUNTRY_2)].ToString());
+				int decorationFirstEffect = GameInfo.GetDecorationCountByIdForSelf(97U) * System.Convert.ToInt32(Decorations.bonuses[Decorations.GetIndexById(97U)].ToString());
+				int decorationSecondEffect = GameInfo.GetDecorationCountByIdForSelf(99U) * System.Convert.ToInt32(Decorations.bonuses[Decorations.GetIndexById(99U)].ToString());
+				int decorationThirdEffect = GameInfo.GetDecorationCountByIdForSelf(98U) * System.Convert.ToInt32(Decorations.bonuses[Decorations.GetIndexById(98U)].ToString());
 				// Decoration bonuses are percentages. Example: 100 coins with 15% in total becomes
 				// 115.
 				bagLoot = (int)(bagLoot*((decorationFirstEffect+decorationSecondEffect+decorationThirdEffect)/100.0f+1f));
@@ -673,7 +673,7 @@ public class Train : TrainBase{
 				}
 
 				
-				if (TaskController.ControllerState == ControllerState.FIRST
+				if (TaskController.ControllerState == 0
 					&& TaskController.GetTaskName() == "setConverse"
 					&& tutorialSpeedUp){
 					trainSpeed = maxTrainSpeed*1.6f;
@@ -802,11 +802,11 @@ public class Train : TrainBase{
 				float dist2 = Vector3.Distance(taskStartStation.myTransform.position, ((Rail)railWay.rails[railWay.rails.Count-1]).pos);
 
 				if (dist1 < dist2) {
-						idRail = 0;
+						i1 = 0;
 						directionOfMotion = true;
 				} 
 				else {
-						idRail = railWay.rails.Count-1;
+						i1 = railWay.rails.Count-1;
 						directionOfMotion = false;
 				}
 		
@@ -818,19 +818,19 @@ public class Train : TrainBase{
 				float dist2 = Vector3.Distance(nestStation.myTransform.position, ((Rail)railWay.rails[railWay.rails.Count-1]).pos);
 				
 				if (dist1 < dist2) {
-						idRail = 0;
+						i1 = 0;
 						directionOfMotion = true;
 				} 
 				else {
-						idRail = railWay.rails.Count-1;
+						i1 = railWay.rails.Count-1;
 						directionOfMotion = false;
 				}
 		}
 		// These two railways use their own Z offset in place of trainZOrder.
 		if (railWay.name == "railviews/railview-12-13" || railWay.name == "railviews/railview-10-11") {
-			SetPosition (((Rail)railWay.rails [idRail]).pos + new Vector3 (0, 0, .29f));
+			SetPosition (((Rail)railWay.rails [i1]).pos + new Vector3 (0, 0, .29f));
 		} else {
-			SetPosition (((Rail)railWay.rails [idRail]).pos + new Vector3 (0, 0, trainZOrder));
+			SetPosition (((Rail)railWay.rails [i1]).pos + new Vector3 (0, 0, trainZOrder));
 		}
 		myTransform.parent = railWay.transform;
 				isFirstTime = true;
@@ -1045,9 +1045,9 @@ public class Train : TrainBase{
 						updateTrainState ();
 
 						if (directionOfMotion) {
-								idNextRail = idRail + 1;
+								i2 = i1 + 1;
 						} else {
-								idNextRail = idRail - 1;
+								i2 = i1 - 1;
 						}
 
 						switch (modeTrain) {
@@ -1059,13 +1059,13 @@ public class Train : TrainBase{
                     
 												if (myObstacle.type == ObstacleType.YAMA) {
 						
-														int isUnderBridge = railWay.isBridgeIntersect(idRail);
+														int isUnderBridge = railWay.isBridgeIntersect(i1);
 														if (isUnderBridge != -1) {
 																// Under a bridge the troll point is set two rails
 																// ahead, so the check below fires at once. Leaving
 																// the bridge clears the shown flag so the next pass
 																// can trigger again.
-																idMiddle = idNextRail + (idNextRail - idRail);
+																idMiddle = i2 + (i2 - i1);
 														} else {
 																isTrollEventShown = false;
 														}
@@ -1085,7 +1085,7 @@ public class Train : TrainBase{
 																idMiddle = (int)(railWay.rails.Count / 2);
 														}
 
-														int idNextRailNext = idNextRail + (idNextRail - idRail);
+														int idNextRailNext = i2 + (i2 - i1);
 
 														// The obstacle is triggered two rails ahead of its
 														// rail. Bandits stop only trains that carry wagons;
@@ -1107,13 +1107,13 @@ public class Train : TrainBase{
 												waitOtherTrain = false;
 												if (railWay.intersectRailWay != null) {
 							
-														int idNextRailNext = idNextRail + (idNextRail - idRail);
+														int idNextRailNext = i2 + (i2 - i1);
 							
 														// Tail index of the consist: one rail behind the
 														// train per wagon plus one, on the side opposite to
 														// travel. The shared section is released only once
 														// this tail point reaches its entry rail.
-														int idNextRailBefore = idRail - (idNextRail - idRail) * (trucks.Count + 1);
+														int idNextRailBefore = i1 - (i2 - i1) * (trucks.Count + 1);
 							
 														if (railWay.countCommonPart > 0) {
 																// Index of the entry rail of the common part. It is
@@ -1121,7 +1121,7 @@ public class Train : TrainBase{
 																// the left, otherwise from the end. Example: 40
 																// rails with 5 common gives 4 (left) or 35 (right).
 																int idCommonRailLeft = railWay.itLeftIntersect ? (railWay.countCommonPart - 1) : (railWay.rails.Count - railWay.countCommonPart);
-																bool isNextTrain = railWay.itLeftIntersect ? (idRail > idNextRail) : (idNextRail > idRail);
+																bool isNextTrain = railWay.itLeftIntersect ? (i1 > i2) : (i2 > i1);
 									
 									
 																// Entering the shared section: if the other railway
@@ -1146,12 +1146,12 @@ public class Train : TrainBase{
 
 												if (railWay.crossingRailWay != null) {
 							
-														int idNextRailNext = idNextRail;
+														int idNextRailNext = i2;
 							
 														// Unlike the shared-section check, the crossing tail
 														// is offset by the wagon count only, without the
 														// extra rail.
-														int idNextRailBefore = idRail - (idNextRail - idRail) * (trucks.Count);
+														int idNextRailBefore = i1 - (i2 - i1) * (trucks.Count);
 							
 														if (railWay.indexCrossingPart > 0) {
 																int idNextRailLeft = railWay.indexCrossingPart;
@@ -1196,7 +1196,7 @@ public class Train : TrainBase{
 					}
 
 					int dirToMove = 0;
-					if (idRail > (int)(railWay.rails.Count / 2)) {
+					if (i1 > (int)(railWay.rails.Count / 2)) {
 							dirToMove = (int)railWay.rails.Count - 1;
 					}
 					
@@ -1221,7 +1221,7 @@ public class Train : TrainBase{
 									((Wagon)trucks [2]).startAnim (dirToMove, (passedWay - 0.6f - trainSize / 2));
 							}
 					}
-					animTrain (idRail, idNextRail);
+					animTrain (i1, i2);
 					break;
 				case 2:
 					bool effectWorking = false;
@@ -1265,7 +1265,7 @@ public class Train : TrainBase{
 							bool passCoLDArrow = false;
 							// During the "setConverse" tutorial step with local state 2, the train
 							// is held at the factory.
-							if (TaskController.ControllerState == ControllerState.FIRST
+							if (TaskController.ControllerState == 0
 								&& TaskController.GetTaskName () == "setConverse"
 								&& TaskController.GetCurrentTask ().localState == 2) {
 								passCoLDArrow = true;
@@ -1286,11 +1286,11 @@ public class Train : TrainBase{
 					}
 					if (Time.time - timeVisitStation > pauseTime * 2 / 3 || isFirstTime) {
 						isFirstTime = false;
-						animTrain (idRail, idNextRail);
+						animTrain (i1, i2);
 					}
 					if(railWay.rails.Count != 0)
 					{
-					 	SetPosition (((Rail)railWay.rails [(idRail)]).pos);
+					 	SetPosition (((Rail)railWay.rails [(i1)]).pos);
             		}
             		break;
 				case 3:
@@ -1328,7 +1328,7 @@ public class Train : TrainBase{
 
 					if (Time.time - timeVisitStation > pauseTime * 2 / 3 || isFirstTime) {
 							    isFirstTime = false;
-								animTrain (idRail, idNextRail);
+								animTrain (i1, i2);
 					}
 
         			if (Time.time - timeVisitStation > pauseTime) {
@@ -1344,7 +1344,7 @@ public class Train : TrainBase{
 							railWay.station2.trainLeave (this); 
 						}
             		}
-            		SetPosition (((Rail)railWay.rails [(idRail)]).pos);
+            		SetPosition (((Rail)railWay.rails [(i1)]).pos);
             		break;
 				case 4:
 
@@ -1498,7 +1498,7 @@ public class Train : TrainBase{
 		if (TaskController.isAfterTutorialState)
 			return false;
 
-		if (TaskController.ControllerState == ControllerState.FIRST) {
+		if (TaskController.ControllerState == 0) {
 			return false;
 		}
 

@@ -82,7 +82,7 @@ public class UIAchievementsDeflatioDialog : UIDialog
 		height = dlgHeight;
 		
 		title = _("achievementsDialogTitle");
-		typeDialog = DialogWindowType.SKILL_AND_RECEPTS;
+		typeDialog = DialogTypes.SKILL_AND_RECEPTS;
 		
 		BasicStart();
 		

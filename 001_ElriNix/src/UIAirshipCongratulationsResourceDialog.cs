@@ -33,7 +33,7 @@ public class UIAirshipCongratulationsResourceDialog : UIDialog
         LoadTextures();
         height = dlgHeight;
         width = dlgWidth;
-        typeDialog = DialogTypes.YES_NO;
+        typeDialog = 20;
         BasicStart();
 
         title = _("thankyou");

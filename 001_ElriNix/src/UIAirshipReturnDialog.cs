@@ -22,7 +22,7 @@ public class UIAirshipReturnDialog : UIDialog
         height = dlgHeight;
         width = dlgWidth;
         AirshipCom = Core.loadTexture("GUI/Airship/airship_comming");
-        typeDialog = DialogTypes.YES_NO;
+        typeDialog = 20;
         BasicStart();
         GetInfo();
         title = _("airship");

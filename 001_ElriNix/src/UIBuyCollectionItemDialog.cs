@@ -153,7 +153,7 @@ public class UIBuyCollectionItemDialog : UIDialog {
 		resRect = new Rect(CollectionILP_x - (CollectionResWidth)/2f, CollectionILP_y - (CollectionResHeight)/2f, CollectionResWidth, CollectionResHeight);
 		
 		GUIDrawTexture(new Rect(CollectionPanelRect.x+8, CollectionPanelRect.y+8, CollectionPanelRect.width-16, CollectionPanelRect.height-16), CollectionPanelFonTex);
-		GUIDrawTexture( resRect, collectionsTex, GUIPlane.TOP_GUI_PLANE -2);
+		GUIDrawTexture( resRect, collectionsTex, -3);
 		GUIDrawTexture(CollectionPanelRect, panel);
 		
 		

@@ -63,7 +63,7 @@ public class UICongratulationsDailyDialog : UIDialog
 		keepOpenedOnTouchedOutside = true;
 		title = _("marathon");
 		LoadTextures();
-		typeDialog = (int)DialogType.Wait;
+		typeDialog = DialogTypes.DAILY_CONGRATULATING;
 		this.isNO = false;
 		
 		Girl = Core.loadTexture("GUI/girl/deta4ca");

@@ -38,7 +38,7 @@ public class UICongratulationsLevelUpDialog : UIDialog
 		useShareReward = false;
         keepOpenedOnTouchedOutside = true;
         LoadTextures();
-        typeDialog = (int)DialogType.WaitOnlyButtons;
+        typeDialog = 6;
 
         LoadResources();
 

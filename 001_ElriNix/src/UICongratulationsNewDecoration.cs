@@ -48,7 +48,7 @@ public class UICongratulationsNewDecoration : UIDialog
     {
         keepOpenedOnTouchedOutside = true;
         LoadTextures();
-        typeDialog = managerDialogs.NEW_CONGRATULATIONS;
+        typeDialog = DialogTypes.NEW_CONGRATULATIONS;
 
         LoadResources();
 
@@ -252,7 +252,7 @@ public class UICongratulationsNewDecoration : UIDialog
 
         if (TaskController.CheckTaskName("NewElvisDaySale"))
         {
-            Core.addGold(goldBonus, GoldSpendingSource.NEW_ELVIS_QUEST_BONUS);
+            Core.addGold(goldBonus, StatType.BonusQuest);
             MenuPanel.Instance.VisualBonus(this, 0, goldBonus, true, 0);
         
             if (baseStationId != -1)
@@ -288,7 +288,7 @@ public class UICongratulationsNewDecoration : UIDialog
                     MenuPanel.Instance.updateDecorCount();
                 }
 
-                Core.addGold(2, GoldSpendingSource.NEW_ELVIS_QUEST_BONUS);
+                Core.addGold(2, StatType.BonusQuest);
                 elvisTask.ProgressIncreasedForLocalStep(1, 1);
 
                 ObstaclesController.DestroyClickableObject();

@@ -26,7 +26,7 @@ public class UICongratulationsSpecialOffer : UIDialog
         height = dlgHeight;
         width = dlgWidth;
 
-        typeDialog = managerDialogs.STARTER_KIT_WINDOW;
+        typeDialog = DialogTypes.STARTER_KIT_WINDOW;
 
         BasicStart();
 
@@ -44,8 +44,8 @@ public class UICongratulationsSpecialOffer : UIDialog
         int moneyCount = (int)Core.getConstant("SpecialOfferSilver");
         int goldCount = (int)Core.getConstant("SpecialOfferGold");
 
-        Core.addGold(goldCount, GoldSpendingSource.SPECIAL_OFFER);
-        Core.addMoney(moneyCount, IncomeSource.SPECIAL_OFFER);
+        Core.addGold(goldCount, StatType.SpecialOffer);
+        Core.addMoney(moneyCount, StatType.SpecialOffer);
 
         // Five trains of id 4 are bought one by one, each signalled to tasks and sent to the
         // server with its broken time.
@@ -173,7 +173,7 @@ public class UICongratulationsSpecialOffer : UIDialog
         else
         {
             ShareFacebook(_Social("BuyStarterKitFacebook"), _Social("gameName"),
-                _Social("fbLink"), string.Empty, _Social("fbIconLink"), false, _Social("Hurray"), SocialShareSource.Other);
+                _Social("fbLink"), string.Empty, _Social("fbIconLink"), false, _Social("Hurray"), SocialPostTypes.BUY_STARTER_KIT);
         }
     }
 
@@ -186,7 +186,7 @@ public class UICongratulationsSpecialOffer : UIDialog
         }
         else
         {
-            ShareTwitter(string.Format(_Social("BuyStarterKitTwitter")), SocialShareSource.Other);
+            ShareTwitter(string.Format(_Social("BuyStarterKitTwitter")), SocialPostTypes.BUY_STARTER_KIT);
         }
     }
 
@@ -200,7 +200,7 @@ public class UICongratulationsSpecialOffer : UIDialog
         else
         {
             ShareVkontakte(_Social("BuyStarterKitFacebook"), _Social("gameName"), _Social("fbLink"), string.Empty,
-                _Social("fbIconLink"), _Social("Hurray"), SocialShareSource.Other);
+                _Social("fbIconLink"), _Social("Hurray"), SocialPostTypes.BUY_STARTER_KIT);
         }
     }
 

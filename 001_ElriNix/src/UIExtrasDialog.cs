@@ -12,7 +12,7 @@ public class UIExtrasDialog : UIDialog
 		base.LoadTextures();
 		this.width = this.dlgWidth;
 		this.height = this.dlgHeight;
-		this.typeDialog = TypeDialog.EXTRAS;
+		this.typeDialog = DialogTypes.EXTRAS;
 		base.BasicStart();
 		this.RestartTexture = base.UILoadTexture("GUI/buttons/menu/ikrelis");
 		this.SellAllTexture = base.UILoadTexture("GUI/buttons/menu/ikkassa");

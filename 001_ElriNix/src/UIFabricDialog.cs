@@ -486,7 +486,7 @@ public class UIFabricDialog : UIDialog
         if (TaskController.CheckTaskName("runSpecialContract"))
         {
             Task task = TaskController.GetTask("runSpecialContract");
-            if (task != null && (task.localState == TaskDescriptLocalStates.Completed || task.localState == TaskDescriptLocalStates.Finished) && !canSkipContractTask && task.isGetItDoneClicked)
+            if (task != null && (task.localState == 2 || task.localState == 6) && !canSkipContractTask && task.isGetItDoneClicked)
             {
                 return;
             }
@@ -592,7 +592,7 @@ public class UIFabricDialog : UIDialog
         if (TaskController.CheckTaskName("runSpecialContract") && fabric.idOnServer == 4)
         {
             Task task = TaskController.GetTask("runSpecialContract");
-            if (task != null && (task.localState == TaskDescriptLocalStates.Completed || task.localState == TaskDescriptLocalStates.Finished || task.localState == TaskDescriptLocalStates.Running) && task.isGetItDoneClicked)
+            if (task != null && (task.localState == 2 || task.localState == 6 || task.localState == 3) && task.isGetItDoneClicked)
             {
                 return;
             }
@@ -623,7 +623,7 @@ public class UIFabricDialog : UIDialog
         if (TaskController.CheckTaskName("runSpecialContract") && fabric.idOnServer == 4)
         {
             Task task = TaskController.GetTask("runSpecialContract");
-            if (task != null && (task.localState == TaskDescriptLocalStates.Completed || task.localState == TaskDescriptLocalStates.Finished || task.localState == TaskDescriptLocalStates.Running) && task.isGetItDoneClicked)
+            if (task != null && (task.localState == 2 || task.localState == 6 || task.localState == 3) && task.isGetItDoneClicked)
             {
                 return;
             }
@@ -651,7 +651,7 @@ public class UIFabricDialog : UIDialog
     /// </summary>
     public override void OnOkBtnClicked()
     {
-        if (TaskController.IsTutorial() && TaskController.GetTaskName() == "setConverse" && TaskController.GetCurrentTask().localState != TaskDescriptLocalStates.Completed)
+        if (TaskController.IsTutorial() && TaskController.GetTaskName() == "setConverse" && TaskController.GetCurrentTask().localState != 2)
         {
             return;
         }
@@ -661,7 +661,7 @@ public class UIFabricDialog : UIDialog
 
     public override void OnNoBtnClicked()
     {
-        if (TaskController.IsTutorial() && TaskController.GetTaskName() == "setConverse" && TaskController.GetCurrentTask().localState != TaskDescriptLocalStates.Completed)
+        if (TaskController.IsTutorial() && TaskController.GetTaskName() == "setConverse" && TaskController.GetCurrentTask().localState != 2)
         {
             return;
         }
@@ -670,7 +670,7 @@ public class UIFabricDialog : UIDialog
 
     protected override void OkBtnOnMouseEnter(UIButton button)
     {
-        if (TaskController.IsTutorial() && TaskController.GetTaskName() == "setConverse" && TaskController.GetCurrentTask().localState != TaskDescriptLocalStates.Completed)
+        if (TaskController.IsTutorial() && TaskController.GetTaskName() == "setConverse" && TaskController.GetCurrentTask().localState != 2)
         {
             ((UIZoomButton)button).animationTargetScale = Vector3.one;
         }
@@ -1074,7 +1074,7 @@ public class UIFabricDialog : UIDialog
             {
                 // In the setConverse step, only tile 0 responds, and only while the step is not
                 // yet completed.
-                if (TaskController.GetCurrentTask().localState != TaskDescriptLocalStates.NonCompleted)
+                if (TaskController.GetCurrentTask().localState != 1)
                 {
                     return;
                 }
@@ -1091,11 +1091,11 @@ public class UIFabricDialog : UIDialog
             {
                 // While the get-it-done flow is active, only tile 0 may be tapped before the task
                 // finishes, and only tile 5 after it.
-                if ((task.localState == TaskDescriptLocalStates.Completed || task.localState == TaskDescriptLocalStates.Running) && i != 0)
+                if ((task.localState == 2 || task.localState == 3) && i != 0)
                 {
                     return;
                 }
-                if (task.localState == TaskDescriptLocalStates.Finished && i != 5)
+                if (task.localState == 6 && i != 5)
                 {
                     return;
                 }
@@ -1228,7 +1228,7 @@ public class UIFabricDialog : UIDialog
         if (TaskController.CheckTaskName("runSpecialContract") && fabric.idOnServer == 4)
         {
             Task task = TaskController.GetTask("runSpecialContract");
-            if (task != null && (task.localState == TaskDescriptLocalStates.Completed || task.localState == TaskDescriptLocalStates.Finished || task.localState == TaskDescriptLocalStates.Running) && task.isGetItDoneClicked)
+            if (task != null && (task.localState == 2 || task.localState == 6 || task.localState == 3) && task.isGetItDoneClicked)
             {
                 return;
             }

@@ -1,7 +1,5 @@
 using UnityEngine;
-using Boomlagoon.JSON;
 
-using Valdavio;
 
 public class UIHelpDialog : UIDialog 
 {

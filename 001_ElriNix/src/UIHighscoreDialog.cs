@@ -1,4 +1,3 @@
-using UI;
 
 using System;
 using System.Collections;
@@ -6,7 +5,6 @@ using System.Collections.Generic;
 using System.Security.Cryptography;
 
 
-using Holoville.HOTween;
 using UnityEngine;
 
 using extOSTransformObject = piTransformObject;
@@ -229,7 +227,7 @@ public class UIHighscoreDialog : UIDialog
 		avatar_nobody = UILoadTexture("GUI/panels/avatar_nobody");
 		
 		
-		typeDialog = TYPEDIALOG.TOPS;
+		typeDialog = 65;
 		height = dlgHeight;
 		width = dlgWidth;
 		isNO = false;

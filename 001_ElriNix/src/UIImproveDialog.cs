@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using ExtensionMethods;
 
 using Object=UnityEngine.Object;
 
@@ -287,7 +286,7 @@ public class UIImproveDialog : UIDialog
 
     public override void OnOkBtnClicked()
     {
-        SoundManagerController.PlaySound((SoundType)Consts.Sounds_Select_Tab);
+        SoundManagerController.PlaySound(SoundType.BTN_CLICK_FINE);
         SetArrowOnOk(false);
 		// Balance is read again at click time, because it may have changed since setParam ran.
 		if (isGold)
@@ -352,7 +351,7 @@ public class UIImproveDialog : UIDialog
 			// report a TaskSignal that new town building was created | sended everytime to improve resources count 
 			TaskSignalReceiver.OnCityUpgraded(city.getDetailedLevel(), type, city.idOnServer);
 
-            SoundManagerController.PlaySound((SoundType)Consts.Sounds_Achievement);
+            SoundManagerController.PlaySound(SoundType.LEVEL_UP);
 
 			CollectionController.TryGetItem((object)city, new Vector2(Screen.width/2,Screen.height/2), 40);  
         }

@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using UnityEngine;
-using ExtensionMethods;
 
 using Object=UnityEngine.Object;
 
@@ -218,7 +217,7 @@ public class UIInventoryDialog : UIDialog
         width = dlgWidth;
         height = dlgHeight;
         title = "Inventory";
-        typeDialog = (int)DialogType.STORE_PROPERTY;
+        typeDialog = DialogTypes.STORE_PROPERTY;
         this.BasicStart();
 
         // Any touch or scrolling shows the bar, and it hides again when scrolling ends.

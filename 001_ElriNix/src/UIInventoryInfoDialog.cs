@@ -1,6 +1,5 @@
 using System;
 using UnityEngine;
-using ExtensionMethods;
 
 using Object=UnityEngine.Object;
 
@@ -50,7 +49,7 @@ public class UIInventoryInfoDialog : UIDialog
         rockTex = UILoadTexture("diesel_on.png");
         woodTex = UILoadTexture("diesel_on.png");
 	
-        typeDialog = (int)DialogType.INVENTORY_INFO_PANEL;
+        typeDialog = DialogTypes.INVENTORY_INFO_PANEL;
 
         width = dlgWidth;
         height = dlgHeight;

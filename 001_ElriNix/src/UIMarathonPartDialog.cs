@@ -33,7 +33,7 @@ public class UIMarathonPartDialog : UIDialog
     void Start()
     {
         LoadTextures();
-        typeDialog = (int)DialogType.PlatinumMarathonPart;
+        typeDialog = 186;
         if (Girl == null)
         {
             Girl = Core.loadTexture("GUI/girl/deta4ca");
@@ -147,7 +147,7 @@ public class UIMarathonPartDialog : UIDialog
             float xx = 232f;
 
             GUIDrawTexture(new Rect(xx - rect.xMin - 20, 100 - rect.yMin, panel.width, panel.height), panel,
-                  ((int)Anchor.Right));
+                  (2));
 
             // Wide pictures are fitted to 80% of the panel width and centered vertically; tall or
             // square ones are fitted to 80% of the panel height.
@@ -159,7 +159,7 @@ public class UIMarathonPartDialog : UIDialog
                     new Rect(xx - rect.xMin - 20 + panel.width * 0.1f, 100 - rect.yMin + (panel.height - height) / 2,
                     panel.width * 0.8f, height),
                     DecorPic,
-                    ((int)Anchor.Left));
+                    (0));
             }
             else
             {
@@ -174,7 +174,7 @@ public class UIMarathonPartDialog : UIDialog
                     120 - rect.yMin + panel.height * 0.1f,
                     width / 2, panel.height * 0.8f / 2),
                     DecorPic,
-                    ((int)Anchor.Left));
+                    (0));
                 }
                 else
                 {
@@ -183,7 +183,7 @@ public class UIMarathonPartDialog : UIDialog
                     100 - rect.yMin + panel.height * 0.1f,
                     width, panel.height * 0.8f),
                     DecorPic,
-                    ((int)Anchor.Left));
+                    (0));
                 }
             }
 
@@ -210,7 +210,7 @@ public class UIMarathonPartDialog : UIDialog
         float topY = center.y - (TrainMap.height * coefY * 0.5f);
 
         Rect mapRect = new Rect(leftX, topY, TrainMap.width * coefX, TrainMap.height * coefY);
-        GUIDrawTexture(mapRect, TrainMap, (int)Anchor.Centre);
+        GUIDrawTexture(mapRect, TrainMap, 1);
 
         int limiter = Marathon.PartsCollected;
 

@@ -33,7 +33,7 @@ public class UIMoneyDialog : UIDialog
 	{
 		LoadTextures();
 		isNO = false;
-		typeDialog = TypeDialogs.Money;
+		typeDialog = 12;
 		if (DataServerCS.CanBuyStarterKit())
 		{
 			enableSpecialOffer = true;

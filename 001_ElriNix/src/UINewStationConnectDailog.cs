@@ -43,7 +43,7 @@ public class UINewStationConnectDailog : UIDialog
         useShareReward = false;
         keepOpenedOnTouchedOutside = true;
         LoadTextures();
-        typeDialog = (int)WindowTypes.newStationDialog;
+        typeDialog = DialogTypes.NEW_STATION_CONNECT;
         ESDebug.Log("New Station Started");
 
         deta4caTexture = UILoadTexture("GUI/girl/deta4ca00");
@@ -397,8 +397,8 @@ public class UINewStationConnectDailog : UIDialog
         // Only the base connection reward is credited here. The social rewards are added to the
         // totals for the visual bonus alone, and only for networks that were clicked and are still
         // logged in.
-        Core.addMoney(coinsCount, (int)PDollarGains.PD_handReward);
-        Core.addExp(expCount, (int)PExperianceGains.PEXP_handReward);
+        Core.addMoney(coinsCount, StatType.BonusStationConnect);
+        Core.addExp(expCount, StatType.BonusStationConnect);
         int totalExpGain = expCount;
         int totalCoinsGain = coinsCount;
 

@@ -893,7 +893,7 @@ public class UIOfferDialog : UIDialog
 		
 		if (parameters[@"amount"] != null)
 		{
-            Core.addGold(int.Parse(parameters[@"amount"].ToString()),BankPlace.Bank_Made_By_Admin);
+            Core.addGold(int.Parse(parameters[@"amount"].ToString()),StatType.OfferWindowReward);
 		}
 	}
 
@@ -1086,7 +1086,7 @@ public class UIOfferDialog : UIDialog
 
         MainSocialController.ShareTwitter(
             DialogBase._Social("twNowIPlaying") + (string.IsNullOrEmpty(bonuscode) ? string.Empty : string.Format(DialogBase._("twNowIPlayingMyId"), bonuscode)),
-            (int)ShareTwitterType.BonusCode);
+            SocialPostTypes.BONUS_CODE);
 
     }
 

@@ -127,7 +127,7 @@ public class UIScreenshotDialog : UIDialog {
 		LoadTextures();
         // All sizes must be set before BasicStart, which sizes the window from width and height.
         isNO = false;
-        typeDialog = TypeDialogs.SCREENSHOT_DIALOG;
+        typeDialog = 36;
         height = dlgHeight;
         width = dlgWidth;
 		BasicStart();

@@ -37,7 +37,7 @@ public class UIScroogeDialog : UIDialog
         LoadTextures();
         height = dlgHeight;
         width = dlgWidth;
-        typeDialog = TypeDialogs.SCROOGE_DIALOG;
+        typeDialog = 20;
         isNO = false;
         BasicStart();
         Construct();
@@ -156,7 +156,7 @@ public class UIScroogeDialog : UIDialog
         }
         // addGold returns false when the gold is not enough; nothing changes then, but the dialog
         // still closes.
-        if (Core.addGold(-Convert.ToInt32(mCoinsValueImmortal), GameHistoryEvents.TN_BUY_OTHER) == true)
+        if (Core.addGold(-Convert.ToInt32(mCoinsValueImmortal), StatType.CityTrader) == true)
         {
             // Both times start at now; the trader's work is measured from traderLastWorkingTime.
             city.trader = Core.getTime();
@@ -178,7 +178,7 @@ public class UIScroogeDialog : UIDialog
     {
         SetCustomArrow(false);
 
-        if (Core.addGold(-Convert.ToInt32(mCoinsValue), GameHistoryEvents.TN_BUY_OTHER) == true)
+        if (Core.addGold(-Convert.ToInt32(mCoinsValue), StatType.CityTrader) == true)
         {
             city.trader = Core.getTime();
             city.traderLastWorkingTime = Core.getTime();
@@ -204,7 +204,7 @@ public class UIScroogeDialog : UIDialog
         {
             DialogController.ShowSpecialContractInfoDialog(Initializer.Localize("cantBuyImmortalTressMsg"), "deta4ca03", Initializer.Localize("cantBuyImmortalTressTitle"));
         }
-        else if (Core.addGold(-Convert.ToInt32(mCoinsValueImmortal), GameHistoryEvents.LG_BUY_OTHER) == true)
+        else if (Core.addGold(-Convert.ToInt32(mCoinsValueImmortal), StatType.CityShopkeeper) == true)
         {
             
             city.treasurer = Core.getTime();
@@ -231,7 +231,7 @@ public class UIScroogeDialog : UIDialog
         
         SetCustomArrow(false);
 
-        if (Core.addGold(-Convert.ToInt32(mCoinsValue), GameHistoryEvents.LG_BUY_OTHER) == true)
+        if (Core.addGold(-Convert.ToInt32(mCoinsValue), StatType.CityShopkeeper) == true)
         {
             
 

@@ -28,7 +28,7 @@ public class UISellAllGoodsDialog : UIDialog
 
         width = dlgWidth;
         height = dlgHeight;
-        typeDialog = TypeDialogs.SELL_ALL_GOODS_DIALOG;
+        typeDialog = 21;
 		BasicStart(); 
         
 

@@ -143,7 +143,7 @@ public class UISendAirshipDialog : UIDialog
     {
         isNO = false;
         base.LoadTextures();
-        typeDialog = (int)Constants.DialogId.airshipInfo;
+        typeDialog = 66;
         width = dlgWidth;
         height = dlgHeight;
         title = DialogBase._("sendAirship");

@@ -37,7 +37,7 @@ public class UISignHereDialog : UIDialog
         base.LoadTextures();
         Girl = base.UILoadTexture("GUI/girl/deta4ca00");
         title = DialogBase._("signHereTitle");       
-       	typeDialog = (int)Constants.DialogId.signHere;
+       	typeDialog = 6;
        
 		height = dlgHeight;
 		// The window width includes room for the girl picture, and the window is centered

@@ -31,7 +31,7 @@ public class UISilverMoneyDialog : UIDialog {
         LoadResources();
 		
 		isNO = false;
-		typeDialog = (int)TYPE_DIALOG.MONEY;
+		typeDialog = 12;
 		
 		if(DataServerCS.CanBuyStarterKit())
 			enableSpecialOffer = true;

@@ -64,7 +64,7 @@ public class UISureStopContractDialog : UIDialog
 	private void Start()
 	{
 		base.LoadTextures();
-		this.typeDialog = DialogType.FORCE_STOP;
+		this.typeDialog = 22;
 		this.Girl = Core.loadTexture("GUI/girl/deta4ca02");
 		this.title = DialogBase._("sureWantStopContractTitle");
 		// The message is built once in Start, so the contract name must be set before Start runs.

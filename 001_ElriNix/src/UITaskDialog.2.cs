@@ -1,8 +1,5 @@
 using UnityEngine;
-using UnityEngine.Analytics;
 using System;
-using Assets.Scripts.Client;
-using Assets.Scripts.Client.HackTools;
 
 public partial class UITaskDialog : UIDialog
 {
@@ -329,7 +326,7 @@ public partial class UITaskDialog : UIDialog
                                 
                 // This adds the same silverReward that the label above shows, since the delegate
                 // captures the value computed for this frame.
-                Core.addMoney (silverReward, ACWP.EEconomyPurpose.ID_FOR_GIVE_FROM_ADMIN);
+                Core.addMoney (silverReward, 2105);
                 DialogController.ShowGetBonusCodeDialog (silverReward, 0, 0);
                 // The label Rects are refreshed from the stored counts after the trade, so the new
                 // totals are drawn without waiting for the next call to this method.
@@ -364,7 +361,7 @@ public partial class UITaskDialog : UIDialog
                     {
                         Core.addAdditionalLoot (-10, "loot1");
                         Core.addAdditionalLoot (-10, "loot2");
-                        Core.addGold (1, ACWP.EEconomyPurpose.ID_FOR_GIVE_FROM_ADMIN);
+                        Core.addGold (1, 2105);
                         // The labels are redrawn before the bonus dialog opens, so the counts are
                         // already current when it appears.
                         if (null != loot_1_label) GUILabel (loot_1_label, Core.getAdditionalLoot ("loot1").ToString ());

@@ -141,7 +141,7 @@ public partial class UITaskDialog : UIDialog
         // The dialog is closed before the menu changes state.
         Deactivate();
         // The decorations state is only activated when it is not already both current and showing.
-        if (!(MenuPanel.curState == MenuPanelObj.menuStates.Decorations && MenuPanel.IsShowing()))
+        if (!(MenuPanel.curState == menuStates.Decorations && MenuPanel.IsShowing()))
             MenuPanel.Instance.ActivateState("menuDecorsBtn");
         DialogController.SuppressUnload();
         int ind = Decorations.GetIndexById(idDecor);

@@ -660,7 +660,7 @@ public partial class UITaskDialog : UIDialog
 			if (loot_2_label!=null) 
 				GUILabel(loot_2_label, Core.getAdditionalLoot("loot2").ToString());
 			
-			DialogController.ShowGetBonusCodeDialog((int)BonusCodeActions.Close, 1, 0);
+			DialogController.ShowGetBonusCodeDialog(0, 1, 0);
 		}
 		else
 		{
@@ -698,7 +698,7 @@ public partial class UITaskDialog : UIDialog
 			if (loot_2_label!=null) 
 				GUILabel(loot_2_label, Core.getAdditionalLoot("loot2").ToString());
 			
-			DialogController.ShowGetBonusCodeDialog((int)BonusCodeActions.Close, 1, 0);
+			DialogController.ShowGetBonusCodeDialog(0, 1, 0);
 		}
 		else
 		{
@@ -740,7 +740,7 @@ public partial class UITaskDialog : UIDialog
 			if (loot_1_label!=null) 
 				GUILabel(loot_1_label, Core.getAdditionalLoot("loot1").ToString());
 			
-			DialogController.ShowGetBonusCodeDialog((int)BonusCodeActions.Close, 1, 0);
+			DialogController.ShowGetBonusCodeDialog(0, 1, 0);
 		}
 		else
 		{
@@ -768,7 +768,7 @@ public partial class UITaskDialog : UIDialog
 			if (loot_1_label!=null) 
 				GUILabel(loot_1_label, Core.getAdditionalLoot("loot1").ToString());
 			
-			DialogController.ShowGetBonusCodeDialog((int)BonusCodeActions.Close, 1, 0);
+			DialogController.ShowGetBonusCodeDialog(0, 1, 0);
 		}
 		else
 		{

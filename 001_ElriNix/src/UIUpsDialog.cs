@@ -158,7 +158,7 @@ public class UIUpsDialog : UIDialog
       return;
     }
 
-    if (Core.addGold(-cost, PlaceTransition.intro, true))
+    if (Core.addGold(-cost, StatType.GetHoods, true))
     {
       TaskData.DeleteKey("requiredAmountForAction");
     }

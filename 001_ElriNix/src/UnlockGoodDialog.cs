@@ -30,7 +30,7 @@ public class UnlockGoodDialog : Dialog
 		LoadTextures();
 		width = dlgWidth;
 		height = dlgHeight;
-		typeDialog = DialogTypes.GOODS_UPGRADE;
+		typeDialog = 22;
 		LoadResources();
 		BasicStart();
 		Text_1 = _("wontBuildWorkshopForNewGoods");

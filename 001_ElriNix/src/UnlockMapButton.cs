@@ -29,7 +29,7 @@ public class UnlockMapButton : MouseHandler
 	public override void OnMouseClickedHandler()
 	{
 		// All three handlers react only while the game is in the starting state.
-		if(TaskController.ControllerState != (int)GameState.ST_STARTING_GAME)
+		if(TaskController.ControllerState != 1)
 			return;
 		
 		if(renderer.enabled && TaskController.canUnlockNewMaps == 1)
@@ -43,7 +43,7 @@ public class UnlockMapButton : MouseHandler
 	
 	public override void OnMouseEnterHandler()
 	{
-		if(TaskController.ControllerState != (int)GameState.ST_STARTING_GAME)
+		if(TaskController.ControllerState != 1)
 			return;
 		
 		if(renderer.enabled)
@@ -57,7 +57,7 @@ public class UnlockMapButton : MouseHandler
 	
 	public override void OnMouseExitHandler()
 	{
-		if(TaskController.ControllerState != (int)GameState.ST_STARTING_GAME)
+		if(TaskController.ControllerState != 1)
 			return;
 		
 		transform.localScale = LocalScale;

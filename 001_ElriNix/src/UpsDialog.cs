@@ -25,7 +25,7 @@ public class UpsDialog : Dialog
 	void Awake()
 	{
 		LoadTextures();
-		typeDialog = DialogTypes.ALERT_PAYMENT;
+		typeDialog = 23;
 		// When the girl texture fails to load, isLoaded stays false and nothing is drawn, but Girl
 		// is still dereferenced just below.
 		if(LoadResources())

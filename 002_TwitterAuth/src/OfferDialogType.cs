@@ -1,4 +1,3 @@
-using ZipLib.Zip;
 using UnityEngine;
 
 /// <summary>

@@ -43,7 +43,7 @@ public class TwitterAndroidEventListener : MonoBehaviour {
         // repost it.
         if (!string.IsNullOrEmpty(MainSocialController.queueMessage))
         {
-            MainSocialController.ShareTwitter(MainSocialController.queueMessage, MessageSocialType.twitt);
+            MainSocialController.ShareTwitter(MainSocialController.queueMessage, 6);
             MainSocialController.queueMessage = string.Empty;
         }
         TwitterAndroid.getFollowers();
@@ -112,7 +112,7 @@ public class TwitterAndroidEventListener : MonoBehaviour {
                 logResult = false;
                 MainSocialController.ShowToast(Initializer.Localize("twitterBackgroundChanged"));
                 int gemBonus = MainSocialController.GetBonusForTwitterBackground();
-                Core.addMoney(gemBonus, BankTransactionTypes.TW_BACKGROUND);
+                Core.addMoney(gemBonus, StatType.TwitterBackground);
              
             }
             else if (TwitterAndroid.pendingEvents[0].type == TwitterEvents.VERIFY)

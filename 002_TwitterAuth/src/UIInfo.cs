@@ -9,7 +9,8 @@ public enum UIAnimationProperty
     Scale,
     EulerAngles,
     Alpha,
-    Color
+    Color,
+    COORDS
 }
 
 public enum UIPrecision
@@ -38,7 +39,9 @@ public enum UITextLineWrapMode
 {
     None,
     AlwaysHyphenate,
-    MinimumLength
+    MinimumLength,
+    NoWrap,
+    ClipByChar
 }
 
 public enum UITextVerticalAlignMode {

@@ -235,7 +235,7 @@ using System.Runtime.InteropServices;
                     if (!DataServerCS.AuthorizedRecently())
                     {
                         DataServerCS.SetAuthorizationStartTime();
-                        TaskController.SendMessage("OnForceCheckTasksByTypeSignal", TaskType.AuthorizeOnAndroid);
+                        TaskController.SendMessage("OnForceCheckTasksByTypeSignal", 34);
                     }
                     DataServerCS.SetAuthorizationStartTime();
                     ESDebug.Log("Give gold for VK logging : " + reward.ToString());
@@ -272,7 +272,7 @@ using System.Runtime.InteropServices;
                 if (DataServerCS.GetAuthorizationStartTime() == 0)
                 {
                     DataServerCS.SetAuthorizationStartTime();
-                    TaskController.SendMessage("OnForceCheckTasksByTypeSignal", TaskType.AuthorizeOnAndroid);
+                    TaskController.SendMessage("OnForceCheckTasksByTypeSignal", 34);
                 }
                 DialogController.ShowOfferDialog(OfferDialogType.OfferTwitterBackground);
                 ESDebug.Log("Give gold for TW logging : " + reward.ToString());
@@ -659,7 +659,7 @@ using System.Runtime.InteropServices;
                 if (DataServerCS.GetAuthorizationStartTime() == 0)
                 {
                     DataServerCS.SetAuthorizationStartTime();
-                    TaskController.SendMessage("OnForceCheckTasksByTypeSignal", TaskType.AuthorizeOnAndroid);
+                    TaskController.SendMessage("OnForceCheckTasksByTypeSignal", 34);
                 }
                 ESDebug.Log("Give gold for FB logging : " + reward.ToString());
             }
