@@ -1,22 +1,6 @@
 using UnityEngine;
 using System.Collections;
 
-public struct ResourseInfo{
-	public int typeID;
-	public int pos;
-	public int wagon;
-	public int unlockLevel;
-	public int shopID;
-	public ResourseInfo(int _typeID, int _pos, int _wagon, int _unlockLevel, int _shopID)
-	{
-		typeID = _typeID;
-		pos = _pos;
-		wagon = _wagon;
-		unlockLevel = _unlockLevel;
-		shopID = _shopID;
-	}	
-}
-
 public class AntiAirshipScript : MonoBehaviour{
 	Vector2 startPoint;
 	Vector2 destinationPoint;

@@ -7,7 +7,6 @@ using System.Security.Cryptography;
 
 using UnityEngine;
 
-using extOSTransformObject = piTransformObject;
 
 public class UIHighscoreDialog : UIDialog
 {

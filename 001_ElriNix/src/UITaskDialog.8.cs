@@ -67,14 +67,6 @@ public partial class UITaskDialog : UIDialog
         }
     }
 
-    private void OnGoToDiscountsClicked()
-    {
-        if (this.scale == this.scaleNorm)
-        {
-            base.OnGoToDiscounts();
-        }
-    }
-
     private void OnConnectFacebookClicked()
     {
         // The social connect runs only at normal scale, but the dialog is confirmed and closed

@@ -1,27 +1,5 @@
 using UnityEngine;
 
-/// <summary>
-/// Each value's position is its index into AudioClips, so the order here must match the clip array.
-/// noSound and onOver are never played.
-/// </summary>
-public enum SoundType
-{
-	onTapCommon,
-	onDialogShow,
-	onDialogHide,
-	onStop,
-	onToggle,
-	onGameButtons,
-	onTimerSplash,
-    onWinCarrot,
-    onError,
-    onTimer,
-    coupon,
-    onMoshirDone,
-    noSound,
-    onOver
-}
-
 public class SoundManagerController : MonoBehaviour
 {
     public static SoundManagerController Instance;

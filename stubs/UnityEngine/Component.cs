@@ -83,6 +83,7 @@ namespace UnityEngine
 			get { return parentT == null ? lr : parentT.rotation * lr; }
 			set { lr = parentT == null ? value : Quaternion.Inverse(parentT.rotation) * value; }
 		}
+		public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 		public Vector3 lossyScale
 		{
 			get { Vector3 s = parentT == null ? Vector3.one : parentT.lossyScale; return new Vector3(s.x * ls.x, s.y * ls.y, s.z * ls.z); }
