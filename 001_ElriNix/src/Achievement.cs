@@ -206,7 +206,7 @@ public class Achievement
         AchievementsData.SaveDouble(this.keyName + this.keyType, this.progress);
         AchievementsData.SaveDouble(this.keyName + this.keyType + "earned", this.earnReward ? 1 : 0);
         // Both keys are written before the push, so the pushed state includes this change.
-        DataServerCSHelper.SaveState(UserDataType.ACHIEVEMENTS);
+        DataServerCSHelper.SaveState(UserDataType.userDataPeace);
     }
 
     public bool IsAchieved()

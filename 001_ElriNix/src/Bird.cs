@@ -157,19 +157,19 @@ public class Bird : MouseHandler
 		int price = 0;
 		if(typeBird == 1)
 		{
-			SoundManagerController.PlaySound(SoundType.BIRD_1);
+			SoundManagerController.PlaySound(SoundType.onBird1);
 			// Each bird type has a base price from the constants plus a random spread of -50 to
 			// +50.
 			price = (int)Core.getConstant("FIRST_BIRD_COST") + (int)Random.Range(-50f, 50f);
 		}
 		else if(typeBird == 2)
 		{
-			SoundManagerController.PlaySound(SoundType.BIRD_2);
+			SoundManagerController.PlaySound(SoundType.onBird2);
 			price = (int)Core.getConstant("SECOND_BIRD_COST") + (int)Random.Range(-50f, 50f);
 		}
 		else 
 		{
-			SoundManagerController.PlaySound(SoundType.BIRD_3);
+			SoundManagerController.PlaySound(SoundType.onBird3);
 			price = (int)Core.getConstant("THIRD_BIRD_COST") + (int)Random.Range(-50f, 50f);
 		}
 		

@@ -10,7 +10,7 @@ public class BlogActivator : MonoBehaviour
         // Ignored during the tutorial, before any click sound plays.
         if (TaskController.IsTutorial()) { return; }
 
-        SoundManagerController.PlaySound(SoundType.sndClick02);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         // Runs before isInternetConnection is read below.
         Core.internetConnection();

@@ -38,6 +38,26 @@ public class Boost
 		silverBoost = _silverBoost;
 	}
 	
+	/// <summary>
+	/// The boost's picture for the GUI dialogs, from the files UIDialog loads its boost sprites from.
+	/// </summary>
+	public Texture Picture
+	{
+		get
+		{
+			switch (type)
+			{
+				case BoostType.spade: return Core.loadTexture("GUI/buttons/boosts/shovelSilver");
+				case BoostType.shovel: return Core.loadTexture("GUI/buttons/boosts/ShovelGold");
+				case BoostType.oil_can: return Core.loadTexture("GUI/buttons/boosts/oil");
+				case BoostType.big_can: return Core.loadTexture("GUI/buttons/boosts/can");
+				case BoostType.brown_coal: return Core.loadTexture("GUI/buttons/boosts/bur");
+				case BoostType.hard_coal: return Core.loadTexture("GUI/buttons/boosts/antracit");
+			}
+			return null;
+		}
+	}
+
 	public void Use()
 	{
 		isUsing = true;

@@ -563,6 +563,26 @@ public class BoostController
         }        
     }
 
+    /// <summary>
+    /// Brings the silver boosts' daily use counts up to date: whose day is over are reset first,
+    /// as in setStartTimes, then start times and counts are read again.
+    /// </summary>
+    public static void setUsedToday()
+    {
+        ArrayList boostBuyed = (ArrayList)((Hashtable)Core.userInfo["user"])["boostBuyed"];
+        foreach (Boost bst in silverBoosts)
+        {
+            bst.dailyStartTime = System.Convert.ToInt32(((Hashtable)boostBuyed[(int)bst.type])["dailyStartTime"]);
+        }
+        checkDailyBoosts(silverBoosts);
+        boostBuyed = (ArrayList)((Hashtable)Core.userInfo["user"])["boostBuyed"];
+        foreach (Boost bst in silverBoosts)
+        {
+            bst.dailyStartTime = System.Convert.ToInt32(((Hashtable)boostBuyed[(int)bst.type])["dailyStartTime"]);
+            bst.usedToday = System.Convert.ToInt32(((Hashtable)boostBuyed[(int)bst.type])["usedToday"]);
+        }
+    }
+
 
 	//время в бусте
     public static string getTimeLeft(int boostTime,int startTime)

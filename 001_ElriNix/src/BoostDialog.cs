@@ -68,32 +68,32 @@ public class BoostDialog : Dialog {
 		// Graphics.DrawTexture is only valid during Repaint; calling it on layout or input events
 		// would draw at the wrong time.
 		if (Event.current.type.Equals(EventType.Repaint))
-			Graphics.DrawTexture(getFonPosition (CurBoost.Position), resfon, new Rect(0, 0, 1, 1), 0, 0, 0, 0, new Color (130f / 255f, 119f / 255f, 53f / 255f));
+			Graphics.DrawTexture(getFonPosition (CurBoost.position), resfon, new Rect(0, 0, 1, 1), 0, 0, 0, 0, new Color (130f / 255f, 119f / 255f, 53f / 255f));
 		
-        GUI.DrawTexture(getItemPosition(CurBoost.Position, CurBoost.Picture), CurBoost.Picture);
+        GUI.DrawTexture(getItemPosition(CurBoost.position, CurBoost.Picture), CurBoost.Picture);
 		
 		// Factor is a multiplier, so 1.5 is shown as "+50%".
-		Functions.Label3D (getFactorPosition (CurBoost.Position), "+" + ((CurBoost.Factor - 1) * 100).ToString() + "%", shadowColor);
+		Functions.Label3D (getFactorPosition (CurBoost.position), "+" + ((CurBoost.factor - 1) * 100).ToString() + "%", shadowColor);
 		
 		// Items that are neither active nor owned are greyed out but stay clickable, which opens
 		// the purchase flow.
-		if ((!CurBoost.isUsing) && (CurBoost.Count == 0))
+		if ((!CurBoost.isUsing) && (CurBoost.count == 0))
 		{
-			GUI.DrawTexture(getShadowRect (CurBoost.Position), resfon_locked);
+			GUI.DrawTexture(getShadowRect (CurBoost.position), resfon_locked);
 		}
 		
-        GUI.DrawTexture(getBorderItem(CurBoost.Position), boostBorder);
+        GUI.DrawTexture(getBorderItem(CurBoost.position), boostBorder);
 		
 		if(CurBoost.silverBoost)
 		{
-			GUI.DrawTexture (getCoinsPositionSilver (CurBoost.Position, silverCoins), silverCoins);
+			GUI.DrawTexture (getCoinsPositionSilver (CurBoost.position, silverCoins), silverCoins);
 		}
 		else
 		{
-			GUI.DrawTexture (getCoinsPositionGold (CurBoost.Position, goldCoins), goldCoins);
+			GUI.DrawTexture (getCoinsPositionGold (CurBoost.position, goldCoins), goldCoins);
 		}
 		
-		Functions.Label3D (getCountPosition (CurBoost.Position), "x"+CurBoost.Count, shadowColor);	
+		Functions.Label3D (getCountPosition (CurBoost.position), "x"+CurBoost.count, shadowColor);	
 		
 		GUIStyle selectedStyle = new GUIStyle();
 		selectedStyle.font = skinNewStile.font;
@@ -105,57 +105,57 @@ public class BoostDialog : Dialog {
 		if(CurBoost.silverBoost)
 		{
 			// Silver costs are drawn with a "k" suffix; gold costs are drawn as the plain number.
-			GUI.Label (getCostPositionSilver (CurBoost.Position), CurBoost.Cost.ToString()+"k", selectedStyle);
+			GUI.Label (getCostPositionSilver (CurBoost.position), CurBoost.cost.ToString()+"k", selectedStyle);
 		}
 		else
 		{
-			GUI.Label (getCostPositionGold (CurBoost.Position), CurBoost.Cost.ToString(), selectedStyle);
+			GUI.Label (getCostPositionGold (CurBoost.position), CurBoost.cost.ToString(), selectedStyle);
 		}
 		
-		GUI.Label (getNamePosition (CurBoost.Position), _(CurBoost.Name),selectedStyle);
+		GUI.Label (getNamePosition (CurBoost.position), _(CurBoost.name),selectedStyle);
 		
 		if (CurBoost.isUsing)
 		{
 			// Remaining fraction as a percent: UseTime is in minutes, so 30 minutes with 900
 			// seconds left gives 50.
-			float curP = (float)(BoostController.getTimeLeftDouble(CurBoost.UseTime, CurBoost.startTime) * 100) / (CurBoost.UseTime * 60);
+			float curP = (float)(BoostController.getTimeLeftDouble(CurBoost.useTime, CurBoost.startTime) * 100) / (CurBoost.useTime * 60);
 			// The progress overlay height shrinks with the remaining percentage, so a full bar
 			// means the boost has just started.
-			GUI.DrawTexture (new Rect (getProgressPosition(CurBoost.Position).x, getProgressPosition(CurBoost.Position).y, (resProgressWidth + 2)*sc, (resProgressHeight + 3)*(curP/100)*sc), resProgress);
+			GUI.DrawTexture (new Rect (getProgressPosition(CurBoost.position).x, getProgressPosition(CurBoost.position).y, (resProgressWidth + 2)*sc, (resProgressHeight + 3)*(curP/100)*sc), resProgress);
 		}
 		
 		if(CurBoost.isUsing)
 		{
 			string left = "";
 			
-			left = BoostController.getTimeLeft(CurBoost.UseTime, CurBoost.startTime);
+			left = BoostController.getTimeLeft(CurBoost.useTime, CurBoost.startTime);
 			
 			// A negative remaining time ends the boost during drawing, so expiry is noticed only
 			// while this dialog is open.
-			if(BoostController.getTimeLeftDouble(CurBoost.UseTime, CurBoost.startTime) < 0)
+			if(BoostController.getTimeLeftDouble(CurBoost.useTime, CurBoost.startTime) < 0)
 			{
 				CurBoost.isUsing = false;
 			}	
 			
-			GUI.Label (getTimePosition (CurBoost.Position), left, selectedStyle);
+			GUI.Label (getTimePosition (CurBoost.position), left, selectedStyle);
 		}
 		else
 		{
-			GUI.Label (getTimePosition (CurBoost.Position), CurBoost.UseTime+" min", selectedStyle);	
+			GUI.Label (getTimePosition (CurBoost.position), CurBoost.useTime+" min", selectedStyle);	
 		}
 		
-		if (GUI.Button (getAddBoostBtnPosition (CurBoost.Position), plusButton))
+		if (GUI.Button (getAddBoostBtnPosition (CurBoost.position), plusButton))
         {
-			SoundManagerController.PlaySound(SoundType.Button);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			OnBoostBuy(CurBoost);
         }
 
 		
-		if ( GUI.Button (getFonPosition (CurBoost.Position), "") )
+		if ( GUI.Button (getFonPosition (CurBoost.position), "") )
 		{
-			SoundManagerController.PlaySound(SoundType.Button);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			
-			if(CurBoost.Count > 0)
+			if(CurBoost.count > 0)
 			{
 						// The daily usage counter is refreshed before the limit check below so it
 						// reflects today.
@@ -171,18 +171,18 @@ public class BoostDialog : Dialog {
 						 // _params is reused across clicks, so it is cleared to send only this
 						 // boost's name.
 						 _params.Clear();
-						_params.Add(CurBoost.Name);
+						_params.Add(CurBoost.name);
 						DS.SendMessage("useBoost", _params);
 				
 				if(CurBoost.silverBoost)
 				{
 					// The collection reward amount depends on the currency: 20 for silver and 50
 					// for gold.
-					CollectionController.TryGetItem(this, new Vector2(CurBoost.Position.x + CurBoost.Picture.width/2, CurBoost.Position.y + CurBoost.Picture.height/2), 20, false);
+					CollectionController.TryGetItem(this, new Vector2(CurBoost.position.x + CurBoost.Picture.width/2, CurBoost.position.y + CurBoost.Picture.height/2), 20, false);
 				}
 				else
 				{
-					CollectionController.TryGetItem(this, new Vector2(CurBoost.Position.x + CurBoost.Picture.width/2, CurBoost.Position.y + CurBoost.Picture.height/2), 50, false);
+					CollectionController.TryGetItem(this, new Vector2(CurBoost.position.x + CurBoost.Picture.width/2, CurBoost.position.y + CurBoost.Picture.height/2), 50, false);
 				}
 				
 				// Slot 0 holds the experience-only boost, slot 1 the money-only boost and slot 2
@@ -211,7 +211,7 @@ public class BoostDialog : Dialog {
 				// time.
 				CurBoost.pair.isUsing = false;
 				
-				TaskSignalReceiver.OnBoostUsed(CurBoost.Name);
+				TaskSignalReceiver.OnBoostUsed(CurBoost.name);
 
 			}
 			else
@@ -234,7 +234,7 @@ public class BoostDialog : Dialog {
 			
 			if(curTask.isGetItDoneClicked)
 			{
-				if(CurBoost.Name != "Spade")
+				if(CurBoost.name != "Spade")
 				{
 					isAvaible = false;	
 				}
@@ -244,7 +244,7 @@ public class BoostDialog : Dialog {
 		if(isAvaible)
 		{
 			DialogController.ShowBuyBoostDialog(CurBoost);
-			TaskSignalReceiver.OnBuyBoostDialog(CurBoost.Name);
+			TaskSignalReceiver.OnBuyBoostDialog(CurBoost.name);
 		}
 	}
 	
@@ -371,6 +371,6 @@ public class BoostDialog : Dialog {
 	/// </summary>
 	public static void SetArrowOnBoost(string text_1, string text_2)
 	{
-		SetCustomArrowParameters(new Vector2(BoostController.spade.Position.x + 20, BoostController.spade.Position.y + 100), (string)text_1, (string)text_2, 180f, -1f);
+		SetCustomArrowParameters(new Vector2(BoostController.spade.position.x + 20, BoostController.spade.position.y + 100), (string)text_1, (string)text_2, 180f, -1f);
 	}
 }

@@ -9,11 +9,11 @@ public class BoostDialogActivator : MonoBehaviour
     {
         // Reacts only in the playing state and not right after the tutorial; otherwise no click
         // sound plays either.
-        if (TaskController.ControllerState != TaskController.ControllerStates.stPlaying
+        if (TaskController.ControllerState != 1
             || TaskController.isAfterTutorialState)
         { return; }
 
-        SoundManagerController.PlaySound(SoundType.sndClick02);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         // Reaching exactly the unlock level already opens boosts.
         if (Core.getLevel() >= Core.getConstant("UNLOCK_BOOST_LEVEL"))

@@ -390,7 +390,7 @@ public class BridgeBuildButton : MouseHandler , IInitializable
 			MouseHandler.ResetClickedObject();
             if (!buildInProcess)
             {
-                SoundManagerController.PlaySound(SoundType.BUTTON_SOUND);
+                SoundManagerController.PlaySound(SoundType.onClick);
 
                 MoneyExp me = getCostExp();
                 // If addMoney refuses the charge, the build does not start.
@@ -420,7 +420,7 @@ public class BridgeBuildButton : MouseHandler , IInitializable
             }
             else if (!expGet)
             {
-                SoundManagerController.PlaySound(SoundType.BUTTON_SOUND);
+                SoundManagerController.PlaySound(SoundType.onClick);
                 DialogController.ShowForceBuildBridgeDialog(this);
             }
 
@@ -523,6 +523,57 @@ public class BridgeBuildButton : MouseHandler , IInitializable
         double t = Core.getTime() - TIME_BRIDGE_BUILD;
         setStartTime(t);
         setBuildInProcessFinished();
+    }
+
+    // Helper slots of the bridge dialog (1 materials, 2 builder, 3 keeper): 0 empty, 1 friend asked,
+    // 2 filled. A bought slot holds the friend id "bot". The textures are set on the object.
+    public Texture firstTex, secondTex, thirdTex, firstTexOn, secondTexOn, thirdTexOn;
+    public int isRes = 0, isBuilder = 0, isKeeper = 0;
+    public string idFirstFriend = string.Empty, idSecondFriend = string.Empty, idThirdFriend = string.Empty;
+
+    public GameObject InvokeBridgeDialog()
+    {
+        GameObject dlg = DialogController.GetUIDialogObj("DialogBridgeBuilding");
+        dlg.SendMessage("setBridge", this, SendMessageOptions.DontRequireReceiver);
+        dlg.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
+        return dlg;
+    }
+
+    public bool buyOnRes() { return buySlot(1, "COST_BRIDGE_RES"); }
+    public bool buyOnBuilder() { return buySlot(2, "COST_BRIDGE_BUILDER"); }
+    public bool buyOnKeeper() { return buySlot(3, "COST_BRIDGE_KEEPER"); }
+    public void clickOnRes(string friendId) { setSlot(1, 1, friendId); }
+    public void clickOnBuilder(string friendId) { setSlot(2, 1, friendId); }
+    public void clickOnKeeper(string friendId) { setSlot(3, 1, friendId); }
+    public void closeRes() { setSlot(1, 0, string.Empty); }
+    public void closeBuilder() { setSlot(2, 0, string.Empty); }
+    public void closeKeeper() { setSlot(3, 0, string.Empty); }
+
+    private bool buySlot(int slot, string costName)
+    {
+        if (!Core.addGold(-Core.getConstant(costName), 180))
+            return false;
+        setSlot(slot, 2, "bot");
+        return true;
+    }
+
+    /// <summary>
+    /// A friend who is asked stays busy until the slot is closed or refilled.
+    /// </summary>
+    private void setSlot(int slot, int state, string friendId)
+    {
+        string old = slot == 1 ? idFirstFriend : (slot == 2 ? idSecondFriend : idThirdFriend);
+        if (old != string.Empty)
+            FriendHelper.removeBusyFriend(old);
+        if (state == 1)
+            FriendHelper.addBusyFriend(friendId);
+        switch (slot)
+        {
+            case 1: isRes = state; idFirstFriend = friendId; break;
+            case 2: isBuilder = state; idSecondFriend = friendId; break;
+            case 3: isKeeper = state; idThirdFriend = friendId; break;
+        }
+        DataServerCS.buildBridge(slot, this.id, state, friendId);
     }
 
 }

@@ -216,9 +216,9 @@ public class BridgeBuildingDialog : Dialog
 		}
 
 		GUIStyle buttonStyle = new GUIStyle();
-		buttonStyle.normal.background = btnGold1;
+		buttonStyle.normal.background = (Texture2D)btnGold1;
 		buttonStyle.normal.textColor = labelColor;
-		buttonStyle.hover.background = btnGold2;
+		buttonStyle.hover.background = (Texture2D)btnGold2;
 		buttonStyle.hover.textColor = labelColor;
 		buttonStyle.alignment = TextAnchor.MiddleLeft;
 		buttonStyle.contentOffset = new Vector2(4, 0);
@@ -414,7 +414,7 @@ public class BridgeBuildingDialog : Dialog
         if (!CheckClickPermission(0))
             return;
         
-        SoundManagerController.PlaySound(SoundType.AddWood);
+        SoundManagerController.PlaySound(SoundType.onBuild);
 
         if (TaskController.CheckTaskName("buildBridge"))
         {
@@ -452,7 +452,7 @@ public class BridgeBuildingDialog : Dialog
         if (!CheckClickPermission(1))
             return;
         
-        SoundManagerController.PlaySound(SoundType.AddWood);
+        SoundManagerController.PlaySound(SoundType.onBuild);
 
         if (TaskController.CheckTaskName("buildBridge") && bridge.id == 12)
         {
@@ -476,7 +476,7 @@ public class BridgeBuildingDialog : Dialog
         if (!CheckClickPermission(2))
             return;
         
-        SoundManagerController.PlaySound(SoundType.AddWood);
+        SoundManagerController.PlaySound(SoundType.onBuild);
 
         if (TaskController.CheckTaskName("buildBridge") && bridge.id == 12)
         {
@@ -503,7 +503,7 @@ public class BridgeBuildingDialog : Dialog
 	void friendResClicked(){
 		if (!CheckClickPermission(0, true)) return;
 		
-		SoundManagerController.PlaySound(SoundType.AddWood);
+		SoundManagerController.PlaySound(SoundType.onBuild);
 		if (TaskController.CheckTaskName("buildBridge") && bridge.id == 12) {
 			Task task = TaskController.GetTask("buildBridge");
 			if (task != null)
@@ -532,7 +532,7 @@ public class BridgeBuildingDialog : Dialog
 	void friendBuilderClicked(){
 		if (!CheckClickPermission(1, true)) return;
 		
-		SoundManagerController.PlaySound(SoundType.AddWood);
+		SoundManagerController.PlaySound(SoundType.onBuild);
 		if (TaskController.CheckTaskName("buildBridge") && bridge.id == 12) {
 			Task task = TaskController.GetTask("buildBridge");
 			if (task != null)
@@ -559,7 +559,7 @@ public class BridgeBuildingDialog : Dialog
 	void friendWatcherClicked(){
 		if (!CheckClickPermission(2, true)) return;
 		
-		SoundManagerController.PlaySound(SoundType.AddWood);
+		SoundManagerController.PlaySound(SoundType.onBuild);
 		if (TaskController.CheckTaskName("buildBridge") && bridge.id == 12) {
 			Task task = TaskController.GetTask("buildBridge");
 			if (task != null)
@@ -750,7 +750,7 @@ public class BridgeBuildingDialog : Dialog
 				}
 			} else if (task.currentValToComplete == -1) { // BRIDGE BUILDED
 				SetCustomArrow(false);
-				if(isPopUp) SetArrowOnOk();
+				if(isPopUp) SetArrowOnOk(true);
 			}
 		}
 	}

@@ -410,12 +410,12 @@ public class BuildButtonToRailWayConnector : MouseHandler
             // A piece under an unbuilt bridge cannot be upgraded.
             if (bridgeId > -1 && !railWay.bridges[bridgeId].GetComponent<Bridge>().isItBuilding())
             {
-                SoundManagerController.PlaySound(SoundType.ID_ERROR);
+                SoundManagerController.PlaySound(SoundType.onFail);
                 Functions.popupText(Initializer.Localize("mustBuildBridge"), myTransform.position + new Vector3(0, 0.5f, 0));
                 return;
             }
 
-            SoundManagerController.PlaySound(SoundType.ID_ADD_PART);
+            SoundManagerController.PlaySound(SoundType.onRails);
 
             MoneyExp moneyExp = getCostExp();
             

@@ -19,7 +19,7 @@ public class BuyAirshipDialog : Dialog
 		Dialog.LoadTextures();
 		height = dlgHeight;
 		width = dlgWidth;
-		typeDialog = DialogBase.BUY_AIRSHIP;						
+		typeDialog = 20;						
 		base.BasicStart();
 		title = _("addAirship");
 		GetInfo();		

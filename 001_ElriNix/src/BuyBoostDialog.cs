@@ -22,7 +22,7 @@ public class BuyBoostDialog : Dialog
 		LoadTextures();
 		width = dlgWidth;
 		height = dlgHeight;
-		typeDialog = DialogBase.BUY_BOOST;
+		typeDialog = 21;
 		base.BasicStart();
 	}
 	
@@ -38,7 +38,7 @@ public class BuyBoostDialog : Dialog
 	
 	public void setCurrentValues(Boost boost)
 	{
-		CurrentBoostName = boost.Name;
+		CurrentBoostName = boost.name;
 		CurrentPicture = boost.Picture;
 		if(boost.silverBoost)
 		{
@@ -47,18 +47,18 @@ public class BuyBoostDialog : Dialog
 			CoinsCoord = new Vector2(220, 150);
 			CurrentCoinsPicture = coinsSilver;
 			// Silver boosts store Cost in thousands: a Cost of 5 charges 5000 silver.
-			CurrentCost = boost.Cost * 1000;
+			CurrentCost = boost.cost * 1000;
 		}
 		else {
 			CoinsCoord = new Vector2(190, 150);
 			CurrentCoinsPicture = coinsGold;
-			CurrentCost = boost.Cost;
+			CurrentCost = boost.cost;
 		}
 	}	
 	
     public void SellBtnOnMouseClicked()
     {		
-		SoundManagerController.PlaySound(SoundType.ButtonPressed);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		// Only these three names are paid in silver; the names must match exactly, case included.
 		if(string.Compare(CurrentBoostName, "Spade") == 0 || string.Compare(CurrentBoostName, "Oil Can") == 0 || string.Compare(CurrentBoostName, "Brown Coal") == 0)
 		{
@@ -106,9 +106,9 @@ public class BuyBoostDialog : Dialog
 	public override void DialogInit(int wnd)
 	{
 		GUIStyle newStyle = new GUIStyle();
-		newStyle.normal.background = btnGold1;
+		newStyle.normal.background = (Texture2D)btnGold1;
 		newStyle.normal.textColor = labelColor;
-		newStyle.hover.background = btnGold2;
+		newStyle.hover.background = (Texture2D)btnGold2;
 		newStyle.hover.textColor = labelColor;		
 		newStyle.alignment = TextAnchor.MiddleCenter;		
 		

@@ -27,7 +27,7 @@ public class BuyCollectionItemDialog : Dialog
     Dialog.LoadTextures();
     height = dlgHeight;
     width = dlgWidth;
-    typeDialog = DialogBase.BUY_COLLECTION_ITEM;
+    typeDialog = 102;
 
     panel = Core.loadTexture("GUI/panels/oo01o");
     CollectionPanelFonTex = Core.loadTexture("GUI/panels/resFon");

@@ -42,7 +42,7 @@ public class BuyDecorationDialog : Dialog
         LoadTextures();
         width = dlgWidth;
         height = dlgHeight;
-        typeDialog = DialogBase.BUY_DECORATION;
+        typeDialog = 2;
         base.BasicStart();
 
         if (panel == null)
@@ -202,13 +202,13 @@ public class BuyDecorationDialog : Dialog
 
     public override void OnOkBtnClicked()
     {
-		SoundManagerController.PlaySound(SoundType.ButtonPressed);
+		SoundManagerController.PlaySound(SoundType.onPress);
         if ((!unlocking) && (!showing))
         {      
             // A positive vote value means the decoration is priced in gold by that value;
             // otherwise costs gives a silver price.
             int cost = Decorations.votes[index]>0 ? Decorations.votes[index] : Decorations.costs[index];
-            int userMoney = Decorations.votes[index]>0 ? Core.getGold() : Core.getMoney();
+            int userMoney = (int)(Decorations.votes[index]>0 ? Core.getGold() : Core.getMoney());
             // The balance is checked first, so addGold and addMoney below are called when funds
             // are enough and their results are not checked.
             if (cost <= userMoney)

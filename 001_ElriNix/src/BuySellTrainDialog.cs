@@ -224,7 +224,7 @@ public class BuySellTrainDialog : Dialog
     public override void DialogInit (int wnd)
 	{
         DrawWindowCenter(backWnd, new Rect(TrainsPicCoords.x - 38, TrainsPicCoords.y - 35, 460, 217),
-                8, 8, 8, 8);
+                8, 8, 8, 8, new Rect(8, 8, 16, 16));
 
         DrawWindowBorder(backWnd, new Rect(TrainsPicCoords.x - 38, TrainsPicCoords.y - 35, 460, 217),
                 8, 8, 8, 8);
@@ -293,7 +293,7 @@ public class BuySellTrainDialog : Dialog
     /// </summary>
     public override void OnOkBtnClicked()
     {
-		SoundManagerController.PlaySound(SoundType.SND_CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 
 		ArrayList trainsParam = (ArrayList)Core.getShopInfo()["trains"];
 		Hashtable trainInfo = (Hashtable)trainsParam[idTrain - 1];
@@ -381,7 +381,7 @@ public class BuySellTrainDialog : Dialog
 				
 				railWay.SetTrain(idTrain);
 				
-                SoundManagerController.PlaySound(SoundType.SND_STAR_TRAIN_RETURN);
+                SoundManagerController.PlaySound(SoundType.onTrains);
 
                 // Task signal for On Train drop.
                 TaskSignalReceiver.OnTrainDropped(railWay.station1.idOnServer, railWay.station2.idOnServer, railWay.name);

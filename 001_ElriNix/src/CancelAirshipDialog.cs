@@ -77,7 +77,7 @@ public class CancelAirshipDialog : Dialog
     public override void DialogInit(int wnd)
     {        
         DrawWindowCenter(backWnd, new Rect(SellPicCoords.x + 40, 55, dlgWidth-45, dlgHeight-90),
-                8, 8, 8, 8);
+                8, 8, 8, 8, new Rect(8, 8, 16, 16));
 
         DrawWindowBorder(backWnd, new Rect(SellPicCoords.x + 40, 55, dlgWidth - 45, dlgHeight - 90),
                 8, 8, 8, 8);

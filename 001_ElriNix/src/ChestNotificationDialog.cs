@@ -99,7 +99,7 @@ public class ChestNotificationDialog : Dialog
         
         //back
         DrawWindowCenter(backWnd, new Rect(200 + offsetX - 30, 60 + offsetY, 357-12, 216 + 44.4f),
-                8, 8, 8, 8);
+                8, 8, 8, 8, new Rect(8, 8, 16, 16));
 
         DrawWindowBorder(backWnd, new Rect(200 + offsetX - 30, 60 + offsetY, 357-12, 216 + 44.4f),
                 8, 8, 8, 8);

@@ -224,7 +224,7 @@ public class CityDialog : Dialog
             // A cell click sells only once the treasurer period has run out; while it runs, clicks
             // fall through to the drawing branch instead.
             if (GUI.Button((Rect)resButtonRect[i], new GUIContent(Dialog.borderItem, "Res" + i)) &&
-                (Core.getTime() - city.scrooge) > (60000 * Convert.ToInt32(Core.getConstant("TRESURER_TIME"))))
+                (Core.getTime() - city.treasurer) > (60000 * Convert.ToInt32(Core.getConstant("TRESURER_TIME"))))
             {
                 ResClicked(i);
             }
@@ -289,7 +289,7 @@ public class CityDialog : Dialog
 
         if (resInCity.Count == 0)
         {
-            if (!city.IsScroogeActive())
+            if (!city.IsTreasurerActive())
             {
                 GUI.Label(new Rect(0, 400, width, 50), _("noRes"), smallOptionStyle);
             }
@@ -330,7 +330,7 @@ public class CityDialog : Dialog
         }
 
         smallOptionStyle = fontManhattan;
-        if ((Core.getTime() - city.scrooge) < (60000 * Convert.ToInt32(Core.getConstant("TRESURER_TIME"))))
+        if ((Core.getTime() - city.treasurer) < (60000 * Convert.ToInt32(Core.getConstant("TRESURER_TIME"))))
         {
             GUI.DrawTexture(shopkeeperRect, Dialog.shopkeeper);
            
@@ -340,7 +340,7 @@ public class CityDialog : Dialog
             }
             // Seconds left of the treasurer period, e.g. a 30-minute constant started 100 s ago
             // gives 1800 - 100 = 1700.
-            int k = (60 * Convert.ToInt32(Core.getConstant("TRESURER_TIME"))) - ((int)(Core.getTime() / 1000) - ((int)(city.scrooge / 1000)));
+            int k = (60 * Convert.ToInt32(Core.getConstant("TRESURER_TIME"))) - ((int)(Core.getTime() / 1000) - ((int)(city.treasurer / 1000)));
 
             smallOptionStyle.normal.textColor = DialogBase.highlightColor;
             Functions.Label3D(new Rect(shopkeeperRect.xMax - Dialog.shopkeeper.width - 42, shopkeeperRect.yMax - Dialog.shopkeeper.height + 50,
@@ -724,7 +724,7 @@ public class CityDialog : Dialog
             return;
         }
         Debug.Log("Buy Airship");
-        SoundManagerController.PlaySound(SoundType.UI_TAPS_OTHER_THEN_MENU);
+        SoundManagerController.PlaySound(SoundType.onClick);
         DialogController.ShowBuyAirshipDialog(city);
     }
 
@@ -735,7 +735,7 @@ public class CityDialog : Dialog
             return;
         }
         Debug.Log("Send Airship");
-        SoundManagerController.PlaySound(SoundType.UI_TAPS_OTHER_THEN_MENU);
+        SoundManagerController.PlaySound(SoundType.onClick);
         DialogController.ShowSendAirshipDialog(city);
         Deactivate();
     }
@@ -837,7 +837,6 @@ public class CityDialog : Dialog
         Hashtable resShop = (Hashtable)Core.getShopInfo()["shops"];
 
         city = AllStationsInfo.getCity(idCity);
-        tag = city;
 
 
         resInCity = city.getResInCity();
@@ -1044,7 +1043,7 @@ public class CityDialog : Dialog
         {
             return;
         }
-        SoundManagerController.PlaySound(SoundType.UI_TAPS_OTHER_THEN_MENU);
+        SoundManagerController.PlaySound(SoundType.onClick);
         setId(AllStationsInfo.getPrevCityId(this.idCity));        
     }
 
@@ -1054,7 +1053,7 @@ public class CityDialog : Dialog
         {
             return;            
         }
-        SoundManagerController.PlaySound(SoundType.UI_TAPS_OTHER_THEN_MENU);
+        SoundManagerController.PlaySound(SoundType.onClick);
         setId(AllStationsInfo.getNextCityId(this.idCity));
     }
 
@@ -1156,7 +1155,7 @@ public class CityDialog : Dialog
         {
             return;
         }
-        SoundManagerController.PlaySound(SoundType.BUILDING_AWARDS_CLICK);
+        SoundManagerController.PlaySound(SoundType.onResource);
         
         int itemType = (int)typeRes[i];
         if(itemType == resForArrow)
@@ -1240,7 +1239,7 @@ public class CityDialog : Dialog
             return;            
         }
         SetCustomArrow(false);
-        SoundManagerController.PlaySound(SoundType.UI_TAPS_OTHER_THEN_MENU);
+        SoundManagerController.PlaySound(SoundType.onClick);
         DialogController.ShowRenameCityDialog(city);
     }
 
@@ -1403,7 +1402,7 @@ public class CityDialog : Dialog
             return;
         }
         SetCustomArrow(false);
-        SoundManagerController.PlaySound(SoundType.UI_TAPS_OTHER_THEN_MENU);
+        SoundManagerController.PlaySound(SoundType.onClick);
         ArrayList arr = new ArrayList();
         arr.Add(t);
         arr.Add(city);
@@ -1447,7 +1446,7 @@ public class CityDialog : Dialog
             return;
         }
         SetCustomArrow(false);
-        SoundManagerController.PlaySound(SoundType.UI_TAPS_OTHER_THEN_MENU);
+        SoundManagerController.PlaySound(SoundType.onClick);
         DialogController.ShowScroogeDialog(city);
         if (TaskController.CheckTaskName("hireScrooge"))
         {
@@ -1483,7 +1482,7 @@ public class CityDialog : Dialog
         {            
             return;
         }
-        SoundManagerController.PlaySound(SoundType.UI_TAPS_OTHER_THEN_MENU);
+        SoundManagerController.PlaySound(SoundType.onClick);
         SetCustomArrow(false);
         DialogController.ShowFortuneDialog(city);
     }

@@ -15,7 +15,7 @@ public class ClickableObjScript : MouseHandler {
         if (MouseHandler.GetClickedObject() != this)
 			return;
 
-        SoundManagerController.PlaySound(SoundType.BUTTON_SOUND);
+        SoundManagerController.PlaySound(SoundType.onClick);
         MouseHandler.ResetClickedObject();
 
 		// The quest dialog takes priority; otherwise the sell quest decides, and if that quest is

@@ -13,9 +13,9 @@ public class CollectionActivator : MonoBehaviour
     public void Perform()
     {
         // Blocked only between levels; the tutorial does not block it.
-        if (TaskController.ControllerState == TaskController.ControllerStates.stInterlevel) { return; }
+        if (TaskController.ControllerState == 3) { return; }
         
-        SoundManagerController.PlaySound(SoundType.sndClick02);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         // Collection arrows are cleared before the dialog opens.
         ArrowController.IsShowCollectionArrow = false;

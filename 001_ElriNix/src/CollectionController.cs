@@ -41,7 +41,7 @@ public class CollectionController : MonoBehaviour, IInitializable
 			// A missing key is written back as 0 and saved, so later loads find it.
 			didSeeTheCollections = 0;
 			UserData["didSeeTheCollections"] = didSeeTheCollections;
-			DataServerCSHelper.SaveState(UserDataType.PUBLIC_USER_DATA);
+			DataServerCSHelper.SaveState(UserDataType.userDataPeace);
 		}
 		if(didSeeTheCollections == 1)
 		{
@@ -67,7 +67,7 @@ public class CollectionController : MonoBehaviour, IInitializable
 	/// </summary>
 	public static void TryGetItem(object owner, Vector2 _pos, float chance, bool itsTask) {
 		// soBrat item pri uspehe operacii
-		if(TaskController.ControllerState == TaskController.State.OFF)
+		if(TaskController.ControllerState == 3)
 			return;
 
 		// The boost applies at a city with fortune active, or at a non-city linked by rail to such

@@ -354,7 +354,7 @@ public class CollectionDialog : Dialog
 	
 	void buyItem(int colId, int itemId)
 	{
-		SoundManagerController.PlaySound(SoundType.TYPE_OTHER_BUTTON_CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		DialogController.ShowBuyCollectionItemDialog(colId, itemId);
 	}
 	
@@ -383,14 +383,14 @@ public class CollectionDialog : Dialog
 	void chargeCollection(int _collectionNumber)
 	{
 		// снимаем деньги
-		SoundManagerController.PlaySound(SoundType.TYPE_OTHER_BUTTON_CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// Gold is taken first. If addGold fails, nothing changes and no animation starts.
 		if(!Core.addGold(-(int)Core.getConstant("CHARGE_COLLECTION_COST"), true))
 		{
 			return;
 		}
 		
-		SoundManagerController.PlaySound(SoundType.TYPE_OTHER_RELATIONSHIP_UPGRADE);
+		SoundManagerController.PlaySound(SoundType.onCharge);
 		creatingCollection = _collectionNumber;
 		SetCustomArrow(false);
 		arrowDraw = false;

@@ -202,7 +202,7 @@ public class CongratulationsCollectionCollectedDialog : Dialog
     public void FireworksStarted(object sender, System.EventArgs args)
     {
         if (isActive)
-            SoundManagerController.PlaySound(SoundType.congratulations);
+            SoundManagerController.PlaySound(SoundType.onFireworks);
     }
     
     public override void DialogPreInit (int wnd) 
@@ -218,7 +218,7 @@ public class CongratulationsCollectionCollectedDialog : Dialog
         if(!soundPlayed && isActive)
         {
             soundPlayed = true;
-            SoundManagerController.PlaySound(SoundType.collection_collected);
+            SoundManagerController.PlaySound(SoundType.onTreasure);
         }
         
         Dialog.DrawWindowCenter(Dialog.backWnd, new Rect(215, 60, dlgWidth-233, dlgHeight - 90),
@@ -270,12 +270,12 @@ public class CongratulationsCollectionCollectedDialog : Dialog
 
     protected override void OnShareFacebook()
     {
-        ShareFacebook(string.Format(_("fbCollectionChargedAndroid"), itemName), _("gameNameAndroid"), _("fbLinkAndroid"), string.Empty, _("fbIconLinkAndroid"));
+        ShareFacebook(string.Format(_("fbCollectionChargedAndroid"), itemName), _("gameNameAndroid"), _("fbLinkAndroid"), string.Empty, _("fbIconLinkAndroid"), false, _("fbCollectionChargedCaptionAndroid"), 3);
     }
 
     protected override void OnShareTwitter()
     {
-        ShareTwitter(string.Format(_("twCollectionChargedAndroid"), itemName));
+        ShareTwitter(string.Format(_("twCollectionChargedAndroid"), itemName), 3);
     }
     
     /// <summary>

@@ -115,7 +115,7 @@ public class CongratulationsLevelUpDialog : Dialog {
         // instance.
         if (isActive && !soundPlayed)
         {
-            SoundManagerController.PlaySound(SoundType.congratulations);
+            SoundManagerController.PlaySound(SoundType.onLevel);
             soundPlayed = true;
         }
         GUIStyle centerStyle = new GUIStyle();
@@ -173,13 +173,13 @@ public class CongratulationsLevelUpDialog : Dialog {
     {
         string fbText = string.Format(_("fbLevelUpAndroid"), LevelNumber);
         base.ShareFacebook(fbText, _("gameNameAndroid"), _("fbLinkAndroid"),
-                        string.Empty, _("fbIconLinkAndroid"), false);
+                        string.Empty, _("fbIconLinkAndroid"), false, _("fbLevelUpCaptionAndroid"), 0);
     }
 
     protected override void OnShareTwitter()
     {
         string twText = string.Format(_("twLevelUpAndroid"), LevelNumber);
-        base.ShareTwitter(twText);
+        base.ShareTwitter(twText, 0);
     }
 	
 	/// <summary>
@@ -187,7 +187,7 @@ public class CongratulationsLevelUpDialog : Dialog {
 	/// stale dialog.
 	/// </summary>
 	public override void Deactivate(){
-		TaskController.OnRefreshInfo(LevelNumber);
+		TaskController.OnRefreshInfo(LevelNumber, Core.getExp().ToString());
 		onDeactivated();
 	}
 }

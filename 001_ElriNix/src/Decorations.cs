@@ -23,6 +23,10 @@ public static class Decorations {
 	public static int[] levels;
 	public static int[] friends;
 	public static string[] titles;
+	/// <summary>
+	/// Picture of each shop decoration, loaded in Init from GUI/buttons/menu/decors/decor_ plus its id.
+	/// </summary>
+	public static UnityEngine.Texture[] textures;
 	public static int[] unlocks;
 	public static int limitToShow = 31;
 	public static int maxMarkersCount=45;
@@ -464,9 +468,11 @@ public static class Decorations {
 		levels = ToIntArray(strShopDecors[4]);
 		
 		titles = new string[limit];
+		textures = new UnityEngine.Texture[limit];
 		for (int i = 0; i < limit; i++) {
 			// Localization keys are offset by 30 from the id, e.g. id 93 reads fancyTitle63.
 			titles[i] = _("fancyTitle" + (ids[i] - 30));
+			textures[i] = Core.loadTexture("GUI/buttons/menu/decors/decor_" + ids[i]);
 		}
 		
 		friends = ToIntArray(strShopDecors[5]);

@@ -15,4 +15,5 @@ public class DialogTypes
 	public const int STORE_PROPERTY = 411;
 	public const int INVENTORY_INFO_PANEL = 412;
 	public const int NEW_STATION_CONNECT = 413;
+	public const int OPEN_RAIL = 414;
 }

@@ -63,8 +63,8 @@ public class ExitGameDialog : Dialog
 		if (isLoaded)
 		{
 			GUIStyle btn = new GUIStyle();
-			btn.normal.background = Dialog.btnGold1;
-			btn.hover.background = Dialog.btnGold2;
+			btn.normal.background = (Texture2D)Dialog.btnGold1;
+			btn.hover.background = (Texture2D)Dialog.btnGold2;
 			btn.alignment = TextAnchor.MiddleCenter;
 			
 			Dialog.DrawWindowCenter(Dialog.backWnd, new Rect(270+offsetX, 60+offsetY, 245, 180),8,8,8,8, new Rect (8f, 8f, 16f, 16f), false);

@@ -8,7 +8,7 @@ public class ExtraDialogActivator : MonoBehaviour
     public void Perform()
     {
         // Ignored between levels or before the scene is initialized, with no click sound.
-        if ((TaskController.ControllerState == TaskController.ControllerStates.stInterlevel) || (SceneLoader.isInited == false))
+        if ((TaskController.ControllerState == 3) || (SceneLoader.isInited == false))
         {
             return;
         }

@@ -95,9 +95,9 @@ public class ExtrasDialog : Dialog
 		#region BUTTONS
 		// The style is rebuilt on every IMGUI pass, since DialogInit runs for each GUI event.
 		GUIStyle btn = new GUIStyle();
-		btn.normal.background = Dialog.btnGold1;
+		btn.normal.background = (Texture2D)Dialog.btnGold1;
 		btn.normal.textColor = DialogBase.labelColor;
-		btn.hover.background = Dialog.btnGold2;
+		btn.hover.background = (Texture2D)Dialog.btnGold2;
 		btn.hover.textColor = DialogBase.labelColor;
 		btn.alignment = TextAnchor.MiddleCenter;
 		
@@ -187,25 +187,25 @@ public class ExtrasDialog : Dialog
 	#region BUTTONS ON MOUSE BUTTON CLICK
 	public void BonusCodeBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.BUTTON);	
+		SoundManagerController.PlaySound(SoundType.onClick);	
 		DialogController.ShowBonusCodeDialog(true);
 	}
 	
 	public void RestartBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.BUTTON);	
+		SoundManagerController.PlaySound(SoundType.onClick);	
 		DialogController.ShowRestartDialog();
 	}
 	
 	public void RestartAllContractsBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.BUTTON);	
+		SoundManagerController.PlaySound(SoundType.onClick);	
 		DialogController.ShowRestartAllContractsDialog();
 	}
 	
 	public void SellAllBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.BUTTON);	
+		SoundManagerController.PlaySound(SoundType.onClick);	
 		// Nothing but the click sound happens unless the task controller state is 1.
 		if (TaskController.ControllerState == 1)
 		{
@@ -215,7 +215,7 @@ public class ExtrasDialog : Dialog
 	
 	public void MoreGamesBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.BUTTON);	
+		SoundManagerController.PlaySound(SoundType.onClick);	
 		if (TaskController.ControllerState == 1)
 		{
 			JavaConnector.OnMoreGamesClicked();

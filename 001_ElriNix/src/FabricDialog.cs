@@ -425,7 +425,7 @@ public class FabricDialog : Dialog
 				if(GUI.Button(new Rect(((Vector2)coordOfRes[posArrow]).x - borderItem.width / 2, ((Vector2)coordOfRes[posArrow]).y - btnGold1.height/4 + 75, borderItem.width, btnGold1.height - 23), btnGold1) 
 				   && TaskController.ControllerState != 0)
 				{
-					SoundManagerController.PlaySound(SoundType.Button);
+					SoundManagerController.PlaySound(SoundType.onClick);
 					UnlockResButtonClicked();
 				}
 				Hashtable unlock = (Hashtable)upgradeInfo["" + (posArrow + 1)];
@@ -628,7 +628,7 @@ public class FabricDialog : Dialog
 				}
 			}
 		}
-		SoundManagerController.PlaySound(SoundType.Button);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		
 		// Wraps around: the previous factory of the first one is the last.
 		idFabric = AllStationsInfo.getPrevFabricId(idFabric);
@@ -655,7 +655,7 @@ public class FabricDialog : Dialog
 				}
 			}
 		}
-		SoundManagerController.PlaySound(SoundType.Button);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		
 		// Wraps around: the next factory of the last one is the first.
 		idFabric = AllStationsInfo.getNextFabricId(idFabric);
@@ -750,7 +750,7 @@ public class FabricDialog : Dialog
 				}
 			}
 		}
-		SoundManagerController.PlaySound(SoundType.Button);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		ArrowController.ShowArrowOnRes(false);
 		// A slot is usable if its position is unlocked, or if it is the lower slot of the
 		// currently selected contract.
@@ -854,7 +854,7 @@ public class FabricDialog : Dialog
 					dataServ.SendMessage("setTrain", lastItem);	// помещаем поезд на железную дорогу в необходимое состояние
 					railway.SetTrain(maxType);
 
-					SoundManagerController.PlaySound(SoundType.TrainDropped);
+					SoundManagerController.PlaySound(SoundType.onTrains);
 					TaskSignalReceiver.OnTrainDropped(railway.station1.idOnServer, railway.station2.idOnServer, railway.name);
 
 					// make desired resourse pressed (not register yet - wait for train is come)

@@ -80,7 +80,7 @@ public class FortuneDialog : Dialog
 	
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.CommonButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// The cost is passed negated; the upgrade and everything after it run only when addGold
 		// returns true.
 		if(Core.addGold(-System.Convert.ToInt32(mCoinsValue), true))
@@ -105,7 +105,7 @@ public class FortuneDialog : Dialog
 
 	public override void OnNoBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.CommonButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		Deactivate();
 		
 		// No skips saving and level changes but still sends setId and Activate, so the station

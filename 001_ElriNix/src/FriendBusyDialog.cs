@@ -75,7 +75,7 @@ public class FriendBusyDialog : Dialog
 		UpsText = _("BusyFriendText");
 		// Called on every Activate as well as in Awake, so the pop sound plays each time the
 		// dialog is shown.
-		SoundManagerController.PlaySound(SoundType.MessagePop);
+		SoundManagerController.PlaySound(SoundType.onFail);
 	}
 	
 	public override void DialogPreInit( int wnd )

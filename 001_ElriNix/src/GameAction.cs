@@ -319,7 +319,7 @@ public class GameAction
 						}, this);
 
 					} else {
-						int needed = System.Convert.ToInt32(record["votes"]) - Core.getGold();
+						int needed = System.Convert.ToInt32(record["votes"]) - (int)Core.getGold();
 
 						GameInfo.InformDontHaveMoney(needed, true);
 					}
@@ -499,18 +499,18 @@ public class GameAction
 				// other obstacle types use the raw position.
 				Vector3 offset = pos;
 
-				if (ot == ObstacleType.Loop) {
+				if (ot == ObstacleType.fallenTree) {
 					offset.x = offset.x + 0.25f;
 					offset.y = offset.y + 1f;
 					offset.z = offset.z - 1.4f;
 				}
 
-				if (ot == ObstacleType.Hill) {
+				if (ot == ObstacleType.bandit) {
 					offset.x = offset.x + 0.09f;
 					offset.z = offset.z - 1.2f;
 				}
 
-				if (ot == ObstacleType.River) {
+				if (ot == ObstacleType.troll) {
 					offset.x = offset.x + 0.25f;
 					offset.z = offset.z - 1.3f;
 				}
@@ -641,7 +641,7 @@ public class GameAction
 			if (stBuild.buildType == Station.BuildType.SHOP) {
 								shop = (Hashtable)fabricsHashtable["1"];
 								height = station.shopLevel;
-			} else if (stBuild.buildType == Station.BuildType.WAREHOUSE) {
+			} else if (stBuild.buildType == Station.BuildType.STORE) {
 								shop = (Hashtable)fabricsHashtable["2"];
 								height = station.storeLevel;
 			} else if (stBuild.buildType == Station.BuildType.ACADEMY) {
@@ -671,7 +671,7 @@ public class GameAction
 
 					if (stBuild.buildType == Station.BuildType.SHOP) {
 						UICityDialog.SetArrowOnRightBtnParams();
-					} else if (stBuild.buildType == Station.BuildType.WAREHOUSE) {
+					} else if (stBuild.buildType == Station.BuildType.STORE) {
 						UICityDialog.SetArrowOnLeftBtnParams();
 					} else if (stBuild.buildType == Station.BuildType.ACADEMY) {
 						UICityDialog.SetArrowOnAcademyBtnParams();

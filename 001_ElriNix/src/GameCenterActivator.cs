@@ -9,7 +9,7 @@ public class GameCenterActivator : MonoBehaviour
 
 	public void Perform()
     {
-        SoundManagerController.PlaySound(SoundType.sndClick02);
+        SoundManagerController.PlaySound(SoundType.onClick);
         // Opens achievements with no state or level check.
         DialogController.ShowAchievementsDialog(false, 0); 
     }

@@ -1081,17 +1081,17 @@ public class GameInfo : MonoBehaviour {
 		return null;
 	}
 	public static string GetBoostTextureName(Boost bst){
-		if(bst.type == BoostType.BLMETALL){
+		if(bst.type == BoostType.spade){
 			return UIDialog.spade.name;
-		}else if(bst.type == BoostType.GOLDMETALL){
+		}else if(bst.type == BoostType.shovel){
 			return UIDialog.shovel.name;
-		}else if(bst.type == BoostType.BLSMAZKA){
+		}else if(bst.type == BoostType.oil_can){
 			return UIDialog.oil.name;
-		}else if(bst.type == BoostType.ZOLUDOK){
+		}else if(bst.type == BoostType.big_can){
 			return UIDialog.can.name;
-		}else if(bst.type == BoostType.BLUGOL){
+		}else if(bst.type == BoostType.brown_coal){
 			return UIDialog.bur.name;
-		}else if(bst.type == BoostType.ALMAZKA){
+		}else if(bst.type == BoostType.hard_coal){
 			return UIDialog.antracit.name;
 		}
 		return string.Empty;
@@ -1353,7 +1353,7 @@ public class GameInfo : MonoBehaviour {
 				DataServerCS.setTrain(new ArrayList(){freeRailway.station1.idOnServer, freeRailway.station2.idOnServer, 0, 0, dropTrainID});
 				freeRailway.SetTrain(dropTrainID);
 				
-				SoundManagerController.PlaySound(SoundType.PUT_TRAIN_2);										
+				SoundManagerController.PlaySound(SoundType.onTrains);										
 				TaskSignalReceiver.OnTrainDropped(freeRailway.station1.idOnServer, freeRailway.station2.idOnServer, freeRailway.name);
 				MenuPanel.Instance.updateTrainCount();
 				fabric.InternalClickedOnSpecialRes(contractId);
@@ -2837,31 +2837,31 @@ ESDebug.Log ("!!!!!!!!!!!!!!!!!!!!! CreateThanksgivingSaleQuestSecondLevel");
 		if(clickedIndex == Decorations.limitToShow - 8){
 			if(MouseHandler.GetMousePhase() == MouseHandler.MouseState.UP){ 
 				lastClickForShine	= Core.getTime() - 400;
-				SoundManagerController.PlaySound(SoundType.STORE);
+				SoundManagerController.PlaySound(SoundType.onMoney);
 				Core.addMoney(100000, 2100);
 			}
 		}else if(clickedIndex == Decorations.limitToShow - 7){
 			if(MouseHandler.GetMousePhase() == MouseHandler.MouseState.UP){ 
 				lastClickForShine	= Core.getTime() - 400;
-				SoundManagerController.PlaySound(SoundType.STORE);
+				SoundManagerController.PlaySound(SoundType.onMoney);
 				Core.addMoney(-10000, 2100);
 			}
 		}else if(clickedIndex == Decorations.limitToShow - 6){
 			if(MouseHandler.GetMousePhase() == MouseHandler.MouseState.UP){ 
 				lastClickForShine	= Core.getTime() - 400;
-				SoundManagerController.PlaySound(SoundType.STORE);
+				SoundManagerController.PlaySound(SoundType.onMoney);
 				Core.addGold(10, 2100);
 			}
 		}else if(clickedIndex == Decorations.limitToShow - 5){
 			if(MouseHandler.GetMousePhase() == MouseHandler.MouseState.UP){ 
 				lastClickForShine	= Core.getTime() - 400;
-				SoundManagerController.PlaySound(SoundType.STORE);
+				SoundManagerController.PlaySound(SoundType.onMoney);
 				Core.addGold(-1, 2100);
 			}
 		}else if(clickedIndex == Decorations.limitToShow - 4){
 			if(MouseHandler.GetMousePhase() == MouseHandler.MouseState.UP){ 
 				lastClickForShine	= Core.getTime() - 400;
-				SoundManagerController.PlaySound(SoundType.STORE);
+				SoundManagerController.PlaySound(SoundType.onMoney);
 				int curLevel		= Core.getLevel();
 				double expToLevelFull	= Core.getMaxExpOnLevel(curLevel) - Core.GetUserCurrentExp();
 				Core.addExp((long)(int)expToLevelFull, 2100);
@@ -2869,7 +2869,7 @@ ESDebug.Log ("!!!!!!!!!!!!!!!!!!!!! CreateThanksgivingSaleQuestSecondLevel");
 		}else if(clickedIndex == Decorations.limitToShow - 3){
 			if(MouseHandler.GetMousePhase() == MouseHandler.MouseState.UP){ 
 				lastClickForShine	= Core.getTime() - 400;
-				SoundManagerController.PlaySound(SoundType.STORE);
+				SoundManagerController.PlaySound(SoundType.onMoney);
 				Core.addTime((double)1000 * 3600);
 			}
 		}

@@ -102,7 +102,7 @@ public class GrowingButtonHandler : GUIMouseHandler
         if(TrainIcon.isDragged || DecorIcon.isDragged)
             return;
 
-        SoundManagerController.PlaySound(SoundType.ID_HOVER);
+        SoundManagerController.PlaySound(SoundType.onOver);
         CameraController.Instance.DeactivateMove();
 
         if (isGrowing)

@@ -4,7 +4,7 @@ public class HelpActivator : MouseHandler
 {
     public void Perform()
     {
-        if (TaskController.ControllerState == TaskController.ControllerStates.stInterlevel)
+        if (TaskController.ControllerState == 3)
         {
             return;
         }
@@ -15,7 +15,7 @@ public class HelpActivator : MouseHandler
             return;
         }
 
-        SoundManagerController.PlaySound(SoundType.sndClick02);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         JavaConnector.OnGameCenterClicked(1); // показать диалог со словарем
         // The parent's Perform also runs; a parent without one is skipped quietly.

@@ -86,8 +86,8 @@ public class HelpFriendsDialog : Dialog
         // unscaled.
         if (tempRectSizeY != scrollRectSizeY)
         {
-            scroller.SetTarget(new Rect(270 * DialogBase.scaleForResolution + 0, 210 * DialogBase.scaleForResolution, (dlgWidth - 60) * DialogBase.scaleForResolution, (dlgHeight - scrollOffset) * DialogBase.scaleForResolution),
-                new Rect(0, 0, (dlgWidth - 60) * DialogBase.scaleForResolution, scrollRectSizeY * DialogBase.scaleForResolution), false, true);
+            scroller.SetTarget(new Rect(270 * scaleForResolution + 0, 210 * scaleForResolution, (dlgWidth - 60) * scaleForResolution, (dlgHeight - scrollOffset) * scaleForResolution),
+                new Rect(0, 0, (dlgWidth - 60) * scaleForResolution, scrollRectSizeY * scaleForResolution), false, true);
         }
 
         // Scrolling is enabled only when the content is taller than the visible window. Otherwise
@@ -110,7 +110,7 @@ public class HelpFriendsDialog : Dialog
 
         // The scroller works in resolution-scaled units, so its position is divided by
         // scaleForResolution before it is handed to the IMGUI scroll view.
-        scrollPosition = GUI.BeginScrollView(new Rect(40, 70, dlgWidth - 45, dlgHeight - scrollOffset), scrollPosition / DialogBase.scaleForResolution, new Rect(0, 0, dlgWidth, scrollRectSizeY), false, true);
+        scrollPosition = GUI.BeginScrollView(new Rect(40, 70, dlgWidth - 45, dlgHeight - scrollOffset), scrollPosition / scaleForResolution, new Rect(0, 0, dlgWidth, scrollRectSizeY), false, true);
         // At most 30 rows are drawn, however many requests there are.
         for (int i = 0; i < people.Count && i < 30; i++) // цикл выводящий друзей на экран
         {
@@ -173,7 +173,7 @@ public class HelpFriendsDialog : Dialog
             {
                 // This maps the scroll offset onto the track, from y = 70 downward, to place the
                 // drag thumb. It is shown only while the mouse is pressed or held.
-                GUI.DrawTexture(new Rect(678, scrollPosition.y * (dlgHeight - 100) / ((scrollRectSizeY - dlgHeight + 155) * DialogBase.scaleForResolution) + 70, scrollButton.width * 0.7f, scrollButton.height * 0.7f), scrollButton);
+                GUI.DrawTexture(new Rect(678, scrollPosition.y * (dlgHeight - 100) / ((scrollRectSizeY - dlgHeight + 155) * scaleForResolution) + 70, scrollButton.width * 0.7f, scrollButton.height * 0.7f), scrollButton);
 
                 GUI.skin.verticalScrollbar.normal.background = (Texture2D)scrollBackground;
             }

@@ -190,7 +190,7 @@ public class HighscoreDialog : Dialog
 			// cannot be clicked.
 			if (GUI.Button(new Rect((float)(108 - Top.width / 2), (float)(150 - Top.height / 2), Top.width, Top.height), Top))
 			{
-				SoundManagerController.PlaySound(SoundType.ui_button_click);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				state = TabState.TopOverall;
 			}
 			GUI.Label(new Rect((float)(100 - Top.width), (float)(163 - Top.height / 2), Top.width * 2, Top.height), _("top"), inactiveShadowStyle);
@@ -206,7 +206,7 @@ public class HighscoreDialog : Dialog
 		{
 			if (GUI.Button(new Rect((float)(108 - TopFriends.width / 2), (float)(250 - TopFriends.height / 2), TopFriends.width, TopFriends.height), TopFriends))
 			{
-				SoundManagerController.PlaySound(SoundType.ui_button_click);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				state = TabState.TopFriends;
 			}
 			GUI.Label(new Rect((float)(100 - TopFriends.width), (float)(263 - TopFriends.height / 2), TopFriends.width * 2, TopFriends.height), _("topFriends"), inactiveShadowStyle);
@@ -222,7 +222,7 @@ public class HighscoreDialog : Dialog
 		{
 			if (GUI.Button(new Rect((float)(108 - TopWeekly.width / 2), (float)(350 - TopWeekly.height / 2), TopWeekly.width, TopWeekly.height), TopWeekly))
 			{
-				SoundManagerController.PlaySound(SoundType.ui_button_click);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				state = TabState.TopWeekly;
 			}
 			GUI.Label(new Rect((float)(100 - TopWeekly.width), (float)(363 - TopWeekly.height / 2), TopWeekly.width * 2, TopWeekly.height), _("topWeekly"), inactiveShadowStyle);
@@ -254,7 +254,7 @@ public class HighscoreDialog : Dialog
 				// click area.
 				if (GUI.Button(btnNoProfileRect, string.Empty))
 				{
-					SoundManagerController.PlaySound(SoundType.ui_button_click);
+					SoundManagerController.PlaySound(SoundType.onClick);
 					DialogController.ShowProfileDialog();
 				}
 			}

@@ -9,7 +9,7 @@ public class HighscoreDialogActivator : MonoBehaviour {
 	public void Perform(){
 		if(TaskController.ControllerState == 0)
 			return;
-		SoundManagerController.PlaySound(SoundType.Click);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		DialogController.ShowHighscoreDialog();
 	}
 	

@@ -92,7 +92,7 @@ public class ImproveDialog : Dialog
 		// _param must hold the build type at index 0 and the Station at index 1. Both casts throw
 		// if it doesn't.
 		type = (Station.BuildType)_param[0];
-		if (type == Station.BuildType.WAREHOUSE)
+		if (type == Station.BuildType.STORE)
 		{
 			//Название диалога
 			Text_1 = _("improveCityWarehouse");
@@ -167,7 +167,7 @@ public class ImproveDialog : Dialog
 			level = city.shopLevel;
 		}
 
-		money = Core.getGold();
+		money = (int)Core.getGold();
 		// The price is read from the next level's row, since key was last set to level + 1. A
 		// nonzero "votes" means a gold price; zero switches to the "cost" field paid in silver.
 		cost = Convert.ToInt32(key["votes"]);
@@ -176,7 +176,7 @@ public class ImproveDialog : Dialog
 			cost = Convert.ToInt32(key["cost"]);
 			// money and isGold must change together with cost, so the coin icon and the balance
 			// check use the same currency.
-			money = Core.getMoney();
+			money = (int)Core.getMoney();
 			isGold = false;
 		}
 
@@ -237,7 +237,7 @@ public class ImproveDialog : Dialog
 		float h = (float)PanelPicCoords1.height;
 
 		//Отрисовка панелей и объектов на панелях
-		if (type == Station.BuildType.WAREHOUSE)
+		if (type == Station.BuildType.STORE)
 		{
 			//Панели с объектами
 			DrawTextureFitWidth(new Rect(PanelPicCoords1.xMin + 9 + (192 - w) / 2, PanelPicCoords1.yMin + 9, w - 18, h - 18), ObjectPic1, 1, 0);
@@ -300,20 +300,20 @@ public class ImproveDialog : Dialog
 
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.BTN_CLICK_FINE);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		SetArrowOnOk(false);
 		// The balance is read again on click, since it may have changed after setParam ran.
 		if (isGold)
-			money = Core.getGold();
+			money = (int)Core.getGold();
 		else
-			money = Core.getMoney();
+			money = (int)Core.getMoney();
 
 		// If the balance is short, no level changes and nothing is charged. The shortfall (cost -
 		// money) is passed to the top-up dialog.
 		if (cost <= money)
 		{
 			//Обновляем данные о статусе объекта
-			if (type == Station.BuildType.WAREHOUSE)
+			if (type == Station.BuildType.STORE)
 				city.storeLevel++;
 			else if (type == Station.BuildType.TOWNHALL)
 				city.townhallLevel++;
@@ -353,7 +353,7 @@ public class ImproveDialog : Dialog
 			// reflects the upgraded building.
 			TaskSignalReceiver.OnCityUpgraded(city.getDetailedLevel(), type, city.idOnServer);
 
-			SoundManagerController.PlaySound(SoundType.LEVEL_UP);
+			SoundManagerController.PlaySound(SoundType.onUpgrade);
 
 			CollectionController.TryGetItem(city, new Vector2(Screen.width / 2, Screen.height / 2), 40, false);
 		}

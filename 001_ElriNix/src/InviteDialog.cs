@@ -205,7 +205,7 @@ public class InviteDialog : Dialog
 			GUI.Label(btnNoProfileRect, DialogBase._("goToProfile"));
 			GUI.skin.label.normal.textColor = DialogBase.highlightColor;
 			if (GUI.Button(btnNoProfileRect, "")) {
-				SoundManagerController.PlaySound(SoundType.ButtonClick);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				DialogController.ShowProfileDialog();
 			}
 			return;
@@ -281,7 +281,7 @@ public class InviteDialog : Dialog
 		}
 		else {
 			if(GUI.Button(new Rect(108 - invites.width/2, 120 - invites.height/2, invites.width, invites.height), invites)) {
-				SoundManagerController.PlaySound(SoundType.ButtonClick);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				setTab(TabState.Invites);
 			}
 			GUI.Label (new Rect (103 - invites.width, 133 - invites.height/2, invites.width*2, invites.height), DialogBase._("invites"), inactiveShadowStyle);
@@ -295,7 +295,7 @@ public class InviteDialog : Dialog
 		}
 		else {
 			if(GUI.Button(new Rect(108 - Community.width/2, 220 - Community.height/2, Community.width, Community.height), Community)) {
-				SoundManagerController.PlaySound(SoundType.ButtonClick);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				setTab(TabState.Community);
 			}
 			GUI.Label (new Rect (103 - Community.width, 233 - Community.height/2, Community.width*2, Community.height), DialogBase._("community"), inactiveShadowStyle);
@@ -311,7 +311,7 @@ public class InviteDialog : Dialog
 			// Before switching to Requests, the full user info is pushed to the server. This
 			// happens only when the tab is clicked, not when setTab is called from outside.
 			if(GUI.Button(new Rect(108 - Requests.width/2, 320 - Requests.height/2, Requests.width, Requests.height), Requests)) {
-				SoundManagerController.PlaySound(SoundType.ButtonClick);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				string param = JSON.JsonEncode(Core.getUserInfo());
 				MenuPanel.Instance.StartCoroutine(DataServerCS.setFullUserInfo(param));
 				setTab(TabState.Requests);
@@ -491,7 +491,7 @@ public class InviteDialog : Dialog
 	}
 	
 	void inPeopleBtnClicked(int i, bool f = true) {
-		SoundManagerController.PlaySound(SoundType.ButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		ArrayList args = new ArrayList();
 		
 		switch(state) {
@@ -539,17 +539,17 @@ args.Add((string)((Hashtable)Core.posibleInvitedFriends[i])["userid"]);
 	}
 	
 	void OnInviteRefreshClicked() {
-		SoundManagerController.PlaySound(SoundType.ButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 	}
 	
 	void OnInviteAddClicked() {
-		SoundManagerController.PlaySound(SoundType.ButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		DialogController.ShowBonusCodeDialog();
 		
 	}
 	
 	void OnCommunityRefreshClicked() {
-		SoundManagerController.PlaySound(SoundType.ButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// Charges the cost up front by passing a negative amount; the request only starts when the
 		// charge succeeds, so a player without enough coins never reaches the server call.
 		if(Core.addGold(-(int)Core.getConstant("GET_RANDOM_USER_COST"), true)) {

@@ -119,37 +119,37 @@ public class MoneyDialog : Dialog
 			Rect r = new Rect(offsetOldCoins - deltaY, MoneyInfo1Rect.y + 20+ 50 * i, deltaY, btnGold1.height);
 			// With a discount the old value is drawn 10% lower and struck out, and the new value
 			// 10% higher than the original row position.
-			if (Core.GetPaymentDiscount() == 0)
+			if (Bank.GetPaymentDiscount() == 0)
 			{
-				GUI.Label(r, Core.GetPaymentMoneyBase(i, true).ToString(), s);
+				GUI.Label(r, Bank.GetPaymentMoneyBase(i, true).ToString(), s);
 			}
 			else
 			{
 				r.y += r.height * 0.1f;
-				DrawStrikedOutText(r, Core.GetPaymentMoneyBase(i, false).ToString(), s);
+				DrawStrikedOutText(r, Bank.GetPaymentMoneyBase(i, false).ToString(), s);
 				r.y -= r.height * 0.2f;
-				GUI.Label(r, Core.GetPaymentMoneyBase(i, true).ToString(), s);
+				GUI.Label(r, Bank.GetPaymentMoneyBase(i, true).ToString(), s);
 			}
 			GUI.DrawTexture(new Rect(offsetOldCoins + gap, MoneyInfo1Rect.y + 25 + 50 * i, coinsSilver.width, coinsSilver.height), coinsSilver);
 			
-			if (Core.GetPaymentMoneyBonus(i, true) > 0)
+			if (Bank.GetPaymentMoneyBonus(i, true) > 0)
 			{
 				r = new Rect(offsetBonus - deltaY, MoneyInfo1Rect.y + 20+ 50 * i, deltaY, btnGold1.height);
-				if (Core.GetPaymentDiscount() == 0)
+				if (Bank.GetPaymentDiscount() == 0)
 				{
-					GUI.Label(r, "+ " + Core.GetPaymentMoneyBonus(i, true).ToString(), s);
+					GUI.Label(r, "+ " + Bank.GetPaymentMoneyBonus(i, true).ToString(), s);
 				}
 				else
 				{
 					r.y += r.height * 0.1f;
-					DrawStrikedOutText(r, "+ " + Core.GetPaymentMoneyBonus(i, false).ToString(), s);
+					DrawStrikedOutText(r, "+ " + Bank.GetPaymentMoneyBonus(i, false).ToString(), s);
 					r.y -= r.height * 0.2f;
-					GUI.Label(r, "+ " + Core.GetPaymentMoneyBonus(i, true).ToString(), s);
+					GUI.Label(r, "+ " + Bank.GetPaymentMoneyBonus(i, true).ToString(), s);
 				}
 				GUI.DrawTexture(new Rect(offsetBonus + gap, MoneyInfo1Rect.y + 25 + 50 * i, coinsSilver.width, coinsSilver.height), coinsSilver);
 			}
 			s.alignment = TextAnchor.MiddleLeft;
-			GUI.Label(new Rect(offsetPrice, MoneyInfo1Rect.y + 20+ 50 * i, deltaY, btnGold1.height), "= $" + Core.GetPaymentPrice(i).ToString(), s);
+			GUI.Label(new Rect(offsetPrice, MoneyInfo1Rect.y + 20+ 50 * i, deltaY, btnGold1.height), "= $" + Bank.GetPaymentPrice(i).ToString(), s);
 		}
 		
 		if (Event.current.type.Equals(EventType.repaint))
@@ -176,36 +176,36 @@ public class MoneyDialog : Dialog
 			s.alignment = TextAnchor.MiddleRight;
 			
 			Rect r = new Rect(deltaX - deltaY, MoneyInfo2Rect.y + 20+ 50 * i, deltaY, btnGold1.height);
-			if (Core.GetPaymentDiscount() == 0)
+			if (Bank.GetPaymentDiscount() == 0)
 			{
-				GUI.Label(r, Core.GetPaymentGoldBase(i, true).ToString(), s);
+				GUI.Label(r, Bank.GetPaymentGoldBase(i, true).ToString(), s);
 			}
 			else
 			{
 				r.y += r.height * 0.1f;
-				DrawStrikedOutText(r, Core.GetPaymentGoldBase(i, false).ToString(), s);
+				DrawStrikedOutText(r, Bank.GetPaymentGoldBase(i, false).ToString(), s);
 				r.y -= r.height * 0.2f;
-				GUI.Label(r, Core.GetPaymentGoldBase(i, true).ToString(), s);
+				GUI.Label(r, Bank.GetPaymentGoldBase(i, true).ToString(), s);
 			}
 			GUI.DrawTexture(new Rect(deltaX + gap, MoneyInfo2Rect.y + 25 + 50 * i, coinsGold.width, coinsGold.height), coinsGold);
-			if (Core.GetPaymentGoldBonus(i, true) > 0)
+			if (Bank.GetPaymentGoldBonus(i, true) > 0)
 			{
 				r = new Rect(offsetBonus2 - deltaY, MoneyInfo2Rect.y + 20+ 50 * i, deltaY, btnGold1.height);
-				if (Core.GetPaymentDiscount() == 0)
+				if (Bank.GetPaymentDiscount() == 0)
 				{
-					GUI.Label(r, "+ " + Core.GetPaymentGoldBonus(i, true).ToString(), s);
+					GUI.Label(r, "+ " + Bank.GetPaymentGoldBonus(i, true).ToString(), s);
 				}
 				else
 				{
 					r.y += r.height * 0.1f;
-					DrawStrikedOutText(r, "+ " + Core.GetPaymentGoldBonus(i, false).ToString(), s);
+					DrawStrikedOutText(r, "+ " + Bank.GetPaymentGoldBonus(i, false).ToString(), s);
 					r.y -= r.height * 0.2f;
-					GUI.Label(r, "+ " + Core.GetPaymentGoldBonus(i, true).ToString(), s);
+					GUI.Label(r, "+ " + Bank.GetPaymentGoldBonus(i, true).ToString(), s);
 				}
 				GUI.DrawTexture(new Rect(offsetBonus2 + gap, MoneyInfo2Rect.y + 25 + 50 * i, coinsGold.width, coinsGold.height), coinsGold);
 			}
 			s.alignment = TextAnchor.MiddleLeft;
-			GUI.Label(new Rect(offsetPrice2, MoneyInfo2Rect.y + 20 + 50 * i, deltaY, btnGold1.height), "= $" + Core.GetPaymentPrice(i).ToString(), s);
+			GUI.Label(new Rect(offsetPrice2, MoneyInfo2Rect.y + 20 + 50 * i, deltaY, btnGold1.height), "= $" + Bank.GetPaymentPrice(i).ToString(), s);
 		}
 		#endregion
 		
@@ -253,7 +253,7 @@ public class MoneyDialog : Dialog
 	public override void Activate()
 	{
 		// Discount is refreshed on every activation so prices shown reflect the current offer.
-		Core.UpdatePaymentDiscount();
+		Bank.UpdatePaymentDiscount();
 		isActive = true;
 		onActivated();
 	}

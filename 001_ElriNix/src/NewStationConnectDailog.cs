@@ -29,7 +29,7 @@ public class NewStationConnectDailog : Dialog
 	{
 		hasSpecificRegionForTouch = true;
 		Dialog.LoadTextures();
-		typeDialog = (int) DialogController.Type.NEW_STATION_CONNECT;
+		typeDialog = DialogTypes.NEW_STATION_CONNECT;
 		UnityEngine.Debug.Log("New Station Started");
 		dlgWidth = 735;
 		dlgHeight = 541;	
@@ -146,12 +146,12 @@ public class NewStationConnectDailog : Dialog
 		// Plays the build sound once per dialog instance, on the first GUI pass after activation.
 		if( isActive && !soundPlayed )
 		{
-			SoundManagerController.PlaySound(SoundType.NEW_OBJED_BUILD);
+			SoundManagerController.PlaySound(SoundType.onBuild);
 			soundPlayed = true;
 		}
 		
 		// Buttons and share links are hidden both before and right after the tutorial.
-		if( TaskController.ControllerState != TaskController.State.BEFORE_TUTORIAL && !TaskController.isAfterTutorialState )
+		if( !TaskController.IsTutorial() && !TaskController.isAfterTutorialState )
 		{
 		
 			GUIStyle buttonStyle = new GUIStyle();
@@ -186,11 +186,11 @@ public class NewStationConnectDailog : Dialog
 	{
 		if( fabric.isCity ) 
 		{
-			ShareFacebook( string.Format( _("fbNewCityConnectedAndroid"), fabric.getName() ), _("gameNameAndroid"), _("fbLinkAndroid"), string.Empty, _("fbIconLinkAndroid"), true );
+			ShareFacebook( string.Format( _("fbNewCityConnectedAndroid"), fabric.getName() ), _("gameNameAndroid"), _("fbLinkAndroid"), string.Empty, _("fbIconLinkAndroid"), true, _("fbNewCityCaptionAndroid"), 2 );
 		}
 		else 
 		{
-			ShareFacebook(string.Format(_("fbNewStationConnectedAndroid"), fabric.getName()), _("gameNameAndroid"), _("fbLinkAndroid"), string.Empty, _("fbIconLinkAndroid"), true);
+			ShareFacebook(string.Format(_("fbNewStationConnectedAndroid"), fabric.getName()), _("gameNameAndroid"), _("fbLinkAndroid"), string.Empty, _("fbIconLinkAndroid"), true, _("fbNewStationCaptionAndroid"), 1);
 		}
 	}
 	
@@ -198,11 +198,11 @@ public class NewStationConnectDailog : Dialog
 	{
 		if( fabric.isCity ) 
 		{
-			ShareTwitter( string.Format(_("twNewCityConnectedAndroid"), fabric.getName()) );
+			ShareTwitter( string.Format(_("twNewCityConnectedAndroid"), fabric.getName()), 2 );
 		}
 		else
 		{
-			ShareTwitter( string.Format(_("twNewStationConnectedAndroid"), fabric.getName()) );
+			ShareTwitter( string.Format(_("twNewStationConnectedAndroid"), fabric.getName()), 1 );
 		}
 	}
 	
@@ -233,7 +233,7 @@ public class NewStationConnectDailog : Dialog
 	/// </summary>
 	private void OnBuyTrainClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.DIALOG_NORMAL_BTN);
+		SoundManagerController.PlaySound(SoundType.onClick);
 
 		RailWay currRailWay = null;
 		for (int i = 0; i < fabric.railWays.Count; i++) 
@@ -290,7 +290,7 @@ public class NewStationConnectDailog : Dialog
 	
 	private void OnGoToStationClicked() {
 
-		SoundManagerController.PlaySound (SoundType.DIALOG_NORMAL_BTN);
+		SoundManagerController.PlaySound (SoundType.onClick);
 
 		DialogController.ShowFactoryDialog(fabric.idOnClient);
 		Deactivate();

@@ -31,7 +31,7 @@ public class NewStationsOpenedDialog : Dialog
 	{
 		hasSpecificRegionForTouch = true;
 		Dialog.LoadTextures();
-		typeDialog = (int) DialogController.Type.NEW_STATION_OPENED;
+		typeDialog = 46;
 		
 		title = _("expand1");
 		ExpandText = _("expandMapAndNewStations");
@@ -194,7 +194,7 @@ public class NewStationsOpenedDialog : Dialog
 	{		
 		if( isActive && !soundPlayed && FogOfWar.mapIsOpened(mapId) )
 		{
-			SoundManagerController.PlaySound(SoundType.NEW_OBJED_BUILD);
+			SoundManagerController.PlaySound(SoundType.onBuild);
 			soundPlayed = true;
 		}
 				
@@ -214,19 +214,19 @@ public class NewStationsOpenedDialog : Dialog
 	
 	protected override void OnShareFacebook()
 	{
-		ShareFacebook(string.Format( _("fbNewRegionAndroid"), mapId), _("gameNameAndroid"), _("fbLinkAndroid"), string.Empty, _("fbIconLinkAndroid"), true);
+		ShareFacebook(string.Format( _("fbNewRegionAndroid"), mapId), _("gameNameAndroid"), _("fbLinkAndroid"), string.Empty, _("fbIconLinkAndroid"), true, _("fbNewRegionCaptionAndroid"), 8);
 	}
 	
 	protected override void OnShareTwitter()
 	{
-		ShareTwitter( string.Format( _("twNewRegionAndroid"), mapId ) );
+		ShareTwitter( string.Format( _("twNewRegionAndroid"), mapId ), 8 );
 	}
 	
 	// переопределяем кнопку ОК
 	// т.к. надо списать денег
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.DIALOG_NORMAL_BTN);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// переопределяем что случится.
 		if ( !FogOfWar.mapIsOpened(mapId) )
 		{
@@ -253,8 +253,6 @@ public class NewStationsOpenedDialog : Dialog
 				AllStationsInfo.addTypeOpenedStation(AllStationsInfo.getStation((int)idStations[2]).getLibraryName());
 			
 				TaskSignalReceiver.OnRegionUnlocked( mapId + 1 );
-			
-				RailwayInfo.OnRegionUnlocked(); 
 			
 				// Reopens this dialog type for the same map, now opened, to show the
 				// congratulation view.

@@ -25,7 +25,7 @@ public class NewsDialog : Dialog
 		width = dlgWidth;
 		height = dlgHeight;
 		isNO = false;
-		typeDialog = (int) DialogController.Type.NEWS;
+		typeDialog = 13;
 		BasicStart();
 		
 		GirlRect = new Rect(0, 127+20, Girl.width, Girl.height);

@@ -87,9 +87,9 @@ public class Obstacle : MonoBehaviour
 		// removed.
 		if (currentTrain != null) {
 			currentTrain.start ();
-			currentTrain.obstType = ObstacleType.NONE;
+			currentTrain.obstType = ObstacleType.noObstacle;
 			
-			if (type == ObstacleType.BANDITS) {
+			if (type == ObstacleType.bandit) {
 				currentTrain.isRobbed = false;
 				BanditScript bandit = this.gameObject.GetComponent<BanditScript> ();
 				// Gold clearing pays the stolen money as coins. Otherwise the coin count is 0. The
@@ -113,7 +113,7 @@ public class Obstacle : MonoBehaviour
 				
 				Quests.OnBanditCaught(isGold);
 			}
-			if (type == ObstacleType.TREE) {
+			if (type == ObstacleType.fallenTree) {
 				Functions.fallingStars (0, 50, this.gameObject.transform.position);
 				if (TaskController.CheckTaskName ("NewRedsDaySale"))
 					if (UnityEngine.Random.Range(0f, 100f) < PromoActions.GetRedsDayWoodDropChance ()) {
@@ -149,7 +149,7 @@ public class Obstacle : MonoBehaviour
 			timeDeleteTrain = -1;
 			RemoveChanges (railway.name, false);
 			
-			ObstaclesController.CreateObstacleOnRandomRailWay (ObstacleType.BANDITS);
+			ObstaclesController.CreateObstacleOnRandomRailWay (ObstacleType.bandit);
 		}
 	}
 }

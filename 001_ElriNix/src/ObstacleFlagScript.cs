@@ -18,11 +18,11 @@ public class ObstacleFlagScript : MouseHandler {
 		if (MouseHandler.GetClickedObject() != this) {
 			return;
 		}
-		SoundManagerController.PlaySound(SoundType.ANGRY_MAN);
+		SoundManagerController.PlaySound(SoundType.onClown);
 		MouseHandler.ResetClickedObject();
 		
 		Obstacle obst = transform.parent.GetComponent<Obstacle> ();
-		if (obst.type == ObstacleType.BANDITS) {
+		if (obst.type == ObstacleType.bandit) {
 			if (DataServerCS.GetSheriffStarsCount() > 0) {
 				GameObject cityObject2 = GameObject.Find(obst.railway.name);
 		        RailWay railway2 = cityObject2.GetComponent<RailWay>();
@@ -51,10 +51,10 @@ public class ObstacleFlagScript : MouseHandler {
 				DialogController.ShowBanditsDialog(obst.getObstData());
 			}
 		}
-		if (obst.type == ObstacleType.TREE) {
+		if (obst.type == ObstacleType.fallenTree) {
 			DialogController.ShowFallenTreeDialog (obst.getObstData());
 		}
-		if (obst.type == ObstacleType.TROLL_FLAG) {
+		if (obst.type == ObstacleType.troll) {
 			DialogController.ShowTrollDialog (obst.getObstData());
 		}
 	}

@@ -114,8 +114,8 @@ public class ObstaclesController : MonoBehaviour
 	/// </summary>
 	public static bool InvokeBandit ()
 	{
-		if (GameInfo.DoHaveObstacleOfType (ObstacleType.BANDITS) == false) {
-			CreateObstacleOnRandomRailWay (ObstacleType.BANDITS);
+		if (GameInfo.DoHaveObstacleOfType (ObstacleType.bandit) == false) {
+			CreateObstacleOnRandomRailWay (ObstacleType.bandit);
 			return true;
 		}
 		return false;
@@ -127,8 +127,8 @@ public class ObstaclesController : MonoBehaviour
 			return false;
 		}
 			
-		if (GameInfo.DoHaveObstacleOfType (ObstacleType.TREE) == false) {
-			CreateObstacleOnRandomRailWay (ObstacleType.TREE);
+		if (GameInfo.DoHaveObstacleOfType (ObstacleType.fallenTree) == false) {
+			CreateObstacleOnRandomRailWay (ObstacleType.fallenTree);
 			return true;
 		}
 		return false;
@@ -139,8 +139,8 @@ public class ObstaclesController : MonoBehaviour
 			return false;
 		}
 		
-		if (GameInfo.DoHaveObstacleOfType (ObstacleType.TROLL_FLAG) == false) {
-			CreateObstacleOnRandomRailWay (ObstacleType.TROLL_FLAG);
+		if (GameInfo.DoHaveObstacleOfType (ObstacleType.troll) == false) {
+			CreateObstacleOnRandomRailWay (ObstacleType.troll);
 			return true;
 		}
 		return false;
@@ -254,15 +254,15 @@ public class ObstaclesController : MonoBehaviour
 		if (TaskController.CheckTaskName ("NewRedsDaySale")) {
 			// 35% bandits during NewRedsDaySale, otherwise 80%.
 			if (UnityEngine.Random.Range (0.0f, 10.0f) > 6.5f) {
-				railway.CreateObstacle (ObstacleType.BANDITS);
+				railway.CreateObstacle (ObstacleType.bandit);
 			} else {
-				railway.CreateObstacle (ObstacleType.TREE);			
+				railway.CreateObstacle (ObstacleType.fallenTree);			
 			}
 		} else {
 			if (UnityEngine.Random.Range (0.0f, 10.0f) > 2.0f) {
-				railway.CreateObstacle (ObstacleType.BANDITS);
+				railway.CreateObstacle (ObstacleType.bandit);
 			} else {
-				railway.CreateObstacle (ObstacleType.TREE);			
+				railway.CreateObstacle (ObstacleType.fallenTree);			
 			}
 		}
 	}
@@ -273,7 +273,7 @@ public class ObstaclesController : MonoBehaviour
 		List<RailWay> freeRails = GameInfo.GetAllRailwaysWithNoObstacles ();
 		
 		if (freeRails.Count > 0) {
-			if (type == ObstacleType.TROLL_FLAG) {
+			if (type == ObstacleType.troll) {
 				ArrayList railWithBridge = new ArrayList();
 				for (int i = 0; i < freeRails.Count; i++) {
 					RailWay rail = freeRails[i];
@@ -319,7 +319,7 @@ public class ObstaclesController : MonoBehaviour
 		for (int i = 0; i < freeRails.Count; i++) {
 			RailWay railway = freeRails [i];
 			if (railway.GetTrain () != null) {
-				railway.CreateObstacle (ObstacleType.BANDITS);
+				railway.CreateObstacle (ObstacleType.bandit);
 				return railway;
 			}
 		}
@@ -351,7 +351,7 @@ public class ObstaclesController : MonoBehaviour
 		Hashtable content = new Hashtable ();
 		content ["railway"] = railway.name;
 		content ["type"] = (int)type;
-		if (type == ObstacleType.BANDITS) {
+		if (type == ObstacleType.bandit) {
 			content ["money"] = 0;
 			string banditsNames = Initializer.Localize("BanditsNames");
 			// Bandit names come from one space-separated localized string. The bandit starts with
@@ -360,7 +360,7 @@ public class ObstaclesController : MonoBehaviour
 			int randomIndex = UnityEngine.Random.Range(0, banditNamesArray.Length);
 			content ["name"] = banditNamesArray[randomIndex];
 		}
-		if (type == ObstacleType.TROLL_FLAG) {
+		if (type == ObstacleType.troll) {
 			// Stored in Core.getTime / 1000 units, like the troll timer.
 			content["startTime"] = (int)(Core.getTime()/1000);
 		}

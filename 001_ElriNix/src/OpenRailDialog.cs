@@ -32,7 +32,7 @@ public class OpenRailDialog : Dialog
 	void Awake()
 	{
 		Dialog.LoadTextures();
-		typeDialog = (int)DialogController.Type.OPEN_RAIL;
+		typeDialog = DialogTypes.OPEN_RAIL;
 		LoadResources();
 		height = dlgHeight;
 		width = dlgWidth;
@@ -143,7 +143,7 @@ public class OpenRailDialog : Dialog
 	
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.DIALOG_NORMAL_BTN);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		
 		// The result of the charge is not checked, and the rail is unlocked either way.
 		if (itsGoldCost)

@@ -145,11 +145,11 @@ public class ProfileDialog : Dialog
 		Texture tex1 = avatarType == 1 ? boyAvaOn : boyAva;
 		Texture tex2 = avatarType == 2 ? girlAvaOn : girlAva;
 		if (GUI.Button (new Rect(184 - tex1.width / 2, 215 - tex1.height / 2, tex1.width, tex1.height), tex1)) {
-			SoundManagerController.PlaySound(SoundType.windowClick);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			avatarType = 1;
 		}
 		if (GUI.Button (new Rect(314 - tex2.width / 2, 215 - tex2.height / 2, tex2.width, tex2.height), tex2)) {
-			SoundManagerController.PlaySound(SoundType.windowClick);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			avatarType = 2;
 		}
 		DrawWindowCenter(backWnd, new Rect(60, 280, 370, 150), 8f,8f, 8f, 8f, new Rect(8f,8f,16f,16f), false);
@@ -225,7 +225,7 @@ public class ProfileDialog : Dialog
 
 	void OnGetCode()
 	{
-		SoundManagerController.PlaySound(SoundType.goodBtnClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 
 		// No code can be requested while the entered name is invalid. Otherwise the current name
 		// and avatar are saved first.
@@ -246,7 +246,7 @@ public class ProfileDialog : Dialog
 
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.goodBtnClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		SaveProfileInfo();
 		this.Deactivate();
 	}

@@ -219,7 +219,7 @@ public class QuestCreator : MonoBehaviour
                 TaskData.SetString(tsk.quest + "stateText" + i, tsk.stateText[i]);
                 TaskData.SetString(tsk.quest + "pics" + i, tsk.pics[i]);
             }
-            DataServerCSHelper.SaveState(UserDataType.Quests);
+            DataServerCSHelper.SaveState(UserDataType.taskDataPeace);
         }
 
         /// <summary>
@@ -798,9 +798,9 @@ public class QuestCreator : MonoBehaviour
                 else if (questType == (int)QuestType.UnlockGoods)
                     return QuestInitalizer.GetUnlockGoodsTask();
 
-                else if (questType == (int)QuestType.CatchBirds)
+                else if (questType == (int)QuestType.CatchBrids)
                     return QuestInitalizer.GetCatchBirdsTask();
-                else if (questType == (int)QuestType.SetDecoration)
+                else if (questType == (int)QuestType.DecorationSet)
                     return QuestInitalizer.GetDecorationTask();
                 else if (questType == (int)QuestType.ImproveObject)
                     return QuestInitalizer.GetImproveObjectTask();
@@ -808,54 +808,54 @@ public class QuestCreator : MonoBehaviour
                     return QuestInitalizer.GetUnlockRailsTask();
                 else if (questType == (int)QuestType.UnlockTrain)
                     return QuestInitalizer.GetUnlockTrainTask();
-                else if (questType == (int)QuestType.AirshipTask)
+                else if (questType == (int)QuestType.SendAirship)
                     return QuestInitalizer.GetAirshipTask();
                 else if (questType == (int)QuestType.FullyImproveFabric)
                     return QuestInitalizer.GetFullyImproveFabricTask();
                 else if (questType == (int)QuestType.FullyImproveCity)
                     return QuestInitalizer.GetFullyImproveCityTask();
-                else if (questType == (int)QuestType.CollectBags)
+                else if (questType == (int)QuestType.HelpFriends)
                     return QuestInitalizer.GetHelpFriendsTask();
-                else if (questType == (int)QuestType.UseBoost)
+                else if (questType == (int)QuestType.UseBoosts)
 
                     return QuestInitalizer.GetUseBoostsTask();
                 else if (questType == 41)
                     return QuestInitalizer.GetGroundhogDayQuestTask();
                 else if (questType == 42)
                     return QuestInitalizer.GetDailySpesialQuestTask();
-                else if (questType == (int)QuestType.UpgradeRoadQuest)
+                else if (questType == (int)QuestType.UpgradeRoad)
                     return QuestInitalizer.GetUpgradeSpecificRoadTask();
-                else if (questType == (int)QuestType.BuildRoadQuest)
+                else if (questType == (int)QuestType.BuildRoad)
                     return QuestInitalizer.GetBuildSpecificRoadTask();
-                else if (questType == (int)QuestType.ConnectStationQuest)
+                else if (questType == (int)QuestType.ConnectSpecificSt)
                     return QuestInitalizer.GetConnectSpecificStation();
-                else if (questType == (int)QuestType.BuyTrainsQuest)
+                else if (questType == (int)QuestType.BuyTrains)
                     return QuestInitalizer.GetBuyTrainsTask();
-                else if (questType == (int)QuestType.FillProfileQuest)
+                else if (questType == (int)QuestType.FillProfile)
                     return QuestInitalizer.GetFillProfileTask();
-                else if (questType == (int)QuestType.BanditsQuest)
+                else if (questType == (int)QuestType.Bandits)
                     return QuestInitalizer.GetBanditsTask();
-                else if (questType == (int)QuestType.FallenTreeQuest)
+                else if (questType == (int)QuestType.FallenTree)
                     return QuestInitalizer.GetFallenTreeTask();
-                else if (questType == (int)QuestType.TrollQuest)
+                else if (questType == (int)QuestType.Troll)
                     return QuestInitalizer.GetTrollTask();
-                else if (questType == (int)QuestType.BuyGoldQuest)
+                else if (questType == (int)QuestType.BuyGold)
                     return QuestInitalizer.GetBuyGoldTask();
-                else if (questType == (int)QuestType.TransportationQuest)
+                else if (questType == (int)QuestType.Transportation)
                     return QuestInitalizer.GetSpecialTransportationTask();
-                else if (questType == (int)QuestType.CustomResourceQuest)
+                else if (questType == (int)QuestType.CustomSellResource)
                     return QuestInitalizer.GetCustomResourceTask();
                 else if (questType == 45)
                     return QuestInitalizer.GetCustomResourceForIndependenceDayTask();
-                else if (questType == (int)QuestType.LaunchAndSellResorceQuest)
+                else if (questType == (int)QuestType.ExpressDelivery)
                     return QuestInitalizer.GetLaunchAndSellResourceTask();
-                else if (questType == (int)QuestType.FacebookConnect)
+                else if (questType == (int)QuestType.SocialAction)
                     return QuestInitalizer.GetSocialNetworksActionsTask();
-                else if (questType == (int)QuestType.MovingCharacter)
+                else if (questType == (int)QuestType.MoveCharacter)
                     return QuestInitalizer.GetMoveCharacterTask();
                 else if (questType == (int)QuestType.SherifStarQuest)
                     return QuestInitalizer.GetSherifStarTask();
-                else if (questType == (int)QuestType.BlackFridayQuest)
+                else if (questType == (int)QuestType.BlackFridaySell)
                     return QuestInitalizer.GetBlackFridayTask();
                 else
                     ESDebug.LogWarning("An unknown quest type id : " + questType);
@@ -1041,14 +1041,14 @@ public class QuestCreator : MonoBehaviour
         // quest is active or just done, and only with room on the map and no fallen tree present.
         if ((Core.getLevel() >= 8) && (ObstaclesController.IsBanditsIntroduced()) && !ObstaclesController.IsFallenTreeIntroduced() &&
             !IsUsed("fallenTreeQuest") && !IsUsed("banditsQuest") &&
-            ObstaclesController.IsSpaceAvailableForObstacle() && !GameInfo.DoHaveObstacleOfType(ObstacleType.FallenTree))
+            ObstaclesController.IsSpaceAvailableForObstacle() && !GameInfo.DoHaveObstacleOfType(ObstacleType.fallenTree))
         {
-            typesArray_key.Add((int)QuestType.FallenTreeQuest);
+            typesArray_key.Add((int)QuestType.FallenTree);
             seedsArray_key.Add(100f);
         }
-        if ((Core.getLevel() >= 8) && !ObstaclesController.IsTrollIntroduced() && !GameInfo.DoHaveObstacleOfType(ObstacleType.Troll))
+        if ((Core.getLevel() >= 8) && !ObstaclesController.IsTrollIntroduced() && !GameInfo.DoHaveObstacleOfType(ObstacleType.troll))
         {
-            typesArray_key.Add((int)QuestType.TrollQuest);
+            typesArray_key.Add((int)QuestType.Troll);
             seedsArray_key.Add(55f);
         }
 
@@ -1060,7 +1060,7 @@ public class QuestCreator : MonoBehaviour
             int roadsCount = GameInfo.GetCountOfCityRoads();
             if (roadsCount > 0)
             {
-                typesArray_key.Add((int)QuestType.TransportationQuest);
+                typesArray_key.Add((int)QuestType.Transportation);
                 seedsArray_key.Add(45f);
             }
         }
@@ -1070,7 +1070,7 @@ public class QuestCreator : MonoBehaviour
             int roadsCount = GameInfo.GetCountOfCityRoads();
             if (roadsCount > 0)
             {
-                typesArray_key.Add((int)QuestType.MovingCharacter);
+                typesArray_key.Add((int)QuestType.MoveCharacter);
                 seedsArray_key.Add(45f);
             }
         }
@@ -1089,7 +1089,7 @@ public class QuestCreator : MonoBehaviour
 
                         if (Quests.GetCharacterMoveDestId() >= 0)
                         {
-                            typesArray_key.Add((int)QuestType.LaunchAndSellResorceQuest);
+                            typesArray_key.Add((int)QuestType.ExpressDelivery);
                             seedsArray_key.Add(45f);
                         }
                     }
@@ -1100,7 +1100,7 @@ public class QuestCreator : MonoBehaviour
             GameInfo.GetSilverBoostForQuest() != null && BoostController.IsAnyBoostUsed() == false &&
             TaskController.canUseBoosts == 1 && TaskController.CheckTaskName("useBoost") == false)
         {
-            typesArray_key.Add((int)QuestType.UseBoost);
+            typesArray_key.Add((int)QuestType.UseBoosts);
             seedsArray_key.Add(35f);
         }
 
@@ -1170,7 +1170,7 @@ public class QuestCreator : MonoBehaviour
         {
             if (GameInfo.GetDecorationToSet() != -1)
             {
-                typesArray_key.Add((int)QuestType.SetDecoration);
+                typesArray_key.Add((int)QuestType.DecorationSet);
                 seedsArray_key.Add(35f);
             }
         }
@@ -1180,7 +1180,7 @@ public class QuestCreator : MonoBehaviour
         {
             if (TaskData.GetInt("WasSendAirshipQuestActive", 0) == 0)
             {
-                typesArray_key.Add((int)QuestType.AirshipTask);
+                typesArray_key.Add((int)QuestType.SendAirship);
                 seedsArray_key.Add(95f);
             }
         }
@@ -1190,7 +1190,7 @@ public class QuestCreator : MonoBehaviour
             {
                 if (!MainSocialController.IsProfileFilled())
                 {
-                    typesArray_key.Add((int)QuestType.FillProfileQuest);
+                    typesArray_key.Add((int)QuestType.FillProfile);
                     seedsArray_key.Add(95f);
                 }
             }
@@ -1204,7 +1204,7 @@ public class QuestCreator : MonoBehaviour
 
                 // The shop table is keyed by the map id as a string. The quest is offered one
                 // level before the map's "need_level". Map ids of 1 or less are never offered.
-                System.Collections.Hashtable mapItem_key = Core.getShopItems("map")[""+mapId] as System.Collections.Hashtable;
+                System.Collections.Hashtable mapItem_key = ((System.Collections.Hashtable)Core.getShopItems("map"))[""+mapId] as System.Collections.Hashtable;
                 if ((mapItem_key != null) && (mapId > 1))
                 {
                     int requiredLevel_key = System.Convert.ToInt32(mapItem_key["need_level"]);
@@ -1224,7 +1224,7 @@ public class QuestCreator : MonoBehaviour
                 List<RailWay> rails = GameInfo.GetRailwaysForBuild(num);
                 if (rails.Count > 0)
                 {
-                    typesArray_key.Add((int)QuestType.UpgradeRoadQuest);
+                    typesArray_key.Add((int)QuestType.UpgradeRoad);
                     seedsArray_key.Add(30f);
                 }
             }
@@ -1234,7 +1234,7 @@ public class QuestCreator : MonoBehaviour
             List<RailWay> rails = GameInfo.GetRailwaysForBuild(1);
             if (rails.Count > 0)
             {
-                typesArray_key.Add((int)QuestType.BuildRoadQuest);
+                typesArray_key.Add((int)QuestType.BuildRoad);
                 seedsArray_key.Add(45f);
             }
         }
@@ -1243,7 +1243,7 @@ public class QuestCreator : MonoBehaviour
             List<RailWay> rails = GameInfo.GetRailwaysForConnectSpecificStation();
             if (rails.Count > 0)
             {
-                typesArray_key.Add((int)QuestType.ConnectStationQuest);
+                typesArray_key.Add((int)QuestType.ConnectSpecificSt);
                 seedsArray_key.Add(50f);
             }
         }
@@ -1264,7 +1264,7 @@ public class QuestCreator : MonoBehaviour
         }
         if (!used.Contains("catchBirds") && !lastQuests.Contains("catchBirds"))
         {
-            typesArray_key.Add((int)QuestType.CatchBirds);
+            typesArray_key.Add((int)QuestType.CatchBrids);
             seedsArray_key.Add(20f);
         }
         if (!used.Contains("unlockRails") && !lastQuests.Contains("unlockRails"))
@@ -1293,7 +1293,7 @@ public class QuestCreator : MonoBehaviour
         if (!used.Contains("collectBagsQuest") && !lastQuests.Contains("collectBagsQuest") &&
             TaskController.canVisitBot == 1 && TaskController.CheckTaskName("collectBags") == false)
         {
-            typesArray_key.Add((int)QuestType.CollectBags);
+            typesArray_key.Add((int)QuestType.HelpFriends);
             seedsArray_key.Add(20f);
         }
 

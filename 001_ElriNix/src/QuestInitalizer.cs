@@ -1318,7 +1318,7 @@ public class QuestInitalizer {
 		int stationID = stationBuilding.stationID;
 		string pic = "GUI/task/shop_upgrade";
 		string objName = "shopsQuest";
-		if (stationBuilding.buildType == Station.BuildType.DEPOT){
+		if (stationBuilding.buildType == Station.BuildType.STORE){
 			pic = "GUI/task/store_upgrade";
 			objName = "depotsQuest";
 		} else if (stationBuilding.buildType == Station.BuildType.ACADEMY){
@@ -2084,9 +2084,9 @@ public class QuestInitalizer {
                 RailWay rw;
                 ObstacleType ot;
                 if(UnityEngine.Random.Range(0, 100) > 50) {
-                    ot = ObstacleType.Tree;
+                    ot = ObstacleType.fallenTree;
                 } else {
-                    ot = ObstacleType.Bandit;
+                    ot = ObstacleType.bandit;
                 }
                 rw = ObstaclesController.CreateObstacleOnRandomRailWay(ot);
 
@@ -2097,7 +2097,7 @@ public class QuestInitalizer {
                     // The city end of the rail names the place. If neither end is a city, station2
                     // is used.
                     Station st = rw.station1.isCity ? rw.station1 : rw.station2;
-                    if(ot == ObstacleType.Tree) {
+                    if(ot == ObstacleType.fallenTree) {
                         stateTutor["string"] = "fallenTreeQuestTutor_0";
                     } else {
                         stateTutor["string"] = "banditsQuestTutor_0";
@@ -2108,7 +2108,7 @@ public class QuestInitalizer {
                 }
 
                 if(rw != null) {
-                    if(ot == ObstacleType.Bandit) {
+                    if(ot == ObstacleType.bandit) {
                         tsk.InsertState(1, JSON.JsonEncode(stateTutor), "bandit_icon");
                     } else {
                         tsk.InsertState(1, JSON.JsonEncode(stateTutor), "FallenTree_45");
@@ -2214,7 +2214,7 @@ public class QuestInitalizer {
 		}
 
 		string taskID = "fallenTreeQuest";
-		RailWay rw = ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.Tree);
+		RailWay rw = ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.fallenTree);
 		
 		if(rw == null) {
 			return null;
@@ -2317,7 +2317,7 @@ public class QuestInitalizer {
 		}
 
 		string taskID = "trollQuest";
-		RailWay rw = ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.Troll);
+		RailWay rw = ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.troll);
 		
 		if(rw == null) {
 			return null;

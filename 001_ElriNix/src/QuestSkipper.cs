@@ -20,11 +20,11 @@ public class QuestSkipper
     public bool NeedPostEvent { get { return needPostEvent; } set { needPostEvent = value; } }
     public bool IsGold { get { return isGold; } }
     public int Cost { get { return cost; } }
-    public string Text { get { return type == SkipType.FinishTask ? Initializer.Localize("skipQuestButton") : Initializer.Localize("finishQuestButton"); } }
+    public string Text { get { return type == SkipType.Skip ? Initializer.Localize("skipQuestButton") : Initializer.Localize("finishQuestButton"); } }
 
     public void Skip(Task tsk)
     {
-        if (type == SkipType.FinishTask) { tsk.ForceComplete(); 		}
+        if (type == SkipType.Skip) { tsk.ForceComplete(); 		}
         else if (type == SkipType.BuyDecor) 	BuyDecor(tsk.decorId);
         else if (type == SkipType.CatchBirds) 	CatchBirds(tsk.valToComplete - tsk.currentValToComplete);
         else if (type == SkipType.SellResource) SellResource(tsk.specificValue, (tsk.valToComplete - tsk.currentValToComplete) / 1 + 1, 2);
@@ -100,7 +100,7 @@ public class QuestSkipper
             // Building levels must already be raised and saved before getDetailedLevel is read
             // here, or the signal carries the old level.
             TaskSignalReceiver.OnCityUpgraded(st.getDetailedLevel(), Station.BuildType.ACADEMY, st.idOnServer);
-            SoundManagerController.PlaySound(SoundType.buildingBuilded);
+            SoundManagerController.PlaySound(SoundType.onUpgrade);
             CollectionController.TryGetItem(st, new Vector2(Screen.width / 2, Screen.height / 2), 40);
         }
     }
@@ -112,7 +112,7 @@ public class QuestSkipper
         {
             switch (buildType)
             {
-                case Station.BuildType.GRAINSTORE: st.storeLevel++; break;
+                case Station.BuildType.STORE: st.storeLevel++; break;
                 case Station.BuildType.TOWNHALL: st.townhallLevel++; break;
                 case Station.BuildType.ACADEMY: st.academyLevel++; break;
                 case Station.BuildType.SHOP: st.shopLevel++; break;
@@ -122,7 +122,7 @@ public class QuestSkipper
             st.saveStationState();
             st.updateResDevelop();
             TaskSignalReceiver.OnCityUpgraded(st.getDetailedLevel(), buildType, st.idOnServer);
-            SoundManagerController.PlaySound(SoundType.buildingBuilded);
+            SoundManagerController.PlaySound(SoundType.onUpgrade);
             CollectionController.TryGetItem(st, new Vector2(Screen.width / 2, Screen.height / 2), 40);
         }
     }
@@ -360,7 +360,7 @@ public class QuestSkipper
         DataServerCS.buyTrain(data);
         DataServerCS.setTrain(new ArrayList() { railway.station1.idOnServer, railway.station2.idOnServer, 0, 0, lastTrain });
         railway.SetTrain(lastTrain);
-        SoundManagerController.PlaySound(SoundType.selectTrain);
+        SoundManagerController.PlaySound(SoundType.onTrains);
         TaskSignalReceiver.OnTrainDropped(railway.station1.idOnServer, railway.station2.idOnServer, railway.name);
     }
 
@@ -395,7 +395,7 @@ public class QuestSkipper
                     if (st3 != null)
                     {
                         st3.ActivateDialog();
-                        SoundManagerController.PlaySound(SoundType.buttonClick);
+                        SoundManagerController.PlaySound(SoundType.onClick);
                     }
                 },
                 this);
@@ -418,7 +418,7 @@ public class QuestSkipper
                 if (st2 != null)
                 {
                     st2.ActivateDialog();
-                    SoundManagerController.PlaySound(SoundType.buttonClick);
+                    SoundManagerController.PlaySound(SoundType.onClick);
                 }
                 break;
             case SkipType.BuyUseBoost:
@@ -428,7 +428,7 @@ public class QuestSkipper
                 TaskCamera.MoveToRailway(tsk.objName, false);
                 CameraController.SetCameraStoppedCallback(delegate(object obj)
                 {
-                    SoundManagerController.PlaySound(SoundType.selectRailroad);
+                    SoundManagerController.PlaySound(SoundType.onRails);
                     // This callback belongs to the RoadUpgrade case, and type cannot change in
                     // between. Unless that changes, this check never lets the block run.
                     if (type != SkipType.RoadUpgrade)

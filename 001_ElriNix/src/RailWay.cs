@@ -422,7 +422,7 @@ public class RailWay : MonoBehaviour, IInitializable {
 				float minDist = 10000f;
 				int rrrr = 0;
 				for (int j=0;j<tmpR.Count;j++){
-					float railDist = ((Rail)rails[i]).pos.x - ((Rail)tmpR[j]).pos.x;
+					railDist = ((Rail)rails[i]).pos.x - ((Rail)tmpR[j]).pos.x;
 					float railDist2 = ((Rail)rails[i]).pos.z - ((Rail)tmpR[j]).pos.z;
 					float dist = Mathf.Sqrt(railDist*railDist + railDist2*railDist2);
 					if (dist < minDist){
@@ -1100,9 +1100,9 @@ public class RailWay : MonoBehaviour, IInitializable {
 	}
 	
 	public ObstacleType GetObstacleType() {
-		if (obstacle == null) return ObstacleType.error;
+		if (obstacle == null) return ObstacleType.noObstacle;
 		Obstacle obs =  obstacle.GetComponent<Obstacle>();
-		if (obs == null) return ObstacleType.error;
+		if (obs == null) return ObstacleType.noObstacle;
 		return obs.type;
 	}
 	
@@ -1131,7 +1131,7 @@ public class RailWay : MonoBehaviour, IInitializable {
 														1.2f / transform.localScale.y, 
 														1.2f / transform.localScale.z);
 		}
-		if (obs.type == ObstacleType.treeFalling){
+		if (obs.type == ObstacleType.fallenTree){
 			obsPos = GetFallenTreePos();
 			obsPos.x = obsPos.x - obstacle.transform.position.x;
 			obsPos.y = 2;
@@ -1166,7 +1166,7 @@ public class RailWay : MonoBehaviour, IInitializable {
 		if (obs.type == ObstacleType.bandit) {
 			obs.ShowRevolver ();
 		}
-		if (obs.type == ObstacleType.treeFalling) {
+		if (obs.type == ObstacleType.fallenTree) {
 		    obs.ShowWoodWorker();
 		}
 		if (obs.type == ObstacleType.troll) {
@@ -1177,7 +1177,7 @@ public class RailWay : MonoBehaviour, IInitializable {
 			   	BanditScript sc1 = obstacle.GetComponent<BanditScript>(); 
 			   	sc1.LoadComplete (this.name, 0, string.Empty);
 			   	break;
-		    case ObstacleType.treeFalling:
+		    case ObstacleType.fallenTree:
 			   	FallenTreeScript sc2 = obstacle.GetComponent<FallenTreeScript>();
 			   	sc2.LoadComplete(this.name);
 			   	break;
@@ -1202,7 +1202,7 @@ public class RailWay : MonoBehaviour, IInitializable {
 		if (obs.type == ObstacleType.bandit) {
 			obs.ShowRevolver ();
 		}
-		if (obs.type == ObstacleType.treeFalling) {
+		if (obs.type == ObstacleType.fallenTree) {
 		    obs.ShowWoodWorker();
 		}
 		if (obs.type == ObstacleType.troll) {
@@ -1213,7 +1213,7 @@ public class RailWay : MonoBehaviour, IInitializable {
 			   	BanditScript sc1 = obstacle.GetComponent<BanditScript>(); 
 			   	sc1.LoadComplete (this.name, money, banditName);
 			   	break;
-			case ObstacleType.treeFalling:
+			case ObstacleType.fallenTree:
 			   	FallenTreeScript sc2 = obstacle.GetComponent<FallenTreeScript>();
 			   	sc2.LoadComplete(this.name);
 			   	break;
@@ -1459,7 +1459,7 @@ public class RailWay : MonoBehaviour, IInitializable {
 				return;
 			}
 			TaskSignalReceiver.OnRailwayClicked();
-            SoundManagerController.PlaySound(SoundType.SELECT_RAILROAD);
+            SoundManagerController.PlaySound(SoundType.onRails);
 		    SelectedForBuild = this;
 		    prevMenuPanelRailsId = MenuPanel.Instance.railsID;		    
 		}

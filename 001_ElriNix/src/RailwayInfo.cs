@@ -243,7 +243,7 @@ public class RailwayInfo : MonoBehaviour
         System.Collections.ArrayList railwayInfo = new System.Collections.ArrayList() { railWay.station1.idOnServer, railWay.station2.idOnServer, 0, 0, trainType };
         DataServerCS.setTrain(railwayInfo);
         railWay.SetTrain(trainType);
-        SoundManagerController.PlaySound(SoundType.UIClick);
+        SoundManagerController.PlaySound(SoundType.onClick);
         TaskSignalReceiver.OnTrainDropped(railWay.station1.idOnServer, railWay.station2.idOnServer, railWay.name);
         MenuPanel.Instance.updateTrainCount();
     }

@@ -59,9 +59,9 @@ public class RepairAllDialog : Dialog
 	public override void DialogInit (int wnd)
 	{
 		GUIStyle btnStyle = new GUIStyle();			
-		btnStyle.normal.background = btnGold1;
+		btnStyle.normal.background = (Texture2D)btnGold1;
 		btnStyle.normal.textColor = labelColor;
-		btnStyle.hover.background = btnGold2;
+		btnStyle.hover.background = (Texture2D)btnGold2;
 		btnStyle.hover.textColor = labelColor;
 		btnStyle.alignment = TextAnchor.MiddleCenter;
 		

@@ -187,7 +187,7 @@ public class ResGetterForCitys : MonoBehaviour
 			{
 			    if (stationFar.libraryItemName == "Agfarm") addtmp *= 1.6f;
 			} 
-			if (railWay.withObstacle && railWay.obstacle.GetComponent<Obstacle>().type == ObstacleType.Ogre) {
+			if (railWay.withObstacle && railWay.obstacle.GetComponent<Obstacle>().type == ObstacleType.troll) {
 				TrollScript script = railWay.obstacle.GetComponent<TrollScript>();
 				if (script.silverBonus)
 					addtmp *= 2;

@@ -48,8 +48,8 @@ public class RestartDialog : Dialog
 	public override void DialogInit (int wnd)
 	{
 		GUIStyle btnStyle = new GUIStyle();		
-		btnStyle.normal.background = btnGold1;
-		btnStyle.hover.background = btnGold2;
+		btnStyle.normal.background = (Texture2D)btnGold1;
+		btnStyle.hover.background = (Texture2D)btnGold2;
 		btnStyle.alignment = TextAnchor.MiddleCenter;
 		
 		DrawWindowCenter(backWnd, new Rect(270 + offsetX, 60 + offsetY, 245, 180),

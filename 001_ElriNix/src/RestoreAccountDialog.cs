@@ -41,8 +41,8 @@ public class RestoreAccountDialog : Dialog
 	{					
 		GUIStyle btnStyle = new GUIStyle();	
 		
-		btnStyle.normal.background = btnGold1;
-		btnStyle.hover.background = btnGold2;
+		btnStyle.normal.background = (Texture2D)btnGold1;
+		btnStyle.hover.background = (Texture2D)btnGold2;
 		btnStyle.alignment = TextAnchor.MiddleCenter;		
 		GUI.Label(new Rect(70, 100, 420, 80), Text);
 

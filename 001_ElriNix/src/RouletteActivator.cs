@@ -7,7 +7,7 @@ public class RouletteActivator : MonoBehaviour {
 			return; //block during tutorial
 		
 		DialogController.ShowFortuneWheelDialogFromPanel();
-		SoundManagerController.PlaySound(SoundType.Click);
+		SoundManagerController.PlaySound(SoundType.onClick);
 	}
 	
 	

@@ -546,8 +546,8 @@ public class Santa : MouseHandler
                     }
                     myTransform.position = new Vector3(myTransform.position.x + 1f,
                                                myTransform.position.y, pointFall.z - fallDist + 2.4f);
-                    SoundManagerController.StopSound(SoundType.SantaScriptSplashWater);
-                    SoundManagerController.StopSound(SoundType.SantaScriptFlying);
+                    SoundManagerController.StopSound(SoundType.onSanta);
+                    SoundManagerController.StopSound(SoundType.onSanta);
                     audio.mute = false;
                     windSound = true;
                 }

@@ -8,7 +8,7 @@ public class ScreenshotDialogActivator : MonoBehaviour {
 	public void Perform(){
 		if(TaskController.ControllerState == 0)
 			return;
-		SoundManagerController.PlaySound(SoundType.Click);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		StartCoroutine (ScreenshotTake());
 	}
 	

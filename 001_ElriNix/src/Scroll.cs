@@ -53,7 +53,7 @@ public class Scroll : MonoBehaviour {
 		touchOffset = scrollPosition - ScreenToWorld(lastTouchPosition);
 	}
 	
-	public void SetTarget(Rect screenTarget, Rect rect, bool isHorizontal, bool isVertical)
+	public void SetTarget(Rect screenTarget, Rect rect, bool isHorizontal = false, bool isVertical = true)
 	{
 		// Screen-space rect is flipped vertically, so a caller's top-based yMax becomes the
 		// bottom-based yMin that mouse and touch positions use.

@@ -82,14 +82,14 @@ public class ScroogeDialog : Dialog
 
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.GUIStoneBtnUp);
+		SoundManagerController.PlaySound(SoundType.onClick);
 
 		// Charges the price as a negative gold change; on failure nothing else happens and the
 		// dialog stays open.
 		if (Core.addGold(-Convert.ToInt32(mCoinsValue),true))
 		{
 			// The hire time is stored before selling and saving so the saved state includes both.
-			city.scrooge = Core.getTime();
+			city.treasurer = Core.getTime();
 			city.sellAllResInCity();
 			Deactivate();
 			city.saveStationState();

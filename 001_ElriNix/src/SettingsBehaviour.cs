@@ -197,7 +197,7 @@ public class SettingsBehaviour : MonoBehaviour
         }
         
         if(!isOpen)
-            SoundManagerController.PlaySound(SoundType.NoSound);
+            SoundManagerController.PlaySound(SoundType.noSound);
         
         GameObject music = GameObject.Find("b_music");
         GameObject sound = GameObject.Find("c_sound");

@@ -133,7 +133,7 @@ public class Station : MouseHandler, IInitializable
 
     public float lastGhostDieTime = 0.0f;
 
-	private GameObject AirshipObj;
+	public GameObject AirshipObj;
 
 	private static GameObject AirshipPrefab;
 
@@ -806,7 +806,7 @@ public bool IsResUnlockedById(int resId)
 	private void DoAnimateStateIcon()
 	{
 		animationIsDelayed = false;
-		if (TaskController.ControllerState == TaskController.ControllerStates.Disabled)
+		if (TaskController.ControllerState == 3)
 		{
 			return;
 		}
@@ -1174,7 +1174,7 @@ public bool IsResUnlockedById(int resId)
             {
                 return;
             }
-            SoundManagerController.PlaySound(SoundType.DialogButtonClick);
+            SoundManagerController.PlaySound(SoundType.onClick);
             Hashtable userInfo = Core.getRealUserInfo ();
             Hashtable userHT = (Hashtable)userInfo ["user"];
             int level = System.Convert.ToInt32((string)userHT ["level"]);
@@ -1252,7 +1252,7 @@ public bool IsResUnlockedById(int resId)
             pos.x = myTransform.position.x;
             pos.y = 0.2f;
             pos.z = myTransform.position.z - 0.3f;
-            Functions.popupText(Initializer.Localize("connectStation"), pos, SoundType.NothingNearby);
+            Functions.popupText(Initializer.Localize("connectStation"), pos, SoundType.onFail);
             RailWay.setRailWayForBuild(AllStationsInfo.getConnectionRailWay(this));
             return;
         }
@@ -1267,7 +1267,7 @@ public bool IsResUnlockedById(int resId)
             }
         }
 
-        SoundManagerController.PlaySound(SoundType.BuildingInteriorClick);
+        SoundManagerController.PlaySound(SoundType.onStation);
         CameraController.Instance.DeactivateMove();
         ActivateDialog();
     }
@@ -2205,7 +2205,7 @@ public bool IsResUnlockedById(int resId)
         ceilingCount = (int)(ceilingCount * priceBonusOnResource * num * num3 * monMulByConsumable);
         Core.addMoney(ceilingCount, 800 + resId);
         ceilingXP = (int)(ceilingXP * num2xp * num3 * BoostController.getCurrentExpFactor());
-        if (TaskController.ControllerState != TaskController.ControllerStates.Disabled)
+        if (TaskController.ControllerState != 3)
         {
             Core.addExp(ceilingXP, 800 + resId);
         }

@@ -344,7 +344,7 @@ public class Task
 				int lastTempVal = TaskController.canUseChests;
 				TaskController.canUseChests = 1;
 				TaskData.SetInt("canUseChests", 1);
-				DataServerCSHelper.SaveState(UserDataType.SYSTEM);
+				DataServerCSHelper.SaveState(UserDataType.taskDataPeace);
 				
 				if(!TimeQuest.isActive && !TimeQuest.canTouchSunduk)
 				{

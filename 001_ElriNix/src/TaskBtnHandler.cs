@@ -1009,7 +1009,7 @@ public class TaskBtnHandler : UIDialog
 						// IsNewSoundPlayed stops it from repeating on later frames.
 						if (!currentTask.IsNewSoundPlayed && num2 > 0.8f)
 						{
-							SoundManagerController.PlaySound(SoundType.NewTask);
+							SoundManagerController.PlaySound(SoundType.onNewQuest);
 							currentTask.IsNewSoundPlayed = true;
 						}
 					}
@@ -1099,7 +1099,7 @@ public class TaskBtnHandler : UIDialog
 	/// </summary>
 	private void Fire(Vector2 pos)
 	{
-		ParticleController.createFireWork(pos, FireWorkType.SliverFirework);
+		ParticleController.createFireWork(pos, FireWorkType.smallWhite);
 	}
 
 	public void FireOnChest()
@@ -1193,7 +1193,7 @@ public class TaskBtnHandler : UIDialog
 		}
 		if ((TimeQuest.isActive && !TimeQuest.canTouchSunduk && Core.getTime() >= timeChestClicked + timeChestTextShow) || (!TimeQuest.isActive && TimeQuest.canTouchSunduk))
 		{
-			SoundManagerController.PlaySound(SoundType.Button);
+			SoundManagerController.PlaySound(SoundType.onClick);
 		}
 		// Clicking a locked chest restarts the 10 s countdown text; clicking one that can be
 		// touched clears it.
@@ -2476,7 +2476,7 @@ public class TaskBtnHandler : UIDialog
 	{
 		if (!Core.userInfoReset && ((!MouseHandler.blocked && !CameraState.isDragged) || UITaskDialog.isActive) && CheckClickPermission(index))
 		{
-			SoundManagerController.PlaySound(SoundType.ButtonOver);
+			SoundManagerController.PlaySound(SoundType.onOver);
 			// Indexes below -1, such as the -2 sent by the Unity mouse callbacks, do not change
 			// the hovered control.
 			if (index >= -1)
@@ -2531,7 +2531,7 @@ public class TaskBtnHandler : UIDialog
 			// Clears the press first so a later release does not fire the click again.
 			return;
 		}
-		SoundManagerController.PlaySound(SoundType.ButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		isClicked = 0;
 		isOver = 0;
 		// increasedIndex uses -2 for nothing, -1 for the back arrow, 0..maxBtnNumber-1 for visible
@@ -2571,7 +2571,7 @@ public class TaskBtnHandler : UIDialog
 	{
 		if (Core.userInfoReset && Initializer.isInited && !MenuPanel.drawShadow && drawingResetBagBtn)
 		{
-			SoundManagerController.PlaySound(SoundType.ButtonClick);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			Hashtable hashtable = (Hashtable)Core.getRealUserInfo()["user"];
 			Hashtable hashtable2 = (Hashtable)hashtable["friendsWhoWeAlreadyGetBag"];
 			string key = (string)((Hashtable)Core.userInfo["user"])["userid"];

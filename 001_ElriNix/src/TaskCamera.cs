@@ -11,7 +11,7 @@ public class TaskCamera : MonoBehaviour
 
 
 
-    public static void MoveTo(Vector3 objWorldPos, bool doLock)
+    public static void MoveTo(Vector3 objWorldPos, bool doLock = false)
     {
 
         // On screens 480 pixels high or less, zoom is set to 2 before panning, but not while
@@ -53,7 +53,7 @@ public class TaskCamera : MonoBehaviour
         }
     }
 
-    public static void MoveToGameObject(GameObject obj, bool doLock)
+    public static void MoveToGameObject(GameObject obj, bool doLock = false)
     {
         Vector3 pos = obj.transform.position;
         // Unlike MoveToObject, this shifts toward positive z, by 0.45.
@@ -62,7 +62,7 @@ public class TaskCamera : MonoBehaviour
     }
 
 
-    public static void MoveToStation(int idOnServer, bool doLock)
+    public static void MoveToStation(int idOnServer, bool doLock = false)
     {
         Station station = AllStationsInfo.getStation(idOnServer);
         if (station != null)
@@ -74,7 +74,7 @@ public class TaskCamera : MonoBehaviour
         }
     }
 
-    public static void MoveToRailway(string railWay, bool doLock)
+    public static void MoveToRailway(string railWay, bool doLock = false)
     {
         GameObject obj = GameObject.Find(railWay);
         if (obj != null)

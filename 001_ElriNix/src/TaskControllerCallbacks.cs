@@ -52,7 +52,7 @@ public partial class TaskController : MonoBehaviour
 				TaskData.SetString("currentTask" + (i), String.Empty);
 			}
 		}
-		DataServerCSHelper.SaveState(UserDataType.DATA_TASKS);
+		DataServerCSHelper.SaveState(UserDataType.taskDataPeace);
 	}
 	
 	/// <summary>
@@ -71,7 +71,7 @@ public partial class TaskController : MonoBehaviour
 		{
 			PlayerPrefs.SetInt("ControllerState", _controllerState);
 		}
-		DataServerCSHelper.SaveState(UserDataType.DATA_TASKS);
+		DataServerCSHelper.SaveState(UserDataType.taskDataPeace);
 	}
 	
 	private static void ReleaseTask(string quest)
@@ -156,7 +156,7 @@ public partial class TaskController : MonoBehaviour
 			} else {
 				TaskData.SetInt(tsk.quest + "isViewed", 0);
 			}
-			DataServerCSHelper.SaveState(UserDataType.DATA_TASKS);
+			DataServerCSHelper.SaveState(UserDataType.taskDataPeace);
 		}
 		else
 		{

@@ -652,7 +652,7 @@ public partial class TaskController : MonoBehaviour
 	/// </summary>
 	public static void OnCompletedTaskClicked(Task tsk)
 	{
-		SoundManagerController.PlaySound(SoundType.GUI_MONEY_UP_CLOSE_DIALOG);
+		SoundManagerController.PlaySound(SoundType.onQuest);
 		if (!IsTutorial())
 		{
 			MenuPanel.Instance.StartCoroutine(ShowCompliteTask(tsk));	
@@ -818,7 +818,7 @@ public partial class TaskController : MonoBehaviour
 			{
 				leftTasks.Remove(tsk.quest);
 			}
-			DataServerCSHelper.SaveState(UserDataType.DATA_TASKS);
+			DataServerCSHelper.SaveState(UserDataType.taskDataPeace);
 			
 			// Keep this after the removal, so the count reflects the freed slot.
 			shouldTaskAppear = IsUpdateNeeded();
@@ -2573,7 +2573,7 @@ public partial class TaskController : MonoBehaviour
 				&& !QuestCreator.IsUsed("fallenTreeQuest")
 				&& !QuestCreator.IsUsed("banditsQuest")
 				&& ObstaclesController.IsSpaceAvailableForObstacle()
-				&& !GameInfo.DoHaveObstacleOfType(ObstacleType.ObstacleTree))
+				&& !GameInfo.DoHaveObstacleOfType(ObstacleType.fallenTree))
 			{
 				TaskController.OnForceCheckTasks("daily_" + ((int) QuestType.FallenTree).ToString());
 			}

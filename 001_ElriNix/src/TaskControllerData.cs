@@ -2,6 +2,14 @@ using UnityEngine;
 
 public partial class TaskController : MonoBehaviour
 {
+	// GameAction types for Task.AddGameAction, named by what GameAction.ProcessAction does for each.
+	public const int UPGRADE_CITY = 0, UPGRADE_FACTORY = 1, OPEN_RAILROAD_SETTINGS = 2, TRACK_CLICKED = 4;
+	public const int OPEN_MAP = 6, REALLY_OPEN_MAP = 7, BUY_GOLD = 8, CLEAR_CITY = 11, OPEN_FACTORY_SELL_RESOURCE = 12;
+	public const int SELL_RESOURCE = 13, UPGRADE_ACADEMY = 14, BUILD_NEW_ROAD = 15, OPEN_STATION_FOR_AIRSHIP = 16;
+	public const int OPEN_QUEST = 17, OPEN_ROADS = 18, OPEN_TRAIN = 19, SET_DECORATION = 20, INVOKE_BOOST_QUEST = 21;
+	public const int INVOKE_QUEST = 22, OPEN_TRANSPORTATION = 23, OPEN_ROADS_AND_SUGGEST_TO_BUY_SPECIAL_TRAIN = 24;
+	public const int OPEN_STATION_FOR_SELL = 25, BUY_SHERIF_STAR = 26, SEND_MESSAGE = 27, TEST_BIRD_CATCHING = 28;
+
 	public static void ReleaseTaskControllerData()
 	{
 		ReleaseTaskControllerData(true);

@@ -312,7 +312,7 @@ public class TaskDialog : Dialog
         // dialogs stay silent.
         if (isActive && this == DialogController.TopDialog())
         {
-            SoundManagerController.PlaySound(SoundType.Fireworks);
+            SoundManagerController.PlaySound(SoundType.onFireworks);
         }
     }
 
@@ -548,7 +548,7 @@ public class TaskDialog : Dialog
             // it.
             if (UnityEngine.GUI.Button(rectState_1, string.Empty, btnStyleTask))
             {
-                TaskDialogSignals.OnTaskButtonClicked(stateIndex, currentTask, State, this);
+                TaskDialogSignals.UIOnTaskButtonClicked(stateIndex, currentTask, State, this);
             }
         }
     }
@@ -587,7 +587,7 @@ public class TaskDialog : Dialog
             {
                 if (UnityEngine.GUI.Button(rectState_1, string.Empty, btnStyleTask))
                 {
-                    TaskDialogSignals.OnTaskButtonClicked(stateIndex, currentTask, State, this);
+                    TaskDialogSignals.UIOnTaskButtonClicked(stateIndex, currentTask, State, this);
                 }
                 dstRect = GetItDone_1;
             }
@@ -595,7 +595,7 @@ public class TaskDialog : Dialog
             {
                 if (UnityEngine.GUI.Button(rectState_2, string.Empty, btnStyleTask))
                 {
-                    TaskDialogSignals.OnTaskButtonClicked(stateIndex, currentTask, State, this);
+                    TaskDialogSignals.UIOnTaskButtonClicked(stateIndex, currentTask, State, this);
                 }
                 dstRect = GetItDone_2;
             }
@@ -645,7 +645,7 @@ public class TaskDialog : Dialog
             {
                 if (UnityEngine.GUI.Button(rectState_1, string.Empty, btnStyleTask))
                 {
-                    TaskDialogSignals.OnTaskButtonClicked(stateIndex, currentTask, State, this);
+                    TaskDialogSignals.UIOnTaskButtonClicked(stateIndex, currentTask, State, this);
                 }
                 dstRect = GetItDone_1;
             }
@@ -653,7 +653,7 @@ public class TaskDialog : Dialog
             {
                 if (UnityEngine.GUI.Button(rectState_2, string.Empty, btnStyleTask))
                 {
-                    TaskDialogSignals.OnTaskButtonClicked(stateIndex, currentTask, State, this);
+                    TaskDialogSignals.UIOnTaskButtonClicked(stateIndex, currentTask, State, this);
                 }
                 dstRect = GetItDone_2;
 
@@ -662,7 +662,7 @@ public class TaskDialog : Dialog
             {
                 if (UnityEngine.GUI.Button(rectState_3, string.Empty, btnStyleTask))
                 {
-                    TaskDialogSignals.OnTaskButtonClicked(stateIndex, currentTask, State, this);
+                    TaskDialogSignals.UIOnTaskButtonClicked(stateIndex, currentTask, State, this);
                 }
                 dstRect = GetItDone_3;
             }

@@ -95,7 +95,7 @@ public class TaskDialogSignals
 	/// Does nothing unless State is 1. When steps must be done in order, the clicked index is moved
 	/// to the task's current LocalStep, so a later step cannot be started early.
 	/// </summary>
-	public static void UIOnTaskButtonClicked(int _stateIndex, Task currentTask, int State, UITaskDialog dialog)
+	public static void UIOnTaskButtonClicked(int _stateIndex, Task currentTask, int State, DialogBase dialog)
 	{
 		int stateIndex = _stateIndex;
 		if (stateIndex != currentTask.LocalStep && !currentTask.isFreeSteps)
@@ -106,7 +106,7 @@ public class TaskDialogSignals
 		{
 			return;
 		}
-		SoundManagerController.PlaySound(SoundType.BUTTON_CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// Marks this task as the one whose button was pressed and clears the mark on the special
 		// contract task, so at most one of the two carries it after a click.
 		currentTask.isGetItDoneClicked = true;
@@ -313,7 +313,7 @@ public class TaskDialogSignals
 			TaskBtnHandler.Instance.ShowNotificationOnChest(true);
 			TaskController.canUseChests = 1;
 			TaskData.SetInt("canUseChests", 1);
-			DataServerCSHelper.SaveState(UserDataType.Quest);
+			DataServerCSHelper.SaveState(UserDataType.taskDataPeace);
 			if (!TimeQuest.isActive && !TimeQuest.canTouchSunduk)
 			{
 				TimeQuest.Instance.ManualStart();

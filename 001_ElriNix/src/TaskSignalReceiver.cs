@@ -1173,7 +1173,7 @@ public class TaskSignalReceiver: MonoBehaviour
                 }
             }
         }
-        else if (buildType == Station.BuildType.DEPOT)
+        else if (buildType == Station.BuildType.STORE)
         {
             if (TaskController.CheckTaskName("upgradeDepot"))
             {
@@ -1641,11 +1641,11 @@ public class TaskSignalReceiver: MonoBehaviour
         ObstaclesController.OnObstacleRemoved();
         for (int i = 0; i < QuestCreator.dailyQuests.Count; i++)
         {
-            if (type == ObstacleType.BANDS && QuestCreator.dailyQuests[i].DailyId == "banditsQuest")
+            if (type == ObstacleType.bandit && QuestCreator.dailyQuests[i].DailyId == "banditsQuest")
             {
                 QuestCreator.dailyQuests[i].ValueIncreased();
             }
-            if (type == ObstacleType.TREE && QuestCreator.dailyQuests[i].DailyId == "fallenTreeQuest")
+            if (type == ObstacleType.fallenTree && QuestCreator.dailyQuests[i].DailyId == "fallenTreeQuest")
             {
                 QuestCreator.dailyQuests[i].ValueIncreased();
             }
@@ -1667,7 +1667,7 @@ public class TaskSignalReceiver: MonoBehaviour
             }
         }
 
-        if (type == ObstacleType.BANDS)
+        if (type == ObstacleType.bandit)
         {
             Achievements.IncreaseAchievementByType("sherif");
         }
@@ -1711,6 +1711,28 @@ public class TaskSignalReceiver: MonoBehaviour
         else if(type == 1)
         {
             Achievements.IncreaseAchievementByType("tunnelbuilder");
+        }
+    }
+
+    public static void OnBuyMaterial(int bridgeId) { OnBridgeSlotBought(bridgeId, 0); }
+    public static void OnBuyWorker(int bridgeId) { OnBridgeSlotBought(bridgeId, 1); }
+    public static void OnBuyKeeper(int bridgeId) { OnBridgeSlotBought(bridgeId, 2); }
+
+    /// <summary>
+    /// The buildBridge tutorial on bridge 12 has one step per helper slot (materials, builder,
+    /// keeper); buying the slot of the current step finishes it and the next step starts at state 0.
+    /// </summary>
+    private static void OnBridgeSlotBought(int bridgeId, int step)
+    {
+        if (bridgeId != 12 || !TaskController.CheckTaskName("buildBridge"))
+        {
+            return;
+        }
+        Task t = TaskController.GetTask("buildBridge");
+        if (t != null && t.LocalStep == step)
+        {
+            t.localState = 0;
+            t.ValueIncreased();
         }
     }
 

@@ -37,7 +37,7 @@ public class ToogleButtonHandler : GrowingButtonHandler {
 	
 	public void Perform()
 	{
-		SoundManagerController.PlaySound(SoundType.NoSound);
+		SoundManagerController.PlaySound(SoundType.noSound);
 		
 		isToggled = !isToggled;
 		if(isToggled)

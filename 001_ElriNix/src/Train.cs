@@ -90,7 +90,7 @@ public class Train : TrainBase{
 	public bool tootSmokeUp = false;
 	int tootSmokeTimes=0;
 	
-	public ObstacleType obstType = ObstacleType.NONE;
+	public ObstacleType obstType = ObstacleType.noObstacle;
 	private float sleepChance = 0.0f;
 	private bool bagTaken = false;
 	public bool isRobbed = false;
@@ -294,17 +294,17 @@ public class Train : TrainBase{
 				Functions.fallingStars(bagLoot, 0, myTransform.position + new Vector3(0,2.5f,-0.5f));
 			}else{//нельзя подобрать мешок
 				Functions.popupText(Initializer.Localize("noBags"), new Vector3(transform.position.x, transform.position.y+2.6f, transform.position.z));
-				SoundManagerController.PlaySound(SoundType.ErrorPickUpBag);
+				SoundManagerController.PlaySound(SoundType.onFail);
 				return;	
 				
 			}
 			// get sound
-			SoundManagerController.PlaySound(SoundType.SleepingBabble);
+			SoundManagerController.PlaySound(SoundType.onSteam);
 			tootSmokeUp = true;
 			TaskSignalReceiver.OnFriendWakeCollected(userId);
 		}
 		else{
-			SoundManagerController.PlaySound(SoundType.SleepingBabble);
+			SoundManagerController.PlaySound(SoundType.onSteam);
 			tootSmokeUp = true;
 			Functions.fallingStars(0, 10, myTransform.position + new Vector3(0, 2.5f, -0.5f));
 
@@ -385,7 +385,7 @@ public class Train : TrainBase{
 		if (breakingTime <= 0.0f) {
 			onStateIconClicked();
 		} else if (!Core.userInfoReset && !MenuPanel.IsShowing ()) {
-			SoundManagerController.PlaySound (SoundType.TrainClicked);
+			SoundManagerController.PlaySound (SoundType.onTrains);
 			if (MenuPanel.curState != menuStates.Trains || !MenuPanel.IsShowing ()) {
 				MenuPanel.Instance.ActivateState ("menuTrainsBtn");
 			}
@@ -991,7 +991,7 @@ public class Train : TrainBase{
 			temp.Add (showExpMon);
 		} else {
 			for (int i=0; i<3 ; i++){
-				if(BoostController.useBoosts[i].type != BoostType.partnership){
+				if(BoostController.useBoosts[i].type != BoostType.no_boost){
 					if (i == 0){
 						temp.Add (showExp);
 					}
@@ -1057,7 +1057,7 @@ public class Train : TrainBase{
 												int idMiddle = 0;
 												Obstacle myObstacle = railWay.obstacle.GetComponent<Obstacle> ();
                     
-												if (myObstacle.type == ObstacleType.YAMA) {
+												if (myObstacle.type == ObstacleType.troll) {
 						
 														int isUnderBridge = railWay.isBridgeIntersect(i1);
 														if (isUnderBridge != -1) {
@@ -1071,11 +1071,11 @@ public class Train : TrainBase{
 														}
 												}
 
-					if (myObstacle.type == ObstacleType.TREE) {
+					if (myObstacle.type == ObstacleType.fallenTree) {
 																idMiddle = railWay.idFallenTreeRail;
 														}
 
-														if (myObstacle.type == ObstacleType.BANDIT) {
+														if (myObstacle.type == ObstacleType.bandit) {
 																idMiddle = railWay.idCenterOfRailRoad;
 														}
 
@@ -1092,13 +1092,13 @@ public class Train : TrainBase{
 														// a troll stops a train only once per pass under the
 														// bridge.
 														if (idNextRailNext == idMiddle) {
-																if (trucks.Count != 0 && myObstacle.type == ObstacleType.BANDIT) {
+																if (trucks.Count != 0 && myObstacle.type == ObstacleType.bandit) {
 																		modeTrain = 4;
 																}
-																if (myObstacle.type == ObstacleType.TREE) {
+																if (myObstacle.type == ObstacleType.fallenTree) {
 																		modeTrain = 4;
 																}
-																if (myObstacle.type == ObstacleType.YAMA && !isTrollEventShown) {
+																if (myObstacle.type == ObstacleType.troll && !isTrollEventShown) {
 																		modeTrain = 4;
 																}
 														}
@@ -1348,7 +1348,7 @@ public class Train : TrainBase{
             		break;
 				case 4:
 
-					if (obstType == ObstacleType.NONE) {
+					if (obstType == ObstacleType.noObstacle) {
 							if (railWay.obstacle != null) {
 									Obstacle myObstacle = railWay.obstacle.GetComponent<Obstacle> ();
 									obstType = myObstacle.type;
@@ -1356,7 +1356,7 @@ public class Train : TrainBase{
 					}
 
 				
-					if (obstType == ObstacleType.BANDIT) {
+					if (obstType == ObstacleType.bandit) {
 						if (convers_resource == -10){
 							stop ();
 						}
@@ -1410,10 +1410,10 @@ public class Train : TrainBase{
 								modeTrain = 1;
 						}
 					}
-					if (obstType == ObstacleType.TREE) {
+					if (obstType == ObstacleType.fallenTree) {
 						stop ();
 					}
-					if (obstType == ObstacleType.YAMA)  {
+					if (obstType == ObstacleType.troll)  {
 							TrollScript trl = railWay.obstacle.GetComponent<TrollScript> ();
 							isTrollEventShown = true;
 							if (trl.silverBonus || trl.goldBonus) {

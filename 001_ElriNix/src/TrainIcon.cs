@@ -154,7 +154,7 @@ public class TrainIcon : MonoBehaviour {
                     updateData.Add(railWayForDrag.station1.idOnServer);
                     updateData.Add(railWayForDrag.station2.idOnServer);
                     updateData.Add(typeTrain);
-					SoundManagerController.PlaySound(SoundType.PlaceTrain);
+					SoundManagerController.PlaySound(SoundType.onTrains);
                     DataServerCS.setTrain(updateData);
                     railWayForDrag.DeleteTrain();
                     railWayForDrop.SetToot(true);
@@ -200,7 +200,7 @@ public class TrainIcon : MonoBehaviour {
             DataServerCS.setTrain(updateData);
             railWayForDrop.SetToot(true);
             railWayForDrop.SetTrain(typeTrain);
-			SoundManagerController.PlaySound(SoundType.PlaceTrain);
+			SoundManagerController.PlaySound(SoundType.onTrains);
             MenuPanel.Instance.updateTrainCount();
 			TaskSignalReceiver.OnTrainDropped(railWayForDrop.station1.idOnServer, railWayForDrop.station2.idOnServer, railWayForDrop.name);
         }

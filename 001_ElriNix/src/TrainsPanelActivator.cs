@@ -40,7 +40,7 @@ public class TrainsPanelActivator : MouseHandler {
 			// The icon must be a child of a RailWay object, otherwise BindedRails is null.
 			RailWay BindedRails = transform.parent.GetComponent<RailWay>();
 			if(MenuPanel.curState == menuStates.Rails){
-				SoundManagerController.PlaySound(SoundType.Click);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				MenuPanel.Instance.ResetStartTime();
 				RailWay.setRailWayForBuild(BindedRails);
 				
@@ -54,7 +54,7 @@ public class TrainsPanelActivator : MouseHandler {
 				// toward the camera.
 				center.y +=2.01f;
 				center.z -= 0.7f;
-				Functions.popupText(Initializer.Localize("putTrain"), center, SoundType.OkTaskComplete);
+				Functions.popupText(Initializer.Localize("putTrain"), center, SoundType.onQuest);
 				if (MenuPanel.curState != menuStates.Trains){
 					if (!MenuPanel.IsShowing()){
 						//OFFSET

@@ -50,7 +50,7 @@ public class TutorialEndedDialog : Dialog
 		// per dialog instance.
 		if(isActive && soundPlayed == false)
 		{
-			SoundManagerController.PlaySound(SoundType.SOUND_GOOD_NEWS);
+			SoundManagerController.PlaySound(SoundType.onQuest);
 			soundPlayed = true;
 		}
 		int initialPosX = 470;
@@ -99,11 +99,11 @@ public class TutorialEndedDialog : Dialog
 	
 	protected override void OnShareFacebook()
 	{
-		ShareFacebook((Dialog._("fbTutorialAndroid")), (Dialog._("gameNameAndroid")), (Dialog._("fbLinkAndroid")), string.Empty, Dialog._("fbIconLinkAndroid"), false);
+		ShareFacebook((Dialog._("fbTutorialAndroid")), (Dialog._("gameNameAndroid")), (Dialog._("fbLinkAndroid")), string.Empty, Dialog._("fbIconLinkAndroid"), false, Dialog._("fbTutorialCaptionAndroid"), 7);
 	}
 	
 	protected override void OnShareTwitter()
 	{
-		ShareTwitter(Dialog._("twTutorialAndroid"));
+		ShareTwitter(Dialog._("twTutorialAndroid"), 7);
 	}
 }

@@ -227,7 +227,7 @@ public class UIBanditsDialog : UIDialog
 	
 	private void onSilverButton()
 	{
-		SoundManagerController.PlaySound(SoundType.ResourceSignPress1);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		
 		if(Core.getMoney() >= costSilver)
 		{
@@ -254,7 +254,7 @@ public class UIBanditsDialog : UIDialog
 	
 	private void onGoldButton()
 	{
-		SoundManagerController.PlaySound(SoundType.ResourceSignPress1);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		
 		if(Core.getGold() >= costGold)
 		{

@@ -145,7 +145,7 @@ public class UIBoostDialog : UIDialog
 		boostGUI.shadowSprite = GUIDrawTexture(getShadowRect(CurBoost.position), resfon_locked);
 		if(CurBoost.isUsing || CurBoost.count != 0) boostGUI.shadowSprite.hidden = true;
 		
-		boostGUI.progressSprite = GUIDrawTexture(new UnityEngine.Rect(getProgressPosition(CurBoost.position).x + 1, getProgressPosition(CurBoost.position).y, (this.resProgressWidth + 2)*sc, (this.resProgressHeight + 3)*sc), this.resProgress);
+		boostGUI.progressSprite = GUIDrawTexture(new UnityEngine.Rect(getProgressPosition(CurBoost.position).x + 1, getProgressPosition(CurBoost.position).y, (this.resProgressWidth + 2)*sc, (this.resProgressHeight + 3)*sc), resProgress);
 		if(!CurBoost.isUsing) boostGUI.progressSprite.hidden = true;
 		
 		GUIDrawTexture(getBorderItem(CurBoost.position), boostBorder);
@@ -177,14 +177,14 @@ public class UIBoostDialog : UIDialog
 		else boostGUI.timeLabel.hidden = true;
 		
 		GUIButton(getAddBoostBtnPosition(CurBoost.position), plusButton,  delegate {
-			SoundManagerController.PlaySound(SoundType.ResourceSignPress1);
+			SoundManagerController.PlaySound(SoundType.onPress);
 			OnBoostBuy(CurBoost);
 		});
 		
 		GUIButton(getFonPosition(CurBoost.position), string.Empty, delegate
 		{
 			SetCustomArrow(false);
-			SoundManagerController.PlaySound(SoundType.ResourceSignPress1);
+			SoundManagerController.PlaySound(SoundType.onPress);
 			// Clicking an owned boost uses it; clicking one with none left opens the buy flow.
 			if(CurBoost.count > 0) // use current boost
 			{
@@ -244,7 +244,7 @@ public class UIBoostDialog : UIDialog
 			Task task = TaskController.GetTask("useBoost");
 			// While the useBoost task has its get-it-done step clicked, only silver boosts can be
 			// bought.
-			if (task.isGetItDoneClicked && CurBoost.type != BoostType.Silver)
+			if (task.isGetItDoneClicked && CurBoost.type != BoostType.spade)
 				boostBuyEnabled = false;
 		}
 		

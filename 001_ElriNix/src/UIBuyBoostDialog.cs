@@ -45,21 +45,21 @@ public class UIBuyBoostDialog : UIDialog
 		if (CurrentBoost.type == BoostType.shovel) {
 			CurrentPicture=shovel;
 		}
-		if (CurrentBoost.type == BoostType.oil) {
+		if (CurrentBoost.type == BoostType.oil_can) {
 			CurrentPicture=oil;
 		} 
-		if (CurrentBoost.type == BoostType.can) {
+		if (CurrentBoost.type == BoostType.big_can) {
 			CurrentPicture=can;
 		} 
-		if (CurrentBoost.type == BoostType.bur) {
+		if (CurrentBoost.type == BoostType.brown_coal) {
 			CurrentPicture=bur;
 		} 
-		if (CurrentBoost.type == BoostType.antracit) {
+		if (CurrentBoost.type == BoostType.hard_coal) {
 			CurrentPicture=antracit;
 		}
-		// For BoostType.never the name is cleared, so the purchase checks and the localized text
+		// For BoostType.no_boost the name is cleared, so the purchase checks and the localized text
 		// all receive null.
-		if (CurrentBoost.type == BoostType.never){
+		if (CurrentBoost.type == BoostType.no_boost){
 			CurrentBoostName=null;
 			ESDebug.Log("No Boost!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!!\n");
 		}
@@ -80,7 +80,7 @@ public class UIBuyBoostDialog : UIDialog
 	
 	public void SellBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// Charging is decided by the boost name, not by boost.silverBoost. A failed addMoney or
 		// addGold leaves the dialog open. Silver purchase codes start at 1301 plus the boost
 		// index, gold ones at 1351.

@@ -1134,7 +1134,7 @@ public class UIBuyDecorationDialog : UIDialog
 	
    public override void OnOkBtnClicked()
     {
-        SoundManagerController.PlaySound(SoundType.SOUND_CLOSEWINDOW);
+        SoundManagerController.PlaySound(SoundType.onClick);
         // With a single option OK buys with coins; in the two-option layout OK only closes the
         // dialog, because buying goes through the buttons.
         if (!hasTwoChoices)
@@ -1151,7 +1151,7 @@ public class UIBuyDecorationDialog : UIDialog
             // A positive votes value means the decoration is priced in gold, and costs is then
             // ignored. Otherwise the price is in money (silver).
             int price = (Decorations.votes[index] > 0) ? Decorations.votes[index] : Decorations.costs[index];
-            long pay = (Decorations.votes[index] > 0) ? Core.getGold() : Core.getMoney();
+            long pay = (long)((Decorations.votes[index] > 0) ? Core.getGold() : Core.getMoney());
             uint decorId = Decorations.GetIdByIndex(index);
             // Coin purchases include id 93 in the limit of 5, alongside 94, 95 and 96.
             if (decorId == 93 || decorId == 94 || decorId == 95 || decorId == 96)

@@ -111,7 +111,7 @@ public class UIBuySellTrainDialog : UIDialog
 		
         width = dlgWidth;
         height = dlgHeight;
-        typeDialog = (int)DialogController.DialogType.BuyTrain;
+        typeDialog = 3;
 
         base.BasicStart();
 		Construct();
@@ -319,7 +319,7 @@ public class UIBuySellTrainDialog : UIDialog
 
     public override void OnOkBtnClicked()
     {
-        SoundManagerController.PlaySound(SoundType.ButtonClick);
+        SoundManagerController.PlaySound(SoundType.onClick);
         ArrayList idsArr = new ArrayList();
         idsArr.Add(idTrain);
         // Buy request carries the train id and its broken time, taken before any state changes.
@@ -406,7 +406,7 @@ public class UIBuySellTrainDialog : UIDialog
 
                     railWay.SetTrain(idTrain);
 
-                    SoundManagerController.PlaySound(SoundType.TrainStart);
+                    SoundManagerController.PlaySound(SoundType.onTrains);
                     TaskSignalReceiver.OnTrainDropped(railWay.station1.idOnServer, railWay.station2.idOnServer, railWay.name);
                     // idRes -10 skips all station follow-up; -1 means no resource was chosen.
                     if (idRes != -10)
@@ -450,7 +450,7 @@ public class UIBuySellTrainDialog : UIDialog
     public override void OnNoBtnClicked()
     {
         // With no task running, Cancel does nothing and the dialog stays open.
-        if (TaskController.ControllerState == TaskController.State.NONE)
+        if (TaskController.ControllerState == 0)
         {
             return;
         }

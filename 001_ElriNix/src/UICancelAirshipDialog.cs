@@ -37,7 +37,7 @@ public class UICancelAirshipDialog : UIDialog
 
         height = dlgHeight;
         width = dlgWidth;
-        typeDialog = (int)DialogController.DialogType.CancelAirship;
+        typeDialog = 20;
 
         base.BasicStart();
         Construct();

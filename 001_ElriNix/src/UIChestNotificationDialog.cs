@@ -21,7 +21,7 @@ public class UIChestNotificationDialog : UIDialog
 	void Start()
   	{
      	LoadTextures();
- 	    typeDialog = (int)DialogController.DialogType.ChestNotification; 
+ 	    typeDialog = 86; 
 
         Girl = UILoadTexture("GUI/girl/deta4ca00");
 
@@ -40,7 +40,7 @@ public class UIChestNotificationDialog : UIDialog
         InitLayout();
         Construct();
 
-        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.Star, 600);
+        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.bigBang, 600);
 	}
 	
     private void InitLayout()

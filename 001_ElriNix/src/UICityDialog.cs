@@ -913,7 +913,7 @@ public class UICityDialog : UIDialog
 		if (TaskController.ControllerState == 0) {
 			return;
 		}
-		SoundManagerController.PlaySound (SoundType.BUTTON);
+		SoundManagerController.PlaySound (SoundType.onClick);
 		DialogController.ShowBuyAirshipDialog (city);
 		if (QuestCreator.GetTypes ().Contains ("sendAirshipTask")) {
 			DialogController.ShowSpecialContractInfoDialog (_ ("airshipTaskTutorial"));	
@@ -925,7 +925,7 @@ public class UICityDialog : UIDialog
 		if (TaskController.ControllerState == 0) {
 			return;
 		}
-		SoundManagerController.PlaySound (SoundType.BUTTON);
+		SoundManagerController.PlaySound (SoundType.onClick);
 		DialogController.ShowSendAirshipDialog (city);
 		Deactivate ();
 	}
@@ -1449,7 +1449,7 @@ public class UICityDialog : UIDialog
 		if (TaskController.ControllerState == 0 || traderChosenState)
 			return;
 		
-		SoundManagerController.PlaySound (SoundType.BUTTON);
+		SoundManagerController.PlaySound (SoundType.onClick);
 		this.setId (AllStationsInfo.getPrevCityId (idCity));
 	}
 	
@@ -1469,7 +1469,7 @@ public class UICityDialog : UIDialog
 		if (TaskController.ControllerState == 0 || traderChosenState)
 			return;
 		
-		SoundManagerController.PlaySound (SoundType.BUTTON);
+		SoundManagerController.PlaySound (SoundType.onClick);
 		this.setId (AllStationsInfo.getNextCityId (idCity));
 	}
 	
@@ -1565,7 +1565,7 @@ public class UICityDialog : UIDialog
 			((ResButton)resButton[i]).resSprite = GraphicsDrawTexture (resRect, UIDialog.resTexture, metkiRect);
 
 			//заголовок ресурса
-			((ResButton)resButton[i]).titleLabel = GUILabel (new Rect (coordRes.x - UIDialog.borderItem.width / 2 + 8, coordRes.y - UIDialog.borderItem.height / 2 - 32, UIDialog.borderItem.width-16, resfonHeight), _ ("goodTitle" + (int)typeRes [i]), new UITextStyle (useBigFonts ? DialogBase._("goodTitle" + (int)typeRes [i]).Length > 8 ? DialogBase.smallStyle : DialogBase.textStyle : DialogBase.smallStyle) { color = labelColor });
+			((ResButton)resButton[i]).titleLabel = GUILabel (new Rect (coordRes.x - UIDialog.borderItem.width / 2 + 8, coordRes.y - UIDialog.borderItem.height / 2 - 32, UIDialog.borderItem.width-16, resfonHeight), _ ("goodTitle" + (int)typeRes [i]), new UITextStyle (useBigFonts ? DialogBase._("goodTitle" + (int)typeRes [i]).Length > 8 ? UIDialog.smallStyle : UIDialog.textStyle : UIDialog.smallStyle) { color = labelColor });
 			
 			//фон
 			float count = (float)resInCity[typeRes[i]] * Core.getConstant ("CAPACITY_CONST");
@@ -1797,7 +1797,7 @@ public class UICityDialog : UIDialog
 				return;
 			}
 		}
-		SoundManagerController.PlaySound (SoundType.MONEY);
+		SoundManagerController.PlaySound (SoundType.onResource);
 		
 		int i = typeRes.IndexOf (resId);
 		
@@ -1880,7 +1880,7 @@ public class UICityDialog : UIDialog
 		if (TaskController.ControllerState == 0)
 			return;
 		SetCustomArrow (false);
-		SoundManagerController.PlaySound (SoundType.BUTTON);
+		SoundManagerController.PlaySound (SoundType.onClick);
 		DialogController.ShowRenameCityDialog (city);
 	}
 	
@@ -1904,112 +1904,112 @@ public class UICityDialog : UIDialog
 		if (t == Station.BuildType.STORE) {
 			if (city.storeLevel == 2) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (30 + left, 300 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (30 + left, 200 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (80 + left, 190 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (130 + left, 240 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (30 + left, 300 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (30 + left, 200 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (80 + left, 190 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (130 + left, 240 + top), FireWorkType.smallWhite));
 			} else if (city.storeLevel == 3) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (125 + left, 180 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (185 + left, 235 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (85 + left, 160 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (125 + left, 180 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (185 + left, 235 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (85 + left, 160 + top), FireWorkType.smallWhite));
 			} else if (city.storeLevel == 4) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (60 + left, 120 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (195 + left, 180 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (240 + left, 200 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (60 + left, 120 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (195 + left, 180 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (240 + left, 200 + top), FireWorkType.smallWhite));
 			} else if (city.storeLevel == 5) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (60 + left, 90 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (202 + left, 163 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (215 + left, 160 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (250 + left, 180 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (185 + left, 220 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (60 + left, 90 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (202 + left, 163 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (215 + left, 160 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (250 + left, 180 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (185 + left, 220 + top), FireWorkType.smallWhite));
 			} else if (city.storeLevel == 6 || city.storeLevel == 7) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (100 + left, 120 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (140 + left, 160 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (125 + left, 180 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (185 + left, 235 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (150 + left, 270 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (45 + left, 260 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (100 + left, 120 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (140 + left, 160 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (125 + left, 180 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (185 + left, 235 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (150 + left, 270 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (45 + left, 260 + top), FireWorkType.smallWhite));
 			}
 		} else if (t == Station.BuildType.TOWNHALL) {
 			if (city.townhallLevel == 2) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (340 + left, 260 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (340 + left, 260 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.smallWhite));
 			} else if (city.townhallLevel == 3) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.smallWhite));
 			} else if (city.townhallLevel == 4) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.smallWhite));
 			} else if (city.townhallLevel == 5) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.smallWhite));
 			} else if (city.townhallLevel == 6 || city.townhallLevel == 7) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (395 + left, 170 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (405 + left, 130 + top), FireWorkType.smallWhite));
 			}
 		} else if (t == Station.BuildType.ACADEMY) {
 			if (city.academyLevel == 2) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (440 + left, 220 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (470 + left, 210 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (500 + left, 220 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (440 + left, 220 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (470 + left, 210 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (500 + left, 220 + top), FireWorkType.smallWhite));
 			} else if (city.academyLevel == 3) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (440 + left, 190 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (480 + left, 220 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (440 + left, 190 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (480 + left, 220 + top), FireWorkType.smallWhite));
 			} else if (city.academyLevel == 4) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (480 + left, 180 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (480 + left, 180 + top), FireWorkType.smallWhite));
 			} else if (city.academyLevel == 5) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (473 + left, 140 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (473 + left, 140 + top), FireWorkType.smallWhite));
 			} else if (city.academyLevel == 6 || city.academyLevel == 7) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (473 + left, 100 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (473 + left, 100 + top), FireWorkType.smallWhite));
 			}
 		} else if (t == Station.BuildType.SHOP) {
 			if (city.shopLevel == 2) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (580 + left, 210 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (610 + left, 180 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (630 + left, 180 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (580 + left, 210 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (610 + left, 180 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (630 + left, 180 + top), FireWorkType.smallWhite));
 			} else if (city.shopLevel == 3) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (580 + left, 150 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (620 + left, 140 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (660 + left, 135 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (580 + left, 150 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (620 + left, 140 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (660 + left, 135 + top), FireWorkType.smallWhite));
 			} else if (city.shopLevel == 4) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (630 + left, 200 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (650 + left, 180 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (680 + left, 160 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (710 + left, 140 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (630 + left, 200 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (650 + left, 180 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (680 + left, 160 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (710 + left, 140 + top), FireWorkType.smallWhite));
 			} else if (city.shopLevel == 5) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (535 + left, 140 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (585 + left, 140 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (600 + left, 120 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (640 + left, 160 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (675 + left, 155 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (700 + left, 150 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (535 + left, 140 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (585 + left, 140 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (600 + left, 120 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (640 + left, 160 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (675 + left, 155 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (700 + left, 150 + top), FireWorkType.smallWhite));
 			} else if (city.shopLevel == 6 || city.shopLevel == 7) {
 				partSystem.Clear ();
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (630 + left, 200 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (650 + left, 180 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (680 + left, 160 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (710 + left, 140 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (650 + left, 120 + top), FireWorkType.YELLOW));
-				partSystem.Add (ParticleController.createFireWork (new Vector2 (700 + left, 80 + top), FireWorkType.YELLOW));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (630 + left, 200 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (650 + left, 180 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (680 + left, 160 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (710 + left, 140 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (650 + left, 120 + top), FireWorkType.smallWhite));
+				partSystem.Add (ParticleController.createFireWork (new Vector2 (700 + left, 80 + top), FireWorkType.smallWhite));
 			}
 		}
 	}
@@ -2021,10 +2021,10 @@ public class UICityDialog : UIDialog
 	{
 		setInfoCity ();
 		partSystem.Clear ();
-		partSystem.Add (ParticleController.createFireWork (new Vector2 (280 + left, 140 + top), FireWorkType.YELLOW));
-		partSystem.Add (ParticleController.createFireWork (new Vector2 (330 + left, 150 + top), FireWorkType.YELLOW));
-		partSystem.Add (ParticleController.createFireWork (new Vector2 (310 + left, 190 + top), FireWorkType.YELLOW));
-		partSystem.Add (ParticleController.createFireWork (new Vector2 (340 + left, 165 + top), FireWorkType.YELLOW));
+		partSystem.Add (ParticleController.createFireWork (new Vector2 (280 + left, 140 + top), FireWorkType.smallWhite));
+		partSystem.Add (ParticleController.createFireWork (new Vector2 (330 + left, 150 + top), FireWorkType.smallWhite));
+		partSystem.Add (ParticleController.createFireWork (new Vector2 (310 + left, 190 + top), FireWorkType.smallWhite));
+		partSystem.Add (ParticleController.createFireWork (new Vector2 (340 + left, 165 + top), FireWorkType.smallWhite));
 	}
 	
 	public void SomeButtonClicked (Station.BuildType t)
@@ -2033,7 +2033,7 @@ public class UICityDialog : UIDialog
 			return;
 		
 		SetCustomArrow (false);
-		SoundManagerController.PlaySound (SoundType.BUTTON);
+		SoundManagerController.PlaySound (SoundType.onClick);
 				
 		ArrayList arr = new ArrayList ();
 		arr.Add (t);
@@ -2089,7 +2089,7 @@ public class UICityDialog : UIDialog
 		table["title"] = Initializer.Localize("needSocialForUpgradeCityTitle");
 		table["text"] = Initializer.Localize("needSocialForUpgradeCity");
 		
-		DialogController.ShowOfferDialog(OfferDialogType.SOCIAL_ACCOUNT_NEEDED, table);
+		DialogController.ShowOfferDialog(OfferDialogType.OfferConnectToSocialNetworks, table);
 	}
 
 	private bool IsAnySocialConnected()
@@ -2134,7 +2134,7 @@ public class UICityDialog : UIDialog
 		if (TaskController.ControllerState == 0)
 			return;
 		SetCustomArrow (false);
-		SoundManagerController.PlaySound (SoundType.BUTTON);
+		SoundManagerController.PlaySound (SoundType.onClick);
 		DialogController.ShowScroogeDialog (city, (city.shopLevel >= 6), 1);
 	}
 
@@ -2143,7 +2143,7 @@ public class UICityDialog : UIDialog
 			return;
 		}
 		SetCustomArrow (false);
-		SoundManagerController.PlaySound (SoundType.BUTTON);
+		SoundManagerController.PlaySound (SoundType.onClick);
 		DialogController.ShowScroogeDialog (city, (city.shopLevel >= 6));
 	}
 
@@ -2151,7 +2151,7 @@ public class UICityDialog : UIDialog
 	{	
 		if (TaskController.ControllerState == 0)
 			return;
-		SoundManagerController.PlaySound (SoundType.BUTTON);
+		SoundManagerController.PlaySound (SoundType.onClick);
 		SetCustomArrow (false);
 		DialogController.ShowFortuneDialog (city);
 	}

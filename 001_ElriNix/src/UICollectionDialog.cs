@@ -371,7 +371,7 @@ public class UICollectionDialog : UIDialog
 
     protected override void OnShareFacebook()
     {
-        SoundManagerController.PlaySound(SoundType.Button);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         // An empty wish list stops the share early with a notice; getRandomWishName would
         // otherwise return an empty string.
@@ -404,7 +404,7 @@ public class UICollectionDialog : UIDialog
 
     protected override void OnShareTwitter()
     {
-        SoundManagerController.PlaySound(SoundType.Button);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         string wishName = getRandomWishName();
         // Twitter relies on getRandomWishName returning an empty string for an empty list instead
@@ -427,7 +427,7 @@ public class UICollectionDialog : UIDialog
 
     protected override void OnShareVkontakte()
     {
-        SoundManagerController.PlaySound(SoundType.Button);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         ArrayList wishes = DataServerCS.getListOfWish();
         if (wishes.Count == 0)
@@ -604,7 +604,7 @@ public class UICollectionDialog : UIDialog
     /// </summary>
     public void deleteItemFromWishList(int j)
     {
-        SoundManagerController.PlaySound(SoundType.Button);
+        SoundManagerController.PlaySound(SoundType.onClick);
         ArrayList listOfWish = DataServerCS.getListOfWish();
         // The index comes from a fixed slot; tapping an empty slot is ignored.
         if (listOfWish.Count > j)
@@ -617,7 +617,7 @@ public class UICollectionDialog : UIDialog
 
     public void rebuyItemFromWishList(int j)
     {
-        SoundManagerController.PlaySound(SoundType.Button);
+        SoundManagerController.PlaySound(SoundType.onClick);
         ArrayList listOfWish = DataServerCS.getListOfWish();
         if (listOfWish.Count > j)
         {
@@ -636,7 +636,7 @@ public class UICollectionDialog : UIDialog
     //добавляет предмет в список
     public void addItemToWishList(int i, int j)
     {
-        SoundManagerController.PlaySound(SoundType.Button);
+        SoundManagerController.PlaySound(SoundType.onClick);
         Hashtable item = new Hashtable();
         // The wish stores a single combined id for collection i and item j.
         item["type"] = WishInfo.getWishIDForCollection(i,j);
@@ -700,7 +700,7 @@ public class UICollectionDialog : UIDialog
         for (int i = 0; i < this.collection.Count - 1; i++)
         {
             var rect = new Rect(58, (float)(230 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)(this.dlgWidth - 95), 2);
-            var sprite = this.GraphicsDrawTexture(rect, this.backWnd, new Rect(10, 0, 10, 1));
+            var sprite = this.GraphicsDrawTexture(rect, backWnd, new Rect(10, 0, 10, 1));
             this.scroller.addChild(sprite);
         }
         // Per-collection arrays are allocated empty; rows are drawn lazily by
@@ -708,8 +708,8 @@ public class UICollectionDialog : UIDialog
         this.chargeLabels = new UITextInstance[this.collection.Count - 1];
         this.chargeCoins = new UISprite[this.collection.Count - 1];
         this.chargeButtons = new UIZoomButton[this.collection.Count - 1];
-        this.itemsSprites = new Object[this.collection.Count - 1];
-        this.itemsCountsLabels = new Object[this.collection.Count - 1];
+        this.itemsSprites = new System.Object[this.collection.Count - 1];
+        this.itemsCountsLabels = new System.Object[this.collection.Count - 1];
         this.topItemForCharge = new UISprite[this.collection.Count - 1];
         this.bottomItemForCharge = new UISprite[this.collection.Count - 1];
         this.bottomItemsCountLabels = new UITextInstance[this.collection.Count - 1][];
@@ -1145,7 +1145,7 @@ public class UICollectionDialog : UIDialog
            itemForChargePanel.height * 0.6f);
             if (this.topItemsCountLabels[i] == null)
             {
-                this.topItemsCountLabels[i] = this.Label3D(new Rect(rect.x + rect.width * 40 / 100, rect.y + rect.height * 54 / 100, rect.width / 2, rect.height / 2), "x" + countItemForCharge1, this.shadowColor, this.highlightColor, this.textStyle);
+                this.topItemsCountLabels[i] = this.Label3D(new Rect(rect.x + rect.width * 40 / 100, rect.y + rect.height * 54 / 100, rect.width / 2, rect.height / 2), "x" + countItemForCharge1, shadowColor, highlightColor, textStyle);
             }else
             {
                 this.topItemsCountLabels[i] = this.Label3D(this.topItemsCountLabels[i], "x" + countItemForCharge1);
@@ -1154,7 +1154,7 @@ public class UICollectionDialog : UIDialog
             Rect rect2 = new Rect(740, (float)(135 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)this.itemForChargePanel.width * 0.6f, (float)this.itemForChargePanel.height * 0.6f);
             if (this.bottomItemsCountLabels[i] == null)
             {
-                this.bottomItemsCountLabels[i] = this.Label3D(new Rect(rect2.x + rect2.width * 40 / 100, rect2.y + rect2.height * 54 / 100, rect2.width / 2, rect2.height / 2), "x" + countItemForCharge2, this.shadowColor, this.highlightColor, this.textStyle);
+                this.bottomItemsCountLabels[i] = this.Label3D(new Rect(rect2.x + rect2.width * 40 / 100, rect2.y + rect2.height * 54 / 100, rect2.width / 2, rect2.height / 2), "x" + countItemForCharge2, shadowColor, highlightColor, textStyle);
 
             }
             else
@@ -1271,8 +1271,8 @@ public class UICollectionDialog : UIDialog
                         this.isCreated = true;
                         this.isCreating = false;
                         this.UpdateCountAndItems();
-                        ParticleController.createFireWork(new Vector2(lastPosition + this.CollectionPanelTex.width * 0.5f, this.creatingCollection * (this.CollectionPanelTex.height + 102) + this.scroller.scrollPosition.y + this.CollectionPanelTex.height * 0.5f), FireWorkType.CollectionCreated);
-                        SoundManagerController.PlaySound(SoundType.CollectionCreated);
+                        ParticleController.createFireWork(new Vector2(lastPosition + this.CollectionPanelTex.width * 0.5f, this.creatingCollection * (this.CollectionPanelTex.height + 102) + this.scroller.scrollPosition.y + this.CollectionPanelTex.height * 0.5f), FireWorkType.bigBang);
+                        SoundManagerController.PlaySound(SoundType.onTreasure);
                     }
                 }
             }
@@ -1382,7 +1382,7 @@ public class UICollectionDialog : UIDialog
     
     private void buyItem(int colId, int itemId)
     {
-        SoundManagerController.PlaySound(SoundType.Button);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         // Items 0 to 4 open the buy dialog; item 5 is the result, whose info dialog allows use
         // only when the cooldown has passed and at least one is owned.
@@ -1424,7 +1424,7 @@ public class UICollectionDialog : UIDialog
     /// </summary>
     private void chargeCollection(int _collectionNumber)
     {
-        SoundManagerController.PlaySound(SoundType.Button);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         int item2 = Convert.ToInt32(Core.getConstant("collection" + (_collectionNumber).ToString() + "Item2").ToString());
 
@@ -1443,7 +1443,7 @@ public class UICollectionDialog : UIDialog
                 return;
         }
 
-        SoundManagerController.PlaySound(SoundType.ChargeCollection);
+        SoundManagerController.PlaySound(SoundType.onCharge);
         this.creatingCollection = _collectionNumber;
         this.SetCustomArrow(false);
         // isCreating must be set before UpdateCountAndItems so the new result item stays hidden

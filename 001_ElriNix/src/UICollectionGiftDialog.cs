@@ -110,7 +110,7 @@ public class UICollectionGiftDialog : UIDialog
 	public override void DialogInit(int wnd)
 	{
 		DrawWindowCenter(UIDialog.backWnd, new Rect(250f, 60f, 300f, 260.4f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f));
-		DrawWindowBorder(UIDialog.backWnd, new Rect(250f, 60f, 300f, 260.4f));
+		DrawWindowBorder(UIDialog.backWnd, new Rect(250f, 60f, 300f, 260.4f), 8f, 8f, 8f, 8f);
 		GUILabel(new Rect(280f, 80f, 250f, 100f), itemName);
 		float num = 1.4f;
 		// Item icon is scaled by 1.4 and centred on the point (140, 185); the panel below uses 1.8

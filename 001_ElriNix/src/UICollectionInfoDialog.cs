@@ -90,7 +90,7 @@ public class UICollectionInfoDialog : UIDialog
 	public override void DialogInit(int wnd)
 	{
 		DrawWindowCenter(UIDialog.backWnd, new Rect(250f, 60f, 300f, 260.4f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f));
-		DrawWindowBorder(UIDialog.backWnd, new Rect(250f, 60f, 300f, 260.4f));
+		DrawWindowBorder(UIDialog.backWnd, new Rect(250f, 60f, 300f, 260.4f), 8f, 8f, 8f, 8f);
 		if (itsBuyng)
 		{
 			GUILabel(new Rect(280f, 80f, 250f, 100f), string.Format(_("useCollectionItem"), itemName));

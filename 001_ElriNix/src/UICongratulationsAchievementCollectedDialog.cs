@@ -56,7 +56,7 @@ public class UICongratulationsAchievementCollectedDialog : UIDialog
 		girl = UILoadTexture("GUI/girl/deta4ca00");
 		BasicStart();
 		title = _("achievementTitle");
-		ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.NORMAL, 600.0);
+		ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.bigBang, 600.0);
 		Construct();
 	}
 
@@ -69,7 +69,7 @@ public class UICongratulationsAchievementCollectedDialog : UIDialog
 	{
 		if (isActive)
 		{
-			SoundManagerController.PlaySound(SoundType.FIREWORK);
+			SoundManagerController.PlaySound(SoundType.onFireworks);
 		}
 	}
 
@@ -91,7 +91,7 @@ public class UICongratulationsAchievementCollectedDialog : UIDialog
 		if (!soundPlayed && isActive)
 		{
 			soundPlayed = true;
-			SoundManagerController.PlaySound(SoundType.DLG_ACHIEVEMENT);
+			SoundManagerController.PlaySound(SoundType.onTreasure);
 		}
 		// Runs on every DialogInit call and grants the reward each time, with a new random type;
 		// repeated calls add currency again.
@@ -246,7 +246,7 @@ public class UICongratulationsAchievementCollectedDialog : UIDialog
 
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.BUTTON_CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		Deactivate();
 		// Returns to the achievements list at the scroll offset set by SetoffsetY.
 		DialogController.ShowAchievementsDialog(true, offsetY);

@@ -60,7 +60,7 @@ public class UICongratulationsCollectionCollectedDialog : UIDialog
 		girl = UILoadTexture("GUI/girl/deta4ca00");
 		BasicStart();
 		title = _("collectionCollectedTitle");
-		ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.NORMAL, 600.0);
+		ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.bigBang, 600.0);
 		Construct();
 	}
 
@@ -82,7 +82,7 @@ public class UICongratulationsCollectionCollectedDialog : UIDialog
 	{
 		if (isActive)
 		{
-			SoundManagerController.PlaySound(SoundType.FIREWORK);
+			SoundManagerController.PlaySound(SoundType.onFireworks);
 		}
 	}
 
@@ -98,7 +98,7 @@ public class UICongratulationsCollectionCollectedDialog : UIDialog
 		if (!soundPlayed && isActive)
 		{
 			soundPlayed = true;
-			SoundManagerController.PlaySound(SoundType.DLG_ACHIEVEMENT);
+			SoundManagerController.PlaySound(SoundType.onTreasure);
 		}
 		DrawWindowCenter(UIDialog.backWnd, new Rect(215f, 60f, dlgWidth - 233, dlgHeight - 90), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f));
 		DrawWindowBorder(UIDialog.backWnd, new Rect(215f, 60f, dlgWidth - 233, dlgHeight - 90), 8f, 8f, 8f, 8f);
@@ -175,7 +175,7 @@ public class UICongratulationsCollectionCollectedDialog : UIDialog
 
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.BUTTON_CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		Deactivate();
 	}
 

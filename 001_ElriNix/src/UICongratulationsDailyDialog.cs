@@ -521,7 +521,7 @@ public class UICongratulationsDailyDialog : UIDialog
 	
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.Close);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		Deactivate();	
 	}
 	

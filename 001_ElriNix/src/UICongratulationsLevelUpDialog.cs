@@ -58,7 +58,7 @@ public class UICongratulationsLevelUpDialog : UIDialog
         fogOfWar.extClouds();
 
         // The fireworks are stopped in Deactivate, so every way of closing should go through it.
-        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.Casual, 600);
+        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.bigBang, 600);
 
         Construct();
     }
@@ -131,7 +131,7 @@ public class UICongratulationsLevelUpDialog : UIDialog
         base.Update();
         if (isActive && soundPlayed == false)
         {
-            SoundManagerController.PlaySound(SoundType.LevelUp);
+            SoundManagerController.PlaySound(SoundType.onLevel);
             soundPlayed = true;
         }
     }
@@ -201,17 +201,17 @@ public class UICongratulationsLevelUpDialog : UIDialog
             PostActionFacebook("level", "reach", _("level") + " " + LevelNumber, _SocialId("fbLevelUp"), LevelNumber.ToString());
         } else {
             ShareFacebook(String.Format(_Social("fbLevelUp"), LevelNumber), _Social("gameName"),
-                          _Social("fbLink"), String.Empty, _Social("fbIconLink"), false, _Social("fbLevelUpCaption"));
+                          _Social("fbLink"), String.Empty, _Social("fbIconLink"), false, _Social("fbLevelUpCaption"), 0);
         }
     }
 
     protected override void OnShareTwitter() {
-        ShareTwitter(String.Format(_Social("twLevelUp"), LevelNumber));
+        ShareTwitter(String.Format(_Social("twLevelUp"), LevelNumber), 0);
     }
 
     protected override void OnShareVkontakte() {
         ShareVkontakte(String.Format(_Social("fbLevelUp"), LevelNumber), _Social("gameName"),
-                       _Social("fbLink"), String.Empty, _Social("fbIconLink"), _Social("fbLevelUpCaption"));
+                       _Social("fbLink"), String.Empty, _Social("fbIconLink"), _Social("fbLevelUpCaption"), 0);
     }
 
     public override void OnOkBtnClicked()

@@ -90,7 +90,7 @@ public class UICongratulationsNewDecoration : UIDialog
 
 
 
-        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.Golden);
+        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.bigBang, 600);
         Construct();
     }
 
@@ -139,7 +139,7 @@ public class UICongratulationsNewDecoration : UIDialog
         // Plays the open sound once, on the first Update after the window is active, not in Start.
         if (isActive && !soundPlayed)
         {
-            SoundManagerController.PlaySound(SoundType.UIWindow);
+            SoundManagerController.PlaySound(SoundType.onTreasure);
             soundPlayed = true;
         }
 
@@ -190,7 +190,7 @@ public class UICongratulationsNewDecoration : UIDialog
             GUIDrawTexture(rect, Panel);
 
 
-            Rect decorRect = TaskDialogConstructor.PlaceTextureInRect(rect, decorIcon.width, decorIcon.height);
+            Rect decorRect = TaskDialogConstructor.PlaceTextureInRect(rect, decorIcon.width, decorIcon.height, 1f);
             GUIDrawTexture(decorRect, decorIcon);
 
             Rect rect4 = new Rect(390, 333, coinsGold.width, coinsGold.height);

@@ -156,16 +156,16 @@ public class UICongratulationsSpecialOffer : UIDialog
             {
                 // With VK a third button is added, and all three move up 20 px so the bonus text
                 // above them fits while facebookBonus is positive.
-                AddFBButton(new Vector2(220, 380 - (facebookBonus > 0 ? 20 : 0)), facebookBonus, 0, 0, buttonOnLeft: true, bonusTextUpper: facebookBonus > 0);
-                AddTWButton(new Vector2(385, 380 - (facebookBonus > 0 ? 20 : 0)), facebookBonus, 0, 0, buttonOnLeft: true, bonusTextUpper: facebookBonus > 0);
-                AddVKButton(new Vector2(550, 380 - (facebookBonus > 0 ? 20 : 0)), facebookBonus, 0, 0, buttonOnLeft: true, bonusTextUpper: facebookBonus > 0);
+                AddFBButton(new Vector2(220, 380 - (facebookBonus > 0 ? 20 : 0)), facebookBonus, 0, 0, true, facebookBonus > 0);
+                AddTWButton(new Vector2(385, 380 - (facebookBonus > 0 ? 20 : 0)), facebookBonus, 0, 0, true, facebookBonus > 0);
+                AddVKButton(new Vector2(550, 380 - (facebookBonus > 0 ? 20 : 0)), facebookBonus, 0, 0, true, facebookBonus > 0);
             }
         }
     }
 
     protected override void OnShareFacebook()
     {
-        SoundManagerController.PlaySound(SoundType.ButtonPush);
+        SoundManagerController.PlaySound(SoundType.onPress);
         if (!IsLoggedOnFacebook())
         {
             ConnectFacebook(MainSocialController.GetBonusCodeForSharing());
@@ -179,7 +179,7 @@ public class UICongratulationsSpecialOffer : UIDialog
 
     protected override void OnShareTwitter()
     {
-        SoundManagerController.PlaySound(SoundType.ButtonPush);
+        SoundManagerController.PlaySound(SoundType.onPress);
         if (!IsLoggedOnTwitter())
         {
             ConnectTwitter(MainSocialController.GetBonusCodeForSharing());
@@ -192,7 +192,7 @@ public class UICongratulationsSpecialOffer : UIDialog
 
     protected override void OnShareVkontakte()
     {
-        SoundManagerController.PlaySound(SoundType.ButtonPush);
+        SoundManagerController.PlaySound(SoundType.onPress);
         if (!IsLoggedOnVkontakte())
         {
             ConnectVkontakte(MainSocialController.GetBonusCodeForSharing());

@@ -269,7 +269,7 @@ public class UIDailyDecorationBonusDialog : UIDialog
 
                 // Horizontal nudge for the "day N" label, which depends on language and on the day
                 // number.
-                float offsetX = DialogBase.Localization.code == "en" ? ((i + 1 == 6) ? 25 : (i + 1 == 2) ? 17 : 15) : (((i + 1 == 6) ? 35 : 15));
+                float offsetX = Initializer.locale == "en" ? ((i + 1 == 6) ? 25 : (i + 1 == 2) ? 17 : 15) : (((i + 1 == 6) ? 35 : 15));
                 Label3D(new Rect(PanelCoords[i].x + offsetX -  13, PanelCoords[i].y + 50 + coinsSilver.height, 100, 30), _("day") + (i + 1), Color.white, Color.black, textStyle);
             }
         }
@@ -346,7 +346,7 @@ public class UIDailyDecorationBonusDialog : UIDialog
             }
         }
 
-        DrawWindowCenter(backWnd, new Rect(startX - 5, startY - 205, 600, 130), 8, 8, 8, 8);
+        DrawWindowCenter(backWnd, new Rect(startX - 5, startY - 205, 600, 130), 8, 8, 8, 8, new Rect(8, 8, 16, 16));
         DrawWindowBorder(backWnd, new Rect(startX - 5, startY - 205, 600, 130), 8, 8, 8, 8);
         GUILabel(new Rect(startX - 70, 360, 700, 150), socialText);
 
@@ -420,7 +420,7 @@ public class UIDailyDecorationBonusDialog : UIDialog
     /// </summary>
     public override void OnOkBtnClicked()
     {
-        SoundManagerController.PlaySound(SoundType.BUTTON_CLICK_POSITIVE);
+        SoundManagerController.PlaySound(SoundType.onClick);
         int money = rewardMoney;
         int gold = rewardGold;
         if (!rewardItem)

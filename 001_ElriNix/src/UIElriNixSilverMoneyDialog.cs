@@ -160,7 +160,7 @@ public class UIElriNixSilverMoneyDialog : UIDialog
 				// The struck-out value moves down 10% of the row height. The next line moves the
 				// rect up 20%, so the current value sits 10% above the row's original position.
 				rc2.y += rc2.height * 0.1f;
-				DrawStrikedOutText(rc2, Bank.GetPaymentMoneyBase(num7, active: false).ToString(), uITextStyle);
+				DrawStrikedOutText(rc2, Bank.GetPaymentMoneyBase(num7, false).ToString(), uITextStyle);
 				rc2.y -= rc2.height * 0.2f;
 				GUILabel(rc2, Bank.GetPaymentMoneyBase(num7).ToString(), uITextStyle);
 			}
@@ -176,7 +176,7 @@ public class UIElriNixSilverMoneyDialog : UIDialog
 				else
 				{
 					rc3.y += rc3.height * 0.1f;
-					DrawStrikedOutText(rc3, "+ " + Bank.GetPaymentMoneyBonus(num7, active: false), uITextStyle);
+					DrawStrikedOutText(rc3, "+ " + Bank.GetPaymentMoneyBonus(num7, false), uITextStyle);
 					rc3.y -= rc3.height * 0.2f;
 					GUILabel(rc3, "+ " + Bank.GetPaymentMoneyBonus(num7), uITextStyle);
 				}
@@ -286,7 +286,7 @@ public class UIElriNixSilverMoneyDialog : UIDialog
 			((UIZoomButton)button).animationTargetScale = Vector3.one;
 			return;
 		}
-		((UIZoomButton)button).animationTargetScale = UIDialog.buttonZoom;
+		((UIZoomButton)button).animationTargetScale = buttonZoom;
 	}
 
 	private void BuyButtonOnClick(int selGridInt, bool isGold)

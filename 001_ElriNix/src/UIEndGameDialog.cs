@@ -49,7 +49,7 @@ public class UIEndGameDialog  : UIDialog {
         FogOfWar.Instance.extClouds();
         // The fireworks started here are stopped in Deactivate; closing the dialog any other way
         // would leave them running.
-        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.FLOOD, 600);
+        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.bigBang, 600);
         
         Construct();
     }
@@ -95,7 +95,7 @@ public class UIEndGameDialog  : UIDialog {
         // is active.
         if (isActive && !soundPlayed)
         {
-            SoundManagerController.PlaySound(SoundType.LEVEL_UP);
+            SoundManagerController.PlaySound(SoundType.onLevel);
             soundPlayed = true;
         }
     }

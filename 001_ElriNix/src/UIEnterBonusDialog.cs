@@ -89,7 +89,7 @@ public class UIEnterBonusDialog : UIDialog
 
     public override void DialogInit(int wnd)
     {
-        DrawWindowCenter(backWnd, new Rect(45, 55, dlgWidth - 55, dlgHeight - 80), 8, 8, 8, 8);
+        DrawWindowCenter(backWnd, new Rect(45, 55, dlgWidth - 55, dlgHeight - 80), 8, 8, 8, 8, new Rect(8, 8, 16, 16));
         DrawWindowBorder(backWnd, new Rect(45, 55, dlgWidth - 55, dlgHeight - 80), 8, 8, 8, 8);
         GUILabel(new Rect(45, 70, dlgWidth - 65, dlgHeight - 180), Text);
 

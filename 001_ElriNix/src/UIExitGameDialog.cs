@@ -50,7 +50,7 @@ public class UIExitGameDialog : UIDialog
     public override void DialogInit(int wnd)
     {
         GUIDrawTexture(GirlRect, Girl);
-        DrawWindowCenter(backWnd, new Rect(270 + offsetX, offsetY + 60, 245, 180), 8, 8, 8, 8);
+        DrawWindowCenter(backWnd, new Rect(270 + offsetX, offsetY + 60, 245, 180), 8, 8, 8, 8, new Rect(8, 8, 16, 16));
         DrawWindowBorder(backWnd, new Rect(270 + offsetX, offsetY + 60, 245, 180), 8, 8, 8, 8);
         GUILabel(new Rect(270 + offsetX, offsetY + 60, 245, 180), UpsText);//text
     }

@@ -65,7 +65,7 @@ public class UIExtrasDialog : UIDialog
 
 	public void BonusCodeBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.btnPushFirst);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		DialogController.ShowBonusCodeDialog();
 	}
 
@@ -116,16 +116,16 @@ public class UIExtrasDialog : UIDialog
 
 	public void LoadBugUIBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.btnPushFirst);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		DialogController.ShowBonusCodeDialog(false, true);
 	}
 
 	public void NewsBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.btnPushFirst);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		// News opens only in the default task state; in any other state the click only plays the
 		// sound.
-		if (TaskController.ControllerState == TaskController.TaskState.DEFAULT_STATE)
+		if (TaskController.ControllerState == 1)
 		{
 			// The connection state is refreshed first so the check below reflects the moment of
 			// the click.
@@ -145,27 +145,27 @@ public class UIExtrasDialog : UIDialog
 
 	public void RepairAllTrainsBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.btnPushFirst);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		DialogController.ShowRepairAllTrainsDialog();
 	}
 
 	public void RestartAllContractsBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.btnPushFirst);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		DialogController.ShowRestartAllContractsDialog();
 	}
 
 	public void RestartBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.btnPushFirst);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		DialogController.ShowRestartDialog();
 	}
 
 	public void SellAllBtnOnMouseClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.btnPushFirst);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		// As with news, selling all goods is offered only in the default task state.
-		if (TaskController.ControllerState == TaskController.TaskState.DEFAULT_STATE)
+		if (TaskController.ControllerState == 1)
 		{
 			DialogController.ShowSellAllGoodsDialog();
 		}

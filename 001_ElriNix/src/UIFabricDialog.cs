@@ -597,7 +597,7 @@ public class UIFabricDialog : UIDialog
                 return;
             }
         }
-        SoundManagerController.PlaySound(SoundType.GUIPress);
+        SoundManagerController.PlaySound(SoundType.onPress);
         idFabric = AllStationsInfo.getPrevFabricId(idFabric);
         setInfoFabric();
     }
@@ -628,7 +628,7 @@ public class UIFabricDialog : UIDialog
                 return;
             }
         }
-        SoundManagerController.PlaySound(SoundType.GUIPress);
+        SoundManagerController.PlaySound(SoundType.onPress);
         idFabric = AllStationsInfo.getNextFabricId(idFabric);
         setInfoFabric();
     }
@@ -1106,7 +1106,7 @@ public class UIFabricDialog : UIDialog
         // the special contract.
         if ((bool)flags[((ResourseInfo)resources[i]).pos] || (((ResourseInfo)resources[i]).pos >= 5 && ((ResourseInfo)resources[i]).pos - 4 == fabric.specialContractResId))
         {
-            SoundManagerController.PlaySound(SoundType.GUIPress);
+            SoundManagerController.PlaySound(SoundType.onPress);
             if (callForceStopGoodDialog(i))
             {
                 return;
@@ -1201,7 +1201,7 @@ public class UIFabricDialog : UIDialog
         }
         else if (((ResourseInfo)resources[i]).pos > 4)
         {
-            SoundManagerController.PlaySound(SoundType.GUIPress);
+            SoundManagerController.PlaySound(SoundType.onPress);
             // This passes the slot pos as the list index.
             if (!callForceStopGoodDialog(((ResourseInfo)resources[i]).pos))
             {
@@ -1224,7 +1224,7 @@ public class UIFabricDialog : UIDialog
         {
             return;
         }
-        SoundManagerController.PlaySound(SoundType.GUIPress);
+        SoundManagerController.PlaySound(SoundType.onPress);
         if (TaskController.CheckTaskName("runSpecialContract") && fabric.idOnServer == 4)
         {
             Task task = TaskController.GetTask("runSpecialContract");

@@ -98,7 +98,7 @@ public class UIFallenTreeDialog:UIDialog {
 
     }
     void onSilverButton() {
-        SoundManagerController.PlaySound((SoundType.SOUND_CLICK_BUTTON_POSITIVE));
+        SoundManagerController.PlaySound((SoundType.onClick));
         // Money is checked before charging so the balance never goes negative; the shortfall goes
         // to the top-up dialog instead.
         if (Core.getMoney() >= costSilver){

@@ -141,7 +141,7 @@ public class UIForceArtistsSpectacleDialog:UIDialog {
         swhToCity.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
     }
     void onForceButton() {
-        SoundManagerController.PlaySound((SoundType.SOUND_CLICK_BUTTON_POSITIVE));
+        SoundManagerController.PlaySound((SoundType.onClick));
         // addGold reports whether the charge went through; nothing happens when it fails.
         if (Core.addGold(-1, 2404)){
 			DoForce();

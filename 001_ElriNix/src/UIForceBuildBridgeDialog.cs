@@ -140,7 +140,7 @@ public class UIForceBuildBridgeDialog : UIDialog {
         }
     }
     void onForceButton() {
-        SoundManagerController.PlaySound((SoundType.SOUND_CLICK_BUTTON_POSITIVE));
+        SoundManagerController.PlaySound((SoundType.onClick));
         if (isGoldPermoment){
             // The currency chosen in setParam decides which balance is checked and charged; a
             // shortfall opens the matching top-up dialog.

@@ -201,7 +201,7 @@ public class UIForceStopGoodDialog : UIDialog
 	/// </summary>
 	private void onForceButton()
 	{
-		SoundManagerController.PlaySound(SoundType.UI_CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		if (isGoldPermoment)
 		{
 			if (Core.getGold() >= coinsPermomentValue)
@@ -316,7 +316,7 @@ public class UIForceStopGoodDialog : UIDialog
 	/// </summary>
 	private void onStopButton()
 	{
-		SoundManagerController.PlaySound(SoundType.UI_CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		if (isGoldStop)
 		{
 			if (Core.getGold() >= coinsStopValue)

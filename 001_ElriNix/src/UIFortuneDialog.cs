@@ -76,7 +76,7 @@ public class UIFortuneDialog : UIDialog
 
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.UI_CLICK);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// addGold's result decides whether anything changes; on false the dialog stays open and
 		// the city is untouched.
 		if (Core.addGold(-System.Convert.ToInt32(mCoinsValue), 1001))

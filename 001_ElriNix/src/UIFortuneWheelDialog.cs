@@ -366,12 +366,12 @@ public class UIFortuneWheelDialog : UIDialog
 
 	private void DrawAllWindows()
 	{
-		DrawWindowCenter(backWnd, new Rect(40f, 55f, 392f, 460f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f), addCallback: false);
+		DrawWindowCenter(backWnd, new Rect(40f, 55f, 392f, 460f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f));
 		DrawWindowBorder(backWnd, new Rect(40f, 55f, 392f, 460f), 8f, 8f, 8f, 8f);
-		DrawWindowCenter(backWnd, new Rect(445f, 55f, 345f, 210f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f), addCallback: false);
+		DrawWindowCenter(backWnd, new Rect(445f, 55f, 345f, 210f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f));
 		DrawWindowBorder(backWnd, new Rect(445f, 55f, 345f, 210f), 8f, 8f, 8f, 8f);
 		GUILabel(new Rect(470f, 60f, 300f, 200f), _("FortuneWheelText"));
-		prizeCenter = DrawWindowCenter(backWnd, new Rect(445f, 280f, 345f, 235f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f), addCallback: false);
+		prizeCenter = DrawWindowCenter(backWnd, new Rect(445f, 280f, 345f, 235f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f));
 		prizeBorder = DrawWindowBorder(backWnd, new Rect(445f, 280f, 345f, 235f), 8f, 8f, 8f, 8f);
 	}
 
@@ -522,7 +522,7 @@ public class UIFortuneWheelDialog : UIDialog
 
 	private void OnRotateRoulette()
 	{
-		SoundManagerController.PlaySound(SoundType.record);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		PlayerPrefs.SetInt("firstTimeWheelRotate", 0);
 		isFirstTimeRotate = false;
 		// canTakeGold is false only for the free first spin or after a free-rotation prize.
@@ -1055,17 +1055,17 @@ public class UIFortuneWheelDialog : UIDialog
 		UITexture texture = null;
 		UITextStyle labelStyle = new UITextStyle(UIDialog.labelStyle);
 		labelStyle.alignment = TextAnchor.MiddleLeft;
-		if (bstType == BoostType.bst_spades11min)
+		if (bstType == BoostType.spade)
 		{
 			texture = spade;
 			text = _("Spade");
 		}
-		if (bstType == BoostType.bst_oil30min)
+		if (bstType == BoostType.oil_can)
 		{
 			texture = oil;
 			text = _("Oil Can");
 		}
-		if (bstType == BoostType.bst_boots11min)
+		if (bstType == BoostType.brown_coal)
 		{
 			texture = bur;
 			text = _("Brown Coal");
@@ -1398,8 +1398,8 @@ public class UIFortuneWheelDialog : UIDialog
 			{
 				SetLastTimeRoulette();
 			}
-			SoundManagerController.PlaySound(SoundType.click);
-			ParticleController.startManyFireWork(new Vector2(800f, 550f), FireWorkType.ONETIME, 300.0);
+			SoundManagerController.PlaySound(SoundType.onClick);
+			ParticleController.startManyFireWork(new Vector2(800f, 550f), FireWorkType.bigBang, 300.0);
 		}
 	}
 

@@ -65,7 +65,7 @@ public class UIFriendBusyDialog : UIDialog {
 	private void InitBaseParams(){	
 		title = _("BusyFriendTitle");
 		UpsText = _("BusyFriendText");
-		SoundManagerController.PlaySound(SoundType.Busy);
+		SoundManagerController.PlaySound(SoundType.onFail);
 	}
 	
 	

@@ -42,7 +42,7 @@ public class UIGetBonusCodeDialog : UIDialog
 		}
 
 		// Fireworks run until OK is pressed; OnOkBtnClicked stops them.
-		ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.PurpleRed, 600);
+		ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.bigBang, 600);
 		Construct();	    
 	}
 	
@@ -253,7 +253,7 @@ public class UIGetBonusCodeDialog : UIDialog
 
 	public override void OnOkBtnClicked()
 	{		
-		SoundManagerController.PlaySound(SoundType.EarnGold);	
+		SoundManagerController.PlaySound(SoundType.onMoney);	
 
 		// Experience and sheriff stars are shown but not passed to VisualBonus here.
 		MenuPanel.Instance.VisualBonus(this, 0, moneyBonus, false, 0);

@@ -248,7 +248,7 @@ public class UIHammersDialog : UIDialog
 	/// </summary>
 	private void OnSilverHammerClicked(int cost, int _count)
 	{
-		SoundManagerController.PlaySound(SoundType.MenuClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// This first read is always overwritten before it is used.
 		int additionalLoot = Core.getAdditionalLoot(this.silverLoot);
 		// The cost is passed as a negative amount to take it away. 3300 and 3301 are the action
@@ -266,7 +266,7 @@ public class UIHammersDialog : UIDialog
 
 	private void OnGoldHammerClicked(int cost, int _count)
 	{
-		SoundManagerController.PlaySound(SoundType.MenuClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		int additionalLoot = Core.getAdditionalLoot(this.goldLoot);
 		if (Core.addGold((double)(-cost), 3301, true))
 		{

@@ -724,7 +724,7 @@ public class UIHighscoreDialog : UIDialog
 		
 		goToProfileButton = GUIButton(btnNoProfileRect, UIDialog.btnGold1,
 	  								  delegate {
-	                      						SoundManagerController.PlaySound(SoundType.FX_CLICK_BUTTON_NORMAL);
+	                      						SoundManagerController.PlaySound(SoundType.onClick);
 		                      					DialogController.ShowProfileDialog();
 		                  					});
 		
@@ -782,7 +782,7 @@ public class UIHighscoreDialog : UIDialog
 									
 									if (!internalUpdate)
 									{
-										SoundManagerController.PlaySound(SoundType.FX_CLICK_BUTTON_NORMAL);
+										SoundManagerController.PlaySound(SoundType.onClick);
 									}
 									state = TabState.TopOverall;
 									
@@ -823,7 +823,7 @@ public class UIHighscoreDialog : UIDialog
 		
 		                      			if (!internalUpdate)
 		                      			{
-		                      				SoundManagerController.PlaySound(SoundType.FX_CLICK_BUTTON_NORMAL);
+		                      				SoundManagerController.PlaySound(SoundType.onClick);
 		                      			}
 		                      			state = TabState.TopFriends;
 		                      			UpdatePeople();
@@ -863,7 +863,7 @@ public class UIHighscoreDialog : UIDialog
 			
 	                      		if (!internalUpdate)
 	                      		{
-	                      			SoundManagerController.PlaySound(SoundType.FX_CLICK_BUTTON_NORMAL);
+	                      			SoundManagerController.PlaySound(SoundType.onClick);
 	                      		}
 	                      		state = TabState.TopWeekly;
 	                      		UpdatePeople();
@@ -905,7 +905,7 @@ public class UIHighscoreDialog : UIDialog
 
 		                      		if (!internalUpdate)
 		                      		{
-		                      			SoundManagerController.PlaySound(SoundType.FX_CLICK_BUTTON_NORMAL);
+		                      			SoundManagerController.PlaySound(SoundType.onClick);
 		                      		}
 		                      		state = TabState.TopRich;
 		                      		UpdatePeople();

@@ -51,7 +51,7 @@ public class UIImproveDialog : UIDialog
 		base.LoadTextures();
 
         title = DialogBase._("improveCityTitle");
-        typeDialog = (int)UIDialog.DialogType.TOWN_CITY_REPAIR;
+        typeDialog = DialogTypes.DT_IMPROVE_DIALOG;
         LoadResources();
 
         width = dlgWidth;
@@ -286,7 +286,7 @@ public class UIImproveDialog : UIDialog
 
     public override void OnOkBtnClicked()
     {
-        SoundManagerController.PlaySound(SoundType.BTN_CLICK_FINE);
+        SoundManagerController.PlaySound(SoundType.onClick);
         SetArrowOnOk(false);
 		// Balance is read again at click time, because it may have changed since setParam ran.
 		if (isGold)
@@ -351,7 +351,7 @@ public class UIImproveDialog : UIDialog
 			// report a TaskSignal that new town building was created | sended everytime to improve resources count 
 			TaskSignalReceiver.OnCityUpgraded(city.getDetailedLevel(), type, city.idOnServer);
 
-            SoundManagerController.PlaySound(SoundType.LEVEL_UP);
+            SoundManagerController.PlaySound(SoundType.onUpgrade);
 
 			CollectionController.TryGetItem((object)city, new Vector2(Screen.width/2,Screen.height/2), 40);  
         }

@@ -533,7 +533,7 @@ public class UIInviteDialog : UIDialog
             FacebookInviteButton.state = 0;
             if (!internalUpdate)
             {
-                SoundManagerController.PlaySound(SoundType.button);
+                SoundManagerController.PlaySound(SoundType.onClick);
             }
             state = TabState.Invites;
             UpdatePeople();
@@ -561,7 +561,7 @@ public class UIInviteDialog : UIDialog
             FacebookInviteButton.state = 0;
             if (!internalUpdate)
             {
-                SoundManagerController.PlaySound(SoundType.button);
+                SoundManagerController.PlaySound(SoundType.onClick);
             }
             state = TabState.Community;
             UpdatePeople();
@@ -597,7 +597,7 @@ public class UIInviteDialog : UIDialog
             FacebookInviteButton.state = 0;
             if (!internalUpdate)
             {
-                SoundManagerController.PlaySound(SoundType.button);
+                SoundManagerController.PlaySound(SoundType.onClick);
             }
             state = TabState.Requests;
             UpdatePeople();
@@ -656,7 +656,7 @@ public class UIInviteDialog : UIDialog
                 }
                 if (!internalUpdate)
                 {
-                    SoundManagerController.PlaySound(SoundType.button);
+                    SoundManagerController.PlaySound(SoundType.onClick);
                 }
                 state = TabState.InviteTwitter;
                 UpdatePeople();
@@ -708,7 +708,7 @@ public class UIInviteDialog : UIDialog
                 TwitterInviteButton.state = 0;
                 if (!internalUpdate)
                 {
-                    SoundManagerController.PlaySound(SoundType.button);
+                    SoundManagerController.PlaySound(SoundType.onClick);
                 }
                 state = TabState.InviteFacebook;
                 UpdatePeople();
@@ -768,7 +768,7 @@ public class UIInviteDialog : UIDialog
 
         goToProfileButton = base.GUIButton(btnNoProfileRect, UIDialog.btnGold1, () =>
         {
-            SoundManagerController.PlaySound(SoundType.button);
+            SoundManagerController.PlaySound(SoundType.onClick);
             DialogController.ShowProfileDialog();
         });
         goToProfileButton.hidden = true;
@@ -1601,7 +1601,7 @@ public class UIInviteDialog : UIDialog
 
     private void inPeopleBtnClicked(int i, bool f)
     {
-        SoundManagerController.PlaySound(SoundType.button);
+        SoundManagerController.PlaySound(SoundType.onClick);
         ArrayList param = new ArrayList();
 
         bool isUpdatePeople = true;
@@ -1729,13 +1729,13 @@ public class UIInviteDialog : UIDialog
 
     private void OnInviteAddClicked()
     {
-        SoundManagerController.PlaySound(SoundType.button);
+        SoundManagerController.PlaySound(SoundType.onClick);
         DialogController.ShowBonusCodeDialog(false);
     }
 
     private void OnConnectSocialFBClicked()
     {
-        SoundManagerController.PlaySound(SoundType.button);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         Core.internetConnection();
 
@@ -1784,7 +1784,7 @@ public class UIInviteDialog : UIDialog
                     data["text"] = DialogBase._("inviteFriendsFacebook");
                     data["friends"] = selectedFriends;
                     // show pop up
-                    DialogController.ShowOfferDialog(OfferDialogType.INVITE_FRIENDS_TO_PLAY, data);
+                    DialogController.ShowOfferDialog(OfferDialogType.OfferInviteSocialFriends, data);
                 }
             }
             else
@@ -1800,7 +1800,7 @@ public class UIInviteDialog : UIDialog
 
     private void OnConnectSocialTWClicked()
     {
-        SoundManagerController.PlaySound(SoundType.button);
+        SoundManagerController.PlaySound(SoundType.onClick);
         Core.internetConnection();
         if (Core.isInternetConnection)
         {
@@ -1842,7 +1842,7 @@ public class UIInviteDialog : UIDialog
                     data["text"] = DialogBase._("inviteFriendsTwitter");
                     data["friends"] = selectedFriends;
                     // show pop up
-                    DialogController.ShowOfferDialog(OfferDialogType.INVITE_FRIENDS_TO_PLAY, data);
+                    DialogController.ShowOfferDialog(OfferDialogType.OfferInviteSocialFriends, data);
 
                 }
             }
@@ -1861,7 +1861,7 @@ public class UIInviteDialog : UIDialog
     {
         if (!isRequst)
         {
-            SoundManagerController.PlaySound(SoundType.button);
+            SoundManagerController.PlaySound(SoundType.onClick);
             if (Core.addGold(-((int)Core.getConstant("GET_RANDOM_USER_COST") + increaseRefreshCost), 1104))
             {
                 isRequst = true;

@@ -73,7 +73,7 @@ public class UIMarathonPartDialog : UIDialog
 
         // These fireworks run until Deactivate stops them, so every way of closing the dialog has
         // to go through Deactivate.
-        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.WHITE_PARTICLES, 600);
+        ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.smallWhite, 600);
 
         Construct();
     }
@@ -121,7 +121,7 @@ public class UIMarathonPartDialog : UIDialog
         Rect r = new Rect(120, 345, 390, 160);
 
         DrawWindowCenter(backWnd, r, 8, 8, 8, 8, new Rect(8, 8, 16, 16));
-        DrawWindowBorder(backWnd, r);
+        DrawWindowBorder(backWnd, r, 8, 8, 8, 8);
     }
 
     public override void DialogInit(int wnd)

@@ -310,7 +310,7 @@ public class UIMoneyDialog : UIDialog
 
 	public static void staticSpecialOfferButtonClick()
 	{
-		SoundManagerController.PlaySound(SoundType.btnPress);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		// This refreshes Core.isInternetConnection before it is read on the next line. Without the
 		// call, a stale value could be used.
 		Core.internetConnection();
@@ -375,7 +375,7 @@ public class UIMoneyDialog : UIDialog
 		{
 			return;
 		}
-		SoundManagerController.PlaySound(SoundType.btnPress);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		ESDebug.Log("pressed " + selGridInt + " button " + (isGold ? "gold" : "silver") + "\n");
 		Core.internetConnection();
 		if (Core.isInternetConnection)

@@ -157,7 +157,7 @@ public class UINewStationConnectDailog : UIDialog
     {
         if (isActive && !soundPlayed)
         {
-            SoundManagerController.PlaySound(SoundType.Trains);
+            SoundManagerController.PlaySound(SoundType.onTrains);
             soundPlayed = true;
         }
         // Train offers and sharing are hidden during the tutorial and the state that follows it.
@@ -344,7 +344,7 @@ public class UINewStationConnectDailog : UIDialog
     /// </summary>
     void OnBuyTrainClicked(int newTrainId)
     {
-        SoundManagerController.PlaySound(SoundType.Button4);
+        SoundManagerController.PlaySound(SoundType.onClick);
         RailWay targetRailway = null;
 
         for (int i = 0; i < fabric.railWays.Count; ++i)
@@ -387,7 +387,7 @@ public class UINewStationConnectDailog : UIDialog
 
     void OnGoToStationClicked()
     {
-        SoundManagerController.PlaySound(SoundType.Button4);
+        SoundManagerController.PlaySound(SoundType.onClick);
         DialogController.ShowFactoryDialog(fabric.idOnClient);
         Deactivate();
     }

@@ -81,7 +81,7 @@ public class UINewStationsOpenedDialog : UIDialog
 		ESDebug.Log("setMapId ------------ mapId = " + mapId);
 		if(FogOfWar.mapIsOpened(mapId))
 		{
-			ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.LONG, 10*60);	
+			ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.bigBang, 10*60);	
 			// Base reward is three station connections scaled by the region's percentage tax and
 			// rounded half up; e.g. constant 10 and tax 150 give 30*1.5 = 45.
 			expCount = 3*(int)Core.getConstant("COUNT_EXP_FOR_CONNECT_STATION");	
@@ -139,9 +139,9 @@ public class UINewStationsOpenedDialog : UIDialog
 			GUIDrawTexture(rect, stationFon, 1);	
 			GUIDrawTexture(new Rect(rect.x+rect.width, rect.y, rect.width, rect.height), stationFon, 1);	
 			GUIDrawTexture(new Rect(rect.x+2*rect.width, rect.y, rect.width, rect.height), stationFon, 1);				
-			stationParts1 = renderStationOnGUI(station1.gameObject, new Vector2(rect.x+3*rect.width/2-rect.width, rect.y+rect.height/2), new Vector2(stationFon.height-50, stationFon.height-50), true);
-			stationParts2 = renderStationOnGUI(station2.gameObject, new Vector2(rect.x+3*rect.width/2, rect.y+rect.height/2), new Vector2(stationFon.height-50, stationFon.height-50), true);
-			stationParts3 = renderStationOnGUI(station3.gameObject, new Vector2(rect.x+3*rect.width/2+rect.width, rect.y+rect.height/2), new Vector2(stationFon.height-50, stationFon.height-50), true);
+			stationParts1 = renderStationOnGUI(station1.gameObject, new Vector2(rect.x+3*rect.width/2-rect.width, rect.y+rect.height/2), new Vector2(stationFon.height-50, stationFon.height-50), true, -2);
+			stationParts2 = renderStationOnGUI(station2.gameObject, new Vector2(rect.x+3*rect.width/2, rect.y+rect.height/2), new Vector2(stationFon.height-50, stationFon.height-50), true, -2);
+			stationParts3 = renderStationOnGUI(station3.gameObject, new Vector2(rect.x+3*rect.width/2+rect.width, rect.y+rect.height/2), new Vector2(stationFon.height-50, stationFon.height-50), true, -2);
 		}	
 		
 		DrawWindowBorder(TopDialogRealrect);
@@ -188,7 +188,7 @@ public class UINewStationsOpenedDialog : UIDialog
 		// soundPlayed keeps the sound from repeating, because this runs on every GUI pass.
 		if (isActive && !soundPlayed && FogOfWar.mapIsOpened(mapId))
 		{
-			SoundManagerController.PlaySound(SoundType.WhiteAndBlue);
+			SoundManagerController.PlaySound(SoundType.onStation);
 			soundPlayed = true;
 		}		
 		if(FogOfWar.mapIsOpened(mapId)&&canShowSocialButtons)
@@ -271,7 +271,7 @@ public class UINewStationsOpenedDialog : UIDialog
 	
 	public override void OnOkBtnClicked ()
 	{
-		SoundManagerController.PlaySound(SoundType.ButtonOrdinaryClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// Gold is taken before silver. If the silver charge fails after the gold one succeeds,
 		// nothing restores the gold here.
 		if(!FogOfWar.mapIsOpened(mapId))

@@ -96,7 +96,7 @@ public class UIOfferDialog : UIDialog
 		offsetY = (int)(Girl.height * .9f / 6);
 		offsetX = (int)(Girl.width * .9f / 6);
 		
-		if (dialogType == OfferDialogType.Twitter)
+		if (dialogType == OfferDialogType.OfferTwitterBackground)
 		{
 			title       = DialogBase._("twitter");
 			MainText    = DialogBase._("twitterOfferBackground");
@@ -108,7 +108,7 @@ public class UIOfferDialog : UIDialog
 			panelRect = new Rect(270 + offsetX, 55 + offsetY, 340, 200);
 		    GirlRect = new Rect(offsetX + 30, offsetY + 50, Girl.width * 0.9f, Girl.height * 0.9f); 
 		}
-		else if (dialogType == OfferDialogType.Game)
+		else if (dialogType == OfferDialogType.OfferInstallGame)
 		{
 			if (parameters [@"banner480"] != null || parameters [@"banner240"] != null)
 			{
@@ -128,7 +128,7 @@ public class UIOfferDialog : UIDialog
 			isNO = false;
 			StartCoroutine(LoadAppIcon());
 		}
-		else if (dialogType == OfferDialogType.FriendsInvitation)
+		else if (dialogType == OfferDialogType.OfferInviteSocialFriends)
 		{
 			title = (string)parameters[@"title"];
 			dlgWidth = 450;
@@ -137,7 +137,7 @@ public class UIOfferDialog : UIDialog
 			height = dlgHeight + (int)(Girl.height * .9f / 3);
 			isNO = true;
 		}
-        else if (dialogType == OfferDialogType.SocialLogIn)
+        else if (dialogType == OfferDialogType.OfferConnectToSocialNetworks)
         {
             title = (string) parameters[@"title"];
             float deltaYForVK = 0;
@@ -168,7 +168,7 @@ public class UIOfferDialog : UIDialog
     public override void DialogPreInit(int wnd)
     {
         TopDialogRealrect = new Rect((1024 - dlgWidth) / 2 - left, offsetY + 2, dlgWidth - 2, dlgHeight + 8);
-		if (dialogType != OfferDialogType.Game)
+		if (dialogType != OfferDialogType.OfferInstallGame)
 		{
         	DrawWindowCenter(TopDialogRealrect);
         	DrawWindowBorder(TopDialogRealrect);
@@ -177,19 +177,19 @@ public class UIOfferDialog : UIDialog
 
 	public override void DialogInit(int wnd)
 	{
-		if (dialogType == OfferDialogType.Twitter)
+		if (dialogType == OfferDialogType.OfferTwitterBackground)
 		{
 				DrawOfferTwitterBackground();
 		}
-		else if (dialogType == OfferDialogType.Game)
+		else if (dialogType == OfferDialogType.OfferInstallGame)
 		{
 			DrawOfferGame();
 		}
-		else if (dialogType == OfferDialogType.FriendsInvitation)
+		else if (dialogType == OfferDialogType.OfferInviteSocialFriends)
 		{
 			DrawOfferFriendsInvitation();
 		}
-        else if (dialogType == OfferDialogType.SocialLogIn)
+        else if (dialogType == OfferDialogType.OfferConnectToSocialNetworks)
         {
             DrawOfferSocialLogIn();
         }
@@ -379,7 +379,7 @@ public class UIOfferDialog : UIDialog
 
     private void OnConnectTwitter()
     {
-        SoundManagerController.PlaySound(SoundType.ButtonClicked);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         if (!IsLoggedOnTwitter())
         {
@@ -399,7 +399,7 @@ public class UIOfferDialog : UIDialog
 
     private void OnConnectFacebook()
     {
-        SoundManagerController.PlaySound(SoundType.ButtonClicked);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         if (!IsLoggedOnFacebook())
         {
@@ -419,7 +419,7 @@ public class UIOfferDialog : UIDialog
 
     private void OnConnectVkontakte()
     {
-        SoundManagerController.PlaySound(SoundType.ButtonClicked);
+        SoundManagerController.PlaySound(SoundType.onClick);
 
         if (!IsLoggedOnVkontakte())
         {
@@ -441,7 +441,7 @@ public class UIOfferDialog : UIDialog
 	{
 		base.Update();
 
-        if (dialogType == OfferDialogType.SocialLogIn)
+        if (dialogType == OfferDialogType.OfferConnectToSocialNetworks)
         {
             if (IsLoggedOnFacebook())
             {
@@ -759,7 +759,7 @@ public class UIOfferDialog : UIDialog
             }
 
         }
-        else if (dialogType == OfferDialogType.Game && !isIconLoaded && loaderSprite != null)
+        else if (dialogType == OfferDialogType.OfferInstallGame && !isIconLoaded && loaderSprite != null)
         {
             var currentAngle = loaderSprite.eulerAngles;
             var newAngle = new Vector3(currentAngle.x, currentAngle.y, currentAngle.z - 540f * Time.deltaTime);
@@ -775,7 +775,7 @@ public class UIOfferDialog : UIDialog
 		GUIButton(new Rect(TopDialogRealrect.width+15f, TopDialogRealrect.height+5f, regularBtn.width, regularBtn.height), regularBtn, OnBtnClicked);
 		GUIButton(new Rect(TopDialogRealrect.width+85f, TopDialogRealrect.height+5f, cloudsBtn.width, cloudsBtn.height), cloudsBtn, delegate()
 		{ 
-			SoundManagerController.PlaySound(SoundType.ButtonClicked);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			Deactivate();
 		});
 	}
@@ -926,17 +926,17 @@ public class UIOfferDialog : UIDialog
 	
     public override void OnOkBtnClicked()
     {
-		SoundManagerController.PlaySound(SoundType.ButtonClicked);
-		if (dialogType == OfferDialogType.Twitter)
+		SoundManagerController.PlaySound(SoundType.onClick);
+		if (dialogType == OfferDialogType.OfferTwitterBackground)
 		{
 			TwitterAndroid.UpdateProfileBackgroundImage();
 			Deactivate();
 		}
-		else if (dialogType == OfferDialogType.Game)
+		else if (dialogType == OfferDialogType.OfferInstallGame)
 		{
 			Deactivate();
 		}
-		else if (dialogType == OfferDialogType.FriendsInvitation)
+		else if (dialogType == OfferDialogType.OfferInviteSocialFriends)
 		{
 			ArrayList idfriends = parameters["friends"] as ArrayList;
 			
@@ -962,7 +962,7 @@ public class UIOfferDialog : UIDialog
 			}
 			Deactivate();
 		}
-        else if (dialogType == OfferDialogType.SocialLogIn)
+        else if (dialogType == OfferDialogType.OfferConnectToSocialNetworks)
         {
             Deactivate();
         }

@@ -19,7 +19,7 @@ public class UIOpenRailDialog : UIDialog
 	private void Start()
 	{
 		LoadTextures();
-		typeDialog = DialogBase.TypeDialog.DIALOG_OPEN_RAIL;
+		typeDialog = DialogTypes.OPEN_RAIL;
 		
 		LoadResources();
 				
@@ -129,7 +129,7 @@ public class UIOpenRailDialog : UIDialog
 	
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.OPEN_DIALOG);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		
 		if ( itsGoldCost )
 		{

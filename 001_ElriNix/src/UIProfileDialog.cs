@@ -531,7 +531,7 @@ public class UIProfileDialog : UIDialog
 									boyButtonOn.hidden = false;
 									girlButton.hidden = false;
 									girlButtonOn.hidden = true;
-									SoundManagerController.PlaySound(SoundType.BtnDn);
+									SoundManagerController.PlaySound(SoundType.onPress);
 									avatarType = 1;
 									doShowCustomArrow = false;
 								}, BtnOnMouseEnter);
@@ -553,7 +553,7 @@ public class UIProfileDialog : UIDialog
 									boyButtonOn.hidden = true;
 									girlButton.hidden = true;
 									girlButtonOn.hidden = false;
-									SoundManagerController.PlaySound(SoundType.BtnDn);
+									SoundManagerController.PlaySound(SoundType.onPress);
 									avatarType = 2;
 									doShowCustomArrow = false;
 								}, BtnOnMouseEnter);
@@ -594,8 +594,8 @@ public class UIProfileDialog : UIDialog
 			findFriendsOffset = 75.0f;
 		}
 
-		DrawWindowCenter(backWnd, new Rect(50, 275 + dlgOffset, 400, 190 + findFriendsOffset));
-		DrawWindowBorder(backWnd, new Rect(50, 275 + dlgOffset, 400, 190 + findFriendsOffset));
+		DrawWindowCenter(backWnd, new Rect(50, 275 + dlgOffset, 400, 190 + findFriendsOffset), 8, 8, 8, 8, new Rect(8, 8, 16, 16));
+		DrawWindowBorder(backWnd, new Rect(50, 275 + dlgOffset, 400, 190 + findFriendsOffset), 8, 8, 8, 8);
 		fbClicked = false;
 		// fb
 		
@@ -609,7 +609,7 @@ public class UIProfileDialog : UIDialog
 		
 		FB_Button.onTouchUpInside += delegate(UIButton sender) 
 		{
-			SoundManagerController.PlaySound(SoundType.BtnDn);
+			SoundManagerController.PlaySound(SoundType.onPress);
 
 			// Connect works only when logged out. When already connected, a tap plays the sound
 			// and does nothing else. Connectivity is refreshed by Core.internetConnection before
@@ -672,7 +672,7 @@ public class UIProfileDialog : UIDialog
 		
 		TW_Button.onTouchUpInside += delegate(UIButton sender) 
 		{ 
-			SoundManagerController.PlaySound(SoundType.BtnDn);
+			SoundManagerController.PlaySound(SoundType.onPress);
 			
 			if (!IsLoggedOnTwitter())
 			{
@@ -726,7 +726,7 @@ public class UIProfileDialog : UIDialog
 			
 			VK_Button.onTouchUpInside += delegate(UIButton sender)
 			{ 
-				SoundManagerController.PlaySound(SoundType.BtnDn);
+				SoundManagerController.PlaySound(SoundType.onPress);
 				
 				// VK connection is judged by token availability here, while Update uses
 				// IsLoggedOnVkontakte for the button state.
@@ -859,7 +859,7 @@ public class UIProfileDialog : UIDialog
 	
 	private void OnGetCode()
 	{
-		SoundManagerController.PlaySound(SoundType.BtnDn);
+		SoundManagerController.PlaySound(SoundType.onPress);
 
 		// A code can be requested only with a valid name. The name and avatar are first saved to
 		// the user record, so the request carries them.
@@ -873,7 +873,7 @@ public class UIProfileDialog : UIDialog
 		Hashtable userObj  = ((Hashtable)(Core.userInfo[(object)"user"]));
 			userObj["name"] = stringToEdit;
 			userObj["avatar"] = avatarType.ToString();
-		DataServerCSHelper.SaveState(UserDataType.WM_USER);
+		DataServerCSHelper.SaveState(UserDataType.userDataPeace);
 
 		DialogController.ShowSpecialContractInfoDialog(Initializer.Localize("internetConectingMsg"), "deta4ca03", Initializer.Localize("noBonusCodeTitle"), true);
 		}
@@ -889,7 +889,7 @@ public class UIProfileDialog : UIDialog
 			return;
 		}
 		
-		SoundManagerController.PlaySound(SoundType.BtnDn);
+		SoundManagerController.PlaySound(SoundType.onPress);
 		SaveProfileInfo();
 		Deactivate();
 	}
@@ -930,7 +930,7 @@ public class UIProfileDialog : UIDialog
 			
 			MenuPanel.Instance.StartCoroutine(DataServerCS.setFullUserInfo(userData, false));
 
-			DataServerCSHelper.SaveState(UserDataType.WM_USER);
+			DataServerCSHelper.SaveState(UserDataType.userDataPeace);
 		}
 		
 		if (isValid)

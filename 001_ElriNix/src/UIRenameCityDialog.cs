@@ -71,7 +71,7 @@ public class UIRenameCityDialog : UIDialog
 
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.GUI_Init);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		bool flag = false;
 		// Scans every city so two cities never share a name; the city being renamed is skipped so
 		// it cannot clash with itself.

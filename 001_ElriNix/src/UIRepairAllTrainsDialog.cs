@@ -46,7 +46,7 @@ public class UIRepairAllTrainsDialog : UIDialog
 		if (Core.addGold(-coins, 2402))
 		{
 			Deactivate();
-			SoundManagerController.PlaySound(SoundType.BuySellButton);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			Train.repairAll();
 		}
 	}
@@ -75,7 +75,7 @@ public class UIRepairAllTrainsDialog : UIDialog
 
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.GUI_Init);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// OK and the buy button share one path, so both charge the same amount.
 		SellBtnOnMouseClicked();
 	}

@@ -44,7 +44,7 @@ public class UIRestartAllContractsDialog : UIDialog
 		{
 			Deactivate();
 			// Every factory in AllStationsInfo.fabrics is restarted, with no per-factory charge.
-			Station[] fabrics = AllStationsInfo.fabrics;
+			Station[] fabrics = (Station[])AllStationsInfo.fabrics.ToArray(typeof(Station));
 			foreach (Station station in fabrics)
 			{
 				station.RestartLastRes();
@@ -76,7 +76,7 @@ public class UIRestartAllContractsDialog : UIDialog
 
 	public override void OnOkBtnClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.GUI_Init);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		SellBtnOnMouseClicked();
 	}
 

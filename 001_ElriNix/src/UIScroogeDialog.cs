@@ -253,7 +253,7 @@ public class UIScroogeDialog : UIDialog
 
     public override void OnOkBtnClicked()
     {
-        SoundManagerController.PlaySound(SoundType.closeDialogButton);
+        SoundManagerController.PlaySound(SoundType.onClick);
         Deactivate();
     }
 

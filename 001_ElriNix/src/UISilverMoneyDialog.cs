@@ -186,8 +186,8 @@ public class UISilverMoneyDialog : UIDialog {
 			Rect buttonRect2 = new Rect(345, 467, UIDialog.btnGold1.width*(scale2), UIDialog.btnGold1.height);
 			UIZoomButton zBut2 = (UIZoomButton)this.GUIButton(buttonRect2, UIDialog.btnGold1, delegate { SpecialOfferButtonClick(); }, BuyButtonOnEnter);
 			
-			UITextStyle mS = new UITextStyle(this.titleStyle);
-			mS.color = this.shadowColor;
+			UITextStyle mS = new UITextStyle(titleStyle);
+			mS.color = shadowColor;
 			mS.alignment = TextAnchor.MiddleCenter;
 			GUILabel( new Rect( 360, 467, 300, 50 ) , _("buy") + "!" + "    $"+Bank.GetStarterKitPrice().ToString(), mS);
 			
@@ -195,25 +195,25 @@ public class UISilverMoneyDialog : UIDialog {
 			UITexture empty = UILoadTexture("emptyPanel");
 			GUIDrawTexture(new Rect(210,525,empty.width/2,empty.height/2), empty);
 			GUIDrawTexture(new Rect(240, 545, UIDialog.coinsSilver.width, UIDialog.coinsSilver.height), UIDialog.coinsSilver);
-			Label3D( new Rect( 208, 580, empty.width/2, 50 ) , Core.getConstant("SpecialOfferSilver").ToString(), this.shadowColor);
+			Label3D( new Rect( 208, 580, empty.width/2, 50 ) , Core.getConstant("SpecialOfferSilver").ToString(), shadowColor);
 			GUIDrawTexture(new Rect(310,525,empty.width/2,empty.height/2), empty);
 			GUIDrawTexture(new Rect(340, 545, UIDialog.coinsGold.width, UIDialog.coinsGold.height), UIDialog.coinsGold);
-			Label3D( new Rect( 308, 580, empty.width/2, 50 ) , Core.getConstant("SpecialOfferGold").ToString(), this.shadowColor);
+			Label3D( new Rect( 308, 580, empty.width/2, 50 ) , Core.getConstant("SpecialOfferGold").ToString(), shadowColor);
 			
 			GUIDrawTexture(new Rect(410,525,empty.width/2,empty.height/2), empty);
 			UITexture parrot = UILoadTexture("GUI/trains/parr4");
 			GUIDrawTexture(new Rect(410, 530, parrot.width/1.9f, parrot.height/1.9f), parrot);
-			Label3D( new Rect( 410, 580, empty.width/2, 50 ) , "x5", this.shadowColor);
+			Label3D( new Rect( 410, 580, empty.width/2, 50 ) , "x5", shadowColor);
 			
 			GUIDrawTexture(new Rect(510,525,empty.width/2,empty.height/2), empty);
 			UITexture railtype2 = UILoadTexture("GUI/unlock_rails_dialog/railtype2");
 			GUIDrawTexture(new Rect(515, 540, railtype2.width, railtype2.height), railtype2);
-			Label3D( new Rect( 510, 580, empty.width/2, 50 ) , _("unlock"), this.shadowColor);
+			Label3D( new Rect( 510, 580, empty.width/2, 50 ) , _("unlock"), shadowColor);
 			
 			GUIDrawTexture(new Rect(610,525,empty.width/2,empty.height/2), empty);
 			UITexture townhall_upgrade = UILoadTexture("GUI/task/townhall_upgrade");
 			GUIDrawTexture(new Rect(625, 530, townhall_upgrade.width/1.1f, townhall_upgrade.height/1.1f), townhall_upgrade);
-			Label3D( new Rect( 610, 581, empty.width/2, 50 ) , _("Upgrade"), this.shadowColor);
+			Label3D( new Rect( 610, 581, empty.width/2, 50 ) , _("Upgrade"), shadowColor);
 
             //ElriNix silver coins button
             UIZoomButton zBut3 = (UIZoomButton)this.GUIButton(new Rect(200, 665, 500, UIDialog.btnGold1.height + 10), UIDialog.btnGold1, delegate {
@@ -234,8 +234,8 @@ public class UISilverMoneyDialog : UIDialog {
                 Deactivate();
             }, BuyButtonOnEnter);
             zBut33.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
-            UITextStyle mS33 = new UITextStyle(this.titleStyle);
-            mS33.color = this.shadowColor;
+            UITextStyle mS33 = new UITextStyle(titleStyle);
+            mS33.color = shadowColor;
             mS33.alignment = TextAnchor.MiddleCenter;
             GUILabel(new Rect(200, 440, 500, UIDialog.btnGold1.height * 1.25f), _("gj_freeCoins"), mS33);
             GUIDrawTexture(new Rect(235, 450, elrinixCoins.width, elrinixCoins.height), elrinixCoins);

@@ -353,7 +353,7 @@ public class UISpecialContractInfoDialog : UIDialog
 
     public void OnGetHammerClicked()
     {
-        SoundManagerController.PlaySound(SoundType.showPanel);
+        SoundManagerController.PlaySound(SoundType.onClick);
         DialogController.ShowHammerDialog();
         Deactivate();
     }

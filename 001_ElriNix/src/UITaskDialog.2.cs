@@ -50,7 +50,7 @@ public partial class UITaskDialog : UIDialog
         // placed at the same spot to catch the click.
         DrawDecoration(new Rect(panelStartX + panelWidth*0.8f-10, startY + 265, 0, 0), Decorations.GetIndexById (110), 0.5f, 0.5f, false, 0.7f, 0.7f);
         GUIButton(new Rect(panelStartX + panelWidth*0.8f-10, startY + 265, 90, 90), string.Empty, delegate {
-            SoundManagerController.PlaySound(SoundType.Click);
+            SoundManagerController.PlaySound(SoundType.onClick);
             // OnOkBtnClicked runs before Decorations.Buy, so the dialog's own OK handling finishes
             // before the purchase starts.
             OnOkBtnClicked ();
@@ -117,7 +117,7 @@ public partial class UITaskDialog : UIDialog
         DrawBackPanel(new Rect(panelStartX, startY + 240, panelWidth, 150));
         DrawDecoration(new Rect(panelStartX + panelWidth*0.8f-10, startY + 265, 0, 0), Decorations.GetIndexById (111), 0.5f, 0.5f, false, 0.7f, 0.7f);
         GUIButton(new Rect(panelStartX + panelWidth*0.8f-10, startY + 265, 90, 90), string.Empty, delegate {
-            SoundManagerController.PlaySound(SoundType.Click);
+            SoundManagerController.PlaySound(SoundType.onClick);
             OnOkBtnClicked ();
 
                     // The decorations menu is opened only when it is not already on the
@@ -175,7 +175,7 @@ public partial class UITaskDialog : UIDialog
         DrawBackPanel(new Rect(panelStartX, startY + 240, panelWidth, 150));
         DrawDecoration(new Rect(panelStartX + panelWidth*0.8f-10, startY + 265, 0, 0), Decorations.GetIndexById (112), 0.5f, 0.5f, false, 0.8f, 0.8f);
         GUIButton(new Rect(panelStartX + panelWidth*0.8f-10, startY + 265, 90, 90), string.Empty, delegate {
-            SoundManagerController.PlaySound(SoundType.Click);
+            SoundManagerController.PlaySound(SoundType.onClick);
             OnOkBtnClicked ();
 
             Decorations.Buy (Decorations.GetIndexById (112));
@@ -231,7 +231,7 @@ public partial class UITaskDialog : UIDialog
         DrawBackPanel(new Rect(panelStartX, startY + 240, panelWidth, 150));
         DrawDecoration(new Rect(panelStartX + panelWidth*0.8f-10, startY + 265, 0, 0), Decorations.GetIndexById (108), 0.5f, 0.5f, false, 0.9f, 0.9f);
         GUIButton(new Rect(panelStartX + panelWidth*0.8f-10, startY + 265, 90, 90), string.Empty, delegate {
-            SoundManagerController.PlaySound(SoundType.Click);
+            SoundManagerController.PlaySound(SoundType.onClick);
 
             // Unlike other pages, this button does not call OnOkBtnClicked before buying, so the
             // dialog stays open through the purchase.
@@ -402,7 +402,7 @@ public partial class UITaskDialog : UIDialog
         DrawBackPanel(new Rect(panelStartX, startY + 320, panelWidth, 120));
         DrawDecoration(new Rect(panelStartX + panelWidth*0.8f+15, startY + 345, 0, 0), Decorations.GetIndexById (107), 0.5f, 0.5f, false, 0.9f, 0.9f);
         GUIButton(new Rect(panelStartX + panelWidth*0.8f+15, startY + 345, 90, 90), string.Empty, delegate {
-            SoundManagerController.PlaySound(SoundType.Click);
+            SoundManagerController.PlaySound(SoundType.onClick);
 
             Decorations.Buy(Decorations.GetIndexById (107));
         });

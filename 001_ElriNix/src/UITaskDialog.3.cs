@@ -406,7 +406,7 @@ public partial class UITaskDialog : UIDialog
         // fires. Nothing happens, not even the click sound, when the item cannot be bought.
         if ((goodsId == 0x67) && PromoActions.CanBuyRedsDecor())
         {
-            SoundManagerController.PlaySound(SoundType.click);
+            SoundManagerController.PlaySound(SoundType.onClick);
             DialogController.ShowBuyDecorationDialog(Decorations.GetIndexById(0x67));
             // The task dialog closes after the buy dialog opens, so only the buy dialog stays on
             // screen.
@@ -531,7 +531,7 @@ public partial class UITaskDialog : UIDialog
     /// </summary>
     private void OnBuyThanksgivingSaleItems()
     {
-        SoundManagerController.PlaySound(SoundType.click);
+        SoundManagerController.PlaySound(SoundType.onClick);
         // Does nothing once the items are marked bought, so a repeat tap cannot charge twice.
         if (!PromoActions.IsThanksgivingItemsBought())
         {

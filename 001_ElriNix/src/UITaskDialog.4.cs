@@ -12,7 +12,7 @@ public partial class UITaskDialog : UIDialog
 		{
 			if (PromoActions.CanBuyThanksgivingDaySaleGold())
 			{
-				SoundManagerController.PlaySound(SoundType.buttonClick);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				PromoActions.BuyThanksgivingDaySaleGold();
 				Deactivate();
 			}
@@ -21,7 +21,7 @@ public partial class UITaskDialog : UIDialog
 		{
 			if (PromoActions.CanBuyThanksgivingDaySaleFirstDecor())
 			{
-				SoundManagerController.PlaySound(SoundType.buttonClick);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				DialogController.ShowBuyDecorationDialog(Decorations.GetIndexById(105));
 				Deactivate();
 			}
@@ -203,7 +203,7 @@ public partial class UITaskDialog : UIDialog
 	{
 		// The click sound plays before the bought check, so a repeat tap is still audible even
 		// though it does nothing.
-		SoundManagerController.PlaySound(SoundType.buttonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 
 		// This guard keeps the bundle from being paid for and granted twice.
 		if (PromoActions.IsGrandparentsItemsBought())
@@ -244,7 +244,7 @@ public partial class UITaskDialog : UIDialog
 	{
 		if (goodsId == -1)
 		{
-			SoundManagerController.PlaySound(SoundType.buttonClick);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			if (PromoActions.CanBuyGold())
 			{
 				PromoActions.BuyGold();
@@ -258,7 +258,7 @@ public partial class UITaskDialog : UIDialog
 		{
 			if (PromoActions.CanBuyFirstDecor())
 			{
-				SoundManagerController.PlaySound(SoundType.buttonClick);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				DialogController.ShowBuyDecorationDialog(Decorations.GetIndexById(101));
 				Deactivate();
 			}
@@ -267,7 +267,7 @@ public partial class UITaskDialog : UIDialog
 		{
 			if (PromoActions.CanBuySecondDecor())
 			{
-				SoundManagerController.PlaySound(SoundType.buttonClick);
+				SoundManagerController.PlaySound(SoundType.onClick);
 				DialogController.ShowBuyDecorationDialog(Decorations.GetIndexById(102));
 				Deactivate();
 			}
@@ -610,7 +610,7 @@ public partial class UITaskDialog : UIDialog
 	//--- social quest dialog
 
 	private void OnConnectFB() {
-		SoundManagerController.PlaySound(SoundType.buttonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// The connect flow starts only for a player who is not already logged in.
 		// internetConnection() is called before the flag is read; keep that order.
 		if (!IsLoggedOnFacebook()) {
@@ -624,7 +624,7 @@ public partial class UITaskDialog : UIDialog
 	}
 
 	private void OnConnectTW() {
-		SoundManagerController.PlaySound(SoundType.buttonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		if (!IsLoggedOnTwitter()) {
 			Core.internetConnection();
 			if (Core.isInternetConnection) {
@@ -636,7 +636,7 @@ public partial class UITaskDialog : UIDialog
 	}
 
 	private void OnConnectVK() {
-		SoundManagerController.PlaySound(SoundType.buttonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		if (!IsLoggedOnVkontakte()) {
 			Core.internetConnection();
 			if (Core.isInternetConnection) {
@@ -649,7 +649,7 @@ public partial class UITaskDialog : UIDialog
 
 	//-  buy and skip
 	private void OnBuyAndSkip (uint decorId) {
-		SoundManagerController.PlaySound(SoundType.buttonClick);    	
+		SoundManagerController.PlaySound(SoundType.onClick);    	
         // The dialog closes before the menu opens, so the decoration toolbar is not covered.
         Deactivate();
     	// The decorations menu is activated only when it is not already open on that state.

@@ -155,7 +155,7 @@ public partial class UITaskDialog : UIDialog
 
     void OnGoToTasks()
     {
-        SoundManagerController.PlaySound(SoundType.DialogButton);
+        SoundManagerController.PlaySound(SoundType.onClick);
         Task _task = QuestCreator.GetTaskById("customSellSpecResource");
         // If no such task exists, the dialog just closes instead of switching.
         if (_task != null)
@@ -166,7 +166,7 @@ public partial class UITaskDialog : UIDialog
 
     void OnGoToDiscounts()
     {
-        SoundManagerController.PlaySound(SoundType.DialogButton);
+        SoundManagerController.PlaySound(SoundType.onClick);
         // The dialog is closed before the money dialog opens, so the two are not shown together.
         Deactivate();
         DialogController.ShowMoneyDialog();
@@ -219,7 +219,7 @@ public partial class UITaskDialog : UIDialog
 
     void OnGetHoods(int cost)
     {
-        SoundManagerController.PlaySound(SoundType.DialogButton);
+        SoundManagerController.PlaySound(SoundType.onClick);
         SetCustomArrow(false);
     }
 
@@ -238,7 +238,7 @@ public partial class UITaskDialog : UIDialog
     void OnBuyItem(int id)
     {
         SetCustomArrow(false);
-        SoundManagerController.PlaySound(SoundType.DialogButton);
+        SoundManagerController.PlaySound(SoundType.onClick);
     }
     /// <summary>
     /// With at least one of the decoration owned, the dialog closes and TaskController is asked to
@@ -336,8 +336,8 @@ public partial class UITaskDialog : UIDialog
             // The button grows to 1.1x on its animation.
             btn.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
 
-            DrawColoredLabel(new Rect(rect2.x + 20 - (isEng && skipper.Type != QuestSkipper.SkipTask.priceOnly ? 5 : 0),
-                                      rect2.y + 2 - (isEng ? 4 : 3) + (isEng && skipper.Type == QuestSkipper.SkipTask.priceOnly ? 2 : 1),
+            DrawColoredLabel(new Rect(rect2.x + 20 - (isEng && skipper.Type != SkipType.Skip ? 5 : 0),
+                                      rect2.y + 2 - (isEng ? 4 : 3) + (isEng && skipper.Type == SkipType.Skip ? 2 : 1),
                                       (rect.width * 1.45f), 37),
                              skipper.Text, TextAnchor.MiddleLeft);
             DrawColoredLabel(new Rect(rect2.x + 100 + (isEng ? 0 : 75), rect2.y - 3 - (isEng ? -2 : -1), 40, 37), ((int)(cost * Core.deflatio)).ToString(),

@@ -380,7 +380,7 @@ public partial class UITaskDialog : UIDialog
 
     void OnCompletedLabelClicked(int stateIndex)
     {
-        if (State == Task.IN_PROGRESS)
+        if (State == 1)
         {
             TaskDialogSignals.UIOnTaskButtonClicked(stateIndex, currentTask, State, this);
         }
@@ -436,7 +436,7 @@ public partial class UITaskDialog : UIDialog
 		Core.internetConnection();
 		// While not finished, OK on the rate quest acts like its step button, as long as a
 		// connection exists. Otherwise it closes normally.
-		if (State != Task.READY_TO_GET_REWARD && currentTask.quest == "rateTheGame" && Core.isInternetConnection)
+		if (State != 2 && currentTask.quest == "rateTheGame" && Core.isInternetConnection)
 		{
 			TaskDialogSignals.UIOnTaskButtonClicked(0, currentTask, State, this);
 		}
@@ -452,7 +452,7 @@ public partial class UITaskDialog : UIDialog
         if (currentTask == null)
             return;
 
-        if (TaskController.ControllerState == TaskController.CS_Tutorial)
+        if (TaskController.IsTutorial())
         {
             ArrowController.ShowArrowOnRes(false);
         }
@@ -465,11 +465,11 @@ public partial class UITaskDialog : UIDialog
             TaskController.isAfterTutorialState = false;
         }
 
-        if (State == Task.IN_PROGRESS)
+        if (State == 1)
 		{
 			title = currentTask.title;
 		}
-		else if (State == Task.READY_TO_GET_REWARD)
+		else if (State == 2)
 		{
 			title = currentTask.titleDone;
 		}
@@ -493,7 +493,7 @@ public partial class UITaskDialog : UIDialog
 	{
         // Finishing this quest ends the tutorial. The flag set here is checked further down in
         // this method, so it must be set before that check.
-        if (State == Task.READY_TO_GET_REWARD && currentTask.quest=="sellResource")
+        if (State == 2 && currentTask.quest=="sellResource")
         {
             TaskController.isAfterTutorialState = true;
         }
@@ -502,7 +502,7 @@ public partial class UITaskDialog : UIDialog
 
 		// A currentValToComplete of -1 also grants the reward, matching the "completed" branch in
 		// DrawBigStateButton.
-		if (State == Task.READY_TO_GET_REWARD || currentTask.currentValToComplete == -1)
+		if (State == 2 || currentTask.currentValToComplete == -1)
 		{
 			Core.addExp(ExpReward, 2105);
 
@@ -596,9 +596,9 @@ public partial class UITaskDialog : UIDialog
         State = newState;
         // The reward state plays confetti and, in the tutorial, moves the guide arrow from "get it
         // done" to OK. Other states do the reverse.
-        if (State == Task.READY_TO_GET_REWARD)
+        if (State == 2)
         {
-            ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.ConfettiSmall, 600);
+            ParticleController.startManyFireWork(new Vector2(dlgWidth, dlgHeight), FireWorkType.smallWhite, 600);
 
             if (TaskController.IsTutorial())
             {
@@ -704,11 +704,11 @@ public partial class UITaskDialog : UIDialog
 
         SetRects();
 
-        if (State == Task.IN_PROGRESS)
+        if (State == 1)
         {
             title = currentTask.title;
         }
-        else if (State == Task.READY_TO_GET_REWARD)
+        else if (State == 2)
         {
             title = currentTask.titleDone;
         }
@@ -725,11 +725,11 @@ public partial class UITaskDialog : UIDialog
 			Construct();
 		}
 
-        if (State == Task.IN_PROGRESS)
+        if (State == 1)
         {
             setTitleText_Base(currentTask.title);
         }
-        else if (State == Task.READY_TO_GET_REWARD)
+        else if (State == 2)
         {
             setTitleText_Base(currentTask.titleDone);
         }

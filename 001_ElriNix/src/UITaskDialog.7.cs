@@ -611,7 +611,7 @@ public partial class UITaskDialog : UIDialog
 	
 	static void OnBuyDecor106Clicked()
 	{	
-		SoundManagerController.PlaySound(SoundType.SoundButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		
 		Decorations.Buy(Decorations.GetIndexById(106));
 	}
@@ -637,7 +637,7 @@ public partial class UITaskDialog : UIDialog
 	
 	void OnBuyDecor109Clicked()
 	{
-		SoundManagerController.PlaySound(SoundType.SoundButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		// The dialog is confirmed before the purchase starts.
 		OnOkBtnClicked();
 		
@@ -680,7 +680,7 @@ public partial class UITaskDialog : UIDialog
 	
 	void OnBuyDecor110Clicked()
 	{
-		SoundManagerController.PlaySound(SoundType.SoundButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		OnOkBtnClicked();
 		
 		Decorations.Buy(Decorations.GetIndexById(110));
@@ -715,7 +715,7 @@ public partial class UITaskDialog : UIDialog
 	
 	void OnBuyDecor111Clicked()
 	{		
-		SoundManagerController.PlaySound(SoundType.SoundButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		OnOkBtnClicked();
 		
 		// The decorations menu is opened only if it is not already showing. This avoids toggling
@@ -750,7 +750,7 @@ public partial class UITaskDialog : UIDialog
 	
 	void OnBuyDecor112Clicked()
 	{
-		SoundManagerController.PlaySound(SoundType.SoundButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		OnOkBtnClicked();
 		
 		Decorations.Buy(Decorations.GetIndexById(112));
@@ -778,7 +778,7 @@ public partial class UITaskDialog : UIDialog
 	
 	static void OnBuyDecor108Clicked()
 	{
-		SoundManagerController.PlaySound(SoundType.SoundButtonClick);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		
 		Decorations.Buy(Decorations.GetIndexById(108));
 	}

@@ -36,7 +36,7 @@ public partial class UITaskDialog : UIDialog
 
     private static void BuyDecoration()
     {
-        SoundManagerController.PlaySound(SoundType.click);
+        SoundManagerController.PlaySound(SoundType.onClick);
         int index = Decorations.GetIndexById(107u);
         Decorations.Buy(index);
     }
@@ -47,7 +47,7 @@ public partial class UITaskDialog : UIDialog
         // the open or close animation does nothing.
         if (this.scale == this.scaleNorm)
         {
-            base.OnGoToDiscounts();
+            this.OnGoToDiscounts();
         }
     }
 
@@ -55,7 +55,7 @@ public partial class UITaskDialog : UIDialog
     {
         if (this.scale == this.scaleNorm)
         {
-            base.OnBuyThanksgivingSaleItems();
+            this.OnBuyThanksgivingSaleItems();
         }
     }
 
@@ -63,7 +63,7 @@ public partial class UITaskDialog : UIDialog
     {
         if (this.scale == this.scaleNorm)
         {
-            base.OnBuyGrandSaleItems();
+            this.OnBuyGrandSaleItems();
         }
     }
 
@@ -73,7 +73,7 @@ public partial class UITaskDialog : UIDialog
         // either way.
         if (this.scale == this.scaleNorm)
         {
-            base.OnConnectFB();
+            this.OnConnectFB();
         }
         base.OnOkBtnClicked();
     }
@@ -82,7 +82,7 @@ public partial class UITaskDialog : UIDialog
     {
         if (this.scale == this.scaleNorm)
         {
-            base.OnConnectTW();
+            this.OnConnectTW();
         }
         base.OnOkBtnClicked();
     }
@@ -91,7 +91,7 @@ public partial class UITaskDialog : UIDialog
     {
         if (this.scale == this.scaleNorm)
         {
-            base.OnConnectVK();
+            this.OnConnectVK();
         }
         base.OnOkBtnClicked();
     }
@@ -100,7 +100,7 @@ public partial class UITaskDialog : UIDialog
     {
         if (this.scale == this.scaleNorm)
         {
-            base.OnBuyAndSkip(97u);
+            this.OnBuyAndSkip(97u);
         }
     }
 
@@ -108,7 +108,7 @@ public partial class UITaskDialog : UIDialog
     {
         if (this.scale == this.scaleNorm)
         {
-            base.OnBuyAndSkip(98u);
+            this.OnBuyAndSkip(98u);
         }
     }
 
@@ -116,7 +116,7 @@ public partial class UITaskDialog : UIDialog
     {
         if (this.scale == this.scaleNorm)
         {
-            base.OnBuyAndSkip(99u);
+            this.OnBuyAndSkip(99u);
         }
     }
 

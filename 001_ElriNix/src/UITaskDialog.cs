@@ -641,7 +641,7 @@ public partial class UITaskDialog : UIDialog
 		// height. Both are 90, so the result is the same.
 		GUIButton(new Rect((float)panelStartX + (float)panelWidth * 0.8f + 8f, num + (float)panelDoubleHeight * 2f + 95f, panelHeightOk, panelWidthOk), string.Empty, delegate
 		{
-			SoundManagerController.PlaySound(SoundType.click02);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			Decorations.Buy(Decorations.GetIndexById(106u));
 		});
 		GUILabel(new Rect(panelStartX, num + 330f, 420f, 40f), DialogBase._("NewYearSale_reward"));
@@ -697,7 +697,7 @@ public partial class UITaskDialog : UIDialog
 		DrawDecoration(new Rect((float)panelStartX + (float)panelWidth * 0.8f - 10f, num + 265f, 0f, 0f), Decorations.GetIndexById(109u), 0.5f, 0.5f, false, 0.7f, 0.7f);
 		GUIButton(new Rect((float)panelStartX + (float)panelWidth * 0.8f - 10f, num + 265f, panelHeightOk, panelWidthOk), string.Empty, delegate
 		{
-			SoundManagerController.PlaySound(SoundType.click02);
+			SoundManagerController.PlaySound(SoundType.onClick);
 			// OnOkBtnClicked runs before the purchase, so the dialog's OK handling comes first.
 			OnOkBtnClicked();
 			Decorations.Buy(Decorations.GetIndexById(109u));
@@ -714,7 +714,7 @@ public partial class UITaskDialog : UIDialog
 		GUILabel(new Rect(panelStartX + 60 + 170 + 40, num + 410f + 30f, 100f, 40f), ((int)(1.0 * Core.deflatio)).ToString());
 		GUIDrawTexture(new Rect(panelStartX + 60 + 250 + 20, num + 410f + 30f, coinsGold.width, coinsGold.height), coinsGold);
 		Rect rect2 = new Rect(panelStartX + 60 + 250 + 70, num + 410f + 30f, 170f, 50f);
-		UIZoomButton uIZoomButton2 = (UIZoomButton)GUIButton(rect2, btnGold1, DialogBase._("changeBtn"), ml);
+		UIZoomButton uIZoomButton2 = (UIZoomButton)GUIButton(rect2, btnGold1, DialogBase._("changeBtn"), OnShowHammerDialogClicked);
 		uIZoomButton2.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
 	}
 }

@@ -111,7 +111,7 @@ public class UITrollDialog : UIDialog
 
     private void onSilverButton()
     {
-        SoundManagerController.PlaySound(SoundType.click);
+        SoundManagerController.PlaySound(SoundType.onClick);
         // Balance equal to the cost is enough; otherwise the shortfall, cost minus balance, is
         // passed to the prompt.
         if (Core.getMoney() >= this.costSilver)
@@ -141,7 +141,7 @@ public class UITrollDialog : UIDialog
 
     private void onGoldButton()
     {
-        SoundManagerController.PlaySound(SoundType.click);
+        SoundManagerController.PlaySound(SoundType.onClick);
         if (Core.getGold() >= this.getCostGold())
         {
             this.startTime = (int)(Core.getTime() / 1000.0);

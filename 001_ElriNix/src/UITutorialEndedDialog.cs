@@ -41,7 +41,7 @@ public class UITutorialEndedDialog : UIDialog
         // The message sound plays once, on the first update after the dialog becomes active.
         if (base.isActive && !this.soundPlayed)
         {
-            SoundManagerController.PlaySound(SoundType.show_message);
+            SoundManagerController.PlaySound(SoundType.onQuest);
             this.soundPlayed = true;
         }
     }

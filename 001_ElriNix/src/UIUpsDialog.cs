@@ -120,7 +120,7 @@ public class UIUpsDialog : UIDialog
   {
     title = _("oops");
 
-    SoundManagerController.PlaySound(SoundType.oops);
+    SoundManagerController.PlaySound(SoundType.onFail);
   }
 
   /// <summary>
@@ -223,7 +223,7 @@ public class UIUpsDialog : UIDialog
 
   private void OnGetMoneyClicked()
   {
-    SoundManagerController.PlaySound(SoundType.button);
+    SoundManagerController.PlaySound(SoundType.onClick);
     Deactivate();
 
     // Deactivate runs first so this dialog is closed before the shop dialog opens.

@@ -206,7 +206,7 @@ public class UIWishListDialog : UIDialog
       return;
     }
 
-    SoundManagerController.PlaySound(SoundType.button);
+    SoundManagerController.PlaySound(SoundType.onClick);
 
     Hashtable friobj = (Hashtable)friendsObjects[i];
     

@@ -146,7 +146,7 @@ public class UnlockGoodDialog : Dialog
 		// refreshes its factory view.
 		DialogBase Dialog = DialogController.TopDialog();
     	Dialog.SendMessage("setInfoFabric");
-    	TaskSignalReceiver.OnUnlockGoods(resId, fabric.getLevel(), fabric.idOnServer);
+    	TaskSignalReceiver.OnUnlockGoods(resId, fabric.getLevel(), fabric.idOnServer, fabric.getDetailedLevel());
     	CollectionController.TryGetItem(fabric, new Vector2(Screen.width / 2, Screen.height / 2), 40f, false);
 	}
 	

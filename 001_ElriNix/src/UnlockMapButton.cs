@@ -34,7 +34,7 @@ public class UnlockMapButton : MouseHandler
 		
 		if(renderer.enabled && TaskController.canUnlockNewMaps == 1)
 		{
-			SoundManagerController.PlaySound(SoundType.NoSound);
+			SoundManagerController.PlaySound(SoundType.noSound);
 			// The id is read as a string and converted, so a missing or non-numeric id throws
 			// here.
 			FogOfWar.Instance.unlockMap(Convert.ToInt32((string)unlockItem["id"]));
@@ -48,7 +48,7 @@ public class UnlockMapButton : MouseHandler
 		
 		if(renderer.enabled)
 		{
-			SoundManagerController.PlaySound(SoundType.MouseEnter);
+			SoundManagerController.PlaySound(SoundType.onOver);
 			// Grows by 0.1 each time the pointer enters; exit restores the scale saved in Start
 			// rather than subtracting.
 			transform.localScale += new Vector3(0.1f, 0.1f, 0);

@@ -71,7 +71,7 @@ public class UpsDialog : Dialog
 		title = _("oops");
 		UpsText = _("notEnoughCoins");
 		coinsCount = 0;
-		SoundManagerController.PlaySound(SoundType.SOUND_CONTANT_SPENDING_ERROR);
+		SoundManagerController.PlaySound(SoundType.onFail);
 	}
 	
 	/// <summary>
@@ -139,7 +139,7 @@ public class UpsDialog : Dialog
 
 	private void OnGetMoneyClicked()
 	{
-		SoundManagerController.PlaySound(SoundType.SOUND_BUTTON);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		Deactivate();
 		DialogController.ShowMoneyDialog();
 	}

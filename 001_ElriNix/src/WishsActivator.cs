@@ -6,7 +6,7 @@ public class WishsActivator : MonoBehaviour {
 	}
 	
 	public void Perform(){
-		SoundManagerController.PlaySound(SoundType.Click);
+		SoundManagerController.PlaySound(SoundType.onClick);
 		DialogController.ShowWishListDialog();
 	}
 

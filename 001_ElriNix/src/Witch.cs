@@ -132,7 +132,7 @@ public class Witch : MouseHandler
 		// leaves the field or is given a broom.
 		if (Mathf.Abs(x - pointFall.x) <= fallDist * 1.5f && !musicFall) {
 			audio.mute = true;
-			if (!onTakeoff) SoundManagerController.PlaySound(SoundType.TAKEOFF);
+			if (!onTakeoff) SoundManagerController.PlaySound(SoundType.onTakeoff);
 			musicFall = true;
 		} 
 
@@ -256,7 +256,7 @@ public class Witch : MouseHandler
 				onTakeoff = true;
 				onSit = false;
 				audio.mute = false;
-				SoundManagerController.PlaySound(SoundType.WITCH_HUMM_1);
+				SoundManagerController.PlaySound(SoundType.onWitch);
 			}
 		}
 
@@ -566,8 +566,8 @@ public class Witch : MouseHandler
 
 				// The depth lands at pointFall.z - 1.6 with fallDist 4.
 				myTransform.position = new Vector3(myTransform.position.x + 1, myTransform.position.y, pointFall.z - fallDist + 2.4f);
-				SoundManagerController.StopSound(SoundType.TAKEOFF);
-				SoundManagerController.StopSound(SoundType.WITCH_HUMM_1);
+				SoundManagerController.StopSound(SoundType.onTakeoff);
+				SoundManagerController.StopSound(SoundType.onWitch);
 				audio.mute = false;
 				windSound = true;
 			}

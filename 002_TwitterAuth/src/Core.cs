@@ -19,6 +19,9 @@ public class Core : MonoBehaviour {
 	public static double deflatio = 1f;
 	public static bool isMobile = true;
 	public static bool isLowPerformance = false;
+	public static bool isAndroidPlatform { get { return Application.platform == RuntimePlatform.Android; } }
+	// Set for the free Android build, which words the level-up dialog differently.
+	public static bool isFreeVersion = false;
 	public static int amCheater=0;
 	
 	public static Hashtable shopInfo = null;
@@ -962,6 +965,11 @@ public class Core : MonoBehaviour {
 		return addMoney(money, stat, true);
 	}
 
+	// The older (amount[, invokeUpsDialog]) form: no statistics category (-1).
+	public static bool addMoney(int money, bool invokeUpsDialog = true) {
+		return addMoney(money, -1, invokeUpsDialog);
+	}
+
 	/// <summary>
 	/// The change is refused when the balance would go below zero. The balance is stored back as a
 	/// string. A positive money value triggers silver achievements. A stat of 100 or more is also
@@ -1005,6 +1013,11 @@ public class Core : MonoBehaviour {
 
 	public static bool addGold(double money, int stat) {
 		return addGold(money, stat, true);
+	}
+
+	// The older (amount[, invokeUpsDialog]) form: no statistics category (-1).
+	public static bool addGold(double money, bool invokeUpsDialog = true) {
+		return addGold(money, -1, invokeUpsDialog);
 	}
 	
 	/// <summary>
@@ -1193,6 +1206,10 @@ public class Core : MonoBehaviour {
 		return level;
 	}
 	
+	public static void addExp(long exp) {
+		addExp(exp, -1);
+	}
+
 	public static void addExp(long exp, int stat) {
 
 		if (exp < 0) {

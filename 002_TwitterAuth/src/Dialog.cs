@@ -156,7 +156,7 @@ public class Dialog : DialogBase
     /// free for the border, and centerPixels is the source region in texture pixels. Nothing is
     /// drawn outside Repaint events.
     /// </summary>
-    public static void DrawWindowCenter(Texture tex, Rect rc, float lm, float tm, float rm, float bm, Rect centerPixels, bool tile)
+    public static void DrawWindowCenter(Texture tex, Rect rc, float lm, float tm, float rm, float bm, Rect centerPixels, bool tile = false)
     {
         if (!Event.current.type.Equals(EventType.Repaint)) return;
 
@@ -994,7 +994,7 @@ public class Dialog : DialogBase
         {
             // A tap that begins outside only arms the close while the opening animation has
             // finished. It also needs keepOpenedOnTouchedOutside to be false.
-            if (pos.x < 0 || pos.y < 0 || pos.x > width || pos.y > height)
+            if (IsTouchOutside(pos))
             {
                 if (keepOpenedOnTouchedOutside)
                 {
@@ -1009,7 +1009,7 @@ public class Dialog : DialogBase
         {
             // The close happens only when the press both starts and ends outside the dialog
             // bounds. A press that ends inside is ignored.
-            if (pos.x < 0 || pos.y < 0 || pos.x > width || pos.y > height)
+            if (IsTouchOutside(pos))
             {
                 if (keepOpenedOnTouchedOutside)
                     ShouldDeactivate = false;
@@ -1019,6 +1019,17 @@ public class Dialog : DialogBase
             touchedOutside = false;
         }
         
+    }
+
+    /// <summary>
+    /// Outside the dialog's layout area, or, with hasSpecificRegionForTouch, outside its drawn
+    /// window TopDialogRealrect. pos is relative to the layout's top-left corner.
+    /// </summary>
+    private bool IsTouchOutside(Vector2 pos)
+    {
+        if (hasSpecificRegionForTouch)
+            return !TopDialogRealrect.Contains(pos);
+        return pos.x < 0 || pos.y < 0 || pos.x > width || pos.y > height;
     }
 
     /// <summary>

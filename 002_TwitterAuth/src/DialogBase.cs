@@ -95,6 +95,7 @@ public class DialogBase : MonoBehaviour
     protected bool touchedOutside = false;
     protected bool ShouldDeactivate = false;
     protected bool keepOpenedOnTouchedOutside = false;
+    protected bool hasSpecificRegionForTouch = false;
     
     protected bool doShowArrowOnGetItDone = false;
     protected bool doShowArrowOnOk = false;
@@ -139,7 +140,7 @@ public class DialogBase : MonoBehaviour
         doShowCustomArrow = active;
     }
     
-    public static void SetCustomArrowParameters(Vector2 _position, string _text_1, string _text_2, float _flip)
+    public static void SetCustomArrowParameters(Vector2 _position, string _text_1, string _text_2, float _flip = 0f)
     {
         SetCustomArrowParameters(_position, _text_1, _text_2, _flip, -1f);
     }
@@ -558,7 +559,7 @@ public class DialogBase : MonoBehaviour
 		
 	}
 	
-    protected void AddFBButton(Vector2 _fbButtonPos, int silverReward, int goldReward, int expReward)
+    protected void AddFBButton(Vector2 _fbButtonPos, int silverReward = 0, int goldReward = 0, int expReward = 0)
     {
         AddFBButton(_fbButtonPos, silverReward, goldReward, expReward, true);
     }
@@ -573,7 +574,7 @@ public class DialogBase : MonoBehaviour
 
     }
 
-    protected virtual void AddTWButton(Vector2 _twButtonPos, int silverReward, int goldReward, int expReward)
+    protected virtual void AddTWButton(Vector2 _twButtonPos, int silverReward = 0, int goldReward = 0, int expReward = 0)
     {
         AddTWButton(_twButtonPos, silverReward, goldReward, expReward, true);
     }
@@ -588,7 +589,7 @@ public class DialogBase : MonoBehaviour
 
     }
 
-    protected virtual void AddVKButton(Vector2 _vkButtonPos, int silverReward, int goldReward, int expReward)
+    protected virtual void AddVKButton(Vector2 _vkButtonPos, int silverReward = 0, int goldReward = 0, int expReward = 0)
     {
         AddVKButton(_vkButtonPos, silverReward, goldReward, expReward, true);
     }

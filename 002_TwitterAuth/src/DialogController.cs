@@ -1073,6 +1073,12 @@ public class DialogController : MonoBehaviour
         dlg.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
     }
 
+    public static void ShowTankUpAllTrainsDialog()
+    {
+        GameObject dlg = DialogController.GetUIDialogObj("DialogTankUpAllTrains");
+        dlg.SendMessage("Activate", SendMessageOptions.DontRequireReceiver);
+    }
+
     public static void ShowSellAllGoodsDialog()
     {
         GameObject dlg = DialogController.GetUIDialogObj("DialogSellAllGoods");

@@ -210,7 +210,7 @@ public class Functions : MonoBehaviour {
 		fallingStars ((int)(cost * Core.deflatio), exp, pos, FallingStars.GoldTex);
 	}
 
-	public static void Label3D(Rect rc, string title, Color shadowColor, Color contentColor, GUIStyle labelStyle, int delta) {
+	public static void Label3D(Rect rc, string title, Color shadowColor, Color contentColor, GUIStyle labelStyle, int delta = 1) {
 		Color cCache = labelStyle.normal.textColor;
 		labelStyle.normal.textColor = shadowColor;		
 		rc.x -= delta;

@@ -137,7 +137,7 @@ public class TwitterAndroidEventListener : MonoBehaviour {
                 {
                     TwitterAndroid.getFollowers(false);
                 }
-                else if (pendingEvent.type == TwitterEvents.MESSAGE)
+                else if (pendingEvent.type == TwitterEvents.UPDATE)
                 {
                     TwitterAndroid.postUpdate(pendingEvent.update, pendingEvent.msgType, false);
                 }

@@ -917,7 +917,7 @@ public class UIDialog : DialogBase
 		Rect centerPixels = new Rect(32, 51, 181, 172);
 		return DrawWindowCenter(windowPanel, rc, rightBorder, topBorder, leftBorder, bottomBorder, centerPixels, true, bgLayer);
 	}
-	public UISprite[] DrawWindowCenter(UITexture tex, Rect rc, float lm, float tm, float rm, float bm, Rect centerPixels, bool tile)
+	public UISprite[] DrawWindowCenter(UITexture tex, Rect rc, float lm, float tm, float rm, float bm, Rect centerPixels, bool tile = false)
 	{
 		UIToolkit toolkit = FirstToolkit();
 		return DrawWindowCenter(tex, rc, lm, tm, rm, bm, centerPixels, tile, toolkit != null ? toolkit.layer : 0);
@@ -1332,7 +1332,7 @@ public class UIDialog : DialogBase
 		return GraphicsDrawTexture(rc, new UITexture(tex), srcRect, leftBorder, rightBorder, topBorder, bottomBorder, layer);
 	}
 
-	public UISprite GraphicsDrawTexture(Rect rc, UITexture tex, Rect srcRect, int leftBorder, int rightBorder, int topBorder, int bottomBorder)
+	public UISprite GraphicsDrawTexture(Rect rc, UITexture tex, Rect srcRect, int leftBorder = 0, int rightBorder = 0, int topBorder = 0, int bottomBorder = 0)
 	{
 		UIToolkit toolkit = FirstToolkit();
 		return GraphicsDrawTexture(rc, tex, srcRect, leftBorder, rightBorder, topBorder, bottomBorder, toolkit != null ? toolkit.layer : 0);
@@ -1516,6 +1516,12 @@ public class UIDialog : DialogBase
 	}
 
 	public UISprite GUIDrawTexture(Rect rc, UITexture tex)
+	{
+		UIToolkit toolkit = FirstToolkit();
+		return GUIDrawTexture(rc, tex, toolkit != null ? toolkit.layer : 0);
+	}
+
+	public UISprite GUIDrawTexture(Rect rc, Texture tex)
 	{
 		UIToolkit toolkit = FirstToolkit();
 		return GUIDrawTexture(rc, tex, toolkit != null ? toolkit.layer : 0);
@@ -1922,7 +1928,7 @@ public class UIDialog : DialogBase
 		return GUIButton(rc, tex, null, buttonStyle, onTouchUpInside, null, layer);
 	}
 
-	public UIButton GUIStateButton(Rect rc, UITexture[] texs, ButtonHandler onTouchUpInside, Action<UIButton> onTouchDown)
+	public UIButton GUIStateButton(Rect rc, UITexture[] texs, ButtonHandler onTouchUpInside = null, Action<UIButton> onTouchDown = null)
 	{
 		return GUIStateButton(rc, texs, texs, onTouchUpInside, onTouchDown, new Vector2(0.0f, 0.0f), false);
 	}

@@ -181,6 +181,9 @@ namespace UnityEngine
 	// The built-in layers, and the project's own layers numbered from 8 in the order they are asked for.
 	public struct LayerMask
 	{
+		int m_Mask;
+		public static implicit operator int(LayerMask mask) { return mask.m_Mask; }
+		public static implicit operator LayerMask(int intVal) { LayerMask m; m.m_Mask = intVal; return m; }
 		static readonly List<string> layers = new List<string> { "Default", "TransparentFX", "Ignore Raycast", "", "Water", "", "", "" };
 		public static int NameToLayer(string layerName)
 		{
