@@ -68,7 +68,7 @@ public class DataServerCS : MonoBehaviour {
 			}
 			if (i == 0) {
 				userId = (string)r["userid"];
-				if (true.Equals(r["new"]) && Core.Instance != null) Core.Instance.SetUserStatus("new");
+				if (true.Equals(r["created"]) && Core.Instance != null) Core.Instance.SetUserStatus("new");
 			} else if (i == 1) {
 				SetShop((Hashtable)r["shop"]);
 			} else {
@@ -164,9 +164,9 @@ public class DataServerCS : MonoBehaviour {
 		if (own) {
 			userId = id;
 			SetUser(r);
+			if (Core.Instance != null) Core.Instance.OnAccountRestored();
 		} else {
 			Core.VisitFriend((Hashtable)r["user"]);
-			if (Core.Instance != null) Core.Instance.OnAccountRestored();
 		}
 	}
 
@@ -218,7 +218,7 @@ public class DataServerCS : MonoBehaviour {
 		Hashtable info = JSON.JsonDecode(json) as Hashtable, u = info != null ? info["user"] as Hashtable : null;
 		// While visiting, the callers pass the friend's tables; only the player's own go out.
 		if (u == null || (string)u["userid"] != userId) return Nothing();
-		return Call("setfull", H("name", u["name"], "avatar", u["avatar"], "level", u["level"], "user", u), null);
+		return Call("setfull", H("info", info), null);
 	}
 
 	// cached: take the list kept from the last request when there is one.
@@ -271,23 +271,33 @@ public class DataServerCS : MonoBehaviour {
 		return Call("import", H("kind", "facebooklog", "data", H("log", log, "code", code)), null);
 	}
 
+	// The beg is for the wish added last (UIBuyCollectionItemDialog adds it before posting the request).
 	public static IEnumerator begFriends(Hashtable ids) {
-		return Call("beg", H("kind", "friends", "ids", ids), null);
+		ArrayList w = List(U, "wishes");
+		return Call("beg", H("kind", "friends", "ids", ids, "itemid", w.Count > 0 ? ((Hashtable)w[w.Count - 1])["type"] : null), null);
 	}
 
 	public static IEnumerator begRespond(string id) {
 		return Call("beg", H("kind", "respond", "id", id), null);
 	}
 
-	// The answered requests each give the item they asked for (a wish id).
+	// A request's answers go to its wish's numresponded (the collection dialog shows it of 5); at 5 the wish gives its item.
 	public static IEnumerator begStatus() {
 		return Call("beg", H("kind", "status"), r => {
 			if (!Ok(r)) return;
 			foreach (Hashtable q in L(r["requests"])) {
-				if (q["itemid"] == null) continue;
-				int w = I(q["itemid"]);
-				if (WishInfo.isItemForCharge(w)) addItemForChargeCollection(WishInfo.getChargeForWish(w));
-				else addCollectionItem(WishInfo.getCollectionIdForWish(w) + 1, WishInfo.getItemIdForWish(w));
+				if (S(q["itemid"]).Length == 0) continue;
+				int w = I(q["itemid"]), n = I(q["numresponded"]);
+				foreach (Hashtable wish in getListOfWish()) {
+					if (I(wish["type"]) != w || I(wish["numresponded"]) >= n) continue;
+					wish["numresponded"] = n;
+					Mark("wishes");
+					if (n < 5) break;
+					deleteWish(w);
+					if (WishInfo.isItemForCharge(w)) addItemForChargeCollection(WishInfo.getChargeForWish(w));
+					else addCollectionItem(WishInfo.getCollectionIdForWish(w) + 1, WishInfo.getItemIdForWish(w));
+					break;
+				}
 			}
 		});
 	}

@@ -6,8 +6,9 @@ using System.Linq;
 using System.Net;
 using System.Text;
 using System.Text.Json.Nodes;
+using System.Threading;
 
-class GameServer
+public class GameServer
 {
 	class Failure : Exception { public Failure(string m) : base(m) {} }
 
@@ -17,27 +18,55 @@ class GameServer
 	static readonly Dictionary<string, JsonObject> players = new Dictionary<string, JsonObject>();
 	static readonly Random random = new Random();
 	static readonly string[] actions = { "user", "save", "setfull", "fullinfo", "bugged", "top", "random", "bonus", "friend", "message", "wake", "payment", "import", "beg" };
+	HttpListener listener;
 
 	// Settings: --port / GAMESERVER_PORT, --data / GAMESERVER_DATA, --state / GAMESERVER_STATE.
 	static void Main(string[] args)
 	{
-		int port = int.Parse(Setting(args, "--port", "GAMESERVER_PORT", "8765"));
-		dataDir = Setting(args, "--data", "GAMESERVER_DATA", Path.Combine(AppContext.BaseDirectory, "data"));
-		stateDir = Setting(args, "--state", "GAMESERVER_STATE", Path.Combine(AppContext.BaseDirectory, "state"));
+		StartServer(int.Parse(Setting(args, "--port", "GAMESERVER_PORT", "8765")),
+			Setting(args, "--data", "GAMESERVER_DATA", Path.Combine(AppContext.BaseDirectory, "data")),
+			Setting(args, "--state", "GAMESERVER_STATE", Path.Combine(AppContext.BaseDirectory, "state")));
+		Thread.Sleep(Timeout.Infinite);
+	}
+
+	// Loads the data and the stored players and answers on a background thread until Stop (one server per process).
+	public static GameServer StartServer(int port, string data, string state)
+	{
+		dataDir = data;
+		stateDir = state;
 		shop = Read(Path.Combine(dataDir, "shop.json")).AsObject();
 		newPlayer = Read(Path.Combine(dataDir, "newplayer.json")).AsObject();
 		bonusCodes = Read(Path.Combine(dataDir, "bonuscodes.json")).AsArray();
 		Directory.CreateDirectory(stateDir);
+		players.Clear();
 		foreach (string f in Directory.GetFiles(stateDir, "u*.json"))
 		{
 			JsonObject p = Read(f).AsObject();
 			players[Str(p, "userid")] = p;
 		}
-		HttpListener listener = new HttpListener();
-		listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-		listener.Start();
+		GameServer server = new GameServer { listener = new HttpListener() };
+		server.listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+		server.listener.Start();
 		Console.WriteLine("Game server on http://127.0.0.1:" + port + "/ (data " + dataDir + ", players " + stateDir + ", " + players.Count + " stored)");
-		while (true) Serve(listener.GetContext());
+		new Thread(server.Run) { IsBackground = true }.Start();
+		return server;
+	}
+
+	void Run()
+	{
+		while (true)
+		{
+			HttpListenerContext c;
+			try { c = listener.GetContext(); }
+			catch (Exception) { return; } // closed by Stop
+			try { Serve(c); }
+			catch (HttpListenerException) {} // the asker went away
+		}
+	}
+
+	public void Stop()
+	{
+		listener.Close();
 	}
 
 	static string Setting(string[] args, string name, string env, string fallback)
@@ -98,12 +127,10 @@ class GameServer
 		switch (action)
 		{
 			case "user":
-				JsonObject user = save.DeepClone().AsObject();
-				user["messages"] = p["messages"].DeepClone();
-				user["news"] = new JsonArray();
-				user["invitedFriends"] = Entries(p["invited"].AsArray().Select(id => (string)id));
-				user["invitesFriends"] = Entries(players.Values.Where(o => Has(o["invited"], Str(p, "userid"))).Select(o => Str(o, "userid")));
-				r["user"] = user;
+				r["user"] = save.DeepClone();
+				r["messages"] = p["messages"].DeepClone();
+				r["news"] = new JsonArray();
+				Invites(p, r);
 				r["time"] = Now() / 1000;
 				break;
 			case "save":
@@ -117,7 +144,14 @@ class GameServer
 				if (q["avatar"] != null) save["user"]["avatar"] = Str(q, "avatar");
 				break;
 			case "fullinfo":
-				r["user"] = Player(Str(q, "friendid"))["save"].DeepClone();
+				JsonObject other = Player(Str(q, "friendid"));
+				r["user"] = other["save"].DeepClone();
+				if (Str(q, "restore") == "true" && other != p)
+				{
+					other["device"] = Str(p, "device");
+					p["device"] = string.Empty;
+					Store(other);
+				}
 				break;
 			case "bugged":
 				string code = Code(Str(q, "code"));
@@ -140,12 +174,12 @@ class GameServer
 				else
 					Friend(p, Str(q, "id"), Str(q, "status"));
 				r["friends"] = save["user"]["friends"].DeepClone();
-				r["invitedFriends"] = Entries(p["invited"].AsArray().Select(id => (string)id));
+				Invites(p, r);
 				break;
 			case "message":
 				JsonObject to = Player(Str(q, "to"));
 				JsonArray inbox = to["messages"].AsArray();
-				inbox.Add(new JsonObject { ["from"] = Str(p, "userid"), ["created"] = (double)Now(), ["msgid"] = Str(q, "msgid"), ["msgargs"] = Str(q, "args") });
+				inbox.Add(new JsonObject { ["from"] = Str(p, "userid"), ["created"] = (double)(Now() / 1000), ["msgid"] = Str(q, "msgid"), ["msgargs"] = Str(q, "args") });
 				while (inbox.Count > 100) inbox.RemoveAt(0);
 				Store(to);
 				break;
@@ -177,6 +211,13 @@ class GameServer
 		return r;
 	}
 
+	// invited: players this one asked to be friends; invites: players who asked this one.
+	static void Invites(JsonObject p, JsonObject r)
+	{
+		r["invited"] = Entries(p["invited"].AsArray().Select(id => (string)id));
+		r["invites"] = Entries(players.Values.Where(o => Has(o["invited"], Str(p, "userid"))).Select(o => Str(o, "userid")));
+	}
+
 	static JsonObject Login(string device)
 	{
 		if (device.Length == 0) throw new Failure("no device");
@@ -189,6 +230,7 @@ class GameServer
 			string userid = "u" + n;
 			JsonObject save = newPlayer.DeepClone().AsObject();
 			save["user"]["userid"] = userid;
+			foreach (JsonNode t in save["trains"].AsArray()) t["lastrepair"] = (Now() / 1000).ToString(); // its condition counts from now
 			p = new JsonObject { ["userid"] = userid, ["device"] = device, ["save"] = save, ["messages"] = new JsonArray(), ["bonus"] = new JsonArray(),
 				["invited"] = new JsonArray(), ["imports"] = new JsonObject(), ["requests"] = new JsonArray(), ["wakes"] = 0, ["seen"] = Now() / 1000 };
 			players[userid] = p;
@@ -204,6 +246,7 @@ class GameServer
 		if (name == "messages" || name == "news" || name == "invitedFriends" || name == "invitesFriends") return;
 		JsonNode v = value == null ? null : value.DeepClone();
 		if (name == "user" && v is JsonObject && Str(save["user"], "banned") == "true") v["banned"] = "true";
+		if (name == "user" && v is JsonObject) v["friends"] = save["user"]["friends"] == null ? new JsonArray() : save["user"]["friends"].DeepClone();
 		save[name] = v;
 	}
 
@@ -245,6 +288,11 @@ class GameServer
 			if (!IsFriend(p, id) && !Has(p["invited"], id)) p["invited"].AsArray().Add(id);
 		}
 		else if (status == "cancel") Remove(p["invited"].AsArray(), id);
+		else if (status == "delete")
+		{
+			RemoveFriend(p, id);
+			RemoveFriend(other, me);
+		}
 		else if (status == "accept" || status == "reject")
 		{
 			if (!Has(other["invited"], me)) throw new Failure("no request from " + id);
@@ -268,14 +316,21 @@ class GameServer
 		user["friends"].AsArray().Add(new JsonObject { ["id"] = Str(friend, "userid"), ["name"] = Str(fu, "name"), ["avatar"] = Str(fu, "avatar") });
 	}
 
+	static void RemoveFriend(JsonObject p, string id)
+	{
+		JsonArray friends = p["save"]["user"]["friends"] as JsonArray;
+		for (int i = friends == null ? -1 : friends.Count - 1; i >= 0; i--) if (Str(friends[i], "id") == id) friends.RemoveAt(i);
+	}
+
 	static void Beg(JsonObject p, string kind, JsonObject q, JsonObject r)
 	{
 		if (kind == "friends")
 		{
 			JsonNode ids = q["ids"];
-			IEnumerable<string> to = ids is JsonArray ? ids.AsArray().Select(n => Str(n)) : ids is JsonObject ? ids.AsObject().Select(kv => Str(kv.Value)) : new string[0];
+			string request = Str(ids, "request");
+			IEnumerable<string> to = ids is JsonArray ? ids.AsArray().Select(n => Str(n)) : ids is JsonObject ? ids.AsObject().Where(kv => kv.Key != "request").Select(kv => Str(kv.Value)) : new string[0];
 			foreach (string id in to)
-				p["requests"].AsArray().Add(new JsonObject { ["id"] = Str(p, "userid") + "-" + Now() + "-" + id, ["to"] = id, ["created"] = (double)Now(), ["numresponded"] = 0 });
+				p["requests"].AsArray().Add(new JsonObject { ["id"] = request.Length > 0 ? request : Str(p, "userid") + "-" + Now() + "-" + id, ["to"] = id, ["itemid"] = Str(q, "itemid"), ["created"] = (double)Now(), ["numresponded"] = 0 });
 		}
 		else if (kind == "respond")
 		{
