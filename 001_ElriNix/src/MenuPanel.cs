@@ -4,7 +4,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
-public class MenuPanel : MonoBehaviour
+public class MenuPanel : MonoBehaviour, IInitializable
 {
     public static MenuPanel Instance;
     // The mode stays on its tab while the toolbar slides away, and turns Closed once it is hidden.
@@ -48,10 +48,24 @@ public class MenuPanel : MonoBehaviour
     {
         Instance = this;
         Reset();
+        Initializer.setObjectToInit(this, 900);
         windowRect = new Rect(0, Screen.height - toolbarHeight, Screen.width, toolbarHeight);
         for (int i = 0; i < slots.Length; i++)
             slots[i] = new Rect(i * Screen.width / 8f, Screen.height - barHeight, Screen.width / 8f, barHeight);
     }
+
+    // The placed decorations have registered in their Start by now; the shop's decorations and
+    // the player's own are read once per map load, before the task controller counts them.
+    public void Initialize()
+    {
+        Decorations.Init();
+        updateDecorCount();
+        checkUnlockedDecors();
+    }
+
+    public IEnumerator InitializeAsync() { yield break; }
+
+    public bool IsAsync() { return false; }
 
     public static void Reset()
     {
@@ -157,6 +171,9 @@ public class MenuPanel : MonoBehaviour
     #region toolbar
     void Update()
     {
+        // The HUD panels are drawn once the map is loaded and refreshed after each Rebuild.
+        if (SceneLoader.isInited && PanelObjects.Instance != null)
+            PanelObjects.Instance.DrawPanelObjects();
         float target = showing ? toolbarHeight : 0f;
         if (offset != target)
         {

@@ -776,7 +776,6 @@ public class UIDialog : DialogBase
 
 	public virtual void DialogInit(int wnd)
 	{
-		onDeactivated();
 	}
 
 	public virtual void DialogPreInit(int wnd)

@@ -32,12 +32,14 @@ namespace UnityEngine
 		public GUIContent(Texture image, string tooltip) { this.image = image; this.tooltip = tooltip; }
 	}
 
+	[System.Serializable]
 	public class GUIStyleState
 	{
 		public Texture2D background { get; set; }
 		public Color textColor { get; set; } = Color.black;
 	}
 
+	[System.Serializable]
 	public class GUIStyle
 	{
 		GUIStyleState m_Normal = new GUIStyleState();

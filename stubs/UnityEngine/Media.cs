@@ -77,6 +77,8 @@ namespace UnityEngine
         public static bool pause;
     }
 
+    public class EllipsoidParticleEmitter : ParticleEmitter { }
+
     public class ParticleEmitter : Component
     {
         public bool emit = true;

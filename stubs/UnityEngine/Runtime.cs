@@ -69,6 +69,7 @@ namespace UnityEngine
 			string key = type.Name + ":" + path;
 			if (cache.TryGetValue(key, out a) && a != null) return a;
 			a = type == typeof(Texture2D) ? new Texture2D(64, 64) : Object.New(type);
+			if (a is Material) ((Material)a).mainTexture = new Texture2D(64, 64);
 			a.name = path.Substring(path.LastIndexOf('/') + 1);
 			return cache[key] = a;
 		}

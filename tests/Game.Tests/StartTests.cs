@@ -1,0 +1,75 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using System.Text.Json.Nodes;
+using UnityEngine;
+using Xunit;
+
+// Issue 11: the start program, started as its README command does, reaches the running train scene of a new player.
+public class StartTests
+{
+	static string Root()
+	{
+		string d = AppContext.BaseDirectory;
+		while (!File.Exists(Path.Combine(d, "Game.csproj"))) d = Path.GetDirectoryName(d);
+		return d;
+	}
+
+	static int FreePort()
+	{
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		return port;
+	}
+
+	// The text of one of the HUD's labels.
+	static string Hud(string label)
+	{
+		object l = typeof(PanelObjects).GetField(label, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(PanelObjects.Instance);
+		return l == null ? null : ((UITextInstance)l).text;
+	}
+
+	[Fact]
+	public void TheStartReachesTheTrainSceneWithTheSaveOnTheHudAndTheWelcomeDialog()
+	{
+		string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+		// What other tests left in the game's statics; a new process starts without it.
+		Initializer.Reset();
+		DataServerCS.Reset();
+		Core.userInfo = new System.Collections.Hashtable();
+		Core.Reset();
+		Core.userInfo = null;
+		Engine.PersistentDataPath = Path.Combine(dir, "device");
+		try
+		{
+			Program.Start("--port", FreePort().ToString(), "--state", Path.Combine(dir, "players"));
+			Assert.NotNull(Program.Server);
+			Assert.True(Program.WaitReady(120), "the train scene did not finish loading");
+			Assert.True(Program.Do("wait 30"));
+			Assert.Equal("train", Engine.CurrentScene);
+			Assert.True(Initializer.isSceneInited);
+
+			JsonNode user = JsonNode.Parse(File.ReadAllText(Path.Combine(Root(), "stubs", "GameServer", "data", "newplayer.json")))["user"];
+			long money = long.Parse((string)user["money"]);
+			int gold = int.Parse((string)user["votes"]), level = int.Parse((string)user["level"]);
+			Assert.Equal(money, Core.getMoney());
+			Assert.Equal(gold, (int)Core.getGold());
+			Assert.Equal(level, Core.getLevel());
+			Assert.Equal(Functions.SplitNumber(money), Hud("silverLabel"));
+			Assert.Equal(((int)(Core.deflatio * gold)).ToString(), Hud("goldLabel"));
+			Assert.Equal(level.ToString(), Hud("expLabel"));
+
+			Assert.Equal(0, TaskController.ControllerState);
+			Assert.IsType<UIWelcomeDialog>(DialogController.TopDialog());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			if (Program.Server != null) Program.Server.Stop();
+		}
+	}
+}
