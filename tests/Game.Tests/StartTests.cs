@@ -1,7 +1,5 @@
 using System;
 using System.IO;
-using System.Net;
-using System.Net.Sockets;
 using System.Reflection;
 using System.Text.Json.Nodes;
 using UnityEngine;
@@ -17,15 +15,6 @@ public class StartTests
 		return d;
 	}
 
-	static int FreePort()
-	{
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		return port;
-	}
-
 	// The text of one of the HUD's labels.
 	static string Hud(string label)
 	{
@@ -36,20 +25,10 @@ public class StartTests
 	[Fact]
 	public void TheStartReachesTheTrainSceneWithTheSaveOnTheHudAndTheWelcomeDialog()
 	{
-		string dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-		// What other tests left in the game's statics; a new process starts without it.
-		Initializer.Reset();
-		DataServerCS.Reset();
-		Core.userInfo = new System.Collections.Hashtable();
-		Core.Reset();
-		Core.userInfo = null;
-		Engine.PersistentDataPath = Path.Combine(dir, "device");
 		try
 		{
-			Program.Start("--port", FreePort().ToString(), "--state", Path.Combine(dir, "players"));
+			Play.Start();
 			Assert.NotNull(Program.Server);
-			Assert.True(Program.WaitReady(120), "the train scene did not finish loading");
-			Assert.True(Program.Do("wait 30"));
 			Assert.Equal("train", Engine.CurrentScene);
 			Assert.True(Initializer.isSceneInited);
 
@@ -69,7 +48,7 @@ public class StartTests
 		}
 		finally
 		{
-			if (Program.Server != null) Program.Server.Stop();
+			Play.Stop();
 		}
 	}
 }

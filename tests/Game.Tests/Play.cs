@@ -1,0 +1,54 @@
+using System;
+using System.IO;
+using System.Net;
+using System.Net.Sockets;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Starts the program as the README's start command does (a new player on a fresh server and device), for the tests of the jobs.
+public static class Play
+{
+	public static string Dir;
+
+	public static void Start()
+	{
+		Dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+		// What other tests left in the game's statics; a new process starts without it.
+		Initializer.Reset();
+		DataServerCS.Reset();
+		Core.userInfo = new System.Collections.Hashtable();
+		Core.Reset();
+		Core.userInfo = null;
+		Engine.PersistentDataPath = Path.Combine(Dir, "device");
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		Program.Start("--port", port.ToString(), "--state", Path.Combine(Dir, "players"));
+		Assert.True(Program.WaitReady(120), "the train scene did not finish loading");
+		Assert.True(Program.Do("wait 30"));
+	}
+
+	public static void Stop()
+	{
+		if (Program.Server != null) Program.Server.Stop();
+		Program.Server = null;
+	}
+
+	public static void Tap(float x, float y) { Program.Do("tap " + x + " " + y); }
+
+	public static void Wait(int frames) { Program.Do("wait " + frames); }
+
+	// A private or protected field of a game object, as the tests read what a screen shows.
+	public static object Field(object o, string name)
+	{
+		Type t = o as Type ?? o.GetType();
+		for (; t != null; t = t.BaseType)
+		{
+			FieldInfo f = t.GetField(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance | BindingFlags.Static | BindingFlags.DeclaredOnly);
+			if (f != null) return f.GetValue(o is Type ? null : o);
+		}
+		throw new MissingFieldException(name);
+	}
+}
