@@ -3,6 +3,7 @@ using System.IO;
 using System.Net;
 using System.Net.Sockets;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 using UnityEngine;
 using Xunit;
 
@@ -10,6 +11,14 @@ using Xunit;
 public static class Play
 {
 	public static string Dir;
+
+	// The repository's root, where the Resources and the server's data are; the program runs from there.
+	public static readonly string Root = Path.GetFullPath(Path.Combine(Path.GetDirectoryName(Source()), "..", ".."));
+
+	static string Source([CallerFilePath] string path = "") { return path; }
+
+	[ModuleInitializer]
+	internal static void RunFromRoot() { Environment.CurrentDirectory = Root; }
 
 	public static void Start()
 	{

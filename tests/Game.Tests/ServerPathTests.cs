@@ -12,13 +12,6 @@ using Xunit;
 // Issue 10: a save made through DataServerCS reaches the server stand-in over loopback and a new start loads it back.
 public class ServerPathTests
 {
-	static string Root()
-	{
-		string d = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(d, "Game.csproj"))) d = Path.GetDirectoryName(d);
-		return d;
-	}
-
 	static string Temp()
 	{
 		string d = Path.Combine(Path.GetTempPath(), "serverpath-" + Guid.NewGuid().ToString("N"));
@@ -41,7 +34,7 @@ public class ServerPathTests
 		CultureInfo.DefaultThreadCurrentCulture = CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
 		Engine.Reset();
 		Engine.PersistentDataPath = persistent;
-		Engine.ResourcesPath = Path.Combine(Root(), "Resources");
+		Engine.ResourcesPath = Path.Combine(Play.Root, "Resources");
 		AndroidStandIns.Register();
 		DataServerCS.Reset();
 		Core.userInfo = null;
@@ -74,7 +67,7 @@ public class ServerPathTests
 	{
 		string persistent = Temp(), state = Temp();
 		int port = FreePort();
-		GameServer server = GameServer.StartServer(port, Path.Combine(Root(), "stubs", "GameServer", "data"), state);
+		GameServer server = GameServer.StartServer(port, Path.Combine(Play.Root, "stubs", "GameServer", "data"), state);
 		try
 		{
 			JavaGeneralFacade.DeviceId = "device-" + Guid.NewGuid().ToString("N");

@@ -8,13 +8,6 @@ using Xunit;
 // Issue 11: the start program, started as its README command does, reaches the running train scene of a new player.
 public class StartTests
 {
-	static string Root()
-	{
-		string d = AppContext.BaseDirectory;
-		while (!File.Exists(Path.Combine(d, "Game.csproj"))) d = Path.GetDirectoryName(d);
-		return d;
-	}
-
 	// The text of one of the HUD's labels.
 	static string Hud(string label)
 	{
@@ -32,7 +25,7 @@ public class StartTests
 			Assert.Equal("train", Engine.CurrentScene);
 			Assert.True(Initializer.isSceneInited);
 
-			JsonNode user = JsonNode.Parse(File.ReadAllText(Path.Combine(Root(), "stubs", "GameServer", "data", "newplayer.json")))["user"];
+			JsonNode user = JsonNode.Parse(File.ReadAllText(Path.Combine(Play.Root, "stubs", "GameServer", "data", "newplayer.json")))["user"];
 			long money = long.Parse((string)user["money"]);
 			int gold = int.Parse((string)user["votes"]), level = int.Parse((string)user["level"]);
 			Assert.Equal(money, Core.getMoney());
