@@ -8,12 +8,12 @@ static class Scenes
 	static readonly object[][] stations = {
 		new object[] { 0, "Agfarm", 0, -4, -2 }, new object[] { 1, "Odezhda", 0, -4, 2 }, new object[] { 2, "City", 0, 0, 0 },
 		new object[] { 3, "Farm", 0, 4, 2 }, new object[] { 4, "Flowers", 0, 4, -2 }, new object[] { 5, "City", 0, 0, 5 },
-		new object[] { 6, "Wagonworks", 1, 0, 9 } };
-	static readonly int[][] rails = { new[] { 2, 3 }, new[] { 1, 2 }, new[] { 0, 2 }, new[] { 2, 4 }, new[] { 2, 5 }, new[] { 3, 5 }, new[] { 4, 5 }, new[] { 1, 5 }, new[] { 5, 6 } };
+		new object[] { 6, "Wagonworks", 1, 0, 9 }, new object[] { 7, "Agfarm", 1, -4, 10 }, new object[] { 8, "Farm", 1, 4, 10 } };
+	static readonly int[][] rails = { new[] { 2, 3 }, new[] { 1, 2 }, new[] { 0, 2 }, new[] { 2, 4 }, new[] { 2, 5 }, new[] { 3, 5 }, new[] { 4, 5 }, new[] { 1, 5 }, new[] { 5, 6 }, new[] { 6, 7 }, new[] { 6, 8 } };
 
 	// Template name after "Dialog", and its class when that is not "UI" + name + "Dialog".
 	static readonly string[] dialogs = {
-		"Achievements:UIAchievementsDeflatioDialog", "AchievementsDeflatio", "AirshipCongratulationsResource", "AirshipReturn", "Bandits",
+		"Achievements", "AchievementsDeflatio", "AirshipCongratulationsResource", "AirshipReturn", "Bandits",
 		"BonusCode:UIEnterBonusDialog", "Boost", "BuyAirship", "BuyBoost", "BuyCollectionItem", "BuyCollectionItemFriend", "BuyDecoration",
 		"BuySellTrain", "CancelAirship", "ChestNotification", "City", "CollectionGift", "CollectionInfo", "Collections:UICollectionDialog",
 		"CongratulationsAchievementCollected", "CongratulationsCollectionCollected", "CongratulationsDaily", "CongratulationsLevelUp",
@@ -30,8 +30,9 @@ static class Scenes
 	{
 		Engine.RegisterScene("pre_loader", PreLoader);
 		Engine.RegisterScene("train", Train);
-		foreach (string f in new[] { "StateFlag", "ObstacleFlag", "CargoFlag", "HatFlag", "PresentFlag", "SunFlag", "GuitarFlag", "ValentineFlag", "WhipFlag", "CakeFlag", "BoostSmoke" })
-			Engine.RegisterPrefab(f, g => { Art(g); if (g.name == "BoostSmoke") g.AddComponent<BoostSmokeScript>(); });
+		// The flags over trains and obstacles, with the script that takes their clicks (or runs them) after the ':'.
+		foreach (string f in new[] { "StateFlag:RefuelTrainActivator", "ObstacleFlag:ObstacleFlagScript", "CargoFlag", "HatFlag", "PresentFlag", "SunFlag", "GuitarFlag", "ValentineFlag", "WhipFlag:WhipActivator", "CakeFlag:CakeActivator", "BoostSmoke:BoostSmokeScript" })
+			Engine.RegisterPrefab(f.Split(':')[0], g => { Art(g); if (f.Contains(":")) g.AddComponent(f.Split(':')[1]); });
 		Engine.RegisterPrefab("AirshipObj", g => { Art(g); g.AddComponent<AirshipScript>(); });
 		Engine.RegisterPrefab("PopUpText", g => { Label(g).AddComponent<SceneText>(); g.AddComponent<PopUpText>(); });
 		Engine.RegisterPrefab("railPartBuildButton", g => { Flat(g).AddComponent<BuildButtonToRailWayConnector>().updateMat = Mat(); });
@@ -82,8 +83,10 @@ static class Scenes
 		ui.AddComponent<UI>();
 		GameObject main = Obj("MainCamera");
 		main.tag = "MainCamera";
-		main.transform.position = new Vector3(0, 10, 1);
-		main.transform.rotation = Quaternion.Euler(90, 0, 0);
+		// Turned so that the map moves with the finger as CameraController pans it (screen x, y to world x, z, camera
+		// going the finger's way): the screen's right is world -x, its top world -z; the city at 0, 0 shows at 512 484.
+		main.transform.position = new Vector3(0, 10, -1);
+		main.transform.rotation = Quaternion.Euler(90, 180, 0);
 		main.AddComponent<Camera>().orthographic = true;
 		main.AddComponent<GUILayer>();
 		main.AddComponent<AudioSource>();
@@ -97,6 +100,17 @@ static class Scenes
 		SoundManagerController sm = sound.AddComponent<SoundManagerController>();
 		sm.AudioClips = new AudioClip[Enum.GetValues(typeof(SoundType)).Length];
 		for (int i = 0; i < sm.AudioClips.Length; i++) sm.AudioClips[i] = new AudioClip();
+		// The birds flying over the map (1 grey, 2 black, 3 sparrow); a bird pack clones them.
+		for (int i = 1; i <= 3; i++)
+		{
+			GameObject b = Obj("Bird" + i);
+			Flat(b).transform.position = new Vector3(0, 1, 0);
+			b.AddComponent<Animation2D>().countFrame = new Vector2(1, 1);
+			Bird bird = b.AddComponent<Bird>();
+			bird.typeBird = i;
+			bird.Target = background;
+			bird.mat1 = Mat();
+		}
 		Obj("HelpPointers").AddComponent<HelpPointers>();
 		Obj("TimeQuest").AddComponent<TimeQuest>();
 		Label(Obj("nullText")).AddComponent<SceneText>();
@@ -127,11 +141,17 @@ static class Scenes
 		}
 		dialogs.transform.Find("DialogRestoreAccount").GetComponent<UIRestoreAccountDialog>().podgruzka = Loading(templates);
 		dialogs.transform.Find("DialogBonusCode").GetComponent<UIEnterBonusDialog>().textFieldStyle = new GUIStyle();
+		dialogs.transform.Find("DialogProfile").GetComponent<UIProfileDialog>().textFieldStyle = new GUIStyle();
+		dialogs.transform.Find("DialogRenameCity").GetComponent<UIRenameCityDialog>().textFieldStyle = new GUIStyle();
 		dialogs.transform.Find("DialogCity").GetComponent<UICityDialog>().flyingLabelStyle = new GUIStyle();
+		dialogs.transform.Find("DialogFortuneWheel").gameObject.AddComponent<AudioSource>();
+		// UIFabricDialog draws the factory picture from its own renderer.
+		Art(dialogs.transform.Find("DialogFactory").gameObject);
 		Obj("DialogController").AddComponent<DialogController>().uiDialogs = dialogs;
 
 		Obj("SceneLoader").AddComponent<SceneLoader>();
 		Obj("CollectionController").AddComponent<CollectionController>();
+		Dialog(Obj("ItemForChargeVisualizer"), "ItemForChargeVisualizer");
 		Obj("BoostGUI").AddComponent<BoostGUIScript>();
 		Obj("Marathon").AddComponent<Marathon>();
 		Obj("AirshipDialogsInvoker").AddComponent<AirshipDialogsInvoker>();
@@ -142,8 +162,8 @@ static class Scenes
 		ObstaclesController oc = Obj("ObstaclesController").AddComponent<ObstaclesController>();
 		oc.Obstacles = new[] { Obstacle(templates, "FallenTree"), Obstacle(templates, "Bandit"), Obstacle(templates, "Troll") };
 		GameObject trains = Obj("Trains", templates);
-		for (int i = 1; i <= 12; i++) Art(Obj("nullTrain" + i, trains)).gameObject.AddComponent<Train>();
-		for (int i = 5; i <= 30; i += 5) Art(Obj("nullWag" + i, trains)).gameObject.AddComponent<Wagon>();
+		for (int i = 1; i <= 12; i++) Flat(Obj("nullTrain" + i, trains)).AddComponent<Train>();
+		for (int i = 5; i <= 30; i += 5) Flat(Obj("nullWag" + i, trains)).AddComponent<Wagon>();
 		Obj("TrainFactory").AddComponent<TrainFactory>().trainsPrefab = trains;
 		GameObject fireworks = Obj("Fireworks", templates);
 		ParticleController pc = Obj("ParticleController").AddComponent<ParticleController>();
@@ -303,7 +323,8 @@ static class Scenes
 		{
 			GameObject b = Obj(names[i], root);
 			bool side = i >= 5;
-			Gui(b, Screen.width - 60 - (side ? 60 : 0), Screen.height - 60 - (side ? (i - 4) * 55 : 0), 50, 50);
+			// Anchored at the top right corner (negative insets), which HelpActivator's check of its inset relies on.
+			Gui(b, -60 - (side ? 60 : 0), -60 - (side ? (i - 4) * 55 : 0), 50, 50).transform.position = new Vector3(1, 1, 0);
 			// The settings button opens and closes the panel (Perform goes up to SettingsBehaviour); the others act themselves.
 			GrowingButtonHandler h = names[i] == "b_music" || names[i] == "c_sound" || names[i] == "g_zoom_noanim" ? b.AddComponent<ToogleButtonHandler>() : b.AddComponent<GrowingButtonHandler>();
 			h.isSignalUpwards = i < 2;

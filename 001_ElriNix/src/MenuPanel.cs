@@ -530,6 +530,7 @@ public class MenuPanel : MonoBehaviour, IInitializable
             string from = (string)m["from"];
             messages[from] = (messages.Contains(from) ? (int)messages[from] : 0) + 1;
         }
+        FriendHelper.formPeoplesList();
         CheckExclamationMP();
     }
 
@@ -750,6 +751,9 @@ public class MenuPanel : MonoBehaviour, IInitializable
 
     void OnGUI()
     {
+        // The quest column beside the toolbar is drawn and moved on from here, each repaint.
+        if (TaskBtnHandler.Instance != null)
+            TaskBtnHandler.Instance.DrawTaskButtons();
         if (drawShadow && shadowTex != null)
             GUI.DrawTexture(new Rect(0, 0, Screen.width, Screen.height), shadowTex);
         if (drawProgressBar && progressFill != null)

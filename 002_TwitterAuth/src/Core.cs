@@ -1060,7 +1060,7 @@ public class Core : MonoBehaviour {
 
 	static void CheckAchivements(double money, bool isGold) {
 		if(!isGold) {
-			TaskControllerObj.SendMessage("OnSilverEarned", money);
+			TaskControllerObj.SendMessage("OnSilverEarned", (int)money);
 		}
 		else {
 			TaskControllerObj.SendMessage("OnGoldEarned", money);

@@ -100,6 +100,7 @@ public class DataServerCS : MonoBehaviour {
 		}
 		shop["trade"] = trade;
 		Core.setShopInfo(shop);
+		Train.InitTrainsCount();
 	}
 
 	static void SetUser(Hashtable r) {

@@ -58,6 +58,8 @@ public class DataServerCSHelper {
 	}
 
 	static IEnumerator Send() {
+		// The telemetry the game has noted since (Statistics) is kept on the device with each save.
+		Statistics.SaveEvents();
 		sender = DataServerCS.Instance;
 		Hashtable parts = new Hashtable(), save = DataServerCS.U;
 		ArrayList names = new ArrayList(dirty.Keys);
@@ -68,5 +70,7 @@ public class DataServerCSHelper {
 		yield return DataServerCS.Instance.StartCoroutine(DataServerCS.Call("save", body, x => r = x));
 		if (!DataServerCS.Ok(r)) foreach (string n in names) Mark(n);
 		sender = null;
+		// What was marked while this save was on its way goes now (after a failure, with the next change).
+		if (DataServerCS.Ok(r)) Flush();
 	}
 }

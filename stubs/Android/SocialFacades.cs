@@ -1,4 +1,4 @@
-// Stands in for the sign-in plug-ins (the game's FacebookFacade and VkontakteFacade, com.unity3d.Plugin.TwitterFacade and TwitterDialog): there is no sign-in service, so nobody is signed in; calls not listed here do nothing.
+// Stands in for the sign-in plug-ins (the game's FacebookFacade and VkontakteFacade, com.unity3d.Plugin.TwitterFacade and TwitterDialog): there is no sign-in service, so nobody is signed in; a screenshot is saved as a file; calls not listed here do nothing.
 using UnityEngine;
 
 public static class JavaFacebookFacade
@@ -16,6 +16,18 @@ public static class JavaFacebookFacade
 	public static object GetFacebookFriends()
 	{
 		return null;
+	}
+
+	// The screenshot (ARGB pixels, top row first) written as a PNG file at path, as the device saved it to the gallery.
+	public static void SaveScreenshot(string path, int[] colorInt, int width, int height)
+	{
+		Texture2D t = new Texture2D(width, height);
+		for (int i = 0; i < colorInt.Length; i++)
+		{
+			int c = colorInt[i];
+			t.SetPixel(i % width, height - 1 - i / width, new Color32((byte)(c >> 16), (byte)(c >> 8), (byte)c, (byte)(c >> 24)));
+		}
+		System.IO.File.WriteAllBytes(path, t.EncodeToPNG());
 	}
 }
 

@@ -61,6 +61,7 @@ public class GameServer
 			catch (Exception) { return; } // closed by Stop
 			try { Serve(c); }
 			catch (HttpListenerException) {} // the asker went away
+			catch (Exception) when (!listener.IsListening) {} // stopped while answering
 		}
 	}
 

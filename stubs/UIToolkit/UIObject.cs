@@ -7,7 +7,13 @@ public class UIObject : IPositionable
 {
     public GameObject client;
     public Vector3 scale = Vector3.one;
-    public Vector3 eulerAngles;
+    Vector3 _eulerAngles;
+    // Read back as from a rotation: each angle in [0, 360).
+    public Vector3 eulerAngles {
+        get { return _eulerAngles; }
+        set { _eulerAngles = new Vector3(Wrap(value.x), Wrap(value.y), Wrap(value.z)); }
+    }
+    static float Wrap(float a) { a %= 360f; return a < 0f ? a + 360f : a; }
     protected Vector3 _position;
     protected bool _hidden;
     protected bool _suspendUpdates;

@@ -29,6 +29,7 @@ namespace UnityEngine
 		static readonly Dictionary<string, Action<GameObject>> prefabBuilders = new Dictionary<string, Action<GameObject>>();
 		static readonly Dictionary<string, GameObject> prefabs = new Dictionary<string, GameObject>();
 		static bool inFrame, loading;
+		static float fixedTime;
 		static string pendingLevel;
 
 		public static void RegisterScene(string name, Action build) { scenes[name] = build; }
@@ -87,6 +88,9 @@ namespace UnityEngine
 				Sync(null);
 				MonoBehaviour[] list = behaviours.ToArray();
 				foreach (MonoBehaviour b in list) if (!b.started && Live(b)) { b.started = true; Call(b, 2); }
+				// FixedUpdate as often as whole fixed steps fit in the time passed.
+				for (; fixedTime + Time.fixedDeltaTime <= Time.t + 0.0001f; fixedTime += Time.fixedDeltaTime)
+					foreach (MonoBehaviour b in list) if (b.started && Live(b)) Call(b, 8);
 				foreach (MonoBehaviour b in list) if (b.started && Live(b)) Call(b, 3);
 				Flush();
 				Coroutine.Pass(false);
@@ -115,7 +119,7 @@ namespace UnityEngine
 			objects.Clear(); behaviours.Clear(); coroutines.Clear(); doomed.Clear();
 			scenes.Clear(); prefabBuilders.Clear(); prefabs.Clear(); Resources.cache.Clear();
 			Exceptions.Clear(); OpenedUrls.Clear();
-			FrameCount = 0; Time.t = 0f; QuitRequested = false; CurrentScene = null; pendingLevel = null;
+			FrameCount = 0; Time.t = 0f; fixedTime = 0f; QuitRequested = false; CurrentScene = null; pendingLevel = null;
 			building = buildingPrefab = 0; loading = false;
 			PlayerPrefs.prefs = null;
 		}
@@ -205,7 +209,7 @@ namespace UnityEngine
 			foreach (Transform t in g.transform.children) MarkDestroyed(t.go);
 		}
 
-		static readonly string[] messages = { "Awake", "OnEnable", "Start", "Update", "LateUpdate", "OnGUI", "OnDisable", "OnDestroy" };
+		static readonly string[] messages = { "Awake", "OnEnable", "Start", "Update", "LateUpdate", "OnGUI", "OnDisable", "OnDestroy", "FixedUpdate" };
 		static readonly Dictionary<Type, MethodInfo[]> lifecycle = new Dictionary<Type, MethodInfo[]>();
 		static readonly Dictionary<KeyValuePair<Type, string>, List<MethodInfo>> receivers = new Dictionary<KeyValuePair<Type, string>, List<MethodInfo>>();
 		const BindingFlags Declared = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
@@ -256,7 +260,8 @@ namespace UnityEngine
 				ParameterInfo[] ps = m.GetParameters();
 				object arg = ps.Length == 1 && value == null && ps[0].ParameterType.IsValueType ? Activator.CreateInstance(ps[0].ParameterType) : value;
 				any = true;
-				try { m.Invoke(b, ps.Length == 0 ? null : new object[] { arg }); }
+				// As in Unity, a receiver that is a coroutine is started.
+				try { IEnumerator r = m.Invoke(b, ps.Length == 0 ? null : new object[] { arg }) as IEnumerator; if (r != null) b.StartCoroutine(r); }
 				catch (Exception e) { Report(e); }
 			}
 			return any;

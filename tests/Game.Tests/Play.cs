@@ -23,11 +23,22 @@ public static class Play
 	public static void Start()
 	{
 		Dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
-		// What other tests left in the game's statics; a new process starts without it.
-		Initializer.Reset();
-		DataServerCS.Reset();
+		// What other tests left in the game's statics (a new process starts without it), released as the restart dialog does.
 		Core.userInfo = new System.Collections.Hashtable();
+		Initializer.Reset();
+		FogOfWar.Reset();
+		PromoActions.ReleasePromoActions();
+		if (Field(typeof(TaskController), "tasks") != null)
+			TaskController.ReleaseTaskControllerData();
+		Marathon.Release();
+		DataServerCS.Reset();
+		MenuPanel.Reset();
 		Core.Reset();
+		Achievements.Release();
+		DialogController.Reset();
+		TimeQuest.isActive = false;
+		TimeQuest.canTouchSunduk = false;
+		Core.ClearNews();
 		Core.userInfo = null;
 		Engine.PersistentDataPath = Path.Combine(Dir, "device");
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);

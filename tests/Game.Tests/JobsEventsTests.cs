@@ -1,0 +1,255 @@
+using System;
+using System.Collections;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Jobs 21-27 of JOBS.md: daily bonus, chest, fortune wheel, birds, seasonal sales, quests and tutorial, collections.
+public class JobsEventsTests
+{
+	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
+	static void EndTutorial()
+	{
+		for (int i = 0; i < 30 && !(DialogController.TopDialog() is UIWelcomeDialog); i++) Play.Wait(1);
+		DialogController.TopDialog().OnOkBtnClicked();
+		Play.Wait(5);
+		for (int i = 0; i < 10 && TaskController.ControllerState == 0; i++) TaskController.OnSwitchTutorialTasks();
+		Assert.Equal(1, TaskController.ControllerState);
+		Play.Wait(5);
+		for (int i = 0; i < 10 && DialogController.GetDialogCount() > 0; i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(10); }
+		Assert.True(DialogController.GetDialogCount() == 0, "open: " + DialogController.TopDialog());
+	}
+
+	static object Call(object o, string name, params object[] args)
+	{
+		return o.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+	}
+
+	// The dialog stack and the news are static: nothing may stay for the next test.
+	static void Stop()
+	{
+		DialogController.Reset();
+		Core.ClearNews();
+		Play.Stop();
+	}
+
+	static Hashtable User() { return (Hashtable)Core.userInfo["user"]; }
+
+	[Fact]
+	public void DailyBonusOnTheNextDayPaysTheSecondDayOfTheMarathon()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			// Shown at most once an hour per process; a new process starts without it.
+			typeof(Marathon).GetField("isMarathonDialogAllreadyShowed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0.0);
+			User()["last_daily"] = (Core.getTime() - 25 * 3600 * 1000.0).ToString();
+			long money = Core.getMoney();
+			GameObject.Find("Marathon").SendMessage("OnCheckMarathonSignal", "");
+			Play.Wait(5);
+			Assert.IsType<UICongratulationsDailyDialog>(DialogController.TopDialog());
+			Assert.Equal("1", (string)((Hashtable)Core.userInfo["daily"])["day"]);
+			Hashtable shop = (Hashtable)Core.getShopInfo()["constants"];
+			Assert.Equal(money + Convert.ToInt64(shop["DAY_2_MONEY"]), Core.getMoney());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void TheChestOpenedWhenItsTimeIsUpPaysMoneyAndExpAndShowsItsNotice()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			// As the quest timedTaskChest enables the chests; then its first 5 minutes run out.
+			TaskController.canUseChests = 1;
+			TimeQuest.Instance.ManualStart();
+			Assert.True(TimeQuest.isActive);
+			TimeQuest.timeFinished = Core.getTimeSpan();
+			Play.Wait(2);
+			Assert.True(TimeQuest.canTouchSunduk);
+			long money = Core.getMoney();
+			Call(TaskBtnHandler.Instance, "OnChestClicked");
+			Play.Wait(3);
+			Assert.Equal(money + MainSocialController.GetBonusForTimeQuest(25), Core.getMoney());
+			Assert.IsType<UIChestNotificationDialog>(DialogController.TopDialog());
+			Assert.True(TimeQuest.isActive);
+			Assert.Equal(1, PlayerPrefs.GetInt("timeQuestIndex", 0));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void TheFortuneWheelFromTheMenuSpinsFreeFirstThenForTwoGold()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			GameObject.Find("menuRouletteBtn").GetComponent<RouletteActivator>().Perform();
+			Play.Wait(3);
+			UIFortuneWheelDialog wheel = Assert.IsType<UIFortuneWheelDialog>(DialogController.TopDialog());
+			double gold = Core.getGold();
+			for (int spin = 1; spin <= 2; spin++)
+			{
+				// The first spin is free, the next costs 2 gold unless the first won a free spin (prize 4).
+				bool paid = (bool)Play.Field(wheel, "canTakeGold");
+				Assert.Equal(spin == 2 && (int)Play.Field(wheel, "prize") != 4, paid);
+				Call(wheel, "OnRotateRoulette");
+				Assert.Equal(paid ? gold - 2 : gold, Core.getGold());
+				for (int i = 0; i < 3000 && (bool)Play.Field(wheel, "isRotating"); i++) Play.Wait(1);
+				Assert.False((bool)Play.Field(wheel, "isRotating"));
+				Assert.Equal(spin.ToString(), (string)Core.getRealUserInfo()["spinAmount"]);
+				gold = Core.getGold();
+			}
+			Assert.True(Convert.ToDouble(Core.getRealUserInfo()["rouletteTime"]) > 0);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void ABirdPackBoughtForGoldFliesInAndACaughtBirdPaysMoney()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			double gold = Core.getGold();
+			Call(PanelObjects.Instance, "OnBtnPackInvoke");
+			Play.Wait(2);
+			Assert.Equal(gold - 2, Core.getGold());
+			GameObject bird = GameObject.Find("Bird1(Clone)") ?? GameObject.Find("Bird2(Clone)") ?? GameObject.Find("Bird3(Clone)");
+			Assert.NotNull(bird);
+			int type = bird.GetComponent<Bird>().typeBird;
+			long money = Core.getMoney();
+			bird.GetComponent<Bird>().OnMouseClickedHandler();
+			Play.Wait(2);
+			double cost = Core.getConstant(type == 1 ? "FIRST_BIRD_COST" : type == 2 ? "SECOND_BIRD_COST" : "THIRD_BIRD_COST");
+			Assert.InRange(Core.getMoney() - money, cost - 50, cost + 50);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void TheTutorialStartsFromTheWelcomeAndItsFirstQuestIsDoneBySignalAndPaysItsReward()
+	{
+		try
+		{
+			Play.Start();
+			DialogController.TopDialog().OnOkBtnClicked();
+			Play.Wait(5);
+			Assert.Equal("addStation", TaskController.GetTaskName());
+			Call(TaskBtnHandler.Instance, "OnTaskBtnClicked", 0);
+			Play.Wait(3);
+			Assert.Equal(1, UITaskDialog.State);
+			DialogController.TopDialog().OnOkBtnClicked();
+			Play.Wait(3);
+			// The station the quest asks for gets connected.
+			TaskSignalReceiver.OnStationConnected(3, false, true, false, "railviews/railview-2-3");
+			Play.Wait(3);
+			UITaskDialog done = Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+			Assert.Equal(2, UITaskDialog.State);
+			long money = Core.getMoney(), exp = Core.GetUserCurrentExp();
+			int level = Core.getLevel();
+			done.OnOkBtnClicked();
+			Play.Wait(5);
+			// The quest pays 50 coins and 100 exp, which reach the next level and its bonus.
+			Assert.Equal(exp + 100, Core.GetUserCurrentExp());
+			long levelUp = Core.getLevel() > level ? Core.getLevelUpInfoByLevel(level).money : 0;
+			Assert.Equal(money + 50 + levelUp, Core.getMoney());
+			Assert.Equal(0, TaskController.ControllerState);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void AFullCollectionIsTurnedInOnTheCollectionsScreenAndItsBonusActivated()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			for (int i = 0; i < 5; i++) CollectionController.GetItem(1, i, new Vector2(100, 100), false);
+			Play.Wait(3);
+			GameObject.Find("menuCollectionsBtn").GetComponent<CollectionActivator>().Perform();
+			Play.Wait(3);
+			// Over it, the notice of the first item found.
+			Assert.IsType<UISpecialContractInfoDialog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(3);
+			UICollectionDialog screen = Assert.IsType<UICollectionDialog>(DialogController.TopDialog());
+			double gold = Core.getGold();
+			Call(screen, "chargeCollection", 1);
+			Assert.Equal(gold - Core.getConstant("CHARGE_COLLECTION_COST"), Core.getGold());
+			ArrayList items = (ArrayList)((Hashtable)Core.getRealUserInfo()["collection"])["1"];
+			Assert.Equal(new object[] { "0", "0", "0", "0", "0", "1" }, items.ToArray());
+			// After the making animation; an achievement for it may come first.
+			for (int i = 0; i < 150 && !(DialogController.TopDialog() is UICongratulationsCollectionCollectedDialog); i++)
+			{
+				if (DialogController.TopDialog() is UICongratulationsAchievementCollectedDialog) DialogController.TopDialog().Deactivate();
+				Play.Wait(1);
+			}
+			Assert.IsType<UICongratulationsCollectionCollectedDialog>(DialogController.TopDialog());
+			DialogController.TopDialog().OnOkBtnClicked();
+			Play.Wait(3);
+			// The made item of the first row opens its info dialog, whose OK uses the collection.
+			Call(screen, "buyItem", 0, 5);
+			Play.Wait(3);
+			Assert.IsType<UICollectionInfoDialog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(3);
+			Assert.True(DataServerCS.isCollectionUsed(0));
+			Assert.Equal("0", (string)items[5]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void ASaleInTheServerNewsStartsItsSaleQuest()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			double now = Core.getServerTime();
+			Hashtable news = new Hashtable();
+			news["type"] = "CasualGoldSale";
+			news["created"] = now.ToString();
+			news["start"] = (now - 60).ToString();
+			news["finish"] = (now + 3600).ToString();
+			Core.AddNews(new ArrayList { news });
+			Play.Wait(5);
+			Assert.True(TaskController.CheckTaskName("CasualGoldSale"));
+			Assert.Contains("CasualGoldSale", PlayerPrefs.GetString("news", ""));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+}

@@ -1,0 +1,171 @@
+using System;
+using System.Collections;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Jobs 13, 14, 15 and 20 of JOBS.md: treasurer, fortune teller, train repair, obstacles.
+public class JobsExtrasTests
+{
+	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
+	static void EndTutorial()
+	{
+		DialogController.TopDialog().OnOkBtnClicked();
+		Play.Wait(5);
+		while (TaskController.ControllerState == 0) TaskController.OnSwitchTutorialTasks();
+		Play.Wait(5);
+		CloseDialogs();
+	}
+
+	static void CloseDialogs()
+	{
+		while (DialogController.GetDialogCount() > 0) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
+	}
+
+	static object Call(object o, string name, params object[] args)
+	{
+		return o.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
+	}
+
+	// The player's save as the server keeps it, after the game has sent its changes.
+	static Hashtable Saved()
+	{
+		DataServerCS.DoSaveState();
+		Play.Wait(15);
+		string[] f = Directory.GetFiles(Path.Combine(Play.Dir, "players"), "u*.json");
+		return (Hashtable)((Hashtable)JSON.JsonDecode(File.ReadAllText(f[0])))["save"];
+	}
+
+	static Station City() { return GameObject.Find("st2").GetComponent<Station>(); }
+
+	static int Const(string name) { return Convert.ToInt32(Core.getConstant(name)); }
+
+	// Railway 2-3 built and a train of type 1 on it, as the save loads them (SceneLoader) and the game saves them.
+	static RailWay RailWithTrain()
+	{
+		RailWay rw = GameObject.Find("railviews/railview-2-3").GetComponent<RailWay>();
+		ArrayList levels = new ArrayList();
+		foreach (Vector3 p in rw.railsPos) levels.Add("1");
+		rw.SetPartBuilt(levels, 2, 3);
+		rw.station1.connect(rw);
+		rw.station2.connect(rw);
+		DataServerCS.setRail(new ArrayList { 2, 3, levels });
+		rw.SetTrain(1);
+		DataServerCS.setTrain(new ArrayList { 2, 3, 0, 0, 1 });
+		Play.Wait(5);
+		CloseDialogs();
+		return rw;
+	}
+
+	// A tap on the screen point of an object on the map.
+	static void TapOn(GameObject g)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
+		Play.Tap(p.x, Screen.height - p.y);
+	}
+
+	[Fact]
+	public void HiringATreasurerPaysGoldAndSavesTheCity()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			double gold = Core.getGold();
+			DialogController.ShowScroogeDialog(City(), false);
+			Play.Wait(5);
+			UIScroogeDialog d = Assert.IsType<UIScroogeDialog>(DialogController.TopDialog());
+			Call(d, "buyClick");
+			Play.Wait(5);
+			Assert.Equal(gold - Const("SCROOGE_COST"), Core.getGold());
+			Assert.True(City().treasurer > 0);
+			Hashtable st = (Hashtable)((Hashtable)Saved()["stations"])["2"];
+			Assert.Equal(City().treasurer, Convert.ToDouble(st["scrooge"]));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void FortuneTellerPaysGoldAndRaisesTheCity()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			double gold = Core.getGold();
+			DialogController.ShowFortuneDialog(City());
+			Play.Wait(5);
+			Assert.IsType<UIFortuneDialog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(5);
+			Assert.Equal(gold - Const("FUTURE_COST"), Core.getGold());
+			Assert.Equal(2, City().airship_level);
+			Assert.Equal("2", ((Hashtable)((Hashtable)Saved()["stations"])["2"])["airship_level"]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void TapOnABrokenTrainsFlagRepairsIt()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			TaskController.canBreakTrains = 1;
+			Train t = RailWithTrain().GetTrain();
+			t.unRepair();
+			Play.Wait(5);
+			long exp = Core.getExp();
+			TapOn((GameObject)Play.Field(t, "stateFlag"));
+			Play.Wait(5);
+			Assert.False(t.isBroken);
+			Assert.Equal(exp + 10, Core.getExp());
+			Hashtable saved = (Hashtable)((ArrayList)Saved()["trains"])[0];
+			Assert.Equal("2", saved["station1"]);
+			Assert.True(Convert.ToInt64(saved["lastrepair"]) > 0);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void PayingTheLoggerClearsAFallenTree()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			RailWay rw = RailWithTrain();
+			Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.fallenTree));
+			Assert.Single((ArrayList)Saved()["obstacles"]);
+			TapOn(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon);
+			Play.Wait(5);
+			UIFallenTreeDialog d = Assert.IsType<UIFallenTreeDialog>(DialogController.TopDialog());
+			double money = Core.getMoney();
+			int cost = (int)Play.Field(d, "costSilver");
+			Call(d, "onSilverButton");
+			Play.Wait(5);
+			Assert.Equal(money - cost, Core.getMoney());
+			Assert.False(rw.withObstacle);
+			Assert.True(rw.obstacle == null);
+			Assert.Empty((ArrayList)Saved()["obstacles"]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+}

@@ -1,0 +1,322 @@
+using System;
+using System.Collections;
+using System.Net.Http;
+using System.Reflection;
+using UnityEngine;
+using Xunit;
+
+// Jobs 28-35 of JOBS.md: wish list, achievements, level-up and end of game, highscores, friends, visits, help and gifts, airship.
+public class JobsFriendsTests
+{
+	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
+	static void EndTutorial()
+	{
+		CloseAll();
+		while (TaskController.ControllerState == 0) TaskController.OnSwitchTutorialTasks();
+		Play.Wait(5);
+		CloseAll();
+	}
+
+	static void CloseAll()
+	{
+		for (int i = 0; i < 20 && DialogController.GetDialogCount() > 0; i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
+	}
+
+	// A request of another player to the server stand-in, as that player's game makes it.
+	static Hashtable Server(string action, params object[] kv)
+	{
+		Hashtable body = new Hashtable();
+		for (int i = 0; i + 1 < kv.Length; i += 2) body[kv[i]] = kv[i + 1];
+		using (HttpClient c = new HttpClient())
+		{
+			string text = c.PostAsync(Program.ServerUrl + "/" + action, new StringContent(JSON.JsonEncode(body))).Result.Content.ReadAsStringAsync().Result;
+			return (Hashtable)JSON.JsonDecode(text);
+		}
+	}
+
+	// A second player on the same server: its own sign-in with another device id.
+	static string SecondPlayer() { return (string)Server("login", "device", "friend-" + Guid.NewGuid().ToString("N"))["userid"]; }
+
+	static string Me() { return (string)((Hashtable)DataServerCS._userInfo["user"])["userid"]; }
+
+	static void WaitFor(Func<bool> done, int seconds = 30)
+	{
+		for (int i = 0; i < seconds && !done(); i++) Play.Wait(30);
+		Assert.True(done());
+	}
+
+	// B's game saves a part of B's save (B played today: its daily bonus time is now).
+	static void PlayedToday(string id, Hashtable extra)
+	{
+		Hashtable save = (Hashtable)Server("user", "userid", id)["user"];
+		((Hashtable)save["user"])["last_daily"] = Core.getTime().ToString();
+		Hashtable parts = new Hashtable { { "user", save["user"] } };
+		foreach (DictionaryEntry e in extra) parts[e.Key] = e.Value;
+		Server("save", "userid", id, "parts", parts);
+	}
+
+	static void Visit(string id)
+	{
+		MenuPanel.Instance.VisitFriend(id);
+		WaitFor(() => Core.userInfoReset && SceneLoader.isInited && (string)((Hashtable)Core.userInfo["user"])["userid"] == id);
+		Play.Wait(30);
+	}
+
+	// B asks A to be friends and A accepts as its Requests tab does.
+	static string Friend()
+	{
+		string b = SecondPlayer();
+		Server("friend", "userid", b, "id", Me(), "status", "invite");
+		Program.Do("wait 1");
+		MenuPanel.Instance.StartCoroutine(DataServerCS.setFriendStatus(new ArrayList { b, "accept" }));
+		WaitFor(() => Core.GetFriends().Count == 1);
+		return b;
+	}
+
+	static ArrayList Inbox(string id) { return (ArrayList)Server("user", "userid", id)["messages"]; }
+
+	static object Call(object o, string name, params object[] args)
+	{
+		foreach (MethodInfo m in o.GetType().GetMethods(BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance))
+			if (m.Name == name && m.GetParameters().Length == args.Length) return m.Invoke(o, args);
+		throw new MissingMethodException(name);
+	}
+
+	[Fact]
+	public void AchievementReachedShowsCongratulationsPaysAndTheListOpens()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			// Achievements keep the packs of an earlier test's player; built again as TaskController's start does in a new process.
+			Achievements.Release();
+			Achievements.Init();
+			Achievement a = Achievements.GetList().Find(x => x.KeyName == "birdcatcher" && x.KeyType == "Bronze");
+			long money = Core.getMoney(), exp = Core.getExp();
+			Assert.True(a.SetProgress(a.TotalProgress));
+			Play.Wait(5);
+			UICongratulationsAchievementCollectedDialog d = Assert.IsType<UICongratulationsAchievementCollectedDialog>(DialogController.TopDialog());
+			if (d.rewardType == 0) Assert.True(Core.getMoney() > money); else Assert.True(Core.getExp() > exp);
+			Assert.Equal(a.TotalProgress.ToString(), ((Hashtable)Core.userInfo["achievdata"])["birdcatcherBronze"]);
+			d.OnOkBtnClicked();
+			Play.Wait(5);
+			Assert.IsType<UIAchievementsDialog>(DialogController.TopDialog());
+			DialogController.TopDialog().OnOkBtnClicked();
+			Play.Wait(5);
+			GameObject.Find("j_gamecenter_noanim").GetComponent<GameCenterActivator>().Perform();
+			Play.Wait(5);
+			Assert.IsType<UIAchievementsDialog>(DialogController.TopDialog());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void ExperienceToTheNextLevelAndPastTheLastLevelShowsLevelUpThenEndGame()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			int level = Core.getLevel();
+			long money = Core.getMoney();
+			double gold = Core.getGold();
+			LevelUpInfo next = Core.getLevelUpInfoByLevel(level);
+			Core.addExp(Core.getMaxExpOnLevel(level) - Core.getExp());
+			Play.Wait(5);
+			Assert.IsType<UICongratulationsLevelUpDialog>(DialogController.TopDialog());
+			Assert.Equal(level + 1, Core.getLevel());
+			Assert.Equal(money + next.money, Core.getMoney());
+			Assert.Equal(gold + next.gold, Core.getGold());
+			CloseAll();
+			int last = (int)Core.getConstant("LAST_LEVEL");
+			Core.addExp(Core.getMaxExpOnLevel(last - 1) - Core.getExp());
+			Play.Wait(5);
+			CloseAll();
+			Core.addExp(Core.getMaxExpOnLevel(last) - Core.getExp());
+			Play.Wait(5);
+			Assert.IsType<UIEndGameDialog>(DialogController.TopDialog());
+			Assert.Equal(last + 1, Core.getLevel());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void HighscoreButtonOpensTheTopsFromTheServer()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			string other = SecondPlayer();
+			GameObject.Find("f_highscore_noanim").GetComponent<HighscoreDialogActivator>().Perform();
+			Play.Wait(5);
+			Assert.IsType<UIHighscoreDialog>(DialogController.TopDialog());
+			WaitFor(() => Core.topPlayers != null && Core.topPlayers.Count == 2);
+			Assert.Contains(Core.topPlayers.ToArray(), p => (string)((Hashtable)p)["userid"] == other);
+			Assert.Contains(Core.topFriendPlayers.ToArray(), p => (string)((Hashtable)p)["userid"] == Me());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void WishListOfAVisitedFriendShowsTheWishAndOffersTheGift()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			string b = SecondPlayer();
+			PlayedToday(b, new Hashtable { { "wishes", new ArrayList { new Hashtable { { "type", "3" } } } } });
+			Visit(b);
+			GameObject.Find("k_wishs_noanim").GetComponent<WishsActivator>().Perform();
+			Play.Wait(5);
+			UIWishListDialog d = Assert.IsType<UIWishListDialog>(DialogController.TopDialog());
+			Assert.Single(DataServerCS.getFriendListOfWish());
+			Assert.NotNull(((object[])Play.Field(d, "wishItemsSprites"))[0]);
+			Call(d, "clickItem", 0);
+			Play.Wait(5);
+			Assert.IsType<UIBuyCollectionItemFriendDialog>(DialogController.TopDialog());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void InviteDialogCommunityRefreshPaysAndInvitesAnotherPlayer()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			string b = SecondPlayer();
+			MenuPanel.Instance.onInviteClicked();
+			Play.Wait(5);
+			UIInviteDialog d = Assert.IsType<UIInviteDialog>(DialogController.TopDialog());
+			d.setTab(UIInviteDialog.TabState.Community);
+			Play.Wait(5);
+			double gold = Core.getGold();
+			Call(d, "OnCommunityRefreshClicked");
+			Assert.Equal(gold - Core.getConstant("GET_RANDOM_USER_COST"), Core.getGold());
+			WaitFor(() => Core.posibleInvitedFriends.Count == 1);
+			d.UpdatePeople();
+			Call(d, "inPeopleBtnClicked", 0);
+			WaitFor(() => Core.invitedFriends.Count == 1);
+			Assert.Equal(b, (string)((Hashtable)Core.invitedFriends[0])["id"]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void VisitAFriendTakeABagWakeThemAndGoHome()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			string b = Friend();
+			PlayedToday(b, new Hashtable());
+			Visit(b);
+			long money = Core.getMoney();
+			Play.Tap(512, 484);
+			Play.Wait(10);
+			Assert.Equal(money + (long)Core.getConstant("BAG_CLICK_MONEY_COUNT"), Core.getMoney());
+			Assert.Equal(1, DataServerCS.canGetBag(b));
+			GameObject.Find("TaskBtnHandler").GetComponent<TaskBtnHandler>().OnWakePlayer();
+			Play.Wait(30);
+			Assert.IsType<UISpecialContractInfoDialog>(DialogController.TopDialog());
+			CloseAll();
+			Call(MenuPanel.Instance, "GoHome");
+			WaitFor(() => !Core.userInfoReset && SceneLoader.isInited && Core.userInfo == DataServerCS._userInfo);
+			Assert.Equal(Me(), (string)((Hashtable)Core.userInfo["user"])["userid"]);
+			Assert.Equal(1, DataServerCS.canGetBag(b));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void HelpFriendsDialogAnswersAFriendsAirshipRequest()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			string b = Friend();
+			Server("message", "userid", b, "to", Me(), "msgid", "helpWithAirship", "args", "guest");
+			Core.AddMessages(Inbox(Me()));
+			FriendHelper.InvokeDialog();
+			Play.Wait(5);
+			UIHelpFriendsDialog d = Assert.IsType<UIHelpFriendsDialog>(DialogController.TopDialog());
+			Assert.Single(FriendHelper.requests);
+			d.onAcceptClicked(0);
+			WaitFor(() => Inbox(b).Count == 1);
+			Hashtable m = (Hashtable)Inbox(b)[0];
+			Assert.Equal("acceptairship", m["msgid"]);
+			Assert.Equal("guest", m["msgargs"]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void AirshipIsBoughtForGoldAndSentWithAFriend()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			string b = Friend();
+			Station city = GameObject.Find("st2").GetComponent<Station>();
+			Play.Tap(512, 484);
+			Play.Wait(10);
+			UICityDialog cd = Assert.IsType<UICityDialog>(DialogController.TopDialog());
+			Call(cd, "OnBuyAirship");
+			Play.Wait(5);
+			double gold = Core.getGold();
+			Assert.IsType<UIBuyAirshipDialog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(5);
+			Assert.Equal(gold - Core.getConstant("AIRSHIP_COST"), Core.getGold());
+			Assert.Equal(1, city.airship_level);
+			Assert.Equal("1", ((Hashtable)((Hashtable)Core.userInfo["stations"])["2"])["airship_level"]);
+			Call(cd, "OnSendAirship");
+			Play.Wait(5);
+			Assert.IsType<UISendAirshipDialog>(DialogController.TopDialog());
+			UISendAirshipDialog.friendSelected(b);
+			WaitFor(() => Inbox(b).Count == 1);
+			Assert.Equal("helpWithAirship", ((Hashtable)Inbox(b)[0])["msgid"]);
+			Assert.Equal(b, city.airship_friend);
+			Assert.Contains(b, FriendHelper.busyFriendsAirship.ToArray());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+}

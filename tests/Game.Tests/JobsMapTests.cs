@@ -1,0 +1,232 @@
+using System;
+using System.Collections;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+// Jobs 1-5 (JOBS.md): build a railway, connect a station, unlock a rail type, unlock a territory, buy a train.
+public class JobsMapTests
+{
+	// Closes the welcome dialog and steps the tutorial to its end as its quests do; the tutorial-ended
+	// dialog's close tops the player up to level 2, whose level-up dialog opens the territories.
+	static void EndTutorial()
+	{
+		DialogController.TopDialog().OnOkBtnClicked();
+		Play.Wait(5);
+		for (int i = 0; i < 5 && TaskController.ControllerState == 0; i++) TaskController.OnSwitchTutorialTasks();
+		TaskController.InvokeTutorialEndedDialog();
+		Play.Wait(5);
+		for (int i = 0; i < 10 && DialogController.GetDialogCount() > 0; i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
+		Assert.Equal(0, DialogController.GetDialogCount());
+		// The last dialog's closing animation still takes the taps for a moment.
+		Play.Wait(30);
+	}
+
+	// Taps the middle of a menu button (a GUITexture, its inset from the bottom left).
+	static void TapButton(string name)
+	{
+		Rect r = GameObject.Find(name).GetComponent<GUITexture>().pixelInset;
+		Play.Tap(r.center.x, Screen.height - r.center.y);
+	}
+
+	// Taps toolbar slot i of the open toolbar (MenuPanel: a 32 px arrow, then 140 px items, 80 px high).
+	static void TapItem(int i) { Play.Tap(32 + 140 * i + 70, Screen.height - 40); }
+
+	static void TapWorld(Vector3 p)
+	{
+		Vector3 s = Camera.main.WorldToScreenPoint(p);
+		Play.Tap(s.x, Screen.height - s.y);
+	}
+
+	// Taps the selected railway's build button until the railway is built (the tap order of the rails toolbar).
+	static void BuildSelected()
+	{
+		for (int i = 0; i < 20 && RailWay.buttonScript1.IsEnabled() && DialogController.TopDialog() == null; i++)
+		{
+			TapWorld(RailWay.buttonScript1.transform.position);
+			Play.Wait(15);
+		}
+	}
+
+	static Hashtable User() { return (Hashtable)Core.userInfo["user"]; }
+
+	static Hashtable Catalogue(string table, int i) { return (Hashtable)((ArrayList)Core.getShopInfo()[table])[i - 1]; }
+
+	// The player's save as the server stores it holds text, once the game's next save (every 5 s) has brought it.
+	static void AssertSaved(string text)
+	{
+		string path = Path.Combine(Play.Dir, "players", (string)User()["userid"] + ".json");
+		for (int i = 0; i < 250 && !(File.Exists(path) && File.ReadAllText(path).Contains(text)); i++) Play.Wait(1);
+		Assert.Contains(text, File.ReadAllText(path));
+	}
+
+	[Fact]
+	public void TutorialRailsTapsBuildRailway23PieceByPieceAndSaveIt()
+	{
+		try
+		{
+			Play.Start();
+			DialogController.TopDialog().OnOkBtnClicked();
+			Play.Wait(10);
+			TapButton("menuRailsBtn");
+			Play.Wait(30);
+			TapItem(0);
+			Play.Wait(30);
+			Assert.Equal(1, MenuPanel.Instance.railsID);
+			RailWay rw = GameObject.Find("railviews/railview-2-3").GetComponent<RailWay>();
+			for (int i = 0; i < 5 && RailWay.SelectedForBuild != rw; i++) { TapWorld(rw.stateIcon.transform.position); Play.Wait(15); }
+			Assert.Equal(rw, RailWay.SelectedForBuild);
+			long money = Core.getMoney(), exp = Core.getExp();
+			double gold = Core.getGold();
+			BuildSelected();
+			Play.Wait(30);
+			int n = rw.railsPos.Length;
+			// Rail type 1 costs no coins, so it is sold for its "votes" in gold, with no experience.
+			Hashtable rail = Catalogue("rails", 1);
+			Assert.Equal("0", rail["cost"]);
+			Assert.Equal(gold - n * Convert.ToInt32(rail["votes"]), Core.getGold());
+			Assert.Equal(money, Core.getMoney());
+			Assert.Equal(exp, Core.getExp());
+			ArrayList levels = (ArrayList)((Hashtable)((Hashtable)Core.userInfo["rails"])["2_3"])["levels"];
+			Assert.Equal(n, levels.Count);
+			foreach (object l in levels) Assert.Equal("1", l);
+			AssertSaved("\"2_3\"");
+			Assert.True(rw.station2.isConnected);
+			// The tutorial's task (OnRailBuilt) is done: its dialog shows the done view.
+			Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+			Assert.Equal("addStation", TaskController.GetTaskName());
+			Assert.Equal(2, UITaskDialog.State);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void BuildingTheLastRailConnectsTheStationAndItsDialogPaysTheReward()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			TapButton("menuRailsBtn");
+			Play.Wait(30);
+			TapItem(0);
+			Play.Wait(30);
+			RailWay rw = RailWay.SelectedForBuild;
+			Station st = rw.station1.isConnected ? rw.station2 : rw.station1;
+			Assert.False(st.isConnected);
+			BuildSelected();
+			Assert.True(st.isConnected);
+			UINewStationConnectDailog dlg = Assert.IsType<UINewStationConnectDailog>(DialogController.TopDialog());
+			long money = Core.getMoney(), exp = Core.getExp();
+			dlg.OnOkBtnClicked();
+			Play.Wait(30);
+			Assert.Equal(money + (long)Core.getConstant("COUNT_MONEY_FOR_CONNECT_STATION"), Core.getMoney());
+			Assert.Equal(exp + (long)Core.getConstant("COUNT_EXP_FOR_CONNECT_STATION"), Core.getExp());
+			Assert.True(((Hashtable)Core.userInfo["stations"]).ContainsKey(st.idOnServer.ToString()));
+			AssertSaved("\"parentid\":\"" + st.idOnServer + "\"");
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void LockedRailTypeTappedOpensTheUnlockDialogWhoseOkPaysGoldAndSelectsIt()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			TapButton("menuRailsBtn");
+			Play.Wait(30);
+			TapItem(1);
+			Play.Wait(10);
+			UIOpenRailDialog dlg = Assert.IsType<UIOpenRailDialog>(DialogController.TopDialog());
+			double gold = Core.getGold();
+			dlg.OnOkBtnClicked();
+			Play.Wait(30);
+			// Level and friends are short of rail type 2's, so it costs its "unlock" price in gold.
+			Assert.Equal(gold - Convert.ToInt32(Catalogue("rails", 2)["unlock"]), Core.getGold());
+			Assert.Contains("22", ((string)User()["unlocks"]).Split(','));
+			Assert.Equal(2, MenuPanel.Instance.railsID);
+			AssertSaved("1,21,22");
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void UnlockMapButtonTappedOpensTheTerritoryDialogWhoseOkPaysAndClearsTheFog()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			Assert.Equal(1, TaskController.canUnlockNewMaps);
+			GameInfo.MoveToFirstUnlockMapBtn(true);
+			Play.Wait(30);
+			TapWorld(GameObject.Find("goldUnlockButton").transform.position);
+			Play.Wait(10);
+			UINewStationsOpenedDialog dlg = Assert.IsType<UINewStationsOpenedDialog>(DialogController.TopDialog());
+			double gold = Core.getGold();
+			long exp = Core.getExp();
+			dlg.OnOkBtnClicked();
+			Play.Wait(10);
+			// Below map 1's level the territory costs its "votes" in gold; the dialog comes back as the congratulation.
+			Hashtable map = (Hashtable)((Hashtable)Core.getShopInfo()["map"])["1"];
+			Assert.Equal(gold - Convert.ToInt32(map["votes"]), Core.getGold());
+			Assert.Equal("2", User()["extnum"].ToString());
+			Assert.True(FogOfWar.mapIsOpened(1));
+			Assert.Null(GameObject.Find("Fog01"));
+			Assert.IsType<UINewStationsOpenedDialog>(DialogController.TopDialog());
+			Assert.Equal(exp + 3 * (long)Core.getConstant("COUNT_EXP_FOR_CONNECT_STATION") * Convert.ToInt32(Core.getConstant("RAIL_PART_TAX_1")) / 100, Core.getExp());
+			AssertSaved("\"extnum\":\"2\"");
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void GoldTrainTappedInTheTrainsToolbarOpensTheBuyDialogWhoseOkPaysAndAddsTheTrain()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			TapButton("menuTrainsBtn");
+			Play.Wait(30);
+			// The right arrow scrolls to the last items; train 10 (sold for gold) is the last one.
+			Play.Tap(Screen.width - 16, Screen.height - 40);
+			Play.Wait(5);
+			TapItem(5);
+			Play.Wait(10);
+			UIBuySellTrainDialog dlg = Assert.IsType<UIBuySellTrainDialog>(DialogController.TopDialog());
+			double gold = Core.getGold();
+			int trains = ((ArrayList)Core.userInfo["trains"]).Count;
+			dlg.OnOkBtnClicked();
+			Play.Wait(30);
+			Assert.Equal(gold - Convert.ToInt32(Catalogue("trains", 10)["votes"]), Core.getGold());
+			ArrayList list = (ArrayList)Core.userInfo["trains"];
+			Assert.Equal(trains + 1, list.Count);
+			Assert.Equal("10", ((Hashtable)list[list.Count - 1])["type"].ToString());
+			AssertSaved("\"type\":\"10\"");
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+}
