@@ -12,21 +12,10 @@ public class JobsAccountTests
 	readonly List<string> log = new List<string>();
 
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
-	static void EndTutorial()
-	{
-		DialogController.TopDialog().OnOkBtnClicked();
-		Play.Wait(5);
-		for (int i = 0; i < 50 && TaskController.ControllerState == 0; i++) TaskController.OnSwitchTutorialTasks();
-		Play.Wait(5);
-		for (int i = 0; i < 20 && DialogController.GetDialogCount() > 0; i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
-		Assert.Equal(1, TaskController.ControllerState);
-		Assert.Equal(0, DialogController.GetDialogCount());
-	}
-
 	void Start()
 	{
 		Play.Start();
-		EndTutorial();
+		Play.EndTutorial();
 		Engine.LogHook = (kind, s) => { lock (log) log.Add(s); };
 	}
 

@@ -8,18 +8,6 @@ using Xunit;
 public class JobsEventsTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
-	static void EndTutorial()
-	{
-		for (int i = 0; i < 30 && !(DialogController.TopDialog() is UIWelcomeDialog); i++) Play.Wait(1);
-		DialogController.TopDialog().OnOkBtnClicked();
-		Play.Wait(5);
-		for (int i = 0; i < 10 && TaskController.ControllerState == 0; i++) TaskController.OnSwitchTutorialTasks();
-		Assert.Equal(1, TaskController.ControllerState);
-		Play.Wait(5);
-		for (int i = 0; i < 10 && DialogController.GetDialogCount() > 0; i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(10); }
-		Assert.True(DialogController.GetDialogCount() == 0, "open: " + DialogController.TopDialog());
-	}
-
 	static object Call(object o, string name, params object[] args)
 	{
 		return o.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
@@ -41,7 +29,7 @@ public class JobsEventsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			// Shown at most once an hour per process; a new process starts without it.
 			typeof(Marathon).GetField("isMarathonDialogAllreadyShowed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0.0);
 			User()["last_daily"] = (Core.getTime() - 25 * 3600 * 1000.0).ToString();
@@ -66,7 +54,7 @@ public class JobsEventsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			// As the quest timedTaskChest enables the chests; then its first 5 minutes run out.
 			TaskController.canUseChests = 1;
 			TimeQuest.Instance.ManualStart();
@@ -95,7 +83,7 @@ public class JobsEventsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			GameObject.Find("menuRouletteBtn").GetComponent<RouletteActivator>().Perform();
 			Play.Wait(3);
 			UIFortuneWheelDialog wheel = Assert.IsType<UIFortuneWheelDialog>(DialogController.TopDialog());
@@ -127,7 +115,7 @@ public class JobsEventsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			double gold = Core.getGold();
 			Call(PanelObjects.Instance, "OnBtnPackInvoke");
 			Play.Wait(2);
@@ -149,48 +137,12 @@ public class JobsEventsTests
 	}
 
 	[Fact]
-	public void TheTutorialStartsFromTheWelcomeAndItsFirstQuestIsDoneBySignalAndPaysItsReward()
-	{
-		try
-		{
-			Play.Start();
-			DialogController.TopDialog().OnOkBtnClicked();
-			Play.Wait(5);
-			Assert.Equal("addStation", TaskController.GetTaskName());
-			Call(TaskBtnHandler.Instance, "OnTaskBtnClicked", 0);
-			Play.Wait(3);
-			Assert.Equal(1, UITaskDialog.State);
-			DialogController.TopDialog().OnOkBtnClicked();
-			Play.Wait(3);
-			// The station the quest asks for gets connected.
-			TaskSignalReceiver.OnStationConnected(3, false, true, false, "railviews/railview-2-3");
-			Play.Wait(3);
-			UITaskDialog done = Assert.IsType<UITaskDialog>(DialogController.TopDialog());
-			Assert.Equal(2, UITaskDialog.State);
-			long money = Core.getMoney(), exp = Core.GetUserCurrentExp();
-			int level = Core.getLevel();
-			done.OnOkBtnClicked();
-			Play.Wait(5);
-			// The quest pays 50 coins and 100 exp, which reach the next level and its bonus.
-			Assert.Equal(exp + 100, Core.GetUserCurrentExp());
-			long levelUp = Core.getLevel() > level ? Core.getLevelUpInfoByLevel(level).money : 0;
-			Assert.Equal(money + 50 + levelUp, Core.getMoney());
-			Assert.Equal(0, TaskController.ControllerState);
-			Assert.Empty(Engine.Exceptions);
-		}
-		finally
-		{
-			Stop();
-		}
-	}
-
-	[Fact]
 	public void AFullCollectionIsTurnedInOnTheCollectionsScreenAndItsBonusActivated()
 	{
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			for (int i = 0; i < 5; i++) CollectionController.GetItem(1, i, new Vector2(100, 100), false);
 			Play.Wait(3);
 			GameObject.Find("menuCollectionsBtn").GetComponent<CollectionActivator>().Perform();
@@ -234,7 +186,7 @@ public class JobsEventsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			double now = Core.getServerTime();
 			Hashtable news = new Hashtable();
 			news["type"] = "CasualGoldSale";

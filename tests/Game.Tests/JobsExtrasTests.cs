@@ -9,20 +9,6 @@ using Xunit;
 public class JobsExtrasTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
-	static void EndTutorial()
-	{
-		DialogController.TopDialog().OnOkBtnClicked();
-		Play.Wait(5);
-		while (TaskController.ControllerState == 0) TaskController.OnSwitchTutorialTasks();
-		Play.Wait(5);
-		CloseDialogs();
-	}
-
-	static void CloseDialogs()
-	{
-		while (DialogController.GetDialogCount() > 0) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
-	}
-
 	static object Call(object o, string name, params object[] args)
 	{
 		return o.GetType().GetMethod(name, BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.Instance).Invoke(o, args);
@@ -54,7 +40,7 @@ public class JobsExtrasTests
 		rw.SetTrain(1);
 		DataServerCS.setTrain(new ArrayList { 2, 3, 0, 0, 1 });
 		Play.Wait(5);
-		CloseDialogs();
+		Play.CloseDialogs();
 		return rw;
 	}
 
@@ -71,7 +57,7 @@ public class JobsExtrasTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			double gold = Core.getGold();
 			DialogController.ShowScroogeDialog(City(), false);
 			Play.Wait(5);
@@ -96,7 +82,7 @@ public class JobsExtrasTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			double gold = Core.getGold();
 			DialogController.ShowFortuneDialog(City());
 			Play.Wait(5);
@@ -119,7 +105,7 @@ public class JobsExtrasTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			TaskController.canBreakTrains = 1;
 			Train t = RailWithTrain().GetTrain();
 			t.unRepair();
@@ -146,7 +132,7 @@ public class JobsExtrasTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			RailWay rw = RailWithTrain();
 			Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.fallenTree));
 			Assert.Single((ArrayList)Saved()["obstacles"]);

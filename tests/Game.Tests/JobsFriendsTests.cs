@@ -9,19 +9,6 @@ using Xunit;
 public class JobsFriendsTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
-	static void EndTutorial()
-	{
-		CloseAll();
-		while (TaskController.ControllerState == 0) TaskController.OnSwitchTutorialTasks();
-		Play.Wait(5);
-		CloseAll();
-	}
-
-	static void CloseAll()
-	{
-		for (int i = 0; i < 20 && DialogController.GetDialogCount() > 0; i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
-	}
-
 	// A request of another player to the server stand-in, as that player's game makes it.
 	static Hashtable Server(string action, params object[] kv)
 	{
@@ -88,7 +75,7 @@ public class JobsFriendsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			// Achievements keep the packs of an earlier test's player; built again as TaskController's start does in a new process.
 			Achievements.Release();
 			Achievements.Init();
@@ -121,7 +108,7 @@ public class JobsFriendsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			int level = Core.getLevel();
 			long money = Core.getMoney();
 			double gold = Core.getGold();
@@ -132,11 +119,11 @@ public class JobsFriendsTests
 			Assert.Equal(level + 1, Core.getLevel());
 			Assert.Equal(money + next.money, Core.getMoney());
 			Assert.Equal(gold + next.gold, Core.getGold());
-			CloseAll();
+			Play.CloseDialogs();
 			int last = (int)Core.getConstant("LAST_LEVEL");
 			Core.addExp(Core.getMaxExpOnLevel(last - 1) - Core.getExp());
 			Play.Wait(5);
-			CloseAll();
+			Play.CloseDialogs();
 			Core.addExp(Core.getMaxExpOnLevel(last) - Core.getExp());
 			Play.Wait(5);
 			Assert.IsType<UIEndGameDialog>(DialogController.TopDialog());
@@ -155,7 +142,7 @@ public class JobsFriendsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			string other = SecondPlayer();
 			GameObject.Find("f_highscore_noanim").GetComponent<HighscoreDialogActivator>().Perform();
 			Play.Wait(5);
@@ -177,7 +164,7 @@ public class JobsFriendsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			string b = SecondPlayer();
 			PlayedToday(b, new Hashtable { { "wishes", new ArrayList { new Hashtable { { "type", "3" } } } } });
 			Visit(b);
@@ -203,7 +190,7 @@ public class JobsFriendsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			string b = SecondPlayer();
 			MenuPanel.Instance.onInviteClicked();
 			Play.Wait(5);
@@ -232,7 +219,7 @@ public class JobsFriendsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			string b = Friend();
 			PlayedToday(b, new Hashtable());
 			Visit(b);
@@ -244,7 +231,7 @@ public class JobsFriendsTests
 			GameObject.Find("TaskBtnHandler").GetComponent<TaskBtnHandler>().OnWakePlayer();
 			Play.Wait(30);
 			Assert.IsType<UISpecialContractInfoDialog>(DialogController.TopDialog());
-			CloseAll();
+			Play.CloseDialogs();
 			Call(MenuPanel.Instance, "GoHome");
 			WaitFor(() => !Core.userInfoReset && SceneLoader.isInited && Core.userInfo == DataServerCS._userInfo);
 			Assert.Equal(Me(), (string)((Hashtable)Core.userInfo["user"])["userid"]);
@@ -263,7 +250,7 @@ public class JobsFriendsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			string b = Friend();
 			Server("message", "userid", b, "to", Me(), "msgid", "helpWithAirship", "args", "guest");
 			Core.AddMessages(Inbox(Me()));
@@ -290,7 +277,7 @@ public class JobsFriendsTests
 		try
 		{
 			Play.Start();
-			EndTutorial();
+			Play.EndTutorial();
 			string b = Friend();
 			Station city = GameObject.Find("st2").GetComponent<Station>();
 			Play.Tap(512, 484);

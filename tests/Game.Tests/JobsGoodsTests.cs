@@ -16,20 +16,6 @@ public class JobsGoodsTests
 	}
 
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
-	static void EndTutorial()
-	{
-		DialogController.TopDialog().OnOkBtnClicked();
-		Play.Wait(5);
-		while (TaskController.ControllerState == 0) TaskController.OnSwitchTutorialTasks();
-		Play.Wait(5);
-		CloseDialogs();
-	}
-
-	static void CloseDialogs()
-	{
-		for (int i = 0; i < 20 && DialogController.GetDialogCount() > 0; i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
-	}
-
 	// Builds every piece of a railway at the first rail type as its build buttons do (piece level, then RailWay.build), which connects its stations.
 	static RailWay Build(string name)
 	{
@@ -37,7 +23,7 @@ public class JobsGoodsTests
 		foreach (object r in rw.rails) r.GetType().GetField("lvlRailPart").SetValue(r, 1);
 		rw.build();
 		Play.Wait(5);
-		CloseDialogs();
+		Play.CloseDialogs();
 		return rw;
 	}
 
@@ -91,7 +77,7 @@ public class JobsGoodsTests
 		try
 		{
 			Start();
-			EndTutorial();
+			Play.EndTutorial();
 			Station farm = Station(3);
 			Build("railviews/railview-2-3");
 			Assert.True(farm.isConnected);
@@ -119,7 +105,7 @@ public class JobsGoodsTests
 		try
 		{
 			Start();
-			EndTutorial();
+			Play.EndTutorial();
 			Station farm = RunningFarm();
 			UIForceStopGoodDialog dlg = Assert.IsType<UIForceStopGoodDialog>(DialogController.TopDialog());
 			double gold = Core.getGold();
@@ -144,7 +130,7 @@ public class JobsGoodsTests
 		try
 		{
 			Start();
-			EndTutorial();
+			Play.EndTutorial();
 			Station farm = RunningFarm(), city = Station(2);
 			int good = farm.convers_resource;
 			double gold = Core.getGold();
@@ -177,12 +163,12 @@ public class JobsGoodsTests
 		try
 		{
 			Start();
-			EndTutorial();
+			Play.EndTutorial();
 			Station farm = RunningFarm(), city = Station(2);
 			int good = farm.convers_resource;
 			Call(DialogController.TopDialog(), "onForceButton");
 			Play.Wait(90);
-			CloseDialogs();
+			Play.CloseDialogs();
 			Assert.True(city.containResID(good));
 			GameObject.Find("menuExtraBtn").GetComponent<ExtraDialogActivator>().Perform();
 			Play.Wait(3);
@@ -219,7 +205,7 @@ public class JobsGoodsTests
 		try
 		{
 			Start();
-			EndTutorial();
+			Play.EndTutorial();
 			Station farm = Station(3);
 			Build("railviews/railview-2-3");
 			TapOn(farm.transform);
@@ -249,7 +235,7 @@ public class JobsGoodsTests
 		try
 		{
 			Start();
-			EndTutorial();
+			Play.EndTutorial();
 			Station city = Station(2);
 			TapOn(city.transform);
 			UICityDialog dlg = Assert.IsType<UICityDialog>(DialogController.TopDialog());
@@ -279,7 +265,7 @@ public class JobsGoodsTests
 		try
 		{
 			Start();
-			EndTutorial();
+			Play.EndTutorial();
 			Station city = Station(2);
 			TapOn(city.transform);
 			UICityDialog dlg = Assert.IsType<UICityDialog>(DialogController.TopDialog());

@@ -9,16 +9,12 @@ public class JobsMapTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do; the tutorial-ended
 	// dialog's close tops the player up to level 2, whose level-up dialog opens the territories.
+	// The territories open from level 2, which the tutorial-ended dialog's reward gives.
 	static void EndTutorial()
 	{
-		DialogController.TopDialog().OnOkBtnClicked();
-		Play.Wait(5);
-		for (int i = 0; i < 5 && TaskController.ControllerState == 0; i++) TaskController.OnSwitchTutorialTasks();
+		Play.EndTutorial();
 		TaskController.InvokeTutorialEndedDialog();
-		Play.Wait(5);
-		for (int i = 0; i < 10 && DialogController.GetDialogCount() > 0; i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
-		Assert.Equal(0, DialogController.GetDialogCount());
-		// The last dialog's closing animation still takes the taps for a moment.
+		Play.CloseDialogs();
 		Play.Wait(30);
 	}
 

@@ -39,6 +39,9 @@ public static class Play
 		TimeQuest.isActive = false;
 		TimeQuest.canTouchSunduk = false;
 		Core.ClearNews();
+		// A visit to a friend leaves the friend's mode and the player's own save aside.
+		typeof(TaskController).GetField("_controllerState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
+		Core.hidenUserInfo = null;
 		Core.userInfo = null;
 		Engine.PersistentDataPath = Path.Combine(Dir, "device");
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
@@ -70,5 +73,25 @@ public static class Play
 			if (f != null) return f.GetValue(o is Type ? null : o);
 		}
 		throw new MissingFieldException(name);
+	}
+
+	// Moves a new player past the tutorial as the game's own tutorial steps do, and closes what they opened.
+	public static void EndTutorial()
+	{
+		for (int i = 0; i < 30 && !(DialogController.TopDialog() is UIWelcomeDialog); i++) Wait(1);
+		DialogController.TopDialog().OnOkBtnClicked();
+		Wait(5);
+		for (int i = 0; i < 50 && TaskController.ControllerState == 0; i++) TaskController.OnSwitchTutorialTasks();
+		Assert.Equal(1, TaskController.ControllerState);
+		Wait(5);
+		CloseDialogs();
+		Assert.Equal(0, DialogController.GetDialogCount());
+		// The last dialog's closing animation still takes the taps for a moment.
+		Wait(30);
+	}
+
+	public static void CloseDialogs()
+	{
+		for (int i = 0; i < 20 && DialogController.GetDialogCount() > 0; i++) { DialogController.TopDialog().OnOkBtnClicked(); Wait(5); }
 	}
 }
