@@ -1,5 +1,6 @@
 // The host's scenes as Unity built them: pre_loader and train (the objects the code looks up, with their components and inspector values) and the prefabs the code loads by name.
 using System;
+using System.Reflection;
 using UnityEngine;
 
 static class Scenes
@@ -8,8 +9,15 @@ static class Scenes
 	static readonly object[][] stations = {
 		new object[] { 0, "Agfarm", 0, -4, -2 }, new object[] { 1, "Odezhda", 0, -4, 2 }, new object[] { 2, "City", 0, 0, 0 },
 		new object[] { 3, "Farm", 0, 4, 2 }, new object[] { 4, "Flowers", 0, 4, -2 }, new object[] { 5, "City", 0, 0, 5 },
-		new object[] { 6, "Wagonworks", 1, 0, 9 }, new object[] { 7, "Agfarm", 1, -4, 10 }, new object[] { 8, "Farm", 1, 4, 10 } };
-	static readonly int[][] rails = { new[] { 2, 3 }, new[] { 1, 2 }, new[] { 0, 2 }, new[] { 2, 4 }, new[] { 2, 5 }, new[] { 3, 5 }, new[] { 4, 5 }, new[] { 1, 5 }, new[] { 5, 6 }, new[] { 6, 7 }, new[] { 6, 8 } };
+		new object[] { 6, "Wagonworks", 1, 0, 9 }, new object[] { 7, "Agfarm", 1, -4, 10 }, new object[] { 8, "Farm", 1, 4, 10 },
+		// The factories that the sales and quests name by id, in map area 2.
+		new object[] { 10, "Farm", 2, -8, 14 }, new object[] { 14, "Wagonworks", 2, -4, 16 }, new object[] { 22, "Agfarm", 2, 0, 14 },
+		new object[] { 24, "Odezhda", 2, 4, 16 }, new object[] { 25, "Flowers", 2, 8, 14 }, new object[] { 27, "Agfarm", 2, -12, 16 },
+		new object[] { 31, "Farm", 2, 12, 16 } };
+	static readonly int[][] rails = { new[] { 2, 3 }, new[] { 1, 2 }, new[] { 0, 2 }, new[] { 2, 4 }, new[] { 2, 5 }, new[] { 3, 5 }, new[] { 4, 5 }, new[] { 1, 5 }, new[] { 5, 6 }, new[] { 6, 7 }, new[] { 6, 8 },
+		new[] { 7, 10 }, new[] { 7, 14 }, new[] { 6, 22 }, new[] { 8, 24 }, new[] { 8, 25 }, new[] { 10, 27 }, new[] { 25, 31 } };
+	// The railways that cross a bridge, in the order of the catalogue's bridges (bridge id 1 first).
+	static readonly int[][] bridges = { new[] { 1, 5 }, new[] { 3, 5 }, new[] { 4, 5 }, new[] { 5, 6 }, new[] { 6, 7 } };
 
 	// Template name after "Dialog", and its class when that is not "UI" + name + "Dialog".
 	static readonly string[] dialogs = {
@@ -73,8 +81,9 @@ static class Scenes
 		templates.SetActive(false);
 		GameObject background = Obj("background");
 		Art(background);
-		background.transform.position = new Vector3(0, -0.1f, 2);
-		background.transform.localScale = new Vector3(30, 1, 20);
+		// The map, z from -8 to 18: map area 0, then the clouds over areas 1 and 2.
+		background.transform.position = new Vector3(0, -0.1f, 5);
+		background.transform.localScale = new Vector3(30, 1, 26);
 
 		GameObject ui = Obj("UICamera");
 		Camera uiCamera = ui.AddComponent<Camera>();
@@ -169,9 +178,17 @@ static class Scenes
 		ParticleController pc = Obj("ParticleController").AddComponent<ParticleController>();
 		pc.partEmPref = new[] { Firework(fireworks, FireWorkType.smallWhite), Firework(fireworks, FireWorkType.bigBang) };
 		FallingStars();
-		foreach (Vector3 p in new[] { new Vector3(-2, 0.5f, 1), new Vector3(2, 0.5f, 3) })
+		foreach (Vector3 p in new[] { new Vector3(-2, 0.5f, -2), new Vector3(2, 0.5f, -2) })
 			Obj("ClownPoint").AddComponent<ClownPoint>().transform.position = p;
-		Obj("BridgesInit");
+		// The characters of the seasonal sales, each waiting off the map until its sale; Santa and the witch fly with a sound.
+		Character<Santa>("Santa", background).gameObject.AddComponent<AudioSource>();
+		Character<Witch>("Witch", background).gameObject.AddComponent<AudioSource>();
+		Character<Groundhog>("Groundhog", background);
+		for (int i = 0; i < 4; i++)
+			Character<GroundhogCloud>("GroundhogCloud" + i, background).typeCloud = i;
+		Character<Snowdrift>("Snowdrift", background);
+		Character<Leprechaun>("Leprechaun", background);
+		Obj("ClownInvoker").AddComponent<ClownInvoker>();
 		Fog();
 		Map();
 	}
@@ -181,7 +198,8 @@ static class Scenes
 	{
 		GameObject all = Obj("AllStations");
 		all.AddComponent<allStationsParse>();
-		Station[] st = new Station[stations.Length];
+		// By id; the last station has the highest.
+		Station[] st = new Station[(int)stations[stations.Length - 1][0] + 1];
 		foreach (object[] s in stations)
 		{
 			GameObject g = Obj("st" + s[0], all);
@@ -223,6 +241,7 @@ static class Scenes
 		pg.AddComponent<MeshFilter>().sharedMesh = perons;
 		Art(pg);
 		pg.AddComponent<PeronController>();
+		GameObject bridgesInit = Obj("BridgesInit");
 		int n0 = 0;
 		foreach (int[] r in rails)
 		{
@@ -258,8 +277,25 @@ static class Scenes
 			rw.rightPeronPos = b;
 			rw.leftPeronMeshShift = n0++;
 			rw.rightPeronMeshShift = n0++;
-			rw.bridges = new GameObject[0];
+			int bridge = Array.FindIndex(bridges, x => x[0] == r[0] && x[1] == r[1]);
+			rw.bridges = bridge < 0 ? new GameObject[0] : new[] { BridgeOn(bridgesInit, bridge + 1, rw.railsPos[n / 2], Mathf.Max(rw.station1.mapId, rw.station2.mapId)) };
 		}
+	}
+
+	// A bridge over a railway's middle piece (its name, with "bridge" in it, lets a troll stand on it), hidden until it is built,
+	// and beside it its build button, named by the catalogue's bridge id, with the map area that its time and price go by.
+	static GameObject BridgeOn(GameObject bridgesInit, int id, Vector3 p, int mapId)
+	{
+		GameObject g = Obj("bridge" + id, bridgesInit);
+		Flat(g).transform.position = p;
+		g.renderer.enabled = false;
+		GameObject button = Obj("bridgeButton" + id, bridgesInit);
+		Flat(button).transform.position = p + new Vector3(1, 0.5f, 0);
+		BridgeBuildButton bb = button.AddComponent<BridgeBuildButton>();
+		bb.bridges = new[] { g };
+		bb.mapId = mapId;
+		g.AddComponent<Bridge>().buildButton = button;
+		return g;
 	}
 
 	// FogOfWar with its unlock buttons and one cloud per locked map area (Fog01 covers area 1).
@@ -384,6 +420,20 @@ static class Scenes
 			for (int i = 1; i <= 7; i++) Art(Obj("Star" + i, fs));
 			fs.AddComponent<global::FallingStars>();
 		}
+	}
+
+	// A character lying on the map, with the map as its Target and a blank picture in each of its materials before it wakes.
+	static T Character<T>(string name, GameObject map) where T : MouseHandler
+	{
+		GameObject g = Obj(name);
+		g.SetActive(false);
+		Flat(g).transform.position = new Vector3(1000, 0, 0);
+		T c = g.AddComponent<T>();
+		foreach (FieldInfo f in typeof(T).GetFields())
+			if (f.FieldType == typeof(Material)) f.SetValue(c, Mat());
+		typeof(T).GetField("Target").SetValue(c, map);
+		g.SetActive(true);
+		return c;
 	}
 
 	// An obstacle prefab: Obstacle and its script (FallenTreeScript, BanditScript, TrollScript), in ObstacleType order.

@@ -2757,6 +2757,7 @@ public partial class TaskController : MonoBehaviour
 			{
 				return;
 			}
+			PromoActions.LootTextureName1 = "GUI/buttons/present";
 			GameInfo.OnNewYearQuestAdded(true);
 			if (!IsTutorial()
 			&& !isAfterTutorialState)
@@ -2916,6 +2917,7 @@ public partial class TaskController : MonoBehaviour
 			{
 				return;
 			}
+			PromoActions.LootTextureName1 = "GUI/task/Groundhog/groundhogt_on";
 			GameInfo.OnGroundhogDayQuestAdded(true);
 			if (!IsTutorial()
 			&& !isAfterTutorialState)
@@ -3056,6 +3058,7 @@ public partial class TaskController : MonoBehaviour
 			PromoActions.LootTextureName1 = "GUI/task/ActRedsDay/Feather";
 			PromoActions.LootTextureName2 = "GUI/task/ActRedsDay/Wood";
 			PromoActions.LootTextureName3 = "GUI/task/ActRedsDay/Leather";
+			PanelObjects.actionQuestString = newTask;
 			GameInfo.OnRedsQuestAdded(true);
 			if (!IsTutorial()
 			&& !isAfterTutorialState)

@@ -23,6 +23,43 @@ public class JobsEventsTests
 
 	static Hashtable User() { return (Hashtable)Core.userInfo["user"]; }
 
+	// A sale in the server's news, an hour long at a 50% discount, for a player of the level it needs; its quest starts.
+	static void StartSale(string sale, int level)
+	{
+		User()["level"] = level.ToString();
+		double now = Core.getServerTime();
+		Hashtable news = new Hashtable();
+		news["type"] = sale;
+		news["created"] = now.ToString();
+		news["start"] = (now - 60).ToString();
+		news["finish"] = (now + 3600).ToString();
+		news["args"] = "50";
+		Core.AddNews(new ArrayList { news });
+		for (int i = 0; i < 200 && !TaskController.CheckTaskName(sale); i++) Play.Wait(1);
+		Assert.True(TaskController.CheckTaskName(sale));
+	}
+
+	// On the screen, clear of the HUD at its top and the menu at its bottom.
+	static bool OnScreen(GameObject g)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
+		return p.x > 50 && p.x < Screen.width - 50 && p.y > 100 && p.y < Screen.height - 100;
+	}
+
+	// Taps a character until the tap is its own: a bird flying over it takes the tap first.
+	static void TapUntil(GameObject g, Func<bool> done)
+	{
+		for (int i = 0; i < 5 && !done(); i++) { Play.TapOn(g); Play.Wait(2); }
+		Assert.True(done());
+	}
+
+	// Frames as fast as they run, for the characters that cross the whole map (the game's own clock is not needed).
+	static void Fly(Func<bool> until)
+	{
+		for (int i = 0; i < 3000 && !until(); i++) Engine.Frame();
+		Assert.True(until());
+	}
+
 	[Fact]
 	public void DailyBonusOnTheNextDayPaysTheSecondDayOfTheMarathon()
 	{
@@ -187,16 +224,179 @@ public class JobsEventsTests
 		{
 			Play.Start();
 			Play.EndTutorial();
-			double now = Core.getServerTime();
-			Hashtable news = new Hashtable();
-			news["type"] = "CasualGoldSale";
-			news["created"] = now.ToString();
-			news["start"] = (now - 60).ToString();
-			news["finish"] = (now + 3600).ToString();
-			Core.AddNews(new ArrayList { news });
-			Play.Wait(5);
-			Assert.True(TaskController.CheckTaskName("CasualGoldSale"));
+			StartSale("CasualGoldSale", 1);
 			Assert.Contains("CasualGoldSale", PlayerPrefs.GetString("news", ""));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void TheBirdPackButtonOfTheRedsDaySaleSendsBirdsAndACaughtBirdDropsAFeather()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			StartSale("NewRedsDaySale", 6);
+			// The pack's offer comes on the HUD a while after the sale starts.
+			for (int i = 0; i < 900 && PanelObjects.Instance.birdPackBtn == null; i++) Play.Wait(1);
+			Play.CloseDialogs();
+			Rect r = PanelObjects.Instance.birdPackBtn.touchFrame;
+			double gold = Core.getGold();
+			Play.Tap(r.center.x, r.center.y);
+			Play.Wait(2);
+			Assert.Equal(gold - 2, Core.getGold());
+			Bird bird = null;
+			Fly(() => (bird = Array.Find((Bird[])Resources.FindObjectsOfTypeAll(typeof(Bird)), b => b.name.EndsWith("(Clone)") && OnScreen(b.gameObject))) != null);
+			TapUntil(bird.gameObject, () => Core.getAdditionalLoot("loot1") == 1);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	// The characters of the seasonal sales come on the map in their sale; a tap trades the sale's loot for the next one.
+	[Fact]
+	public void TheLeprechaunOfPatricksDayTradesAShamrockForAHat()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			StartSale("PatrickDaySale", 4);
+			Play.CloseDialogs();
+			Leprechaun leprechaun = GameObject.Find("Leprechaun").GetComponent<Leprechaun>();
+			Fly(() => leprechaun.isActiveLeprechaun);
+			// A shamrock (loot1), as the sale's quests give them.
+			Core.addAdditionalLoot(1, "loot1");
+			TapUntil(leprechaun.gameObject, () => leprechaun.isKilled);
+			Assert.Equal(0, Core.getAdditionalLoot("loot1"));
+			Assert.Equal(1, Core.getAdditionalLoot("loot2"));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void TheClownsOfAprilFoolsDayGiveAStarForAGoldHammer()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			StartSale("AprilFoolsDaySale", 4);
+			Play.CloseDialogs();
+			Clown clown = null;
+			Fly(() => (clown = Array.Find((Clown[])Resources.FindObjectsOfTypeAll(typeof(Clown)), c => c.name == "clown(Clone)" && (int)Play.Field(c, "state") == 1)) != null);
+			// A gold hammer (loot2), as the sale's quests give them.
+			Core.addAdditionalLoot(1, "loot2");
+			TapUntil(clown.gameObject, () => Core.getAdditionalLoot("loot2") == 0);
+			Assert.Equal(1, Core.getAdditionalLoot("loot1"));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void TheWitchOfHalloweenSitsDownAndGivesACandyForAMagicBroom()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			StartSale("HalloweenDaySale", 3);
+			Play.CloseDialogs();
+			Witch witch = GameObject.Find("Witch").GetComponent<Witch>();
+			Fly(() => (bool)Play.Field(witch, "onSit") && OnScreen(witch.gameObject));
+			// The sale starts with 20 brooms (loot1) and 5 magic ones (loot2).
+			Assert.Equal(5, Core.getAdditionalLoot("loot2"));
+			TapUntil(witch.gameObject, () => !(bool)Play.Field(witch, "onSit"));
+			Assert.Equal(4, Core.getAdditionalLoot("loot2"));
+			Assert.Equal(1, Core.getAdditionalLoot("loot3"));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void TheSnowdriftOfTheFirstSpringDayIsDugAwayWithThreeSpadesForItsReward()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			StartSale("FirstSpringDaySale", 4);
+			Play.CloseDialogs();
+			Snowdrift snowdrift = GameObject.Find("Snowdrift").GetComponent<Snowdrift>();
+			Fly(() => snowdrift.isActiveSnowdrift);
+			// A mitten (loot1), as the sale's quests give them, turns into 4 spades (loot3).
+			Core.addAdditionalLoot(1, "loot1");
+			Play.Wait(2);
+			Assert.Equal(4, Core.getAdditionalLoot("loot3"));
+			for (int i = 3; i > 0; i--) TapUntil(snowdrift.gameObject, () => Core.getAdditionalLoot("loot3") == i);
+			Assert.True(snowdrift.isKilled);
+			// Two times in three a hat or two (loot2) drop, and the reward's picture shows; else the empty one.
+			Assert.Same(Core.getAdditionalLoot("loot2") > 0 ? snowdrift.mat4 : snowdrift.mat5, snowdrift.renderer.sharedMaterial);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void SantaOfTheNewYearDropsAPresentOverACityWithARoadToAnother()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			StartSale("old_NewYearSale", 4);
+			Play.CloseDialogs();
+			Play.BuildRail(2, 5);
+			Play.Wait(5);
+			Play.CloseDialogs();
+			GameObject santa = GameObject.Find("Santa");
+			Fly(() => QuestCreator.GetTaskById("old_GiftMoveQuest") != null);
+			Assert.True(OnScreen(santa) || Mathf.Abs(santa.transform.position.x) < 3);
+			Assert.NotNull(Play.Field(ItemForChargeVisualizer.instance, "newItemSprite"));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void TheGroundhogOfGroundhogDayComesOutAndATapShowsItsWord()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			StartSale("old_GroundhogDaySale", 6);
+			Play.CloseDialogs();
+			Groundhog groundhog = GameObject.Find("Groundhog").GetComponent<Groundhog>();
+			Fly(() => groundhog.renderer.enabled && OnScreen(groundhog.gameObject));
+			TapUntil(groundhog.gameObject, () => (int)Play.Field(groundhog, "state") == 1);
+			Assert.Same(groundhog.mat2, groundhog.renderer.sharedMaterial);
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally

@@ -27,28 +27,15 @@ public class JobsExtrasTests
 
 	static int Const(string name) { return Convert.ToInt32(Core.getConstant(name)); }
 
-	// Railway 2-3 built and a train of type 1 on it, as the save loads them (SceneLoader) and the game saves them.
-	static RailWay RailWithTrain()
+	// Railway a-b built and a train of type 1 on it, as the save loads them (SceneLoader) and the game saves them.
+	static RailWay RailWithTrain(int a, int b)
 	{
-		RailWay rw = GameObject.Find("railviews/railview-2-3").GetComponent<RailWay>();
-		ArrayList levels = new ArrayList();
-		foreach (Vector3 p in rw.railsPos) levels.Add("1");
-		rw.SetPartBuilt(levels, 2, 3);
-		rw.station1.connect(rw);
-		rw.station2.connect(rw);
-		DataServerCS.setRail(new ArrayList { 2, 3, levels });
+		RailWay rw = Play.BuildRail(a, b);
 		rw.SetTrain(1);
-		DataServerCS.setTrain(new ArrayList { 2, 3, 0, 0, 1 });
+		DataServerCS.setTrain(new ArrayList { a, b, 0, 0, 1 });
 		Play.Wait(5);
 		Play.CloseDialogs();
 		return rw;
-	}
-
-	// A tap on the screen point of an object on the map.
-	static void TapOn(GameObject g)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
-		Play.Tap(p.x, Screen.height - p.y);
 	}
 
 	[Fact]
@@ -107,11 +94,11 @@ public class JobsExtrasTests
 			Play.Start();
 			Play.EndTutorial();
 			TaskController.canBreakTrains = 1;
-			Train t = RailWithTrain().GetTrain();
+			Train t = RailWithTrain(2, 3).GetTrain();
 			t.unRepair();
 			Play.Wait(5);
 			long exp = Core.getExp();
-			TapOn((GameObject)Play.Field(t, "stateFlag"));
+			Play.TapOn((GameObject)Play.Field(t, "stateFlag"));
 			Play.Wait(5);
 			Assert.False(t.isBroken);
 			Assert.Equal(exp + 10, Core.getExp());
@@ -133,10 +120,10 @@ public class JobsExtrasTests
 		{
 			Play.Start();
 			Play.EndTutorial();
-			RailWay rw = RailWithTrain();
+			RailWay rw = RailWithTrain(2, 3);
 			Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.fallenTree));
 			Assert.Single((ArrayList)Saved()["obstacles"]);
-			TapOn(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon);
+			Play.TapOn(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon);
 			Play.Wait(5);
 			UIFallenTreeDialog d = Assert.IsType<UIFallenTreeDialog>(DialogController.TopDialog());
 			double money = Core.getMoney();
@@ -147,6 +134,34 @@ public class JobsExtrasTests
 			Assert.False(rw.withObstacle);
 			Assert.True(rw.obstacle == null);
 			Assert.Empty((ArrayList)Saved()["obstacles"]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void ATrollOnABridgeIsFedSilverFromItsDialogAndStaysForItsBonus()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			// Railway 4-5 crosses bridge 3, whose name lets a troll stand on it.
+			RailWay rw = RailWithTrain(4, 5);
+			Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.troll));
+			Vector3 bridge = rw.bridges[0].transform.position, troll = rw.obstacle.transform.position;
+			Assert.InRange(new Vector2(troll.x - bridge.x, troll.z - bridge.z).magnitude, 0, 0.5f);
+			Play.TapOn(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon);
+			Play.Wait(5);
+			UITrollDialog d = Assert.IsType<UITrollDialog>(DialogController.TopDialog());
+			Play.Tap((float)Play.Field(d, "left") + 305, (float)Play.Field(d, "top") + 272);
+			Play.Wait(5);
+			Assert.Null(DialogController.TopDialog());
+			Assert.True(rw.obstacle.GetComponent<TrollScript>().silverBonus);
+			Assert.Single((ArrayList)Saved()["obstacles"]);
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally

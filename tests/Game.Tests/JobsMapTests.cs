@@ -4,7 +4,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-5 (JOBS.md): build a railway, connect a station, unlock a rail type, unlock a territory, buy a train.
+// Jobs 1-5 and 16 (JOBS.md): build a railway, connect a station, unlock a rail type, unlock a territory, buy a train, build a bridge.
 public class JobsMapTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do; the tutorial-ended
@@ -186,6 +186,24 @@ public class JobsMapTests
 			Assert.IsType<UINewStationsOpenedDialog>(DialogController.TopDialog());
 			Assert.Equal(exp + 3 * (long)Core.getConstant("COUNT_EXP_FOR_CONNECT_STATION") * Convert.ToInt32(Core.getConstant("RAIL_PART_TAX_1")) / 100, Core.getExp());
 			AssertSaved("\"extnum\":\"2\"");
+			// Then territory 2's button, at its marker inside the map, opens its seven stations (for gold the player has bought).
+			Play.CloseDialogs();
+			map = (Hashtable)((Hashtable)Core.getShopInfo()["map"])["2"];
+			Core.addGold(Convert.ToInt32(map["votes"]));
+			GameInfo.MoveToFirstUnlockMapBtn(true);
+			Play.Wait(30);
+			Vector3 button = GameObject.Find("goldUnlockButton").transform.position;
+			Assert.InRange(Camera.main.WorldToScreenPoint(button).y, 0, Screen.height);
+			TapWorld(button);
+			Play.Wait(10);
+			dlg = Assert.IsType<UINewStationsOpenedDialog>(DialogController.TopDialog());
+			gold = Core.getGold();
+			dlg.OnOkBtnClicked();
+			Play.Wait(10);
+			Assert.Equal(gold - Convert.ToInt32(map["votes"]), Core.getGold());
+			Assert.Equal("3", User()["extnum"].ToString());
+			Assert.Null(GameObject.Find("Fog02"));
+			Assert.True(AllStationsInfo.getStation(25).isOnOpenedArea());
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
@@ -218,6 +236,50 @@ public class JobsMapTests
 			Assert.Equal(trains + 1, list.Count);
 			Assert.Equal("10", ((Hashtable)list[list.Count - 1])["type"].ToString());
 			AssertSaved("\"type\":\"10\"");
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void BridgeButtonOfTheSelectedRailwayStartsTheBridgeForSilverAndItsDialogFinishesItForGold()
+	{
+		try
+		{
+			Play.Start();
+			EndTutorial();
+			Play.BuildRail(2, 4);
+			Play.Wait(5);
+			Play.CloseDialogs();
+			TapButton("menuRailsBtn");
+			Play.Wait(30);
+			TapItem(0);
+			Play.Wait(30);
+			// Railway 4-5 crosses bridge 3; selected for building, it shows the bridge's button.
+			RailWay rw = GameObject.Find("railviews/railview-4-5").GetComponent<RailWay>();
+			for (int i = 0; i < 5 && RailWay.SelectedForBuild != rw; i++) { TapWorld(rw.stateIcon.transform.position); Play.Wait(15); }
+			Assert.Equal(rw, RailWay.SelectedForBuild);
+			BridgeBuildButton button = BridgeBuildButton.GetBridgeButton(3);
+			Assert.True(button.gameObject.activeSelf);
+			long money = Core.getMoney();
+			TapWorld(button.transform.position);
+			Play.Wait(5);
+			Assert.Equal(money - (long)Core.getConstant("BRIDGE_BASE_PRICE"), Core.getMoney());
+			Assert.True(button.buildInProcess);
+			// Its dialog's gold button (the catalogue's bridge 3 is finished for gold) ends the building at once.
+			UIForceBuildBridgeDialog dlg = Assert.IsType<UIForceBuildBridgeDialog>(DialogController.TopDialog());
+			double gold = Core.getGold();
+			long exp = Core.getExp();
+			Play.Tap((float)Play.Field(dlg, "left") + 440, (float)Play.Field(dlg, "top") + 245);
+			Play.Wait(5);
+			Assert.Equal(gold - 1, Core.getGold());
+			Assert.Equal(exp + (long)Core.getConstant("BRIDGE_BASE_EXP"), Core.getExp());
+			Assert.True(button.IsBuilded);
+			Assert.True(rw.bridges[0].GetComponent<Bridge>().isItBuilding());
+			AssertSaved("\"expGet\":\"1\"");
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally

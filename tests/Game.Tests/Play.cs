@@ -43,6 +43,11 @@ public static class Play
 		typeof(TaskController).GetField("_controllerState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		Core.hidenUserInfo = null;
 		Core.userInfo = null;
+		// The engine's clock starts again at 0, and the input is sampled once for each time.
+		typeof(MouseHandler).GetField("sampleTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1f);
+		// The clowns' places stay registered until a clown wakes, which only a sale's spawn does.
+		Clown.spawn = false;
+		((System.Collections.IList)typeof(Clown).GetField("clownPoints", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Engine.PersistentDataPath = Path.Combine(Dir, "device");
 		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
 		l.Start();
@@ -62,6 +67,26 @@ public static class Play
 	public static void Tap(float x, float y) { Program.Do("tap " + x + " " + y); }
 
 	public static void Wait(int frames) { Program.Do("wait " + frames); }
+
+	// A tap on the screen point of an object on the map.
+	public static void TapOn(GameObject g)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
+		Tap(p.x, Screen.height - p.y);
+	}
+
+	// A railway built to level 1 and its stations connected, as the save loads them (SceneLoader) and the game saves them.
+	public static RailWay BuildRail(int a, int b)
+	{
+		RailWay rw = GameObject.Find("railviews/railview-" + a + "-" + b).GetComponent<RailWay>();
+		System.Collections.ArrayList levels = new System.Collections.ArrayList();
+		foreach (Vector3 p in rw.railsPos) levels.Add("1");
+		rw.SetPartBuilt(levels, a, b);
+		rw.station1.connect(rw);
+		rw.station2.connect(rw);
+		DataServerCS.setRail(new System.Collections.ArrayList { a, b, levels });
+		return rw;
+	}
 
 	// A private or protected field of a game object, as the tests read what a screen shows.
 	public static object Field(object o, string name)
