@@ -32,7 +32,13 @@ static class Scenes
 		Engine.RegisterScene("train", Train);
 		// The flags over trains and obstacles, with the script that takes their clicks (or runs them) after the ':'.
 		foreach (string f in new[] { "StateFlag:RefuelTrainActivator", "ObstacleFlag:ObstacleFlagScript", "CargoFlag", "HatFlag", "PresentFlag", "SunFlag", "GuitarFlag", "ValentineFlag", "WhipFlag:WhipActivator", "CakeFlag:CakeActivator", "BoostSmoke:BoostSmokeScript" })
-			Engine.RegisterPrefab(f.Split(':')[0], g => { Art(g); if (f.Contains(":")) g.AddComponent(f.Split(':')[1]); });
+			Engine.RegisterPrefab(f.Split(':')[0], g =>
+			{
+				Art(g);
+				if (f.Contains(":")) g.AddComponent(f.Split(':')[1]);
+				// The whip and the cake stand 0.094 apart over a train (Train.SetWhipFlagEnabled, SetCakeFlagEnabled): each is smaller.
+				if (f.StartsWith("WhipFlag") || f.StartsWith("CakeFlag")) g.transform.localScale = new Vector3(0.08f, 0.08f, 0.08f);
+			});
 		Engine.RegisterPrefab("AirshipObj", g => { Art(g); g.AddComponent<AirshipScript>(); });
 		Engine.RegisterPrefab("PopUpText", g => { Label(g).AddComponent<SceneText>(); g.AddComponent<PopUpText>(); });
 		Engine.RegisterPrefab("railPartBuildButton", g => { Flat(g).AddComponent<BuildButtonToRailWayConnector>().updateMat = Mat(); });

@@ -14,6 +14,12 @@ public class GUIMouseHandler : MouseHandler
 		return (mouseStates)MouseHandler.GetMousePhase();
 	}
 
+	// Screen buttons lie over the map and take the pointer whatever the camera does; a dialog stops them itself.
+	protected override bool TakesPointer()
+	{
+		return true;
+	}
+
 	public override void UpdatePosition()
 	{
 		if (guiTexture != null)

@@ -17,9 +17,6 @@ public class MouseHandler : MonoBehaviour
 	static int clickedPriority;
 	static float clickedTime;
 
-	static float sampleTime = -1f;
-	static bool held, wasHeld;
-	static Vector2 position;
 
 	const float dragDistance = 10f;
 
@@ -50,53 +47,43 @@ public class MouseHandler : MonoBehaviour
 	Vector2 pressPosition;
 
 	#region input
-	static void Sample()
-	{
-		if (sampleTime == Time.time)
-			return;
-		sampleTime = Time.time;
-		wasHeld = held;
-		if (Input.touchCount > 0)
-		{
-			Touch t = Input.GetTouch(0);
-			position = t.position;
-			held = t.phase != TouchPhase.Ended && t.phase != TouchPhase.Canceled;
-		}
-		else
-		{
-			position = Input.mousePosition;
-			held = Input.GetMouseButton(0);
-		}
-		if (held)
-			lastTouchPosition = position;
-	}
-
+	// The pointer: touch 0 while a finger is on the screen, else the mouse and its button 0.
 	public static MouseState GetMousePhase()
 	{
-		Sample();
-		if (held)
-			return wasHeld ? MouseState.HELD : MouseState.BEGAN;
-		return wasHeld ? MouseState.ENDED : MouseState.NONE;
+		if (Input.touchCount > 0)
+		{
+			TouchPhase p = Input.GetTouch(0).phase;
+			if (p == TouchPhase.Began)
+				return MouseState.BEGAN;
+			return p == TouchPhase.Ended || p == TouchPhase.Canceled ? MouseState.ENDED : MouseState.HELD;
+		}
+		if (Input.GetMouseButtonDown(0))
+			return MouseState.BEGAN;
+		if (Input.GetMouseButton(0))
+			return MouseState.HELD;
+		return Input.GetMouseButtonUp(0) ? MouseState.ENDED : MouseState.NONE;
 	}
 
 	// Screen pixels, bottom-left origin.
 	public static Vector2 GetControllerPosition()
 	{
-		Sample();
+		Vector2 position = Input.touchCount > 0 ? Input.GetTouch(0).position : new Vector2(Input.mousePosition.x, Input.mousePosition.y);
+		if (GetClickedState())
+			lastTouchPosition = position;
 		return position;
 	}
 
 	public static Vector2 GetLastTouchPosition()
 	{
-		Sample();
+		GetControllerPosition();
 		return lastTouchPosition;
 	}
 
 	// True while the pointer is held down.
 	public static bool GetClickedState()
 	{
-		Sample();
-		return held;
+		MouseState phase = GetMousePhase();
+		return phase == MouseState.BEGAN || phase == MouseState.HELD;
 	}
 	#endregion
 
@@ -145,7 +132,7 @@ public class MouseHandler : MonoBehaviour
 	public void OnUpdate()
 	{
 		MouseState phase = GetMousePhase();
-		bool over = !blocked && isMouseOnButton();
+		bool over = !blocked && TakesPointer() && isMouseOnButton();
 		if (over != isOver)
 		{
 			isOver = over;
@@ -215,6 +202,13 @@ public class MouseHandler : MonoBehaviour
 		float w = s.width * extra_scale;
 		float h = s.height * extra_scale;
 		return new Rect(s.x + (s.width - w) / 2, s.y + (s.height - h) / 2, w, h + extra_height);
+	}
+
+	// An object on the map takes the pointer only while the camera does: an open dialog or a screen control under
+	// the pointer turns it off (CameraController.DeactivateMove), so a press there is no press on the map.
+	protected virtual bool TakesPointer()
+	{
+		return CameraState.isActive;
 	}
 
 	public virtual bool isMouseOnButton()

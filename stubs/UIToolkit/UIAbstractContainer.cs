@@ -244,7 +244,7 @@ public abstract class UIAbstractTouchableContainer : UIAbstractContainer, ITouch
 
 // Scrolls its children up and down with the touch, glides on after a flick, and passes taps that
 // move less than TOUCH_MAX_DELTA to the touchable child under them. Children outside the frame are
-// hidden.
+// hidden, and buttons across its edge clipped to it.
 public class UIScrollableVerticalLayout : UIAbstractTouchableContainer
 {
     private const float TOUCH_MAX_DELTA = 20f;
@@ -288,9 +288,14 @@ public class UIScrollableVerticalLayout : UIAbstractTouchableContainer
         }
     }
 
+    // A button across the frame's edge shows, and takes touches, only within the frame.
     private void clipChild(int index) {
         Rect r = _children[index].frame, f = touchFrame;
         _children[index].hidden = _hidden || !_childrenVisibility[index] || r.yMax <= f.yMin || r.yMin >= f.yMax;
+        UITouchableSprite button = _children[index] as UITouchableSprite;
+        if (button != null && !button.hidden) {
+            button.setClippedSize(button.real_width, Mathf.Min(r.yMax, f.yMax) - Mathf.Max(r.yMin, f.yMin), r.yMin < f.yMin);
+        }
     }
 
     public void showChild(UIObject child, bool visible) {

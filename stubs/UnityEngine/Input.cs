@@ -108,7 +108,7 @@ namespace UnityEngine
 
 		public static bool GetMouseButtonDown(int button) { return s_Buttons[button] && !s_PrevButtons[button]; }
 
-		internal static bool GetMouseButtonUp(int button) { return !s_Buttons[button] && s_PrevButtons[button]; }
+		public static bool GetMouseButtonUp(int button) { return !s_Buttons[button] && s_PrevButtons[button]; }
 
 		public static bool GetKey(KeyCode key) { return s_Keys.Contains(key); }
 

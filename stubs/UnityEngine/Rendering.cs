@@ -38,7 +38,7 @@ namespace UnityEngine
             }
             set { sharedMaterial = value; }
         }
-        // World-space bounds: the mesh bounds through the transform, else a box of lossyScale at the position.
+        // World-space bounds: the mesh bounds through the transform, else those of a unit box (the blank art) through it.
         public Bounds bounds
         {
             get
@@ -46,12 +46,7 @@ namespace UnityEngine
                 MeshFilter mf = GetComponent<MeshFilter>();
                 Mesh mesh = mf != null ? mf.sharedMesh : null;
                 Transform t = transform;
-                if (mesh == null || mesh.vertexCount == 0)
-                {
-                    Vector3 s = t.lossyScale;
-                    return new Bounds(t.position, new Vector3(Math.Abs(s.x), Math.Abs(s.y), Math.Abs(s.z)));
-                }
-                Bounds mb = mesh.bounds;
+                Bounds mb = mesh == null || mesh.vertexCount == 0 ? new Bounds(Vector3.zero, Vector3.one) : mesh.bounds;
                 Matrix4x4 m = t.localToWorldMatrix;
                 Vector3 mn = mb.min, mx = mb.max;
                 Bounds b = new Bounds(m.MultiplyPoint(mn), Vector3.zero);

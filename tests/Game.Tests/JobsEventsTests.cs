@@ -63,7 +63,9 @@ public class JobsEventsTests
 			Play.Wait(2);
 			Assert.True(TimeQuest.canTouchSunduk);
 			long money = Core.getMoney();
-			Call(TaskBtnHandler.Instance, "OnChestClicked");
+			// The chest in the quest column (its rect in screen pixels at this size).
+			Rect chest = (Rect)Play.Field(TaskBtnHandler.Instance, "chestBtnRect");
+			Play.Tap(chest.center.x, chest.center.y);
 			Play.Wait(3);
 			Assert.Equal(money + MainSocialController.GetBonusForTimeQuest(25), Core.getMoney());
 			Assert.IsType<UIChestNotificationDialog>(DialogController.TopDialog());
@@ -149,10 +151,12 @@ public class JobsEventsTests
 			Play.Wait(3);
 			// Over it, the notice of the first item found.
 			Assert.IsType<UISpecialContractInfoDialog>(DialogController.TopDialog()).OnOkBtnClicked();
-			Play.Wait(3);
+			Play.Wait(30);
 			UICollectionDialog screen = Assert.IsType<UICollectionDialog>(DialogController.TopDialog());
 			double gold = Core.getGold();
-			Call(screen, "chargeCollection", 1);
+			// The list is pushed up a row's height, to show the first collection's charge button whole.
+			Play.Drag(500, 500, 500, 400);
+			Play.TapLabel(DialogBase._("charge") + " " + Core.getConstant("CHARGE_COLLECTION_COST"));
 			Assert.Equal(gold - Core.getConstant("CHARGE_COLLECTION_COST"), Core.getGold());
 			ArrayList items = (ArrayList)((Hashtable)Core.getRealUserInfo()["collection"])["1"];
 			Assert.Equal(new object[] { "0", "0", "0", "0", "0", "1" }, items.ToArray());
@@ -166,7 +170,7 @@ public class JobsEventsTests
 			DialogController.TopDialog().OnOkBtnClicked();
 			Play.Wait(3);
 			// The made item of the first row opens its info dialog, whose OK uses the collection.
-			Call(screen, "buyItem", 0, 5);
+			Play.TapLabel(DialogBase._("itemName1_6"));
 			Play.Wait(3);
 			Assert.IsType<UICollectionInfoDialog>(DialogController.TopDialog()).OnOkBtnClicked();
 			Play.Wait(3);

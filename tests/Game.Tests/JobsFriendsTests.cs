@@ -173,7 +173,9 @@ public class JobsFriendsTests
 			UIWishListDialog d = Assert.IsType<UIWishListDialog>(DialogController.TopDialog());
 			Assert.Single(DataServerCS.getFriendListOfWish());
 			Assert.NotNull(((object[])Play.Field(d, "wishItemsSprites"))[0]);
-			Call(d, "clickItem", 0);
+			// Once the dialog has grown to its size.
+			Play.Wait(30);
+			Play.TapLabel(DialogBase._("giveWish"));
 			Play.Wait(5);
 			Assert.IsType<UIBuyCollectionItemFriendDialog>(DialogController.TopDialog());
 			Assert.Empty(Engine.Exceptions);
@@ -192,6 +194,12 @@ public class JobsFriendsTests
 			Play.Start();
 			Play.EndTutorial();
 			string b = SecondPlayer();
+			// The list shows once the player has a name: given in the profile, opened from the HUD.
+			Play.Tap(780, 15);
+			GUI.StandInSetNextText("Annabel");
+			Play.Wait(2);
+			DialogController.TopDialog().OnOkBtnClicked();
+			Play.Wait(30);
 			MenuPanel.Instance.onInviteClicked();
 			Play.Wait(5);
 			UIInviteDialog d = Assert.IsType<UIInviteDialog>(DialogController.TopDialog());
@@ -201,8 +209,8 @@ public class JobsFriendsTests
 			Call(d, "OnCommunityRefreshClicked");
 			Assert.Equal(gold - Core.getConstant("GET_RANDOM_USER_COST"), Core.getGold());
 			WaitFor(() => Core.posibleInvitedFriends.Count == 1);
-			d.UpdatePeople();
-			Call(d, "inPeopleBtnClicked", 0);
+			Play.Wait(10);
+			Play.TapLabel(DialogBase._("invite"));
 			WaitFor(() => Core.invitedFriends.Count == 1);
 			Assert.Equal(b, (string)((Hashtable)Core.invitedFriends[0])["id"]);
 			Assert.Empty(Engine.Exceptions);

@@ -139,11 +139,13 @@ public class JobsGoodsTests
 			Assert.False(farm.isWorking);
 			Assert.True(city.containResID(good));
 			for (int i = 0; i < 200 && !(DialogController.TopDialog() is UICityDialog); i++) Play.Wait(1);
-			Play.Wait(3);
+			// Once the dialog has grown to its size.
+			Play.Wait(30);
 			UICityDialog dlg = Assert.IsType<UICityDialog>(DialogController.TopDialog());
 			long money = Core.getMoney();
 			long exp = Core.GetUserCurrentExp();
-			dlg.ResClicked(good);
+			// The city's only good: a tap on its button.
+			Play.Tap((UIButton)Play.Field(((ArrayList)Play.Field(dlg, "resButton"))[0], "clickButton"));
 			Play.Wait(5);
 			Assert.True(Core.getMoney() > money);
 			Assert.True(Core.GetUserCurrentExp() > exp);

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
@@ -39,6 +40,11 @@ public static class Play
 		TimeQuest.isActive = false;
 		TimeQuest.canTouchSunduk = false;
 		Core.ClearNews();
+		// A game left in the rails mode, or with the camera on a train, leaves the mode's choice of railway and the
+		// camera's train (a restarted game in one process keeps them too).
+		typeof(RailWay).GetField("isRailWayChosen", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
+		RailWay.minSqrDist = 10000000f;
+		TaskCamera.followTrain = false;
 		// A visit to a friend leaves the friend's mode and the player's own save aside.
 		typeof(TaskController).GetField("_controllerState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		Core.hidenUserInfo = null;
@@ -60,6 +66,47 @@ public static class Play
 	}
 
 	public static void Tap(float x, float y) { Program.Do("tap " + x + " " + y); }
+
+	// A finger moved across the screen (top-left origin) in ten steps, as a player pans the map or scrolls a list.
+	public static void Drag(float x0, float y0, float x1, float y1)
+	{
+		Vector2 a = new Vector2(x0, Screen.height - y0), b = new Vector2(x1, Screen.height - y1);
+		Input.SetTouches(new Touch(a, TouchPhase.Began));
+		Wait(1);
+		for (int i = 1; i <= 10; i++)
+		{
+			Input.SetTouches(new Touch(a + (b - a) * (i / 10f), TouchPhase.Moved, (b - a) / 10f));
+			Wait(1);
+		}
+		Input.SetTouches(new Touch(b, TouchPhase.Ended));
+		Wait(1);
+	}
+
+	// A tap on the middle of what a toolkit button shows.
+	public static void Tap(UITouchableSprite button)
+	{
+		Vector2 p = Program.OnScreen(button.manager, button.visibleFrame.center);
+		Tap(p.x, p.y);
+	}
+
+	// A tap on the button that a text of the top dialog labels: the one nearest to the text, as a player reads it.
+	public static void TapLabel(string text)
+	{
+		Vector2 at = Vector2.zero;
+		List<UITouchableSprite> buttons = new List<UITouchableSprite>();
+		foreach (Transform child in DialogController.TopDialog().transform)
+			if (child.GetComponent<UIToolkit>() != null)
+				foreach (UIObject o in child.GetComponent<UIToolkit>().elements)
+				{
+					if (o is UITextInstance && ((UITextInstance)o).text == text && !o.hidden && at == Vector2.zero)
+						at = Program.OnScreen(((UITextInstance)o).manager, o.frame.center);
+					if (o is UITouchableSprite && !o.hidden)
+						buttons.Add((UITouchableSprite)o);
+				}
+		Assert.NotEqual(Vector2.zero, at);
+		buttons.Sort((a, b) => (Program.OnScreen(a.manager, a.visibleFrame.center) - at).sqrMagnitude.CompareTo((Program.OnScreen(b.manager, b.visibleFrame.center) - at).sqrMagnitude));
+		Tap(buttons[0]);
+	}
 
 	public static void Wait(int frames) { Program.Do("wait " + frames); }
 

@@ -15,6 +15,8 @@ public class WorldClickTests
     {
         Engine.Reset();
         Input.SetMouse(Vector3.zero, false);
+        // No dialog is open here: the map takes the pointer.
+        CameraState.isActive = true;
         Engine.RegisterScene("t", () =>
         {
             var cam = new GameObject("MainCamera");
