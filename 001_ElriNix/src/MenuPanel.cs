@@ -291,7 +291,7 @@ public class MenuPanel : MonoBehaviour, IInitializable
             }
             else if (id != "bot" && p.x > r.xMax - 24f && p.y > r.yMax - 24f)
                 DialogController.ShowCancelAirshipDialog(false, new ArrayList { friend["name"], id }, true);
-            else
+            else if (!messages.Contains(id) || !OpenMessages())
                 DialogController.ShowSpecialContractInfoDialog(string.Empty, null, null, true, false, true, id);
         }
     }
@@ -532,6 +532,25 @@ public class MenuPanel : MonoBehaviour, IInitializable
         }
         FriendHelper.formPeoplesList();
         CheckExclamationMP();
+    }
+
+    // A tap on a friend's item that counts messages opens them: the friends' answers about the player's airship
+    // (DialogSignHere), their thanks for a resource (DialogAirshipCongratulationsResource) and their requests
+    // (DialogHelpFriends). False when none of them is there, and the item visits the friend as before.
+    bool OpenMessages()
+    {
+        FriendHelper.GetAcceptsRejects();
+        FriendHelper.getMoneyForHelpResource();
+        bool help = FriendHelper.requests.Count > 0, thanks = FriendHelper.congratulationsResource, answers = FriendHelper.acceptrejectList.Count > 0;
+        if (!help && !thanks && !answers)
+            return false;
+        HideMenuPanel();
+        if (help)
+            FriendHelper.InvokeDialog();
+        if (thanks)
+            FriendHelper.InvokeDialogCongratulationsResource();
+        FriendHelper.InvokeDialogSignHere();
+        return true;
     }
 
     public void CheckExclamationMP()

@@ -5,7 +5,8 @@ using System.Collections;
 /// <summary>
 /// The game's client of its server, on the DataServer object of pre_loader. It signs the player in by
 /// the device id, hands the catalogue and the save to Core, keeps the save up to date through the state
-/// calls (DataServerCSHelper sends the changed parts) and makes the server requests through MyWWW.
+/// calls (DataServerCSHelper sends the changed parts; each save's answer brings the player's messages and
+/// friends) and makes the server requests through MyWWW.
 /// </summary>
 public class DataServerCS : MonoBehaviour {
 	public static DataServerCS Instance;
@@ -52,7 +53,7 @@ public class DataServerCS : MonoBehaviour {
 		}
 		if (Time.time >= nextSave) {
 			nextSave = Time.time + saveInterval;
-			DataServerCSHelper.Flush();
+			DataServerCSHelper.Flush(true);
 		}
 	}
 
@@ -111,6 +112,12 @@ public class DataServerCS : MonoBehaviour {
 		Core.setUserInfo(save);
 		pendingMessages = (r["messages"] ?? save["messages"]) as ArrayList;
 		pendingNews = (r["news"] ?? save["news"]) as ArrayList;
+		ApplyFriends(r);
+	}
+
+	// A save's answer: what the server holds for the player while it plays, handed on as at load.
+	internal static void Received(Hashtable r) {
+		if (r["messages"] is ArrayList) pendingMessages = (ArrayList)r["messages"];
 		ApplyFriends(r);
 	}
 

@@ -136,6 +136,16 @@ public class GameServer
 				break;
 			case "save":
 				foreach (KeyValuePair<string, JsonNode> part in Obj(q, "parts")) SetPart(save, part.Key, part.Value);
+				// The device's telemetry: a batch, until the device flushes it, is sent whole each time and kept under its id.
+				if (q["events"] is JsonObject)
+				{
+					if (p["events"] == null) p["events"] = new JsonObject();
+					p["events"][Str(q["events"], "batch")] = q["events"].DeepClone();
+				}
+				// The answer brings what is held for the player while it plays.
+				r["messages"] = p["messages"].DeepClone();
+				r["friends"] = save["user"]["friends"].DeepClone();
+				Invites(p, r);
 				break;
 			case "setfull":
 				JsonNode info = q["info"];
@@ -180,7 +190,8 @@ public class GameServer
 			case "message":
 				JsonObject to = Player(Str(q, "to"));
 				JsonArray inbox = to["messages"].AsArray();
-				inbox.Add(new JsonObject { ["from"] = Str(p, "userid"), ["created"] = (double)(Now() / 1000), ["msgid"] = Str(q, "msgid"), ["msgargs"] = Str(q, "args") });
+				// Seconds to the millisecond: the game tells a sender's messages apart by their time.
+				inbox.Add(new JsonObject { ["from"] = Str(p, "userid"), ["created"] = Now() / 1000.0, ["msgid"] = Str(q, "msgid"), ["msgargs"] = Str(q, "args") });
 				while (inbox.Count > 100) inbox.RemoveAt(0);
 				Store(to);
 				break;

@@ -60,6 +60,19 @@ public class JobsFriendsTests
 		return b;
 	}
 
+	// The messages reach A with a save's answer while A plays; A opens the friends toolbar and taps B's item (after the invite item and the bot).
+	static void OpenMessagesOf(string id, int count)
+	{
+		WaitFor(() => Core.GetCurrentMessages().Count == count);
+		Play.Wait(30);
+		Rect r = GameObject.Find("menuFriendsBtn").GetComponent<GUITexture>().pixelInset;
+		Play.Tap(r.center.x, Screen.height - r.center.y);
+		Play.Wait(30);
+		Assert.Equal(id, (string)((Hashtable)Core.GetFriends()[0])["id"]);
+		Play.Tap(32 + 140 * 2 + 70, Screen.height - 40);
+		Play.Wait(5);
+	}
+
 	static ArrayList Inbox(string id) { return (ArrayList)Server("user", "userid", id)["messages"]; }
 
 	static object Call(object o, string name, params object[] args)
@@ -245,17 +258,16 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void HelpFriendsDialogAnswersAFriendsAirshipRequest()
+	public void AFriendsHelpRequestArrivesWhilePlayingAndOpensFromTheFriendsToolbarWhereTheAnswerGoesBack()
 	{
 		try
 		{
 			Play.Start();
 			Play.EndTutorial();
 			string b = Friend();
+			// B's game asks A for a guest on B's airship.
 			Server("message", "userid", b, "to", Me(), "msgid", "helpWithAirship", "args", "guest");
-			Core.AddMessages(Inbox(Me()));
-			FriendHelper.InvokeDialog();
-			Play.Wait(5);
+			OpenMessagesOf(b, 1);
 			UIHelpFriendsDialog d = Assert.IsType<UIHelpFriendsDialog>(DialogController.TopDialog());
 			Assert.Single(FriendHelper.requests);
 			d.onAcceptClicked(0);
@@ -263,6 +275,8 @@ public class JobsFriendsTests
 			Hashtable m = (Hashtable)Inbox(b)[0];
 			Assert.Equal("acceptairship", m["msgid"]);
 			Assert.Equal("guest", m["msgargs"]);
+			Play.Wait(10);
+			Assert.Empty(Core.GetCurrentMessages());
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
@@ -272,7 +286,7 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void AirshipIsBoughtForGoldAndSentWithAFriend()
+	public void AirshipBoughtAndSentWithAFriendWhoseAnswerAndThanksOpenFromTheFriendsToolbar()
 	{
 		try
 		{
@@ -299,6 +313,19 @@ public class JobsFriendsTests
 			Assert.Equal("helpWithAirship", ((Hashtable)Inbox(b)[0])["msgid"]);
 			Assert.Equal(b, city.airship_friend);
 			Assert.Contains(b, FriendHelper.busyFriendsAirship.ToArray());
+			Play.CloseDialogs();
+			// B's game accepts (its help dialog's answer) and thanks A for a resource its airship brought.
+			Server("message", "userid", b, "to", Me(), "msgid", "acceptairship", "args", "guest");
+			Server("message", "userid", b, "to", Me(), "msgid", "moneyForResource", "args", JSON.JsonEncode(new Hashtable { { "name", "B" }, { "ava", "2" }, { "text", "AirshipComeThankYou" }, { "lvl", "3" } }));
+			OpenMessagesOf(b, 2);
+			Assert.Equal(b + "accept", city.airship_friend);
+			Assert.IsType<UISignHereDialog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(5);
+			UIAirshipCongratulationsResourceDialog thanks = Assert.IsType<UIAirshipCongratulationsResourceDialog>(DialogController.TopDialog());
+			long money = Core.getMoney();
+			thanks.OnOkBtnClicked();
+			Assert.Equal(money + (int)Play.Field(thanks, "coinsValue"), Core.getMoney());
+			Assert.Empty(Core.GetCurrentMessages());
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally

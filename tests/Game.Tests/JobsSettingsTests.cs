@@ -1,4 +1,6 @@
 using System;
+using System.Collections;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -139,9 +141,9 @@ public class JobsSettingsTests
 	}
 
 	// The silver noted for a statistics category in the frequent events of a list (0 when none).
-	static int Noted(System.Collections.ArrayList events, int stat)
+	static int Noted(ArrayList events, int stat)
 	{
-		foreach (System.Collections.Hashtable e in events)
+		foreach (Hashtable e in events)
 			if (Convert.ToInt32(e["e"]) == stat) return Convert.ToInt32(e["s"]);
 		return 0;
 	}
@@ -156,12 +158,20 @@ public class JobsSettingsTests
 			// This device has no push service: no id is set.
 			Core.TrySetUrbanAirshipId(false);
 			Assert.False(Core.IsUrbanAirshipIdAvaliable());
-			// A bag of silver collected (category 1102): noted for the statistics and kept on the device with the save.
+			// A bag of silver collected (category 1102): noted for the statistics, sent with the save, stored by the server
+			// with the player and flushed from the device.
 			int before = Noted(Statistics.FrequentEvents, 1102);
 			Assert.True(Core.addMoney(250, 1102));
-			Play.Wait(90);
 			Assert.Equal(before + 250, Noted(Statistics.FrequentEvents, 1102));
-			Assert.Equal(before + 250, Noted((System.Collections.ArrayList)JSON.JsonDecode(PlayerPrefs.GetString("frequentEvents")), 1102));
+			Play.Wait(90);
+			Assert.Equal(0, Noted(Statistics.FrequentEvents, 1102));
+			Assert.Equal(0, Noted(JSON.JsonDecode(PlayerPrefs.GetString("frequentEvents")) as ArrayList ?? new ArrayList(), 1102));
+			string userid = (string)((Hashtable)Core.userInfo["user"])["userid"];
+			Hashtable stored = (Hashtable)JSON.JsonDecode(File.ReadAllText(Path.Combine(Play.Dir, "players", userid + ".json")));
+			int sent = 0;
+			foreach (Hashtable batch in ((Hashtable)stored["events"]).Values)
+				sent += Noted((ArrayList)batch["frequent"], 1102);
+			Assert.Equal(before + 250, sent);
 			Assert.Equal(250, Profiles.GetTotalSilverIncome());
 			// A new session reports the session's money to the device and starts the totals again.
 			Profiles.OnStartSession();
