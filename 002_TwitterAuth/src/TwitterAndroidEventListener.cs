@@ -102,6 +102,10 @@ public class TwitterAndroidEventListener : MonoBehaviour {
 
                 }
             }
+            else if (TwitterAndroid.pendingEvents[0].type == TwitterEvents.UPDATE)
+            {
+                MainSocialController.OnTWPostMade();
+            }
             else if (TwitterAndroid.pendingEvents[0].type == TwitterEvents.DIRECT_MESSAGE)
             {
                 ESDebug.Log("Direct message has been sent");

@@ -13,6 +13,11 @@ public static class AndroidStandIns
 	{
 		lock (callbacks) callbacks.Clear();
 		JavaInAppPurchaseFacade.paidPurchases = 0;
+		JavaFacebookFacade.acceptedSignIns = JavaVkontakteFacade.acceptedSignIns = TwitterAndroid.acceptedSignIns = 0;
+		JavaFacebookFacade.signedIn = TwitterAndroid.signedIn = false;
+		JavaFacebookFacade.Posts.Clear();
+		JavaVkontakteFacade.Posts.Clear();
+		TwitterAndroid.Posts.Clear();
 		AndroidJavaObject.RegisterStandIn("com.unity3d.Plugin.GeneralFacade", typeof(JavaGeneralFacade));
 		AndroidJavaObject.RegisterStandIn("com.unity3d.Plugin.InAppPurchaseFacade", typeof(JavaInAppPurchaseFacade));
 		AndroidJavaObject.RegisterStandIn("com.unity3d.Plugin.TwitterFacade", typeof(JavaTwitterFacade));
@@ -27,6 +32,17 @@ public static class AndroidStandIns
 	internal static void Post(Action callback)
 	{
 		lock (callbacks) callbacks.Enqueue(callback);
+	}
+
+	// Main thread: the plug-in's answer, a message to the game's MainSocialController in a later frame, as the device sent it.
+	internal static void Answer(string method, string value)
+	{
+		EnsurePump();
+		Post(delegate
+		{
+			if (MainSocialController.instance != null)
+				MainSocialController.instance.gameObject.SendMessage(method, value, SendMessageOptions.DontRequireReceiver);
+		});
 	}
 
 	// Main thread: the object whose Update delivers the callbacks (made again after a reset).

@@ -15,12 +15,7 @@ public static class JavaInAppPurchaseFacade
 	{
 		if (paidPurchases <= 0) return "NOT_PAID";
 		paidPurchases--;
-		AndroidStandIns.EnsurePump();
-		AndroidStandIns.Post(delegate
-		{
-			if (MainSocialController.instance != null)
-				MainSocialController.instance.gameObject.SendMessage("OnAddMoneyFromInAppPurchase", itemId, SendMessageOptions.DontRequireReceiver);
-		});
+		AndroidStandIns.Answer("OnAddMoneyFromInAppPurchase", itemId);
 		return "OK";
 	}
 }

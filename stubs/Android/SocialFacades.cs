@@ -1,11 +1,44 @@
-// Stands in for the sign-in plug-ins (the game's FacebookFacade and VkontakteFacade, com.unity3d.Plugin.TwitterFacade and TwitterDialog): there is no sign-in service, so nobody is signed in; a screenshot is saved as a file; calls not listed here do nothing.
+// Stands in for the sign-in plug-ins (the game's FacebookFacade and VkontakteFacade, com.unity3d.Plugin.TwitterFacade and TwitterDialog): there is no sign-in service, so nobody is signed in unless a test lets the next sign-in through (AcceptNextSignIn); a signed-in network keeps each post and answers it as posted through the plug-in's callback; a screenshot is saved as a file; calls not listed here do nothing.
+using System.Collections.Generic;
 using UnityEngine;
 
 public static class JavaFacebookFacade
 {
+	internal static int acceptedSignIns;
+	internal static bool signedIn;
+	// The messages posted while signed in.
+	public static readonly List<string> Posts = new List<string>();
+
+	// Test only: the next sign-in succeeds, and the plug-in tells the game in a later frame.
+	public static void AcceptNextSignIn()
+	{
+		acceptedSignIns++;
+	}
+
+	public static void OnLoginButtonClickedWithMessage(string message, string name, string link, string description, string picture, string caption)
+	{
+		if (acceptedSignIns <= 0) return;
+		acceptedSignIns--;
+		signedIn = true;
+		AndroidStandIns.Answer("OnFacebookLoggedIn", "true");
+	}
+
+	public static void OnLogoutButtonClicked()
+	{
+		signedIn = false;
+		AndroidStandIns.Answer("OnFacebookLoggedOut", "true");
+	}
+
 	public static bool isSessionValid()
 	{
-		return false;
+		return signedIn;
+	}
+
+	public static void PostCustomMessage(string message, string name, string link, string description, string picture, string caption, int postType)
+	{
+		if (!signedIn) return;
+		Posts.Add(message);
+		AndroidStandIns.Answer("OnPostMade", "true");
 	}
 
 	public static object GetCurrentUserObj()
@@ -31,11 +64,36 @@ public static class JavaFacebookFacade
 	}
 }
 
+// The plug-in keeps its session token in the game's PlayerPrefs, where the game reads it.
 public static class JavaVkontakteFacade
 {
+	internal static int acceptedSignIns;
+	public static readonly List<string> Posts = new List<string>();
+
+	// Test only: the next sign-in succeeds.
+	public static void AcceptNextSignIn()
+	{
+		acceptedSignIns++;
+	}
+
+	public static void LoginVkontakteWithMessage(string message, string caption, string link, string description, string picture, string name)
+	{
+		if (acceptedSignIns <= 0) return;
+		acceptedSignIns--;
+		PlayerPrefs.SetString("access_token_vk", "stand-in");
+		AndroidStandIns.Answer("OnVkontakteLoggedIn", "true");
+	}
+
 	public static bool IsSessionValid()
 	{
-		return false;
+		return PlayerPrefs.GetString("access_token_vk", string.Empty).Length > 0;
+	}
+
+	public static void PostCustomMessage(string message, string caption, string link, string description, string picture, string name, int postType)
+	{
+		if (!IsSessionValid()) return;
+		Posts.Add(message);
+		AndroidStandIns.Answer("OnVKPostMade", "true");
 	}
 }
 

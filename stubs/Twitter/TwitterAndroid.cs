@@ -1,13 +1,23 @@
-// Stands in for the Android Twitter plug-in's TwitterAndroid: there is no sign-in service, so nobody is signed in and every login or request fails through TwitterAndroidManager's events.
+// Stands in for the Android Twitter plug-in's TwitterAndroid: there is no sign-in service, so nobody is signed in and every login or request fails through TwitterAndroidManager's events, unless a test lets the next sign-in through (AcceptNextSignIn); then each post is kept and answered as posted, and the requests that would read Twitter's users still fail.
 using System.Collections;
 using System.Collections.Generic;
 
 public class TwitterAndroid
 {
-	const string NotSignedIn = "not signed in to Twitter";
+	const string NotSignedIn = "not signed in to Twitter", UserName = "stand-in";
 
 	// Requests waiting for an answer; the head is the one being answered.
 	public static List<TwitterEventInfo> pendingEvents = new List<TwitterEventInfo>();
+	internal static int acceptedSignIns;
+	internal static bool signedIn;
+	// The tweets posted while signed in.
+	public static readonly List<string> Posts = new List<string>();
+
+	// Test only: the next sign-in succeeds.
+	public static void AcceptNextSignIn()
+	{
+		acceptedSignIns++;
+	}
 
 	public static void init(string consumerKey, string consumerSecret)
 	{
@@ -16,21 +26,29 @@ public class TwitterAndroid
 
 	public static bool isLoggedIn()
 	{
-		return false;
+		return signedIn;
 	}
 
 	public static string getUsername()
 	{
-		return null;
+		return signedIn ? UserName : null;
 	}
 
 	public static void showLoginDialog()
 	{
-		TwitterAndroidManager.loginDidFail(NotSignedIn);
+		if (acceptedSignIns <= 0)
+		{
+			TwitterAndroidManager.loginDidFail(NotSignedIn);
+			return;
+		}
+		acceptedSignIns--;
+		signedIn = true;
+		TwitterAndroidManager.loginDidSucceed(UserName);
 	}
 
 	public static void logout()
 	{
+		signedIn = false;
 	}
 
 	// Nothing is known about any user while nobody is signed in.
@@ -88,7 +106,13 @@ public class TwitterAndroid
 			if (pendingEvents.Count > 1)
 				return;
 		}
-		TwitterAndroidManager.requestFailed(NotSignedIn);
+		if (!signedIn || (request.type != TwitterEvents.UPDATE && request.type != TwitterEvents.UPDATE_IMAGE && request.type != TwitterEvents.INVITATION))
+		{
+			TwitterAndroidManager.requestFailed(signedIn ? "no Twitter users here" : NotSignedIn);
+			return;
+		}
+		Posts.Add(request.update);
+		TwitterAndroidManager.requestSucceeded(request.update);
 	}
 
 	// A followers answer ({"users":[{"screen_name":...}]}) becomes the list of possible friends.

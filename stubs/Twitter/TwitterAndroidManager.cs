@@ -3,10 +3,8 @@ using System;
 
 public class TwitterAndroidManager
 {
-#pragma warning disable 67 // nobody signs in here, so the success events are never raised
 	public static event Action<string> loginDidSucceedEvent;
 	public static event Action<object> requestSucceededEvent;
-#pragma warning restore 67
 	public static event Action<string> loginDidFailEvent;
 	public static event Action<string> requestFailedEvent;
 	public static event Action twitterInitializedEvent;
@@ -14,6 +12,16 @@ public class TwitterAndroidManager
 	public static void loginDidFail(string error)
 	{
 		if (loginDidFailEvent != null) loginDidFailEvent(error);
+	}
+
+	public static void loginDidSucceed(string username)
+	{
+		if (loginDidSucceedEvent != null) loginDidSucceedEvent(username);
+	}
+
+	public static void requestSucceeded(object response)
+	{
+		if (requestSucceededEvent != null) requestSucceededEvent(response);
 	}
 
 	public static void requestFailed(string error)

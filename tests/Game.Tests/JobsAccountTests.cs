@@ -107,6 +107,47 @@ public class JobsAccountTests
 	}
 
 	[Fact]
+	public void FacebookSignedInFromTheShareBoxPostsWhenTheDialogClosesAndPaysTheShareReward()
+	{
+		try
+		{
+			Start();
+			// The share boxes show from level 6.
+			while (Core.getLevel() < 6)
+			{
+				Core.addExp(Core.getMaxExpOnLevel(Core.getLevel()) - Core.getExp());
+				Play.Wait(5);
+				Play.CloseDialogs();
+			}
+			// The starter kit, paid: its dialog offers the share with a bonus.
+			Play.Tap(320, 20);
+			JavaInAppPurchaseFacade.PayNextPurchase();
+			UIMoneyDialog.staticSpecialOfferButtonClick();
+			Play.Wait(30);
+			// The silver and gold of the kit may complete achievements, whose dialogs come on top.
+			for (int i = 0; i < 20 && !(DialogController.TopDialog() is UICongratulationsSpecialOffer); i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
+			UICongratulationsSpecialOffer dlg = Assert.IsType<UICongratulationsSpecialOffer>(DialogController.TopDialog());
+			// The player ticks the Facebook box, which signs in (the test lets the sign-in through).
+			JavaFacebookFacade.AcceptNextSignIn();
+			Rect box = (Rect)Play.Field(dlg, "fbButtonRect");
+			Play.Tap(box.center.x + (float)Play.Field(dlg, "left"), box.center.y + (float)Play.Field(dlg, "top"));
+			Play.Wait(5);
+			Assert.True(MainSocialController.IsFacebookLoggedIn());
+			Assert.True((bool)Play.Field(dlg, "fbClicked"));
+			long money = Core.getMoney();
+			dlg.OnOkBtnClicked();
+			Play.Wait(5);
+			Assert.Equal(DialogBase._Social("BuyStarterKitFacebook"), Assert.Single(JavaFacebookFacade.Posts));
+			Assert.Equal(money + (int)Play.Field(dlg, "fbSilverReward"), Core.getMoney());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
 	public void ScreenshotOpensItsDialogTwitterFailsToSignInAndSaveWritesThePicture()
 	{
 		try
@@ -133,7 +174,7 @@ public class JobsAccountTests
 	}
 
 	[Fact]
-	public void ProfileNameTappedOpensTheProfileAndOkSavesTheNameToTheServer()
+	public void ProfileNameTappedOpensTheProfileAndOkSavesTheNameAndAvatarToTheServer()
 	{
 		try
 		{
@@ -142,10 +183,13 @@ public class JobsAccountTests
 			UIProfileDialog dlg = Assert.IsType<UIProfileDialog>(DialogController.TopDialog());
 			GUI.StandInSetNextText("Alice");
 			Play.Wait(2);
+			Press(dlg, "girlButton");
 			dlg.OnOkBtnClicked();
 			Play.Wait(30);
 			Assert.Equal("Alice", (string)User()["name"]);
+			// The avatar chosen goes with the save of the same OK.
 			Assert.Contains("\"name\":\"Alice\"", Stored((string)User()["userid"]));
+			Assert.Contains("\"avatar\":\"2\"", Stored((string)User()["userid"]));
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
