@@ -136,11 +136,14 @@ public class UIOpenRailDialog : UIDialog
 			// The amount charged is parsed back out of the displayed text, so mCoinsValue must
 			// stay a plain integer string; the second argument tags the purchase as 100 plus the
 			// rail type.
-			Core.addGold(-System.Convert.ToInt32( mCoinsValue ), 100 + railType);
+			if (!Core.addGold(-System.Convert.ToInt32( mCoinsValue ), 100 + railType))
+			{
+				return;
+			}
 		}
-		else
+		else if (!Core.addMoney(-System.Convert.ToInt32( mCoinsValue ), 100 + railType))
 		{
-			Core.addMoney(-System.Convert.ToInt32( mCoinsValue ), 100 + railType);
+			return;
 		}
         // The rail is unlocked and selected before the dialog closes and the task signal fires, so
         // task listeners see it already unlocked.

@@ -88,6 +88,9 @@ public class UIRestartDialog : UIDialog
 		DialogController.Reset();
 		TimeQuest.isActive = false;
 		TimeQuest.canTouchSunduk = false;
+		// A task dialog still open goes with the scene without closing, so its open flag and state are released here.
+		UITaskDialog.isActive = false;
+		UITaskDialog.State = 3;
 		// These objects are destroyed so the pre-loader can create fresh ones instead of finding
 		// the old ones.
 		UnityEngine.Object.Destroy(GameObject.Find("DataServer"));

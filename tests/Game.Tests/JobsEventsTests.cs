@@ -181,6 +181,51 @@ public class JobsEventsTests
 	}
 
 	[Fact]
+	public void AQuestTakenFromItsButtonAndDoneOnTheMapPaysItsRewardWhenItsDoneViewCloses()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			// The quest to connect station 1 (railview-1-2), from its button in the quest column.
+			Task quest = TaskController.GetTask("connectSpecificStationC");
+			int slot = TaskBtnHandler.Instance.TaskIndexOf(quest.quest);
+			Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + 90 * slot + TaskBtnHandler.btnBackground.height / 2);
+			Play.Wait(10);
+			UITaskDialog taken = Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+			Assert.Equal(1, UITaskDialog.State);
+			Assert.Same(quest, UITaskDialog.GetTask());
+			taken.OnOkBtnClicked();
+			Play.Wait(30);
+			JobsMapTests.TapButton("menuRailsBtn");
+			Play.Wait(30);
+			JobsMapTests.TapItem(0);
+			Play.Wait(30);
+			RailWay rw = GameObject.Find("railviews/railview-1-2").GetComponent<RailWay>();
+			for (int i = 0; i < 5 && RailWay.SelectedForBuild != rw; i++) { JobsMapTests.TapWorld(rw.stateIcon.transform.position); Play.Wait(15); }
+			JobsMapTests.BuildSelected();
+			Play.Wait(30);
+			Assert.IsType<UINewStationConnectDailog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(30);
+			// Done: its dialog shows the done view, whose close pays the quest's reward.
+			UITaskDialog done = Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+			Assert.Equal(2, UITaskDialog.State);
+			Assert.Same(quest, UITaskDialog.GetTask());
+			long money = Core.getMoney(), exp = Core.getExp();
+			done.OnOkBtnClicked();
+			Play.Wait(30);
+			Assert.Equal(money + quest.moneyBonus, Core.getMoney());
+			Assert.Equal(exp + quest.expBonus, Core.getExp());
+			Assert.False(TaskController.CheckTaskName(quest.quest));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
 	public void ASaleInTheServerNewsStartsItsSaleQuest()
 	{
 		try

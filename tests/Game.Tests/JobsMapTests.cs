@@ -19,23 +19,23 @@ public class JobsMapTests
 	}
 
 	// Taps the middle of a menu button (a GUITexture, its inset from the bottom left).
-	static void TapButton(string name)
+	internal static void TapButton(string name)
 	{
 		Rect r = GameObject.Find(name).GetComponent<GUITexture>().pixelInset;
 		Play.Tap(r.center.x, Screen.height - r.center.y);
 	}
 
 	// Taps toolbar slot i of the open toolbar (MenuPanel: a 32 px arrow, then 140 px items, 80 px high).
-	static void TapItem(int i) { Play.Tap(32 + 140 * i + 70, Screen.height - 40); }
+	internal static void TapItem(int i) { Play.Tap(32 + 140 * i + 70, Screen.height - 40); }
 
-	static void TapWorld(Vector3 p)
+	internal static void TapWorld(Vector3 p)
 	{
 		Vector3 s = Camera.main.WorldToScreenPoint(p);
 		Play.Tap(s.x, Screen.height - s.y);
 	}
 
 	// Taps the selected railway's build button until the railway is built (the tap order of the rails toolbar).
-	static void BuildSelected()
+	internal static void BuildSelected()
 	{
 		for (int i = 0; i < 20 && RailWay.buttonScript1.IsEnabled() && DialogController.TopDialog() == null; i++)
 		{
@@ -145,6 +145,15 @@ public class JobsMapTests
 			Play.Wait(10);
 			UIOpenRailDialog dlg = Assert.IsType<UIOpenRailDialog>(DialogController.TopDialog());
 			double gold = Core.getGold();
+			// Without the gold the payment is refused: the "not enough" dialog, and the rail stays locked.
+			Core.addGold(-gold);
+			dlg.OnOkBtnClicked();
+			Play.Wait(5);
+			Assert.IsType<UIUpsDialog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(30);
+			Assert.DoesNotContain("22", ((string)User()["unlocks"]).Split(','));
+			Assert.Same(dlg, DialogController.TopDialog());
+			Core.addGold(gold);
 			dlg.OnOkBtnClicked();
 			Play.Wait(30);
 			// Level and friends are short of rail type 2's, so it costs its "unlock" price in gold.

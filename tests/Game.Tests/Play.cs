@@ -38,6 +38,8 @@ public static class Play
 		DialogController.Reset();
 		TimeQuest.isActive = false;
 		TimeQuest.canTouchSunduk = false;
+		UITaskDialog.isActive = false;
+		UITaskDialog.State = 3;
 		Core.ClearNews();
 		// A visit to a friend leaves the friend's mode and the player's own save aside.
 		typeof(TaskController).GetField("_controllerState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
