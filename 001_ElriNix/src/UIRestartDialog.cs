@@ -84,6 +84,7 @@ public class UIRestartDialog : UIDialog
 		PlayerPrefs.SetInt("amCheater", 0);
 		MenuPanel.Reset();
 		Core.Reset();
+		Core.ClearMessages();
 		Achievements.Release();
 		DialogController.Reset();
 		TimeQuest.isActive = false;

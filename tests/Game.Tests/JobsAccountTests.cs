@@ -292,6 +292,10 @@ public class JobsAccountTests
 			string old = (string)User()["userid"];
 			var money = Core.getMoney();
 			Core.addMoney(5000, 0);
+			// A friend's message and a quest's dialog open: neither is the new player's.
+			Core.AddMessages(new ArrayList { new Hashtable { { "from", "u1" }, { "created", 1.0 }, { "msgid", "helpWithAirship" }, { "msgargs", "guest" } } });
+			TaskController.OnTaskBtnClicked(TaskController.GetTask("connectSpecificStationC"));
+			Play.Wait(5);
 			DialogController.ShowExtrasDialog();
 			Play.Wait(5);
 			((UIExtrasDialog)DialogController.TopDialog()).RestartBtnOnMouseClicked();
@@ -302,6 +306,8 @@ public class JobsAccountTests
 			Assert.NotEqual(old, (string)User()["userid"]);
 			Assert.Equal(money, Core.getMoney());
 			Assert.Equal(0, TaskController.ControllerState);
+			Assert.Empty(Core.GetCurrentMessages());
+			Assert.False(UITaskDialog.isActive);
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally

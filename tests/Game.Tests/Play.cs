@@ -34,6 +34,7 @@ public static class Play
 		DataServerCS.Reset();
 		MenuPanel.Reset();
 		Core.Reset();
+		Core.ClearMessages();
 		Achievements.Release();
 		DialogController.Reset();
 		TimeQuest.isActive = false;
