@@ -35,10 +35,13 @@ public static class Play
 		DataServerCS.Reset();
 		MenuPanel.Reset();
 		Core.Reset();
+		Core.ClearMessages();
 		Achievements.Release();
 		DialogController.Reset();
 		TimeQuest.isActive = false;
 		TimeQuest.canTouchSunduk = false;
+		UITaskDialog.isActive = false;
+		UITaskDialog.State = 3;
 		Core.ClearNews();
 		// A game left in the rails mode, or with the camera on a train, leaves the mode's choice of railway and the
 		// camera's train (a restarted game in one process keeps them too).
