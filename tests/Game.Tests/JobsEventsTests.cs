@@ -100,7 +100,9 @@ public class JobsEventsTests
 			Play.Wait(2);
 			Assert.True(TimeQuest.canTouchSunduk);
 			long money = Core.getMoney();
-			Call(TaskBtnHandler.Instance, "OnChestClicked");
+			// The chest in the quest column (its rect in screen pixels at this size).
+			Rect chest = (Rect)Play.Field(TaskBtnHandler.Instance, "chestBtnRect");
+			Play.Tap(chest.center.x, chest.center.y);
 			Play.Wait(3);
 			Assert.Equal(money + MainSocialController.GetBonusForTimeQuest(25), Core.getMoney());
 			Assert.IsType<UIChestNotificationDialog>(DialogController.TopDialog());
@@ -186,10 +188,12 @@ public class JobsEventsTests
 			Play.Wait(3);
 			// Over it, the notice of the first item found.
 			Assert.IsType<UISpecialContractInfoDialog>(DialogController.TopDialog()).OnOkBtnClicked();
-			Play.Wait(3);
+			Play.Wait(30);
 			UICollectionDialog screen = Assert.IsType<UICollectionDialog>(DialogController.TopDialog());
 			double gold = Core.getGold();
-			Call(screen, "chargeCollection", 1);
+			// The list is pushed up a row's height, to show the first collection's charge button whole.
+			Play.Drag(500, 500, 500, 400);
+			Play.TapLabel(DialogBase._("charge") + " " + Core.getConstant("CHARGE_COLLECTION_COST"));
 			Assert.Equal(gold - Core.getConstant("CHARGE_COLLECTION_COST"), Core.getGold());
 			ArrayList items = (ArrayList)((Hashtable)Core.getRealUserInfo()["collection"])["1"];
 			Assert.Equal(new object[] { "0", "0", "0", "0", "0", "1" }, items.ToArray());
@@ -203,12 +207,57 @@ public class JobsEventsTests
 			DialogController.TopDialog().OnOkBtnClicked();
 			Play.Wait(3);
 			// The made item of the first row opens its info dialog, whose OK uses the collection.
-			Call(screen, "buyItem", 0, 5);
+			Play.TapLabel(DialogBase._("itemName1_6"));
 			Play.Wait(3);
 			Assert.IsType<UICollectionInfoDialog>(DialogController.TopDialog()).OnOkBtnClicked();
 			Play.Wait(3);
 			Assert.True(DataServerCS.isCollectionUsed(0));
 			Assert.Equal("0", (string)items[5]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void AQuestTakenFromItsButtonAndDoneOnTheMapPaysItsRewardWhenItsDoneViewCloses()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			// The quest to connect station 1 (railview-1-2), from its button in the quest column.
+			Task quest = TaskController.GetTask("connectSpecificStationC");
+			int slot = TaskBtnHandler.Instance.TaskIndexOf(quest.quest);
+			Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + 90 * slot + TaskBtnHandler.btnBackground.height / 2);
+			Play.Wait(10);
+			UITaskDialog taken = Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+			Assert.Equal(1, UITaskDialog.State);
+			Assert.Same(quest, UITaskDialog.GetTask());
+			taken.OnOkBtnClicked();
+			Play.Wait(30);
+			JobsMapTests.TapButton("menuRailsBtn");
+			Play.Wait(30);
+			JobsMapTests.TapItem(0);
+			Play.Wait(30);
+			RailWay rw = GameObject.Find("railviews/railview-1-2").GetComponent<RailWay>();
+			for (int i = 0; i < 5 && RailWay.SelectedForBuild != rw; i++) { JobsMapTests.TapWorld(rw.stateIcon.transform.position); Play.Wait(15); }
+			JobsMapTests.BuildSelected();
+			Play.Wait(30);
+			Assert.IsType<UINewStationConnectDailog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(30);
+			// Done: its dialog shows the done view, whose close pays the quest's reward.
+			UITaskDialog done = Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+			Assert.Equal(2, UITaskDialog.State);
+			Assert.Same(quest, UITaskDialog.GetTask());
+			long money = Core.getMoney(), exp = Core.getExp();
+			done.OnOkBtnClicked();
+			Play.Wait(30);
+			Assert.Equal(money + quest.moneyBonus, Core.getMoney());
+			Assert.Equal(exp + quest.expBonus, Core.getExp());
+			Assert.False(TaskController.CheckTaskName(quest.quest));
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
