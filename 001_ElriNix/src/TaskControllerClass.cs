@@ -3035,6 +3035,8 @@ public partial class TaskController : MonoBehaviour
 			{
 				return;
 			}
+			PromoActions.LootTextureName1 = "GUI/task/ActBossDay/Whip";
+			PromoActions.LootTextureName2 = "GUI/task/ActBossDay/Loli";
 			GameInfo.OnBossQuestAdded(true);
 			if (!IsTutorial()
 			&& !isAfterTutorialState)

@@ -24,7 +24,7 @@ public class JobsEventsTests
 	static Hashtable User() { return (Hashtable)Core.userInfo["user"]; }
 
 	// A sale in the server's news, an hour long at a 50% discount, for a player of the level it needs; its quest starts.
-	static void StartSale(string sale, int level)
+	internal static void StartSale(string sale, int level)
 	{
 		User()["level"] = level.ToString();
 		double now = Core.getServerTime();
@@ -39,24 +39,25 @@ public class JobsEventsTests
 		Assert.True(TaskController.CheckTaskName(sale));
 	}
 
-	// On the screen, clear of the HUD at its top and the menu at its bottom.
-	static bool OnScreen(GameObject g)
+	// On the screen, clear of the HUD at its top, the quest column at its left and the menu at its bottom.
+	internal static bool OnScreen(GameObject g)
 	{
 		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
-		return p.x > 50 && p.x < Screen.width - 50 && p.y > 100 && p.y < Screen.height - 100;
+		return p.x > 200 && p.x < Screen.width - 50 && p.y > 100 && p.y < Screen.height - 150;
 	}
 
 	// Taps a character until the tap is its own: a bird flying over it takes the tap first.
-	static void TapUntil(GameObject g, Func<bool> done)
+	internal static void TapUntil(GameObject g, Func<bool> done)
 	{
-		for (int i = 0; i < 5 && !done(); i++) { Play.TapOn(g); Play.Wait(2); }
+		for (int i = 0; i < 5 && !done(); i++) { JobsMapTests.TapWorld(g.transform.position); Play.Wait(2); }
 		Assert.True(done());
 	}
 
-	// Frames as fast as they run, for the characters that cross the whole map (the game's own clock is not needed).
-	static void Fly(Func<bool> until)
+	// Frames as fast as they run (up to 400 s of the game), for what crosses the whole map or waits minutes; the game's
+	// clock is not needed.
+	internal static void Fly(Func<bool> until)
 	{
-		for (int i = 0; i < 3000 && !until(); i++) Engine.Frame();
+		for (int i = 0; i < 12000 && !until(); i++) Engine.Frame();
 		Assert.True(until());
 	}
 
@@ -294,9 +295,8 @@ public class JobsEventsTests
 			// The pack's offer comes on the HUD a while after the sale starts.
 			for (int i = 0; i < 900 && PanelObjects.Instance.birdPackBtn == null; i++) Play.Wait(1);
 			Play.CloseDialogs();
-			Rect r = PanelObjects.Instance.birdPackBtn.touchFrame;
 			double gold = Core.getGold();
-			Play.Tap(r.center.x, r.center.y);
+			Play.Tap(PanelObjects.Instance.birdPackBtn);
 			Play.Wait(2);
 			Assert.Equal(gold - 2, Core.getGold());
 			Bird bird = null;

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 13, 14, 15 and 20 of JOBS.md: treasurer, fortune teller, train repair, obstacles.
+// Jobs 13, 14, 15, 18 and 20 of JOBS.md: treasurer, fortune teller, train repair, whip and cake, obstacles.
 public class JobsExtrasTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
@@ -98,7 +98,7 @@ public class JobsExtrasTests
 			t.unRepair();
 			Play.Wait(5);
 			long exp = Core.getExp();
-			Play.TapOn((GameObject)Play.Field(t, "stateFlag"));
+			JobsMapTests.TapWorld(((GameObject)Play.Field(t, "stateFlag")).transform.position);
 			Play.Wait(5);
 			Assert.False(t.isBroken);
 			Assert.Equal(exp + 10, Core.getExp());
@@ -123,7 +123,7 @@ public class JobsExtrasTests
 			RailWay rw = RailWithTrain(2, 3);
 			Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.fallenTree));
 			Assert.Single((ArrayList)Saved()["obstacles"]);
-			Play.TapOn(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon);
+			JobsMapTests.TapWorld(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon.transform.position);
 			Play.Wait(5);
 			UIFallenTreeDialog d = Assert.IsType<UIFallenTreeDialog>(DialogController.TopDialog());
 			double money = Core.getMoney();
@@ -154,14 +154,45 @@ public class JobsExtrasTests
 			Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.troll));
 			Vector3 bridge = rw.bridges[0].transform.position, troll = rw.obstacle.transform.position;
 			Assert.InRange(new Vector2(troll.x - bridge.x, troll.z - bridge.z).magnitude, 0, 0.5f);
-			Play.TapOn(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon);
+			JobsMapTests.TapWorld(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon.transform.position);
 			Play.Wait(5);
 			UITrollDialog d = Assert.IsType<UITrollDialog>(DialogController.TopDialog());
-			Play.Tap((float)Play.Field(d, "left") + 305, (float)Play.Field(d, "top") + 272);
+			Play.TapLabel(DialogBase._("TrollFeed") + " " + d.getSilverCostLabel());
 			Play.Wait(5);
 			Assert.Null(DialogController.TopDialog());
 			Assert.True(rw.obstacle.GetComponent<TrollScript>().silverBonus);
 			Assert.Single((ArrayList)Saved()["obstacles"]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void OnBossDayTheWhipAndTheCakeOverATrainBoostItForTheirLootAndExperience()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			Train train = RailWithTrain(0, 2).GetTrain();
+			JobsEventsTests.StartSale("BossDaySale", 6);
+			Play.CloseDialogs();
+			// The whip (for a whip, loot1) is offered again 5 minutes after its last use, the cake (loot2) whenever the train
+			// is not boosted.
+			foreach (string flag in new[] { "whipFlag", "cakeFlag" })
+			{
+				string loot = flag == "whipFlag" ? "loot1" : "loot2";
+				JobsEventsTests.Fly(() => !train.boostTrain && Play.Field(train, flag) != null && JobsEventsTests.OnScreen(train.gameObject));
+				long exp = Core.getExp();
+				int left = Core.getAdditionalLoot(loot);
+				Assert.True(left > 0);
+				JobsEventsTests.TapUntil((GameObject)Play.Field(train, flag), () => Core.getAdditionalLoot(loot) == left - 1);
+				Assert.True(train.boostTrain);
+				Assert.True(Core.getExp() > exp);
+			}
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally

@@ -273,6 +273,9 @@ public class JobsMapTests
 			Assert.Equal(rw, RailWay.SelectedForBuild);
 			BridgeBuildButton button = BridgeBuildButton.GetBridgeButton(3);
 			Assert.True(button.gameObject.activeSelf);
+			// The camera went to the railway's own build buttons; a drag brings the bridge's button from under the HUD.
+			Vector3 s = Camera.main.WorldToScreenPoint(button.transform.position);
+			Play.Drag(512, 384, 1024 - s.x, s.y);
 			long money = Core.getMoney();
 			TapWorld(button.transform.position);
 			Play.Wait(5);
@@ -282,7 +285,7 @@ public class JobsMapTests
 			UIForceBuildBridgeDialog dlg = Assert.IsType<UIForceBuildBridgeDialog>(DialogController.TopDialog());
 			double gold = Core.getGold();
 			long exp = Core.getExp();
-			Play.Tap((float)Play.Field(dlg, "left") + 440, (float)Play.Field(dlg, "top") + 245);
+			Play.TapLabel(DialogBase._("helpKaty"));
 			Play.Wait(5);
 			Assert.Equal(gold - 1, Core.getGold());
 			Assert.Equal(exp + (long)Core.getConstant("BRIDGE_BASE_EXP"), Core.getExp());

@@ -52,8 +52,6 @@ public static class Play
 		typeof(TaskController).GetField("_controllerState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		Core.hidenUserInfo = null;
 		Core.userInfo = null;
-		// The engine's clock starts again at 0, and the input is sampled once for each time.
-		typeof(MouseHandler).GetField("sampleTime", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, -1f);
 		// The clowns' places stay registered until a clown wakes, which only a sale's spawn does.
 		Clown.spawn = false;
 		((System.Collections.IList)typeof(Clown).GetField("clownPoints", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
@@ -117,13 +115,6 @@ public static class Play
 	}
 
 	public static void Wait(int frames) { Program.Do("wait " + frames); }
-
-	// A tap on the screen point of an object on the map.
-	public static void TapOn(GameObject g)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
-		Tap(p.x, Screen.height - p.y);
-	}
 
 	// A railway built to level 1 and its stations connected, as the save loads them (SceneLoader) and the game saves them.
 	public static RailWay BuildRail(int a, int b)
