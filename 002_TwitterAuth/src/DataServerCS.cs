@@ -48,7 +48,7 @@ public class DataServerCS : MonoBehaviour {
 	void Update() {
 		if (SceneLoader.isInited && !Core.userInfoReset) {
 			if (pendingMessages != null) { ArrayList m = pendingMessages; pendingMessages = null; Core.AddMessages(m); }
-			if (pendingNews != null) { ArrayList n = pendingNews; pendingNews = null; Core.AddNews(n); }
+			if (pendingNews != null) { ArrayList n = pendingNews; pendingNews = null; Core.AddNews(n); SetLootTextures(n); }
 		}
 		if (Time.time >= nextSave) {
 			nextSave = Time.time + saveInterval;
@@ -118,6 +118,16 @@ public class DataServerCS : MonoBehaviour {
 		if (r["friends"] is ArrayList) User["friends"] = r["friends"];
 		if (r["invited"] is ArrayList) Core.setInvitedFriends((ArrayList)r["invited"]);
 		if (r["invites"] is ArrayList) Core.setInvitesFriends((ArrayList)r["invites"]);
+	}
+
+	// A running sale's news names the pictures of its loot ("loot1".."loot3"), which its task page, the HUD and its characters draw.
+	static void SetLootTextures(ArrayList news) {
+		foreach (Hashtable item in news) {
+			if (Core.GetLatestNews((string)item["type"]) != item) continue;
+			if (item["loot1"] != null) PromoActions.LootTextureName1 = (string)item["loot1"];
+			if (item["loot2"] != null) PromoActions.LootTextureName2 = (string)item["loot2"];
+			if (item["loot3"] != null) PromoActions.LootTextureName3 = (string)item["loot3"];
+		}
 	}
 
 	#region requests

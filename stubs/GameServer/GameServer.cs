@@ -130,7 +130,8 @@ public class GameServer
 			case "user":
 				r["user"] = save.DeepClone();
 				r["messages"] = p["messages"].DeepClone();
-				r["news"] = new JsonArray();
+				// The news (the sales) are read on each request, so that whoever runs the server can add one.
+				r["news"] = Read(Path.Combine(dataDir, "news.json"));
 				Invites(p, r);
 				r["time"] = Now() / 1000;
 				break;

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -22,6 +23,9 @@ public class JobsEventsTests
 	}
 
 	static Hashtable User() { return (Hashtable)Core.userInfo["user"]; }
+
+	// The experience the catalogue asks for a level.
+	static long Exp(int level) { return Convert.ToInt64(((Hashtable)((Hashtable)Core.getShopInfo()["levels"])[level.ToString()])["exp"]); }
 
 	[Fact]
 	public void DailyBonusOnTheNextDayPaysTheSecondDayOfTheMarathon()
@@ -48,6 +52,43 @@ public class JobsEventsTests
 		}
 	}
 
+	// The fifth day of a marathon round: the next day's visit, with the round's four days behind.
+	static void FifthDay()
+	{
+		typeof(Marathon).GetField("isMarathonDialogAllreadyShowed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0.0);
+		((Hashtable)Core.userInfo["daily"])["day"] = "4";
+		User()["last_daily"] = (Core.getTime() - 25 * 3600 * 1000.0).ToString();
+		GameObject.Find("Marathon").SendMessage("OnCheckMarathonSignal", "");
+		Play.Wait(5);
+	}
+
+	[Fact]
+	public void AtLevelOneTheMarathonsDecorationRoundGivesADecorationWithinItsGoldLimit()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			// The fifth day of the round that collects the train's last part: the next round gives a decoration.
+			Marathon.PartsCollected = Marathon.MaxTrainPartsCount - 1;
+			FifthDay();
+			Assert.Equal(MarathonState.MarathonDecoration, Marathon.State);
+			int index = Marathon.DecorationIndex;
+			Assert.InRange(Decorations.votes[index], 0, 4);
+			Assert.Equal(1, Core.getLevel());
+			Play.CloseDialogs();
+			int count = Decorations.counts[index];
+			FifthDay();
+			Assert.IsType<UIMarathonPartDialog>(DialogController.TopDialog());
+			Assert.Equal(count + 1, Decorations.counts[index]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
 	[Fact]
 	public void TheChestOpenedWhenItsTimeIsUpPaysMoneyAndExpAndShowsItsNotice()
 	{
@@ -55,6 +96,9 @@ public class JobsEventsTests
 		{
 			Play.Start();
 			Play.EndTutorial();
+			// The chests come with the thirteenth story quest; the tutorial's four quests alone pay a player up to level 3.
+			Core.addExp(Exp(3));
+			Play.CloseDialogs();
 			// As the quest timedTaskChest enables the chests; then its first 5 minutes run out.
 			TaskController.canUseChests = 1;
 			TimeQuest.Instance.ManualStart();
@@ -65,7 +109,9 @@ public class JobsEventsTests
 			long money = Core.getMoney();
 			Call(TaskBtnHandler.Instance, "OnChestClicked");
 			Play.Wait(3);
-			Assert.Equal(money + MainSocialController.GetBonusForTimeQuest(25), Core.getMoney());
+			int pay = MainSocialController.GetBonusForTimeQuest(25);
+			Assert.True(pay > 0);
+			Assert.Equal(money + pay, Core.getMoney());
 			Assert.IsType<UIChestNotificationDialog>(DialogController.TopDialog());
 			Assert.True(TimeQuest.isActive);
 			Assert.Equal(1, PlayerPrefs.GetInt("timeQuestIndex", 0));
@@ -180,28 +226,54 @@ public class JobsEventsTests
 		}
 	}
 
-	[Fact]
-	public void ASaleInTheServerNewsStartsItsSaleQuest()
+	// The news file of a server of the test's own, with the repository's other data beside it.
+	static string NewsData()
 	{
+		string data = Path.Combine(Path.GetTempPath(), "news-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		foreach (string f in Directory.GetFiles(Path.Combine(Play.Root, "stubs", "GameServer", "data"))) File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
+		return data;
+	}
+
+	static string Sale(int id, string type, double now, string more)
+	{
+		return "{\"itemid\":\"" + id + "\",\"type\":\"" + type + "\",\"created\":\"" + now + "\",\"start\":\"" + (now - 60) + "\",\"finish\":\"" + (now + 3600) + "\",\"args\":\"30\"" + more + "}";
+	}
+
+	[Fact]
+	public void SalesWrittenInTheServersNewsFileStartAtTheGamesNextLoad()
+	{
+		string data = NewsData();
 		try
 		{
-			Play.Start();
+			Play.Start(data);
 			Play.EndTutorial();
+			// The shipped news are a past year's sales: none runs.
+			Assert.Empty(TaskController.currentTasks.FindAll(Core.IsSale));
+			// The Boss's Day starts from level 3.
+			Core.addExp(Exp(3));
+			Play.CloseDialogs();
+			DataServerCSHelper.SaveAll();
+			string saved = Path.Combine(Play.Dir, "players", (string)User()["userid"] + ".json");
+			for (int i = 0; i < 300 && !(File.Exists(saved) && File.ReadAllText(saved).Contains("\"level\":\"3\"")); i++) Play.Wait(1);
 			double now = Core.getServerTime();
-			Hashtable news = new Hashtable();
-			news["type"] = "CasualGoldSale";
-			news["created"] = now.ToString();
-			news["start"] = (now - 60).ToString();
-			news["finish"] = (now + 3600).ToString();
-			Core.AddNews(new ArrayList { news });
-			Play.Wait(5);
+			File.WriteAllText(Path.Combine(data, "news.json"), "[" + Sale(100, "CasualGoldSale", now, "") + "," + Sale(101, "BossDaySale", now, ",\"loot1\":\"GUI/task/ActBossDay/Whip\",\"loot2\":\"GUI/task/ActBossDay/Loli\"") + "]");
+			Play.Reload();
+			for (int i = 0; i < 150 && !TaskController.CheckTaskName("BossDaySale"); i++) Play.Wait(1);
 			Assert.True(TaskController.CheckTaskName("CasualGoldSale"));
-			Assert.Contains("CasualGoldSale", PlayerPrefs.GetString("news", ""));
+			Assert.True(TaskController.CheckTaskName("BossDaySale"));
+			Assert.Equal(30, Bank.GetPaymentDiscount());
+			// The Boss's Day page draws the whips and cakes that its news names.
+			Play.CloseDialogs();
+			DialogController.ShowTaskDialog(1, TaskController.GetTask("BossDaySale"));
+			Play.Wait(5);
+			Assert.IsType<UITaskDialog>(DialogController.TopDialog());
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
 		{
 			Stop();
+			Directory.Delete(data, true);
 		}
 	}
 }

@@ -20,9 +20,33 @@ public static class Play
 	[ModuleInitializer]
 	internal static void RunFromRoot() { Environment.CurrentDirectory = Root; }
 
-	public static void Start()
+	public static void Start() { Start(null); }
+
+	// A new player on a new device; data: the server's data folder when a test gives it its own (else the repository's).
+	public static void Start(string data)
 	{
 		Dir = Path.Combine(Path.GetTempPath(), "start-" + Guid.NewGuid().ToString("N"));
+		Engine.PersistentDataPath = Path.Combine(Dir, "device");
+		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
+		l.Start();
+		int port = ((IPEndPoint)l.LocalEndpoint).Port;
+		l.Stop();
+		GameServer server = data == null ? null : GameServer.StartServer(port, data, Path.Combine(Dir, "players"));
+		Load("--port", port.ToString(), "--state", Path.Combine(Dir, "players"));
+		Program.Server = Program.Server ?? server;
+	}
+
+	// The game loaded again on the same device and server, as the player starts it anew.
+	public static void Reload()
+	{
+		PlayerPrefs.Save();
+		GameServer server = Program.Server;
+		Load("--server", Program.ServerUrl);
+		Program.Server = server;
+	}
+
+	static void Load(params string[] args)
+	{
 		// What other tests left in the game's statics (a new process starts without it), released as the restart dialog does.
 		Core.userInfo = new System.Collections.Hashtable();
 		Initializer.Reset();
@@ -43,12 +67,8 @@ public static class Play
 		typeof(TaskController).GetField("_controllerState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		Core.hidenUserInfo = null;
 		Core.userInfo = null;
-		Engine.PersistentDataPath = Path.Combine(Dir, "device");
-		TcpListener l = new TcpListener(IPAddress.Loopback, 0);
-		l.Start();
-		int port = ((IPEndPoint)l.LocalEndpoint).Port;
-		l.Stop();
-		Program.Start("--port", port.ToString(), "--state", Path.Combine(Dir, "players"));
+		SceneLoader.isInited = false;
+		Program.Start(args);
 		Assert.True(Program.WaitReady(120), "the train scene did not finish loading");
 		Assert.True(Program.Do("wait 30"));
 	}
