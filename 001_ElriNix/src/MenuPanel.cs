@@ -196,7 +196,8 @@ public class MenuPanel : MonoBehaviour, IInitializable
             HideMenuPanel();
     }
 
-    // A press on an item with stock arms it (the map takes it from there); a release on the item it was pressed on is a click.
+    // A press on an item with stock arms it (the map takes it from there); a release on the item it was pressed on is a click,
+    // which leaves it armed for the map's next touch.
     void HandleInput()
     {
         MouseHandler.MouseState phase = MouseHandler.GetMousePhase();
@@ -212,6 +213,7 @@ public class MenuPanel : MonoBehaviour, IInitializable
             ResetStartTime();
             bool canPress = showing && !IsAnimating() && !MouseHandler.blocked && DialogController.TopDialog() == null;
             pressed = canPress ? ItemAt(p) : -1;
+            activeTrain = activeDecor = false;
             if (pressed >= 0 && TaskController.IsTutorial() && pressed != 0)
                 pressed = -1;
             if (pressed >= 0)
@@ -222,10 +224,13 @@ public class MenuPanel : MonoBehaviour, IInitializable
             int item = pressed;
             bool dragged = TrainIcon.isDragged || DecorIcon.isDragged || MouseHandler.isDragging;
             pressed = -1;
-            activeTrain = activeDecor = false;
             if (item != -1 && item == ItemAt(p) && !dragged)
+            {
                 Click(item, p);
-            else if (item == -1 && !dragged && !isPointInPanelRect(p) && (p - pressPos).sqrMagnitude < 100f)
+                return;
+            }
+            activeTrain = activeDecor = false;
+            if (item == -1 && !dragged && !isPointInPanelRect(p) && (p - pressPos).sqrMagnitude < 100f)
                 MapClick();
         }
     }

@@ -95,8 +95,9 @@ public class MenuPanelTests
         Mouse(1, true);
         Assert.True(mp.activeTrain);
         Assert.Equal(2, mp.trainID);
+        // A tap leaves it armed for the map's next touch (as the tutorial's arrow goes from the train to the rails).
         Mouse(1, false);
-        Assert.False(mp.activeTrain);
+        Assert.True(mp.activeTrain);
         // Train 1 is open but none waits in the panel: nothing to drop.
         Mouse(0, true);
         Assert.False(mp.activeTrain);
@@ -109,7 +110,8 @@ public class MenuPanelTests
         Assert.True(mp.activeDecor);
         Assert.Equal(0, mp.decorID);
         Assert.False(mp.activeTrain);
-        Mouse(0, false);
+        Input.SetMouse(new Vector3(900, 400, 0), false);
+        Engine.Frame();
         Assert.False(mp.activeDecor);
 
         Button("menuDecorsBtn");
