@@ -60,6 +60,19 @@ public class JobsFriendsTests
 		return b;
 	}
 
+	// The messages reach A with a save's answer while A plays; A opens the friends toolbar and taps B's item (after the invite item and the bot).
+	static void OpenMessagesOf(string id, int count)
+	{
+		WaitFor(() => Core.GetCurrentMessages().Count == count);
+		Play.Wait(30);
+		Rect r = GameObject.Find("menuFriendsBtn").GetComponent<GUITexture>().pixelInset;
+		Play.Tap(r.center.x, Screen.height - r.center.y);
+		Play.Wait(30);
+		Assert.Equal(id, (string)((Hashtable)Core.GetFriends()[0])["id"]);
+		Play.Tap(32 + 140 * 2 + 70, Screen.height - 40);
+		Play.Wait(5);
+	}
+
 	static ArrayList Inbox(string id) { return (ArrayList)Server("user", "userid", id)["messages"]; }
 
 	static object Call(object o, string name, params object[] args)
@@ -173,7 +186,9 @@ public class JobsFriendsTests
 			UIWishListDialog d = Assert.IsType<UIWishListDialog>(DialogController.TopDialog());
 			Assert.Single(DataServerCS.getFriendListOfWish());
 			Assert.NotNull(((object[])Play.Field(d, "wishItemsSprites"))[0]);
-			Call(d, "clickItem", 0);
+			// Once the dialog has grown to its size.
+			Play.Wait(30);
+			Play.TapLabel(DialogBase._("giveWish"));
 			Play.Wait(5);
 			Assert.IsType<UIBuyCollectionItemFriendDialog>(DialogController.TopDialog());
 			Assert.Empty(Engine.Exceptions);
@@ -192,6 +207,12 @@ public class JobsFriendsTests
 			Play.Start();
 			Play.EndTutorial();
 			string b = SecondPlayer();
+			// The list shows once the player has a name: given in the profile, opened from the HUD.
+			Play.Tap(780, 15);
+			GUI.StandInSetNextText("Annabel");
+			Play.Wait(2);
+			DialogController.TopDialog().OnOkBtnClicked();
+			Play.Wait(30);
 			MenuPanel.Instance.onInviteClicked();
 			Play.Wait(5);
 			UIInviteDialog d = Assert.IsType<UIInviteDialog>(DialogController.TopDialog());
@@ -201,8 +222,8 @@ public class JobsFriendsTests
 			Call(d, "OnCommunityRefreshClicked");
 			Assert.Equal(gold - Core.getConstant("GET_RANDOM_USER_COST"), Core.getGold());
 			WaitFor(() => Core.posibleInvitedFriends.Count == 1);
-			d.UpdatePeople();
-			Call(d, "inPeopleBtnClicked", 0);
+			Play.Wait(10);
+			Play.TapLabel(DialogBase._("invite"));
 			WaitFor(() => Core.invitedFriends.Count == 1);
 			Assert.Equal(b, (string)((Hashtable)Core.invitedFriends[0])["id"]);
 			Assert.Empty(Engine.Exceptions);
@@ -245,17 +266,16 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void HelpFriendsDialogAnswersAFriendsAirshipRequest()
+	public void AFriendsHelpRequestArrivesWhilePlayingAndOpensFromTheFriendsToolbarWhereTheAnswerGoesBack()
 	{
 		try
 		{
 			Play.Start();
 			Play.EndTutorial();
 			string b = Friend();
+			// B's game asks A for a guest on B's airship.
 			Server("message", "userid", b, "to", Me(), "msgid", "helpWithAirship", "args", "guest");
-			Core.AddMessages(Inbox(Me()));
-			FriendHelper.InvokeDialog();
-			Play.Wait(5);
+			OpenMessagesOf(b, 1);
 			UIHelpFriendsDialog d = Assert.IsType<UIHelpFriendsDialog>(DialogController.TopDialog());
 			Assert.Single(FriendHelper.requests);
 			d.onAcceptClicked(0);
@@ -263,6 +283,8 @@ public class JobsFriendsTests
 			Hashtable m = (Hashtable)Inbox(b)[0];
 			Assert.Equal("acceptairship", m["msgid"]);
 			Assert.Equal("guest", m["msgargs"]);
+			Play.Wait(10);
+			Assert.Empty(Core.GetCurrentMessages());
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
@@ -272,7 +294,7 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
-	public void AirshipIsBoughtForGoldAndSentWithAFriend()
+	public void AirshipBoughtAndSentWithAFriendWhoseAnswerAndThanksOpenFromTheFriendsToolbar()
 	{
 		try
 		{
@@ -299,6 +321,19 @@ public class JobsFriendsTests
 			Assert.Equal("helpWithAirship", ((Hashtable)Inbox(b)[0])["msgid"]);
 			Assert.Equal(b, city.airship_friend);
 			Assert.Contains(b, FriendHelper.busyFriendsAirship.ToArray());
+			Play.CloseDialogs();
+			// B's game accepts (its help dialog's answer) and thanks A for a resource its airship brought.
+			Server("message", "userid", b, "to", Me(), "msgid", "acceptairship", "args", "guest");
+			Server("message", "userid", b, "to", Me(), "msgid", "moneyForResource", "args", JSON.JsonEncode(new Hashtable { { "name", "B" }, { "ava", "2" }, { "text", "AirshipComeThankYou" }, { "lvl", "3" } }));
+			OpenMessagesOf(b, 2);
+			Assert.Equal(b + "accept", city.airship_friend);
+			Assert.IsType<UISignHereDialog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(5);
+			UIAirshipCongratulationsResourceDialog thanks = Assert.IsType<UIAirshipCongratulationsResourceDialog>(DialogController.TopDialog());
+			long money = Core.getMoney();
+			thanks.OnOkBtnClicked();
+			Assert.Equal(money + (int)Play.Field(thanks, "coinsValue"), Core.getMoney());
+			Assert.Empty(Core.GetCurrentMessages());
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
