@@ -49,7 +49,8 @@ public class DataServerCS : MonoBehaviour {
 	void Update() {
 		if (SceneLoader.isInited && !Core.userInfoReset) {
 			if (pendingMessages != null) { ArrayList m = pendingMessages; pendingMessages = null; Core.AddMessages(m); }
-			if (pendingNews != null) { ArrayList n = pendingNews; pendingNews = null; Core.AddNews(n); SetLootTextures(n); }
+			// The sales start through the train scene's TaskController; after a restart the flag above still holds during pre_loader.
+			if (pendingNews != null && GameObject.Find("TaskController") != null) { ArrayList n = pendingNews; pendingNews = null; Core.AddNews(n); SetLootTextures(n); }
 		}
 		if (Time.time >= nextSave) {
 			nextSave = Time.time + saveInterval;

@@ -230,6 +230,113 @@ public class JobsEventsTests
 		}
 	}
 
+	// A tap on the top dialog's OK button (the toolkit button that UIDialog gives OkBtnOnMouseEnter), once the dialog shows it.
+	static void TapOk()
+	{
+		UIButton ok = null;
+		for (int i = 0; i < 60 && ok == null; i++)
+		{
+			Play.Wait(1);
+			foreach (Transform child in DialogController.TopDialog().transform)
+				if (child.GetComponent<UIToolkit>() != null)
+					foreach (UIObject o in child.GetComponent<UIToolkit>().elements)
+						if (o is UIButton && ((UIButton)o).onTouchDown != null && ((UIButton)o).onTouchDown.Method.Name == "OkBtnOnMouseEnter")
+							ok = (UIButton)o;
+		}
+		Assert.NotNull(ok);
+		Play.Tap(ok);
+		Play.Wait(30);
+	}
+
+	// OK on each dialog that the end of a step opens (its done view, a level-up, the player's figures) until done.
+	static void TapOkUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 10 && !done() && DialogController.TopDialog() != null; i++) TapOk();
+	}
+
+	// A railway built by taps: the rails toolbar, its first rail, the railway's icon, then its build buttons.
+	static RailWay BuildByTaps(string name)
+	{
+		JobsMapTests.TapButton("menuRailsBtn");
+		Play.Wait(30);
+		JobsMapTests.TapItem(0);
+		Play.Wait(30);
+		RailWay rw = GameObject.Find(name).GetComponent<RailWay>();
+		for (int i = 0; i < 5 && RailWay.SelectedForBuild != rw; i++) { JobsMapTests.TapWorld(rw.stateIcon.transform.position); Play.Wait(15); }
+		JobsMapTests.BuildSelected();
+		Play.Wait(30);
+		return rw;
+	}
+
+	// The tutorial's step, from its button at the top of the quest column: its dialog, whose OK starts it.
+	static void TakeTutorialStep(string step)
+	{
+		Assert.Equal(step, TaskController.GetTaskName());
+		Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + TaskBtnHandler.btnBackground.height / 2);
+		Play.Wait(10);
+		Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+		TapOk();
+		Play.Wait(60);
+	}
+
+	[Fact]
+	public void ANewPlayerPlaysTheTutorialByTapsFromTheWelcomeToItsEnd()
+	{
+		try
+		{
+			Play.Start();
+			Assert.IsType<UIWelcomeDialog>(DialogController.TopDialog());
+			TapOk();
+			// The railway to the farm.
+			TakeTutorialStep("addStation");
+			RailWay rw = BuildByTaps("railviews/railview-2-3");
+			Assert.True(rw.station2.isConnected);
+			TapOkUntil(() => DialogController.TopDialog() == null);
+			// The train: the trains toolbar, its first train, then the railway where it shows above the toolbar.
+			TakeTutorialStep("setTrain");
+			JobsMapTests.TapButton("menuTrainsBtn");
+			Play.Wait(30);
+			JobsMapTests.TapItem(0);
+			Play.Wait(10);
+			Vector3 onRail = Vector3.zero;
+			foreach (Vector3 q in rw.railsPos)
+				if (Camera.main.WorldToScreenPoint(q).y > onRail.y) onRail = Camera.main.WorldToScreenPoint(q);
+			Play.Tap(onRail.x, Screen.height - onRail.y);
+			Play.Wait(30);
+			Assert.NotNull(rw.GetTrain());
+			TapOkUntil(() => DialogController.TopDialog() == null);
+			// The farm's contract: the farm (the step's close brings the camera there), then its first good.
+			TakeTutorialStep("setConverse");
+			Station farm = GameObject.Find("st3").GetComponent<Station>();
+			JobsMapTests.TapWorld(farm.transform.position);
+			Play.Wait(30);
+			UIFabricDialog factory = Assert.IsType<UIFabricDialog>(DialogController.TopDialog());
+			Play.Tap((UIButton)Play.Field(((Array)Play.Field(factory, "resButton")).GetValue(0), "clickButton"));
+			Play.Wait(30);
+			Assert.True(farm.isWorking);
+			// The train brings the goods to the city, which ends the step.
+			for (int i = 0; i < 3000 && DialogController.TopDialog() == null; i++) Play.Wait(1);
+			TapOkUntil(() => DialogController.TopDialog() == null);
+			// The sale: the city, its good, then OK.
+			TakeTutorialStep("sellResource");
+			JobsMapTests.TapWorld(GameObject.Find("st2").transform.position);
+			Play.Wait(30);
+			UICityDialog city = Assert.IsType<UICityDialog>(DialogController.TopDialog());
+			Play.Tap((UIButton)Play.Field(((ArrayList)Play.Field(city, "resButton"))[0], "clickButton"));
+			Play.Wait(30);
+			TapOkUntil(() => DialogController.TopDialog() is UITutorialEndedDialog);
+			Assert.IsType<UITutorialEndedDialog>(DialogController.TopDialog());
+			Assert.Equal(1, TaskController.ControllerState);
+			// The four steps' rewards.
+			Assert.Equal(3, Core.getLevel());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
 	[Fact]
 	public void AQuestTakenFromItsButtonAndDoneOnTheMapPaysItsRewardWhenItsDoneViewCloses()
 	{
@@ -247,14 +354,7 @@ public class JobsEventsTests
 			Assert.Same(quest, UITaskDialog.GetTask());
 			taken.OnOkBtnClicked();
 			Play.Wait(30);
-			JobsMapTests.TapButton("menuRailsBtn");
-			Play.Wait(30);
-			JobsMapTests.TapItem(0);
-			Play.Wait(30);
-			RailWay rw = GameObject.Find("railviews/railview-1-2").GetComponent<RailWay>();
-			for (int i = 0; i < 5 && RailWay.SelectedForBuild != rw; i++) { JobsMapTests.TapWorld(rw.stateIcon.transform.position); Play.Wait(15); }
-			JobsMapTests.BuildSelected();
-			Play.Wait(30);
+			RailWay rw = BuildByTaps("railviews/railview-1-2");
 			Assert.IsType<UINewStationConnectDailog>(DialogController.TopDialog()).OnOkBtnClicked();
 			Play.Wait(30);
 			// Done: its dialog shows the done view, whose close pays the quest's reward.
@@ -312,11 +412,13 @@ public class JobsEventsTests
 			Assert.True(TaskController.CheckTaskName("CasualGoldSale"));
 			Assert.True(TaskController.CheckTaskName("BossDaySale"));
 			Assert.Equal(30, Bank.GetPaymentDiscount());
-			// The Boss's Day page draws the whips and cakes that its news names.
+			// The Boss's Day page, from its button in the quest column, draws the whips and cakes that its news names.
 			Play.CloseDialogs();
-			DialogController.ShowTaskDialog(1, TaskController.GetTask("BossDaySale"));
-			Play.Wait(5);
+			int slot = TaskBtnHandler.Instance.TaskIndexOf("BossDaySale");
+			Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + 90 * slot + TaskBtnHandler.btnBackground.height / 2);
+			Play.Wait(10);
 			Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+			Assert.Equal("BossDaySale", UITaskDialog.GetTask().quest);
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally

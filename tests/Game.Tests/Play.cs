@@ -76,7 +76,6 @@ public static class Play
 		typeof(TaskController).GetField("_controllerState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		Core.hidenUserInfo = null;
 		Core.userInfo = null;
-		SceneLoader.isInited = false;
 		Program.Start(args);
 		Assert.True(Program.WaitReady(120), "the train scene did not finish loading");
 		Assert.True(Program.Do("wait 30"));
