@@ -2757,7 +2757,6 @@ public partial class TaskController : MonoBehaviour
 			{
 				return;
 			}
-			PromoActions.LootTextureName1 = "GUI/buttons/present";
 			GameInfo.OnNewYearQuestAdded(true);
 			if (!IsTutorial()
 			&& !isAfterTutorialState)
@@ -2917,7 +2916,6 @@ public partial class TaskController : MonoBehaviour
 			{
 				return;
 			}
-			PromoActions.LootTextureName1 = "GUI/task/Groundhog/groundhogt_on";
 			GameInfo.OnGroundhogDayQuestAdded(true);
 			if (!IsTutorial()
 			&& !isAfterTutorialState)
@@ -3035,8 +3033,6 @@ public partial class TaskController : MonoBehaviour
 			{
 				return;
 			}
-			PromoActions.LootTextureName1 = "GUI/task/ActBossDay/Whip";
-			PromoActions.LootTextureName2 = "GUI/task/ActBossDay/Loli";
 			GameInfo.OnBossQuestAdded(true);
 			if (!IsTutorial()
 			&& !isAfterTutorialState)

@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
@@ -23,18 +24,18 @@ public class JobsEventsTests
 
 	static Hashtable User() { return (Hashtable)Core.userInfo["user"]; }
 
-	// A sale in the server's news, an hour long at a 50% discount, for a player of the level it needs; its quest starts.
+	// A sale from the server's news file, its dates moved to an hour from now, arriving as the server's news do
+	// (DataServerCS hands them to the game); the player has the level it needs, and its quest starts.
 	internal static void StartSale(string sale, int level)
 	{
 		User()["level"] = level.ToString();
+		ArrayList shipped = (ArrayList)JSON.JsonDecode(File.ReadAllText(Path.Combine(Play.Root, "stubs", "GameServer", "data", "news.json")));
+		Hashtable news = (Hashtable)Array.Find(shipped.ToArray(), n => (string)((Hashtable)n)["type"] == sale);
 		double now = Core.getServerTime();
-		Hashtable news = new Hashtable();
-		news["type"] = sale;
 		news["created"] = now.ToString();
 		news["start"] = (now - 60).ToString();
 		news["finish"] = (now + 3600).ToString();
-		news["args"] = "50";
-		Core.AddNews(new ArrayList { news });
+		typeof(DataServerCS).GetField("pendingNews", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, new ArrayList { news });
 		for (int i = 0; i < 200 && !TaskController.CheckTaskName(sale); i++) Play.Wait(1);
 		Assert.True(TaskController.CheckTaskName(sale));
 	}
@@ -61,6 +62,9 @@ public class JobsEventsTests
 		Assert.True(until());
 	}
 
+	// The experience the catalogue asks for a level.
+	static long Exp(int level) { return Convert.ToInt64(((Hashtable)((Hashtable)Core.getShopInfo()["levels"])[level.ToString()])["exp"]); }
+
 	[Fact]
 	public void DailyBonusOnTheNextDayPaysTheSecondDayOfTheMarathon()
 	{
@@ -86,6 +90,43 @@ public class JobsEventsTests
 		}
 	}
 
+	// The fifth day of a marathon round: the next day's visit, with the round's four days behind.
+	static void FifthDay()
+	{
+		typeof(Marathon).GetField("isMarathonDialogAllreadyShowed", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0.0);
+		((Hashtable)Core.userInfo["daily"])["day"] = "4";
+		User()["last_daily"] = (Core.getTime() - 25 * 3600 * 1000.0).ToString();
+		GameObject.Find("Marathon").SendMessage("OnCheckMarathonSignal", "");
+		Play.Wait(5);
+	}
+
+	[Fact]
+	public void AtLevelOneTheMarathonsDecorationRoundGivesADecorationWithinItsGoldLimit()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			// The fifth day of the round that collects the train's last part: the next round gives a decoration.
+			Marathon.PartsCollected = Marathon.MaxTrainPartsCount - 1;
+			FifthDay();
+			Assert.Equal(MarathonState.MarathonDecoration, Marathon.State);
+			int index = Marathon.DecorationIndex;
+			Assert.InRange(Decorations.votes[index], 0, 4);
+			Assert.Equal(1, Core.getLevel());
+			Play.CloseDialogs();
+			int count = Decorations.counts[index];
+			FifthDay();
+			Assert.IsType<UIMarathonPartDialog>(DialogController.TopDialog());
+			Assert.Equal(count + 1, Decorations.counts[index]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
 	[Fact]
 	public void TheChestOpenedWhenItsTimeIsUpPaysMoneyAndExpAndShowsItsNotice()
 	{
@@ -93,6 +134,9 @@ public class JobsEventsTests
 		{
 			Play.Start();
 			Play.EndTutorial();
+			// The chests come with the thirteenth story quest; the tutorial's four quests alone pay a player up to level 3.
+			Core.addExp(Exp(3));
+			Play.CloseDialogs();
 			// As the quest timedTaskChest enables the chests; then its first 5 minutes run out.
 			TaskController.canUseChests = 1;
 			TimeQuest.Instance.ManualStart();
@@ -105,7 +149,9 @@ public class JobsEventsTests
 			Rect chest = (Rect)Play.Field(TaskBtnHandler.Instance, "chestBtnRect");
 			Play.Tap(chest.center.x, chest.center.y);
 			Play.Wait(3);
-			Assert.Equal(money + MainSocialController.GetBonusForTimeQuest(25), Core.getMoney());
+			int pay = MainSocialController.GetBonusForTimeQuest(25);
+			Assert.True(pay > 0);
+			Assert.Equal(money + pay, Core.getMoney());
 			Assert.IsType<UIChestNotificationDialog>(DialogController.TopDialog());
 			Assert.True(TimeQuest.isActive);
 			Assert.Equal(1, PlayerPrefs.GetInt("timeQuestIndex", 0));
@@ -222,6 +268,113 @@ public class JobsEventsTests
 		}
 	}
 
+	// A tap on the top dialog's OK button (the toolkit button that UIDialog gives OkBtnOnMouseEnter), once the dialog shows it.
+	static void TapOk()
+	{
+		UIButton ok = null;
+		for (int i = 0; i < 60 && ok == null; i++)
+		{
+			Play.Wait(1);
+			foreach (Transform child in DialogController.TopDialog().transform)
+				if (child.GetComponent<UIToolkit>() != null)
+					foreach (UIObject o in child.GetComponent<UIToolkit>().elements)
+						if (o is UIButton && ((UIButton)o).onTouchDown != null && ((UIButton)o).onTouchDown.Method.Name == "OkBtnOnMouseEnter")
+							ok = (UIButton)o;
+		}
+		Assert.NotNull(ok);
+		Play.Tap(ok);
+		Play.Wait(30);
+	}
+
+	// OK on each dialog that the end of a step opens (its done view, a level-up, the player's figures) until done.
+	static void TapOkUntil(Func<bool> done)
+	{
+		for (int i = 0; i < 10 && !done() && DialogController.TopDialog() != null; i++) TapOk();
+	}
+
+	// A railway built by taps: the rails toolbar, its first rail, the railway's icon, then its build buttons.
+	static RailWay BuildByTaps(string name)
+	{
+		JobsMapTests.TapButton("menuRailsBtn");
+		Play.Wait(30);
+		JobsMapTests.TapItem(0);
+		Play.Wait(30);
+		RailWay rw = GameObject.Find(name).GetComponent<RailWay>();
+		for (int i = 0; i < 5 && RailWay.SelectedForBuild != rw; i++) { JobsMapTests.TapWorld(rw.stateIcon.transform.position); Play.Wait(15); }
+		JobsMapTests.BuildSelected();
+		Play.Wait(30);
+		return rw;
+	}
+
+	// The tutorial's step, from its button at the top of the quest column: its dialog, whose OK starts it.
+	static void TakeTutorialStep(string step)
+	{
+		Assert.Equal(step, TaskController.GetTaskName());
+		Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + TaskBtnHandler.btnBackground.height / 2);
+		Play.Wait(10);
+		Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+		TapOk();
+		Play.Wait(60);
+	}
+
+	[Fact]
+	public void ANewPlayerPlaysTheTutorialByTapsFromTheWelcomeToItsEnd()
+	{
+		try
+		{
+			Play.Start();
+			Assert.IsType<UIWelcomeDialog>(DialogController.TopDialog());
+			TapOk();
+			// The railway to the farm.
+			TakeTutorialStep("addStation");
+			RailWay rw = BuildByTaps("railviews/railview-2-3");
+			Assert.True(rw.station2.isConnected);
+			TapOkUntil(() => DialogController.TopDialog() == null);
+			// The train: the trains toolbar, its first train, then the railway where it shows above the toolbar.
+			TakeTutorialStep("setTrain");
+			JobsMapTests.TapButton("menuTrainsBtn");
+			Play.Wait(30);
+			JobsMapTests.TapItem(0);
+			Play.Wait(10);
+			Vector3 onRail = Vector3.zero;
+			foreach (Vector3 q in rw.railsPos)
+				if (Camera.main.WorldToScreenPoint(q).y > onRail.y) onRail = Camera.main.WorldToScreenPoint(q);
+			Play.Tap(onRail.x, Screen.height - onRail.y);
+			Play.Wait(30);
+			Assert.NotNull(rw.GetTrain());
+			TapOkUntil(() => DialogController.TopDialog() == null);
+			// The farm's contract: the farm (the step's close brings the camera there), then its first good.
+			TakeTutorialStep("setConverse");
+			Station farm = GameObject.Find("st3").GetComponent<Station>();
+			JobsMapTests.TapWorld(farm.transform.position);
+			Play.Wait(30);
+			UIFabricDialog factory = Assert.IsType<UIFabricDialog>(DialogController.TopDialog());
+			Play.Tap((UIButton)Play.Field(((Array)Play.Field(factory, "resButton")).GetValue(0), "clickButton"));
+			Play.Wait(30);
+			Assert.True(farm.isWorking);
+			// The train brings the goods to the city, which ends the step.
+			for (int i = 0; i < 3000 && DialogController.TopDialog() == null; i++) Play.Wait(1);
+			TapOkUntil(() => DialogController.TopDialog() == null);
+			// The sale: the city, its good, then OK.
+			TakeTutorialStep("sellResource");
+			JobsMapTests.TapWorld(GameObject.Find("st2").transform.position);
+			Play.Wait(30);
+			UICityDialog city = Assert.IsType<UICityDialog>(DialogController.TopDialog());
+			Play.Tap((UIButton)Play.Field(((ArrayList)Play.Field(city, "resButton"))[0], "clickButton"));
+			Play.Wait(30);
+			TapOkUntil(() => DialogController.TopDialog() is UITutorialEndedDialog);
+			Assert.IsType<UITutorialEndedDialog>(DialogController.TopDialog());
+			Assert.Equal(1, TaskController.ControllerState);
+			// The four steps' rewards.
+			Assert.Equal(3, Core.getLevel());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
 	[Fact]
 	public void AQuestTakenFromItsButtonAndDoneOnTheMapPaysItsRewardWhenItsDoneViewCloses()
 	{
@@ -239,14 +392,7 @@ public class JobsEventsTests
 			Assert.Same(quest, UITaskDialog.GetTask());
 			taken.OnOkBtnClicked();
 			Play.Wait(30);
-			JobsMapTests.TapButton("menuRailsBtn");
-			Play.Wait(30);
-			JobsMapTests.TapItem(0);
-			Play.Wait(30);
-			RailWay rw = GameObject.Find("railviews/railview-1-2").GetComponent<RailWay>();
-			for (int i = 0; i < 5 && RailWay.SelectedForBuild != rw; i++) { JobsMapTests.TapWorld(rw.stateIcon.transform.position); Play.Wait(15); }
-			JobsMapTests.BuildSelected();
-			Play.Wait(30);
+			RailWay rw = BuildByTaps("railviews/railview-1-2");
 			Assert.IsType<UINewStationConnectDailog>(DialogController.TopDialog()).OnOkBtnClicked();
 			Play.Wait(30);
 			// Done: its dialog shows the done view, whose close pays the quest's reward.
@@ -267,20 +413,56 @@ public class JobsEventsTests
 		}
 	}
 
-	[Fact]
-	public void ASaleInTheServerNewsStartsItsSaleQuest()
+	// The news file of a server of the test's own, with the repository's other data beside it.
+	static string NewsData()
 	{
+		string data = Path.Combine(Path.GetTempPath(), "news-" + Guid.NewGuid().ToString("N"));
+		Directory.CreateDirectory(data);
+		foreach (string f in Directory.GetFiles(Path.Combine(Play.Root, "stubs", "GameServer", "data"))) File.Copy(f, Path.Combine(data, Path.GetFileName(f)));
+		return data;
+	}
+
+	static string Sale(int id, string type, double now, string more)
+	{
+		return "{\"itemid\":\"" + id + "\",\"type\":\"" + type + "\",\"created\":\"" + now + "\",\"start\":\"" + (now - 60) + "\",\"finish\":\"" + (now + 3600) + "\",\"args\":\"30\"" + more + "}";
+	}
+
+	[Fact]
+	public void SalesWrittenInTheServersNewsFileStartAtTheGamesNextLoad()
+	{
+		string data = NewsData();
 		try
 		{
-			Play.Start();
+			Play.Start(data);
 			Play.EndTutorial();
-			StartSale("CasualGoldSale", 1);
-			Assert.Contains("CasualGoldSale", PlayerPrefs.GetString("news", ""));
+			// The shipped news are a past year's sales: none runs.
+			Assert.Empty(TaskController.currentTasks.FindAll(Core.IsSale));
+			// The Boss's Day starts from level 3.
+			Core.addExp(Exp(3));
+			Play.CloseDialogs();
+			DataServerCSHelper.SaveAll();
+			string saved = Path.Combine(Play.Dir, "players", (string)User()["userid"] + ".json");
+			for (int i = 0; i < 300 && !(File.Exists(saved) && File.ReadAllText(saved).Contains("\"level\":\"3\"")); i++) Play.Wait(1);
+			double now = Core.getServerTime();
+			File.WriteAllText(Path.Combine(data, "news.json"), "[" + Sale(100, "CasualGoldSale", now, "") + "," + Sale(101, "BossDaySale", now, ",\"loot1\":\"GUI/task/ActBossDay/Whip\",\"loot2\":\"GUI/task/ActBossDay/Loli\"") + "]");
+			Play.Reload();
+			for (int i = 0; i < 150 && !TaskController.CheckTaskName("BossDaySale"); i++) Play.Wait(1);
+			Assert.True(TaskController.CheckTaskName("CasualGoldSale"));
+			Assert.True(TaskController.CheckTaskName("BossDaySale"));
+			Assert.Equal(30, Bank.GetPaymentDiscount());
+			// The Boss's Day page, from its button in the quest column, draws the whips and cakes that its news names.
+			Play.CloseDialogs();
+			int slot = TaskBtnHandler.Instance.TaskIndexOf("BossDaySale");
+			Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + 90 * slot + TaskBtnHandler.btnBackground.height / 2);
+			Play.Wait(10);
+			Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+			Assert.Equal("BossDaySale", UITaskDialog.GetTask().quest);
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
 		{
 			Stop();
+			Directory.Delete(data, true);
 		}
 	}
 

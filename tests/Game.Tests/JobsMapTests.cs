@@ -282,13 +282,14 @@ public class JobsMapTests
 			Assert.Equal(money - (long)Core.getConstant("BRIDGE_BASE_PRICE"), Core.getMoney());
 			Assert.True(button.buildInProcess);
 			// Its dialog's gold button (the catalogue's bridge 3 is finished for gold) ends the building at once.
-			UIForceBuildBridgeDialog dlg = Assert.IsType<UIForceBuildBridgeDialog>(DialogController.TopDialog());
+			Assert.IsType<UIForceBuildBridgeDialog>(DialogController.TopDialog());
 			double gold = Core.getGold();
 			long exp = Core.getExp();
 			Play.TapLabel(DialogBase._("helpKaty"));
 			Play.Wait(5);
 			Assert.Equal(gold - 1, Core.getGold());
-			Assert.Equal(exp + (long)Core.getConstant("BRIDGE_BASE_EXP"), Core.getExp());
+			// Its experience; an achievement or a quest that the bridge completes may add theirs.
+			Assert.True(Core.getExp() >= exp + (long)Core.getConstant("BRIDGE_BASE_EXP"));
 			Assert.True(button.IsBuilded);
 			Assert.True(rw.bridges[0].GetComponent<Bridge>().isItBuilding());
 			AssertSaved("\"expGet\":\"1\"");
