@@ -3056,6 +3056,7 @@ public partial class TaskController : MonoBehaviour
 			PromoActions.LootTextureName1 = "GUI/task/ActRedsDay/Feather";
 			PromoActions.LootTextureName2 = "GUI/task/ActRedsDay/Wood";
 			PromoActions.LootTextureName3 = "GUI/task/ActRedsDay/Leather";
+			PanelObjects.actionQuestString = newTask;
 			GameInfo.OnRedsQuestAdded(true);
 			if (!IsTutorial()
 			&& !isAfterTutorialState)

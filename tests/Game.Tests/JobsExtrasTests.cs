@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 13, 14, 15 and 20 of JOBS.md: treasurer, fortune teller, train repair, obstacles.
+// Jobs 13, 14, 15, 18 and 20 of JOBS.md: treasurer, fortune teller, train repair, whip and cake, obstacles.
 public class JobsExtrasTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).
@@ -27,28 +27,15 @@ public class JobsExtrasTests
 
 	static int Const(string name) { return Convert.ToInt32(Core.getConstant(name)); }
 
-	// Railway 2-3 built and a train of type 1 on it, as the save loads them (SceneLoader) and the game saves them.
-	static RailWay RailWithTrain()
+	// Railway a-b built and a train of type 1 on it, as the save loads them (SceneLoader) and the game saves them.
+	static RailWay RailWithTrain(int a, int b)
 	{
-		RailWay rw = GameObject.Find("railviews/railview-2-3").GetComponent<RailWay>();
-		ArrayList levels = new ArrayList();
-		foreach (Vector3 p in rw.railsPos) levels.Add("1");
-		rw.SetPartBuilt(levels, 2, 3);
-		rw.station1.connect(rw);
-		rw.station2.connect(rw);
-		DataServerCS.setRail(new ArrayList { 2, 3, levels });
+		RailWay rw = Play.BuildRail(a, b);
 		rw.SetTrain(1);
-		DataServerCS.setTrain(new ArrayList { 2, 3, 0, 0, 1 });
+		DataServerCS.setTrain(new ArrayList { a, b, 0, 0, 1 });
 		Play.Wait(5);
 		Play.CloseDialogs();
 		return rw;
-	}
-
-	// A tap on the screen point of an object on the map.
-	static void TapOn(GameObject g)
-	{
-		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
-		Play.Tap(p.x, Screen.height - p.y);
 	}
 
 	[Fact]
@@ -107,11 +94,11 @@ public class JobsExtrasTests
 			Play.Start();
 			Play.EndTutorial();
 			TaskController.canBreakTrains = 1;
-			Train t = RailWithTrain().GetTrain();
+			Train t = RailWithTrain(2, 3).GetTrain();
 			t.unRepair();
 			Play.Wait(5);
 			long exp = Core.getExp();
-			TapOn((GameObject)Play.Field(t, "stateFlag"));
+			JobsMapTests.TapWorld(((GameObject)Play.Field(t, "stateFlag")).transform.position);
 			Play.Wait(5);
 			Assert.False(t.isBroken);
 			Assert.Equal(exp + 10, Core.getExp());
@@ -133,10 +120,10 @@ public class JobsExtrasTests
 		{
 			Play.Start();
 			Play.EndTutorial();
-			RailWay rw = RailWithTrain();
+			RailWay rw = RailWithTrain(2, 3);
 			Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.fallenTree));
 			Assert.Single((ArrayList)Saved()["obstacles"]);
-			TapOn(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon);
+			JobsMapTests.TapWorld(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon.transform.position);
 			Play.Wait(5);
 			UIFallenTreeDialog d = Assert.IsType<UIFallenTreeDialog>(DialogController.TopDialog());
 			double money = Core.getMoney();
@@ -147,6 +134,65 @@ public class JobsExtrasTests
 			Assert.False(rw.withObstacle);
 			Assert.True(rw.obstacle == null);
 			Assert.Empty((ArrayList)Saved()["obstacles"]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void ATrollOnABridgeIsFedSilverFromItsDialogAndStaysForItsBonus()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			// Railway 4-5 crosses bridge 3, whose name lets a troll stand on it.
+			RailWay rw = RailWithTrain(4, 5);
+			Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.troll));
+			Vector3 bridge = rw.bridges[0].transform.position, troll = rw.obstacle.transform.position;
+			Assert.InRange(new Vector2(troll.x - bridge.x, troll.z - bridge.z).magnitude, 0, 0.5f);
+			JobsMapTests.TapWorld(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon.transform.position);
+			Play.Wait(5);
+			UITrollDialog d = Assert.IsType<UITrollDialog>(DialogController.TopDialog());
+			Play.TapLabel(DialogBase._("TrollFeed") + " " + d.getSilverCostLabel());
+			Play.Wait(5);
+			Assert.Null(DialogController.TopDialog());
+			Assert.True(rw.obstacle.GetComponent<TrollScript>().silverBonus);
+			Assert.Single((ArrayList)Saved()["obstacles"]);
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void OnBossDayTheWhipAndTheCakeOverATrainBoostItForTheirLootAndExperience()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			Train train = RailWithTrain(0, 2).GetTrain();
+			JobsEventsTests.StartSale("BossDaySale", 6);
+			Play.CloseDialogs();
+			// The whip (for a whip, loot1) is offered again 5 minutes after its last use, the cake (loot2) whenever the train
+			// is not boosted.
+			foreach (string flag in new[] { "whipFlag", "cakeFlag" })
+			{
+				string loot = flag == "whipFlag" ? "loot1" : "loot2";
+				JobsEventsTests.Fly(() => !train.boostTrain && Play.Field(train, flag) != null && JobsEventsTests.OnScreen(train.gameObject));
+				long exp = Core.getExp();
+				int left = Core.getAdditionalLoot(loot);
+				Assert.True(left > 0);
+				JobsEventsTests.TapUntil((GameObject)Play.Field(train, flag), () => Core.getAdditionalLoot(loot) == left - 1);
+				Assert.True(train.boostTrain);
+				Assert.True(Core.getExp() > exp);
+			}
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally

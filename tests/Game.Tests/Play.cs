@@ -76,6 +76,9 @@ public static class Play
 		typeof(TaskController).GetField("_controllerState", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, 0);
 		Core.hidenUserInfo = null;
 		Core.userInfo = null;
+		// The clowns' places stay registered until a clown wakes, which only a sale's spawn does.
+		Clown.spawn = false;
+		((System.Collections.IList)typeof(Clown).GetField("clownPoints", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null)).Clear();
 		Program.Start(args);
 		Assert.True(Program.WaitReady(120), "the train scene did not finish loading");
 		Assert.True(Program.Do("wait 30"));
@@ -131,6 +134,19 @@ public static class Play
 	}
 
 	public static void Wait(int frames) { Program.Do("wait " + frames); }
+
+	// A railway built to level 1 and its stations connected, as the save loads them (SceneLoader) and the game saves them.
+	public static RailWay BuildRail(int a, int b)
+	{
+		RailWay rw = GameObject.Find("railviews/railview-" + a + "-" + b).GetComponent<RailWay>();
+		System.Collections.ArrayList levels = new System.Collections.ArrayList();
+		foreach (Vector3 p in rw.railsPos) levels.Add("1");
+		rw.SetPartBuilt(levels, a, b);
+		rw.station1.connect(rw);
+		rw.station2.connect(rw);
+		DataServerCS.setRail(new System.Collections.ArrayList { a, b, levels });
+		return rw;
+	}
 
 	// A private or protected field of a game object, as the tests read what a screen shows.
 	public static object Field(object o, string name)
