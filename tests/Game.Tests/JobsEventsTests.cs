@@ -313,6 +313,7 @@ public class JobsEventsTests
 		Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + TaskBtnHandler.btnBackground.height / 2);
 		Play.Wait(10);
 		Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+		Assert.NotEqual(step + "_Title", ((UIDialog)DialogController.TopDialog()).titleTextInstance.text);
 		TapOk();
 		Play.Wait(60);
 	}
