@@ -1,4 +1,4 @@
-// Stands in for the sign-in plug-ins (the game's FacebookFacade and VkontakteFacade, com.unity3d.Plugin.TwitterFacade and TwitterDialog): there is no sign-in service, so nobody is signed in unless a test lets the next sign-in through (AcceptNextSignIn); a signed-in network keeps each post and answers it as posted through the plug-in's callback; a screenshot is saved as a file; calls not listed here do nothing.
+// Stands in for the sign-in plug-ins (the game's FacebookFacade and VkontakteFacade, com.unity3d.Plugin.TwitterFacade and TwitterDialog): there is no sign-in service, so nobody is signed in unless a test lets the next sign-in through (AcceptNextSignIn); a signed-in network keeps each post, screenshot posts included, and answers it as posted through the plug-in's callback; Facebook's login with a message signs in when needed and then posts the message; a screenshot is saved as a file; calls not listed here do nothing.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -15,12 +15,17 @@ public static class JavaFacebookFacade
 		acceptedSignIns++;
 	}
 
+	// Signs in when needed, then posts the message.
 	public static void OnLoginButtonClickedWithMessage(string message, string name, string link, string description, string picture, string caption)
 	{
-		if (acceptedSignIns <= 0) return;
-		acceptedSignIns--;
-		signedIn = true;
-		AndroidStandIns.Answer("OnFacebookLoggedIn", "true");
+		if (!signedIn)
+		{
+			if (acceptedSignIns <= 0) return;
+			acceptedSignIns--;
+			signedIn = true;
+			AndroidStandIns.Answer("OnFacebookLoggedIn", "true");
+		}
+		PostCustomMessage(message, name, link, description, picture, caption, 0);
 	}
 
 	public static void OnLogoutButtonClicked()
@@ -39,6 +44,14 @@ public static class JavaFacebookFacade
 		if (!signedIn) return;
 		Posts.Add(message);
 		AndroidStandIns.Answer("OnPostMade", "true");
+	}
+
+	// The screenshot is posted with its message; the game hears of it as of a daily screenshot.
+	public static void PostScreenshot(string message, string name, string link, string description, int[] colorInt, int width, int height)
+	{
+		if (!signedIn) return;
+		Posts.Add(message);
+		AndroidStandIns.Answer("OnScreenshotPosted", "true");
 	}
 
 	public static object GetCurrentUserObj()
@@ -94,6 +107,13 @@ public static class JavaVkontakteFacade
 		if (!IsSessionValid()) return;
 		Posts.Add(message);
 		AndroidStandIns.Answer("OnVKPostMade", "true");
+	}
+
+	public static void PostScreenshot(string message, string name, string link, string description, int[] colorInt, int width, int height)
+	{
+		if (!IsSessionValid()) return;
+		Posts.Add(message);
+		AndroidStandIns.Answer("OnScreenshotPosted", "true");
 	}
 }
 

@@ -1,4 +1,4 @@
-// Stands in for the Android Twitter plug-in's TwitterAndroid: there is no sign-in service, so nobody is signed in and every login or request fails through TwitterAndroidManager's events, unless a test lets the next sign-in through (AcceptNextSignIn); then each post is kept and answered as posted, and the requests that would read Twitter's users still fail.
+// Stands in for the Android Twitter plug-in's TwitterAndroid: there is no sign-in service, so nobody is signed in and every login or request fails through TwitterAndroidManager's events, unless a test lets the next sign-in through (AcceptNextSignIn); then following the game's account succeeds, each post is kept and answered as posted in a later frame, and the requests that would read Twitter's users still fail.
 using System.Collections;
 using System.Collections.Generic;
 
@@ -57,9 +57,11 @@ public class TwitterAndroid
 		return new Hashtable();
 	}
 
+	// Signed in, the follow is made and nothing answers.
 	public static void FollowFriends()
 	{
-		TwitterAndroidManager.requestFailed(NotSignedIn);
+		if (!signedIn)
+			TwitterAndroidManager.requestFailed(NotSignedIn);
 	}
 
 	public static void getFollowers(bool addToQueue = true)
@@ -97,7 +99,7 @@ public class TwitterAndroid
 		Send(new TwitterEventInfo { type = TwitterEvents.UPDATE_BACKGROUND }, addToQueue);
 	}
 
-	// A queued request waits while an earlier one is unanswered; the listener sends it later with addToQueue false.
+	// A queued request waits while an earlier one is unanswered; the listener sends it later with addToQueue false. The answer comes in a later frame.
 	static void Send(TwitterEventInfo request, bool addToQueue)
 	{
 		if (addToQueue)
@@ -106,13 +108,15 @@ public class TwitterAndroid
 			if (pendingEvents.Count > 1)
 				return;
 		}
+		AndroidStandIns.EnsurePump();
 		if (!signedIn || (request.type != TwitterEvents.UPDATE && request.type != TwitterEvents.UPDATE_IMAGE && request.type != TwitterEvents.INVITATION))
 		{
-			TwitterAndroidManager.requestFailed(signedIn ? "no Twitter users here" : NotSignedIn);
+			string error = signedIn ? "no Twitter users here" : NotSignedIn;
+			AndroidStandIns.Post(delegate { TwitterAndroidManager.requestFailed(error); });
 			return;
 		}
 		Posts.Add(request.update);
-		TwitterAndroidManager.requestSucceeded(request.update);
+		AndroidStandIns.Post(delegate { TwitterAndroidManager.requestSucceeded(request.update); });
 	}
 
 	// A followers answer ({"users":[{"screen_name":...}]}) becomes the list of possible friends.

@@ -106,39 +106,76 @@ public class JobsAccountTests
 		}
 	}
 
+	// A level-6 player's paid starter kit: its dialog, on top, offers the shares with a bonus.
+	UICongratulationsSpecialOffer StarterKitDialog()
+	{
+		Start();
+		// The share boxes show from level 6.
+		while (Core.getLevel() < 6)
+		{
+			Core.addExp(Core.getMaxExpOnLevel(Core.getLevel()) - Core.getExp());
+			Play.Wait(5);
+			Play.CloseDialogs();
+		}
+		Play.Tap(320, 20);
+		JavaInAppPurchaseFacade.PayNextPurchase();
+		UIMoneyDialog.staticSpecialOfferButtonClick();
+		Play.Wait(30);
+		// The silver and gold of the kit may complete achievements, whose dialogs come on top.
+		for (int i = 0; i < 20 && !(DialogController.TopDialog() is UICongratulationsSpecialOffer); i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
+		return Assert.IsType<UICongratulationsSpecialOffer>(DialogController.TopDialog());
+	}
+
+	// The player ticks a share box of the dialog.
+	static void TapBox(UIDialog dlg, string box)
+	{
+		Rect r = (Rect)Play.Field(dlg, box);
+		Play.Tap(r.center.x + (float)Play.Field(dlg, "left"), r.center.y + (float)Play.Field(dlg, "top"));
+		Play.Wait(5);
+	}
+
 	[Fact]
 	public void FacebookSignedInFromTheShareBoxPostsWhenTheDialogClosesAndPaysTheShareReward()
 	{
 		try
 		{
-			Start();
-			// The share boxes show from level 6.
-			while (Core.getLevel() < 6)
-			{
-				Core.addExp(Core.getMaxExpOnLevel(Core.getLevel()) - Core.getExp());
-				Play.Wait(5);
-				Play.CloseDialogs();
-			}
-			// The starter kit, paid: its dialog offers the share with a bonus.
-			Play.Tap(320, 20);
-			JavaInAppPurchaseFacade.PayNextPurchase();
-			UIMoneyDialog.staticSpecialOfferButtonClick();
-			Play.Wait(30);
-			// The silver and gold of the kit may complete achievements, whose dialogs come on top.
-			for (int i = 0; i < 20 && !(DialogController.TopDialog() is UICongratulationsSpecialOffer); i++) { DialogController.TopDialog().OnOkBtnClicked(); Play.Wait(5); }
-			UICongratulationsSpecialOffer dlg = Assert.IsType<UICongratulationsSpecialOffer>(DialogController.TopDialog());
-			// The player ticks the Facebook box, which signs in (the test lets the sign-in through).
+			UICongratulationsSpecialOffer dlg = StarterKitDialog();
+			// The box signs in (the test lets the sign-in through), and the sign-in posts its message.
 			JavaFacebookFacade.AcceptNextSignIn();
-			Rect box = (Rect)Play.Field(dlg, "fbButtonRect");
-			Play.Tap(box.center.x + (float)Play.Field(dlg, "left"), box.center.y + (float)Play.Field(dlg, "top"));
-			Play.Wait(5);
+			TapBox(dlg, "fbButtonRect");
 			Assert.True(MainSocialController.IsFacebookLoggedIn());
 			Assert.True((bool)Play.Field(dlg, "fbClicked"));
 			long money = Core.getMoney();
 			dlg.OnOkBtnClicked();
 			Play.Wait(5);
-			Assert.Equal(DialogBase._Social("BuyStarterKitFacebook"), Assert.Single(JavaFacebookFacade.Posts));
+			Assert.Equal(2, JavaFacebookFacade.Posts.Count);
+			Assert.Equal(DialogBase._Social("BuyStarterKitFacebook"), JavaFacebookFacade.Posts[1]);
 			Assert.Equal(money + (int)Play.Field(dlg, "fbSilverReward"), Core.getMoney());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void TwitterSignedInFromTheShareBoxTweetsWhenTheDialogClosesAndPaysItsOwnRewardAtOnce()
+	{
+		try
+		{
+			UICongratulationsSpecialOffer dlg = StarterKitDialog();
+			TwitterAndroid.AcceptNextSignIn();
+			TapBox(dlg, "twButtonRect");
+			Assert.True(MainSocialController.IsTwitterLoggedIn());
+			long money = Core.getMoney();
+			lock (log) log.Clear();
+			dlg.OnOkBtnClicked();
+			Play.Wait(5);
+			Assert.Equal(DialogBase._Social("BuyStarterKitTwitter"), TwitterAndroid.Posts[TwitterAndroid.Posts.Count - 1]);
+			Assert.Equal(money + (int)Play.Field(dlg, "twSilverReward"), Core.getMoney());
+			Assert.False(Logged("Toast: " + Initializer.Localize("androidtwMsgFailed")));
+			Assert.True(Logged("Toast: " + Initializer.Localize("androidtwMsgSuccess")));
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
@@ -165,6 +202,35 @@ public class JobsAccountTests
 			Assert.Single(Directory.GetFiles(Engine.PersistentDataPath, "*.png"));
 			Assert.Equal(0, DialogController.GetDialogCount());
 			Assert.Equal(money, Core.getMoney());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
+	public void ScreenshotSharedToFacebookSignsInThenPostsAndPaysTheDailyBonus()
+	{
+		try
+		{
+			Start();
+			GameObject.Find("e_screenshot_noanim").GetComponent<ScreenshotDialogActivator>().Perform();
+			Play.Wait(5);
+			UIScreenshotDialog dlg = Assert.IsType<UIScreenshotDialog>(DialogController.TopDialog());
+			for (int i = 0; i < 20 && !(bool)Play.Field(dlg, "_isFinished"); i++) Play.Wait(30);
+			// The first press signs in (the test lets it through), which posts its message; the dialog stays.
+			JavaFacebookFacade.AcceptNextSignIn();
+			Press(dlg, "sendToFacebook");
+			Play.Wait(5);
+			Assert.True(MainSocialController.IsFacebookLoggedIn());
+			var money = Core.getMoney();
+			Press(dlg, "sendToFacebook");
+			Play.Wait(5);
+			Assert.Equal(2, JavaFacebookFacade.Posts.Count);
+			Assert.Equal(money + MainSocialController.GetBonusForScreenshotPosting(), Core.getMoney());
+			Assert.Equal(0, DialogController.GetDialogCount());
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
