@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -110,12 +111,23 @@ public class JobsSettingsTests
 			Play.Start();
 			PastTutorial();
 			const string market = "market://details?id=com.talritec.myrailway";
-			// Help from the settings panel goes to the device and closes the panel.
+			List<string> log = new List<string>();
+			Engine.LogHook = (kind, s) => { lock (log) log.Add(s); };
+			// Help and the blog from the settings panel go to the device, which opens its page, and close the panel.
 			TapOn("a_settingsBtn_noanim");
 			Play.Wait(60);
 			TapOn("d_help");
 			Play.Wait(60);
 			Assert.False(SettingsBehaviour.itOpened());
+			TapOn("a_settingsBtn_noanim");
+			Play.Wait(60);
+			TapOn("k_blog_noanim");
+			// The news in the extras too.
+			DialogController.ShowExtrasDialog();
+			Play.Wait(5);
+			Play.TapLabel(Initializer.Localize("newsBtn"));
+			Play.Wait(5);
+			lock (log) Assert.Equal(new[] { "help", "blog", "news" }, log.FindAll(l => l.StartsWith("RailsActivity.OnGameCenter")).ConvertAll(l => l.Split(' ')[6]));
 			// The update dialog's OK leads to the store.
 			DialogController.ShowUpdateDialog();
 			Play.Wait(5);
@@ -136,6 +148,7 @@ public class JobsSettingsTests
 		}
 		finally
 		{
+			Engine.LogHook = null;
 			Play.Stop();
 		}
 	}
