@@ -18,6 +18,8 @@ public static class AndroidStandIns
 		JavaFacebookFacade.Posts.Clear();
 		JavaVkontakteFacade.Posts.Clear();
 		TwitterAndroid.Posts.Clear();
+		TwitterAndroid.pendingEvents.Clear();
+		TwitterAndroidManager.Reset();
 		AndroidJavaObject.RegisterStandIn("com.unity3d.Plugin.GeneralFacade", typeof(JavaGeneralFacade));
 		AndroidJavaObject.RegisterStandIn("com.unity3d.Plugin.InAppPurchaseFacade", typeof(JavaInAppPurchaseFacade));
 		AndroidJavaObject.RegisterStandIn("com.unity3d.Plugin.TwitterFacade", typeof(JavaTwitterFacade));

@@ -9,6 +9,12 @@ public class TwitterAndroidManager
 	public static event Action<string> requestFailedEvent;
 	public static event Action twitterInitializedEvent;
 
+	// Stand-in only (AndroidStandIns.Register): the listeners of an earlier start are gone with its engine.
+	internal static void Reset()
+	{
+		loginDidSucceedEvent = null; requestSucceededEvent = null; loginDidFailEvent = null; requestFailedEvent = null; twitterInitializedEvent = null;
+	}
+
 	public static void loginDidFail(string error)
 	{
 		if (loginDidFailEvent != null) loginDidFailEvent(error);
