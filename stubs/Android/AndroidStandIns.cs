@@ -24,9 +24,9 @@ public static class AndroidStandIns
 		AndroidJavaObject.RegisterStandIn("com.unity3d.Plugin.InAppPurchaseFacade", typeof(JavaInAppPurchaseFacade));
 		AndroidJavaObject.RegisterStandIn("com.unity3d.Plugin.TwitterFacade", typeof(JavaTwitterFacade));
 		AndroidJavaObject.RegisterStandIn("com.unity3d.Plugin.TwitterDialog", typeof(JavaTwitterDialog));
-		AndroidJavaObject.RegisterStandIn("com.talritec.myrailway.FacebookFacade", typeof(JavaFacebookFacade));
-		AndroidJavaObject.RegisterStandIn("com.talritec.myrailway.VkontakteFacade", typeof(JavaVkontakteFacade));
-		AndroidJavaObject.RegisterStandIn("com.talritec.myrailway.RailsActivity", typeof(JavaRailsActivity));
+		AndroidJavaObject.RegisterStandIn("FacebookFacade", typeof(JavaFacebookFacade));
+		AndroidJavaObject.RegisterStandIn("VkontakteFacade", typeof(JavaVkontakteFacade));
+		AndroidJavaObject.RegisterStandIn("RailsActivity", typeof(JavaRailsActivity));
 		AndroidJavaObject.RegisterStandIn("com.unity3d.player.UnityPlayer", typeof(JavaUnityPlayer));
 	}
 

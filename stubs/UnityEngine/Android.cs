@@ -14,7 +14,7 @@ namespace UnityEngine
 		internal object m_Target;
 
 		// Stand-in only: calls on the Java class of that name go to target (an object, or a Type for
-		// its static members).
+		// its static members); a name without a package stands for that class in any package.
 		public static void RegisterStandIn(string javaClassName, object target)
 		{
 			s_StandIns[javaClassName] = target;
@@ -35,6 +35,7 @@ namespace UnityEngine
 			object t;
 			if (m_Target != null) return m_Target;
 			if (m_ClassName != null && s_StandIns.TryGetValue(m_ClassName, out t)) return t;
+			if (m_ClassName != null && s_StandIns.TryGetValue(m_ClassName.Substring(m_ClassName.LastIndexOf('.') + 1), out t)) return t;
 			return null;
 		}
 

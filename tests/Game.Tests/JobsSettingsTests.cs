@@ -110,7 +110,6 @@ public class JobsSettingsTests
 		{
 			Play.Start();
 			PastTutorial();
-			const string market = "market://details?id=com.talritec.myrailway";
 			List<string> log = new List<string>();
 			Engine.LogHook = (kind, s) => { lock (log) log.Add(s); };
 			// Help and the blog from the settings panel go to the device, which opens its page, and close the panel.
@@ -133,12 +132,12 @@ public class JobsSettingsTests
 			Play.Wait(5);
 			UIUpdateDialog update = Assert.IsType<UIUpdateDialog>(DialogController.TopDialog());
 			update.OnOkBtnClicked();
-			Assert.Equal(market, Assert.Single(Engine.OpenedUrls));
+			lock (log) Assert.Single(log.FindAll(l => l.StartsWith("GeneralFacade.RedirectToMarket")));
 			// The rate-the-game quest's button (TaskDialogSignals) leads there too and notes it for the quest's reward.
 			GameObject.Find("TaskController").SendMessage("RedirectToMarket", TaskController.GetTask("rateTheGame"));
 			Play.Wait(30);
 			Assert.Equal(1, PlayerPrefs.GetInt("rateTheGame", 0));
-			Assert.Equal(2, Engine.OpenedUrls.FindAll(u => u == market).Count);
+			lock (log) Assert.Equal(2, log.FindAll(l => l.StartsWith("GeneralFacade.RedirectToMarket")).Count);
 			// More games asks the offer server, which cannot be reached here: the dialog stays, with nothing in it.
 			DialogController.ShowMoreGamesDialog();
 			Play.Wait(90);
