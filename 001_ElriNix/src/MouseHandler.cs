@@ -123,14 +123,15 @@ public class MouseHandler : MonoBehaviour
 	// Objects without an Update of their own are handled here.
 	protected void Update()
 	{
-		UpdatePosition();
 		OnUpdate();
 	}
 
-	// Fires the handlers: enter, over and exit as the pointer moves, a click on a press and release on the object,
-	// a drag when the pointer moves while pressed on it.
+	// Takes the object's place on screen (an object with an Update of its own reads its size too), then fires the
+	// handlers: enter, over and exit as the pointer moves, a click on a press and release on the object, a drag
+	// when the pointer moves while pressed on it.
 	public void OnUpdate()
 	{
+		UpdatePosition();
 		MouseState phase = GetMousePhase();
 		bool over = !blocked && TakesPointer() && isMouseOnButton();
 		if (over != isOver)
