@@ -6,9 +6,10 @@ using UnityEngine;
 static class Scenes
 {
 	// Station id on the server, library item (factory type or City), map area, x and z on the map; all in Resources/allStations too.
+	// The tutorial's city and farm (railway 2-3) lie where its camera shows them above the open toolbar.
 	static readonly object[][] stations = {
-		new object[] { 0, "Agfarm", 0, -4, -2 }, new object[] { 1, "Odezhda", 0, -4, 2 }, new object[] { 2, "City", 0, 0, 0 },
-		new object[] { 3, "Farm", 0, 4, 2 }, new object[] { 4, "Flowers", 0, 4, -2 }, new object[] { 5, "City", 0, 0, 5 },
+		new object[] { 0, "Agfarm", 0, -4, -2 }, new object[] { 1, "Odezhda", 0, -4, 2 }, new object[] { 2, "City", 0, 0, -2 },
+		new object[] { 3, "Farm", 0, -3, -4 }, new object[] { 4, "Flowers", 0, 4, -2 }, new object[] { 5, "City", 0, 0, 5 },
 		new object[] { 6, "Wagonworks", 1, 0, 9 }, new object[] { 7, "Agfarm", 1, -4, 10 }, new object[] { 8, "Farm", 1, 4, 10 },
 		// The factories that the sales and quests name by id, in map area 2.
 		new object[] { 10, "Farm", 2, -8, 14 }, new object[] { 14, "Wagonworks", 2, -4, 16 }, new object[] { 22, "Agfarm", 2, 0, 14 },
@@ -395,12 +396,12 @@ static class Scenes
 			for (int i = 1; i <= 4; i++) Caption(t + "_b" + i);
 		}
 		GameObject rail = Obj("HelpArrowRail");
-		Art(rail);
+		Art(rail).enabled = false;
 		rail.AddComponent<TextureArrowBehaviour>();
 		GameObject group = Obj("HelpArrowGroup");
 		group.AddComponent<TextureArrowBehaviour>();
-		Art(Obj("HelpArrow_1", group));
-		Art(Obj("HelpArrow_2", group));
+		Art(Obj("HelpArrow_1", group)).enabled = false;
+		Art(Obj("HelpArrow_2", group)).enabled = false;
 		Gui(Obj("ObjectArrow_noanim"), 0, -100, 68, 74).gameObject.AddComponent<HelpPointerBehaviour>();
 	}
 

@@ -41,7 +41,7 @@ public class MenuPanel : MonoBehaviour, IInitializable
     int scroll, pressed = -1, collectExclamation = -1;
     float startTime, mapClickTime = -1f, mapClickReset = -1f;
     Vector2 pressPos;
-    bool boostsEnabled = true, taskArrowShown, friendsExclamation;
+    bool boostsEnabled = true, taskArrowShown, friendsExclamation, holdsCamera;
     Dictionary<string, UIToolkit> toolkits = new Dictionary<string, UIToolkit>();
 
     void Awake()
@@ -213,6 +213,10 @@ public class MenuPanel : MonoBehaviour, IInitializable
             ResetStartTime();
             bool canPress = showing && !IsAnimating() && !MouseHandler.blocked && DialogController.TopDialog() == null;
             pressed = canPress ? ItemAt(p) : -1;
+            // A press on the open toolbar moves no map: the camera stops until it ends, as under a screen control.
+            holdsCamera = pressed != -1;
+            if (holdsCamera)
+                CameraController.Instance.DeactivateMove();
             activeTrain = activeDecor = false;
             if (pressed >= 0 && TaskController.IsTutorial() && pressed != 0)
                 pressed = -1;
@@ -224,6 +228,9 @@ public class MenuPanel : MonoBehaviour, IInitializable
             int item = pressed;
             bool dragged = TrainIcon.isDragged || DecorIcon.isDragged || MouseHandler.isDragging;
             pressed = -1;
+            if (holdsCamera && DialogController.TopDialog() == null)
+                CameraController.Instance.ActivateMove();
+            holdsCamera = false;
             if (item != -1 && item == ItemAt(p) && !dragged)
             {
                 Click(item, p);

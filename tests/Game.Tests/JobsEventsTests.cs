@@ -330,16 +330,15 @@ public class JobsEventsTests
 			RailWay rw = BuildByTaps("railviews/railview-2-3");
 			Assert.True(rw.station2.isConnected);
 			TapOkUntil(() => DialogController.TopDialog() == null);
-			// The train: the trains toolbar, its first train, then the railway where it shows above the toolbar.
+			// The train: the trains toolbar, its first train, then the railway where the arrow points, 0.8 below it on the screen.
 			TakeTutorialStep("setTrain");
 			JobsMapTests.TapButton("menuTrainsBtn");
 			Play.Wait(30);
 			JobsMapTests.TapItem(0);
 			Play.Wait(10);
-			Vector3 onRail = Vector3.zero;
-			foreach (Vector3 q in rw.railsPos)
-				if (Camera.main.WorldToScreenPoint(q).y > onRail.y) onRail = Camera.main.WorldToScreenPoint(q);
-			Play.Tap(onRail.x, Screen.height - onRail.y);
+			GameObject arrow = GameObject.Find("HelpArrowRail");
+			Assert.True(arrow.renderer.enabled);
+			JobsMapTests.TapWorld(arrow.transform.position + new Vector3(0, 0, 0.8f));
 			Play.Wait(30);
 			Assert.NotNull(rw.GetTrain());
 			TapOkUntil(() => DialogController.TopDialog() == null);

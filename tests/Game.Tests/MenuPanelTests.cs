@@ -39,6 +39,16 @@ public class MenuPanelTests
         {
             new GameObject("HelpArrowRail").AddComponent<MeshRenderer>().enabled = false;
             new GameObject("HelpPointers").AddComponent<HelpPointers>();
+            // The map's camera, which a press on the toolbar stops (and tells the task controller to stop following).
+            new GameObject("TaskController");
+            new GameObject("SoundManager").AddComponent<AudioSource>().gameObject.AddComponent<SoundManagerController>();
+            GameObject map = new GameObject("background");
+            map.AddComponent<MeshRenderer>();
+            GameObject camera = new GameObject("MainCamera");
+            camera.AddComponent<Camera>().orthographic = true;
+            camera.AddComponent<AudioSource>();
+            camera.AddComponent<CameraState>();
+            camera.AddComponent<CameraController>().Target = map;
             GameObject mp = new GameObject("MenuPanel");
             mp.AddComponent<GUITexture>();
             mp.AddComponent<MenuPanel>();
@@ -95,9 +105,12 @@ public class MenuPanelTests
         Mouse(1, true);
         Assert.True(mp.activeTrain);
         Assert.Equal(2, mp.trainID);
+        // The press holds the map's camera until it ends.
+        Assert.False(CameraState.isActive);
         // A tap leaves it armed for the map's next touch (as the tutorial's arrow goes from the train to the rails).
         Mouse(1, false);
         Assert.True(mp.activeTrain);
+        Assert.True(CameraState.isActive);
         // Train 1 is open but none waits in the panel: nothing to drop.
         Mouse(0, true);
         Assert.False(mp.activeTrain);
