@@ -273,15 +273,24 @@ public class JobsFriendsTests
 			Play.Start();
 			Play.EndTutorial();
 			string b = Friend();
-			// B's game asks A for a guest on B's airship.
+			// B's game asks A for a guest on B's airship, then for a second one.
 			Server("message", "userid", b, "to", Me(), "msgid", "helpWithAirship", "args", "guest");
-			OpenMessagesOf(b, 1);
+			Server("message", "userid", b, "to", Me(), "msgid", "helpWithAirship", "args", "guest2");
+			OpenMessagesOf(b, 2);
 			UIHelpFriendsDialog d = Assert.IsType<UIHelpFriendsDialog>(DialogController.TopDialog());
-			Assert.Single(FriendHelper.requests);
-			d.onAcceptClicked(0);
+			Assert.Equal(2, FriendHelper.requests.Count);
+			// Once the dialog has grown to its size: the second row's Accept, then the X beside the Accept left.
+			Play.Wait(30);
+			Play.TapLabel(DialogBase._("accept"), 1);
 			WaitFor(() => Inbox(b).Count == 1);
 			Hashtable m = (Hashtable)Inbox(b)[0];
 			Assert.Equal("acceptairship", m["msgid"]);
+			Assert.Equal("guest2", m["msgargs"]);
+			Play.Wait(10);
+			Play.TapLabel(DialogBase._("accept"), 0, (UITexture)Play.Field(d, "InviteClose"));
+			WaitFor(() => Inbox(b).Count == 2);
+			m = (Hashtable)Inbox(b)[1];
+			Assert.Equal("rejectairship", m["msgid"]);
 			Assert.Equal("guest", m["msgargs"]);
 			Play.Wait(10);
 			Assert.Empty(Core.GetCurrentMessages());

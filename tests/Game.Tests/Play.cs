@@ -114,21 +114,25 @@ public static class Play
 		Tap(p.x, p.y);
 	}
 
-	// A tap on the button that a text of the top dialog labels: the one nearest to the text, as a player reads it.
-	public static void TapLabel(string text)
+	// A tap on the button that a text of the top dialog labels: the one nearest to the text, as a player reads it; of a
+	// text that stands in several rows, the row-th (a shadow a few pixels off is no row); of the buttons, those drawn
+	// with picture, where it is given.
+	public static void TapLabel(string text, int row = 0, UITexture picture = null)
 	{
-		Vector2 at = Vector2.zero;
+		List<Vector2> rows = new List<Vector2>();
 		List<UITouchableSprite> buttons = new List<UITouchableSprite>();
 		foreach (Transform child in DialogController.TopDialog().transform)
 			if (child.GetComponent<UIToolkit>() != null)
 				foreach (UIObject o in child.GetComponent<UIToolkit>().elements)
 				{
-					if (o is UITextInstance && ((UITextInstance)o).text == text && !o.hidden && at == Vector2.zero)
-						at = Program.OnScreen(((UITextInstance)o).manager, o.frame.center);
-					if (o is UITouchableSprite && !o.hidden)
+					Vector2 p = o is UITextInstance ? Program.OnScreen(((UITextInstance)o).manager, o.frame.center) : Vector2.zero;
+					if (o is UITextInstance && ((UITextInstance)o).text == text && !o.hidden && !rows.Exists(r => (r - p).sqrMagnitude <= 32))
+						rows.Add(p);
+					if (o is UITouchableSprite && !o.hidden && (picture == null || ((UISprite)o).uvFrame.Equals(picture.info.uvRect)))
 						buttons.Add((UITouchableSprite)o);
 				}
-		Assert.NotEqual(Vector2.zero, at);
+		Assert.True(rows.Count > row);
+		Vector2 at = rows[row];
 		buttons.Sort((a, b) => (Program.OnScreen(a.manager, a.visibleFrame.center) - at).sqrMagnitude.CompareTo((Program.OnScreen(b.manager, b.visibleFrame.center) - at).sqrMagnitude));
 		Tap(buttons[0]);
 	}
