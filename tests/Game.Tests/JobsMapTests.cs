@@ -1,10 +1,12 @@
 using System;
 using System.Collections;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-5 and 16 (JOBS.md): build a railway, connect a station, unlock a rail type, unlock a territory, buy a train, build a bridge.
+// Jobs 1-5, 16 and 19 (JOBS.md): build a railway, connect a station, unlock a rail type, unlock a territory, buy a train, build a
+// bridge, place decorations.
 public class JobsMapTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do; the tutorial-ended
@@ -55,6 +57,9 @@ public class JobsMapTests
 		for (int i = 0; i < 250 && !(File.Exists(path) && File.ReadAllText(path).Contains(text)); i++) Play.Wait(1);
 		Assert.Contains(text, File.ReadAllText(path));
 	}
+
+	// The place ids of the player's decorations (-1 for one in stock), lowest first.
+	static string Placed() { return string.Join(",", ((ArrayList)Core.userInfo["fancy"]).ToArray().Select(f => (string)((Hashtable)f)["placeid"]).OrderBy(int.Parse)); }
 
 	[Fact]
 	public void TutorialRailsTapsBuildRailway23PieceByPieceAndSaveIt()
@@ -293,6 +298,68 @@ public class JobsMapTests
 			Assert.True(button.IsBuilded);
 			Assert.True(rw.bridges[0].GetComponent<Bridge>().isItBuilding());
 			AssertSaved("\"expGet\":\"1\"");
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
+	public void DecorationsBoughtAreDraggedOrTappedOntoTheirPlacesShownAndDraggedBack()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			TapButton("menuDecorsBtn");
+			Play.Wait(30);
+			// The first decoration, none in stock: its item opens the buy dialog, whose price button pays 100 silver.
+			long money = Core.getMoney();
+			TapItem(0);
+			Play.Wait(20);
+			Play.TapLabel("100");
+			Play.Wait(30);
+			Assert.Equal(money - 100, Core.getMoney());
+			Assert.Equal("-1", Placed());
+			// Dragged from the toolbar onto a free place; the map stays where it is.
+			Decoration first = GameObject.Find("small(Clone)_22").GetComponent<Decoration>();
+			Decoration second = GameObject.Find("small(Clone)_19").GetComponent<Decoration>();
+			Vector3 camera = Camera.main.transform.position, at = Camera.main.WorldToScreenPoint(first.transform.position);
+			Play.Drag(32 + 70, Screen.height - 40, at.x, Screen.height - at.y);
+			Play.Wait(10);
+			Assert.Equal(camera, Camera.main.transform.position);
+			Assert.Equal(0, first.id);
+			AssertSaved("\"placeid\":\"22\"");
+			// A second one, bought the same way, tapped in the toolbar and then on another place.
+			TapItem(0);
+			Play.Wait(20);
+			Play.TapLabel("100");
+			Play.Wait(30);
+			TapItem(0);
+			Play.Wait(5);
+			TapWorld(second.transform.position);
+			Play.Wait(10);
+			Assert.Equal(0, second.id);
+			Assert.Equal("19,22", Placed());
+			// With the toolbar closed a tap on a placed one shows it.
+			TapButton("menuDecorsBtn");
+			Play.Wait(30);
+			TapWorld(first.transform.position);
+			Play.Wait(20);
+			Assert.True((bool)Play.Field(Assert.IsType<UIBuyDecorationDialog>(DialogController.TopDialog()), "showing"));
+			Play.CloseDialogs();
+			Play.Wait(30);
+			// In the decorations toolbar it is dragged back onto the toolbar, into stock.
+			TapButton("menuDecorsBtn");
+			Play.Wait(30);
+			at = Camera.main.WorldToScreenPoint(first.transform.position);
+			Play.Drag(at.x, Screen.height - at.y, 500, Screen.height - 40);
+			Play.Wait(10);
+			Assert.True(first.isMarked);
+			Assert.Equal(1, Decorations.counts[0]);
+			Assert.Equal("-1,19", Placed());
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
