@@ -5,11 +5,13 @@ using UnityEngine;
 
 static class Scenes
 {
+	// Where the map's x and z below stand in the world: there the tutorial's camera (TaskCamera.MoveTo's fixed points) shows
+	// its railway 2-3, from the city to the farm, above the open toolbar.
+	static readonly Vector3 origin = new Vector3(-1, 0, -3);
 	// Station id on the server, library item (factory type or City), map area, x and z on the map; all in Resources/allStations too.
-	// The tutorial's city and farm (railway 2-3) lie where its camera shows them above the open toolbar.
 	static readonly object[][] stations = {
-		new object[] { 0, "Agfarm", 0, -4, -2 }, new object[] { 1, "Odezhda", 0, -4, 2 }, new object[] { 2, "City", 0, 0, -2 },
-		new object[] { 3, "Farm", 0, -3, -4 }, new object[] { 4, "Flowers", 0, 4, -2 }, new object[] { 5, "City", 0, 0, 5 },
+		new object[] { 0, "Agfarm", 0, -4, -2 }, new object[] { 1, "Odezhda", 0, -4, 2 }, new object[] { 2, "City", 0, 0, 0 },
+		new object[] { 3, "Farm", 0, 4, 2 }, new object[] { 4, "Flowers", 0, 4, -2 }, new object[] { 5, "City", 0, 0, 5 },
 		new object[] { 6, "Wagonworks", 1, 0, 9 }, new object[] { 7, "Agfarm", 1, -4, 10 }, new object[] { 8, "Farm", 1, 4, 10 },
 		// The factories that the sales and quests name by id, in map area 2.
 		new object[] { 10, "Farm", 2, -8, 14 }, new object[] { 14, "Wagonworks", 2, -4, 16 }, new object[] { 22, "Agfarm", 2, 0, 14 },
@@ -88,8 +90,8 @@ static class Scenes
 		templates.SetActive(false);
 		GameObject background = Obj("background");
 		Art(background);
-		// The map, z from -8 to 18: map area 0, then the clouds over areas 1 and 2.
-		background.transform.position = new Vector3(0, -0.1f, 5);
+		// The map, z from -8 to 18 from its origin: map area 0, then the clouds over areas 1 and 2.
+		background.transform.position = origin + new Vector3(0, -0.1f, 5);
 		background.transform.localScale = new Vector3(30, 1, 26);
 
 		GameObject ui = Obj("UICamera");
@@ -101,7 +103,7 @@ static class Scenes
 		main.tag = "MainCamera";
 		// Turned so that the map moves with the finger as CameraController pans it (screen x, y to world x, z, camera
 		// going the finger's way): the screen's right is world -x, its top world -z; the city at 0, 0 shows at 512 484.
-		main.transform.position = new Vector3(0, 10, -1);
+		main.transform.position = origin + new Vector3(0, 10, -1);
 		main.transform.rotation = Quaternion.Euler(90, 180, 0);
 		main.AddComponent<Camera>().orthographic = true;
 		main.AddComponent<GUILayer>();
@@ -120,7 +122,7 @@ static class Scenes
 		for (int i = 1; i <= 3; i++)
 		{
 			GameObject b = Obj("Bird" + i);
-			Flat(b).transform.position = new Vector3(0, 1, 0);
+			Flat(b).transform.position = origin + new Vector3(0, 1, 0);
 			b.AddComponent<Animation2D>().countFrame = new Vector2(1, 1);
 			Bird bird = b.AddComponent<Bird>();
 			bird.typeBird = i;
@@ -186,7 +188,7 @@ static class Scenes
 		pc.partEmPref = new[] { Firework(fireworks, FireWorkType.smallWhite), Firework(fireworks, FireWorkType.bigBang) };
 		FallingStars();
 		foreach (Vector3 p in new[] { new Vector3(-2, 0.5f, -2), new Vector3(2, 0.5f, -2) })
-			Obj("ClownPoint").AddComponent<ClownPoint>().transform.position = p;
+			Obj("ClownPoint").AddComponent<ClownPoint>().transform.position = origin + p;
 		// The characters of the seasonal sales, each waiting off the map until its sale; Santa and the witch fly with a sound.
 		Character<Santa>("Santa", background).gameObject.AddComponent<AudioSource>();
 		Character<Witch>("Witch", background).gameObject.AddComponent<AudioSource>();
@@ -210,7 +212,7 @@ static class Scenes
 		foreach (object[] s in stations)
 		{
 			GameObject g = Obj("st" + s[0], all);
-			g.transform.position = new Vector3((int)s[3], 0.5f, (int)s[4]);
+			g.transform.position = origin + new Vector3((int)s[3], 0.5f, (int)s[4]);
 			Flat(g);
 			Station station = g.AddComponent<Station>();
 			station.idOnServer = (int)s[0];
@@ -224,7 +226,7 @@ static class Scenes
 		for (int i = 0; i < 6; i++)
 		{
 			GameObject g = Obj("small(Clone)_" + (19 + i), places);
-			g.transform.position = new Vector3(i < 3 ? -2 : 2, 0.5f, -1 + 2 * (i % 3));
+			g.transform.position = origin + new Vector3(i < 3 ? -2 : 2, 0.5f, -1 + 2 * (i % 3));
 			Flat(g).renderer.sharedMaterial.mainTexture.name = "marker_s";
 			Decoration d = g.AddComponent<Decoration>();
 			d.placeid = 19 + i;
@@ -320,9 +322,9 @@ static class Scenes
 		{
 			GameObject cloud = Obj("Fog0" + i, fog);
 			Art(cloud);
-			cloud.transform.position = new Vector3(0, 0.6f, 5 + 5 * i);
+			cloud.transform.position = origin + new Vector3(0, 0.6f, 5 + 5 * i);
 			cloud.transform.localScale = new Vector3(30, 5, 1);
-			Obj("marker", cloud).transform.position = new Vector3(0, 1, 3 + 5 * i);
+			Obj("marker", cloud).transform.position = origin + new Vector3(0, 1, 3 + 5 * i);
 		}
 		fog.AddComponent<FogOfWar>();
 	}

@@ -245,7 +245,7 @@ public class JobsFriendsTests
 			PlayedToday(b, new Hashtable());
 			Visit(b);
 			long money = Core.getMoney();
-			Play.Tap(512, 284);
+			Play.Tap(512, 484);
 			Play.Wait(10);
 			Assert.Equal(money + (long)Core.getConstant("BAG_CLICK_MONEY_COUNT"), Core.getMoney());
 			Assert.Equal(1, DataServerCS.canGetBag(b));
@@ -311,7 +311,7 @@ public class JobsFriendsTests
 			Play.EndTutorial();
 			string b = Friend();
 			Station city = GameObject.Find("st2").GetComponent<Station>();
-			Play.Tap(512, 284);
+			Play.Tap(512, 484);
 			Play.Wait(10);
 			UICityDialog cd = Assert.IsType<UICityDialog>(DialogController.TopDialog());
 			Call(cd, "OnBuyAirship");

@@ -84,11 +84,10 @@ public class JobsSettingsTests
 			Touches(new Touch(new Vector2(450, 400), TouchPhase.Moved), new Touch(new Vector2(550, 400), TouchPhase.Moved));
 			Touches(new Touch(new Vector2(450, 400), TouchPhase.Ended), new Touch(new Vector2(550, 400), TouchPhase.Ended));
 			Assert.Equal(2 * size, cam.orthographicSize, 3);
-			// A quest's "show me": the camera goes to the station (the city in the map's middle, where the view zoomed out can
-			// centre it) and reports that it stopped.
+			// A quest's "show me": the camera goes to the station and reports that it stopped.
 			bool stopped = false;
-			Station st = AllStationsInfo.getStation(5);
-			TaskCamera.MoveToStation(5);
+			Station st = AllStationsInfo.getStation(3);
+			TaskCamera.MoveToStation(3);
 			CameraController.SetCameraStoppedCallback(o => stopped = true, null);
 			Play.Wait(90);
 			Assert.True(stopped);
