@@ -116,6 +116,7 @@ public class UITrollDialog : UIDialog
         // passed to the prompt.
         if (Core.getMoney() >= this.costSilver)
         {
+            Core.addMoney(-this.costSilver, 2801);
             // Game time is converted from milliseconds to whole seconds, and the same value goes
             // to the server and to the local troll, so the two agree.
             this.startTime = (int)(Core.getTime() / 1000.0);
@@ -144,6 +145,7 @@ public class UITrollDialog : UIDialog
         SoundManagerController.PlaySound(SoundType.onClick);
         if (Core.getGold() >= this.getCostGold())
         {
+            Core.addGold(-this.getCostGold(), 2800);
             this.startTime = (int)(Core.getTime() / 1000.0);
             GameObject gameObject_railway = GameObject.Find(this.railwayName);
             RailWay component = gameObject_railway.GetComponent<RailWay>();

@@ -142,8 +142,17 @@ public class JobsExtrasTests
 		}
 	}
 
+	// A troll on the railway, its flag tapped: its dialog.
+	static UITrollDialog Troll(RailWay rw)
+	{
+		Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.troll));
+		JobsMapTests.TapWorld(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon.transform.position);
+		Play.Wait(5);
+		return Assert.IsType<UITrollDialog>(DialogController.TopDialog());
+	}
+
 	[Fact]
-	public void ATrollOnABridgeIsFedSilverFromItsDialogAndStaysForItsBonus()
+	public void TrollsOnBridgesAreFedForTheirSilverOrGoldAndStayForTheirBonus()
 	{
 		try
 		{
@@ -151,17 +160,35 @@ public class JobsExtrasTests
 			Play.EndTutorial();
 			// Railway 4-5 crosses bridge 3, whose name lets a troll stand on it.
 			RailWay rw = RailWithTrain(4, 5);
-			Assert.Same(rw, ObstaclesController.CreateObstacleOnRandomRailWay(ObstacleType.troll));
+			UITrollDialog d = Troll(rw);
 			Vector3 bridge = rw.bridges[0].transform.position, troll = rw.obstacle.transform.position;
 			Assert.InRange(new Vector2(troll.x - bridge.x, troll.z - bridge.z).magnitude, 0, 0.5f);
-			JobsMapTests.TapWorld(rw.obstacle.GetComponent<Obstacle>().ObstacleIcon.transform.position);
-			Play.Wait(5);
-			UITrollDialog d = Assert.IsType<UITrollDialog>(DialogController.TopDialog());
+			long money = Core.getMoney();
 			Play.TapLabel(DialogBase._("TrollFeed") + " " + d.getSilverCostLabel());
 			Play.Wait(5);
 			Assert.Null(DialogController.TopDialog());
+			Assert.Equal(money - d.getCostSilver(), Core.getMoney());
 			Assert.True(rw.obstacle.GetComponent<TrollScript>().silverBonus);
 			Assert.Single((ArrayList)Saved()["obstacles"]);
+			// Another on railway 3-5 (bridge 2), the map pushed up to show it: with too little gold the prompt opens; then fed
+			// for its gold.
+			rw = RailWithTrain(3, 5);
+			Play.Drag(512, 500, 512, 300);
+			d = Troll(rw);
+			double gold = Core.getGold();
+			Core.addGold(d.getCostGold() - 1 - gold);
+			Play.TapLabel(DialogBase._("TrollFeed") + "   " + d.getGoldCostLabel());
+			Play.Wait(5);
+			Assert.IsType<UIUpsDialog>(DialogController.TopDialog()).OnOkBtnClicked();
+			Play.Wait(5);
+			Assert.Same(d, DialogController.TopDialog());
+			Assert.Equal(d.getCostGold() - 1, Core.getGold());
+			Core.addGold(gold - Core.getGold());
+			Play.TapLabel(DialogBase._("TrollFeed") + "   " + d.getGoldCostLabel());
+			Play.Wait(5);
+			Assert.Null(DialogController.TopDialog());
+			Assert.Equal(gold - d.getCostGold(), Core.getGold());
+			Assert.True(rw.obstacle.GetComponent<TrollScript>().goldBonus);
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
