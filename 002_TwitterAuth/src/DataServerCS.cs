@@ -50,7 +50,7 @@ public class DataServerCS : MonoBehaviour {
 		if (SceneLoader.isInited && !Core.userInfoReset) {
 			if (pendingMessages != null) { ArrayList m = pendingMessages; pendingMessages = null; Core.AddMessages(m); }
 			// The sales start through the train scene's TaskController; after a restart the flag above still holds during pre_loader.
-			if (pendingNews != null && GameObject.Find("TaskController") != null) { ArrayList n = pendingNews; pendingNews = null; Core.AddNews(n); SetLootTextures(n); }
+			if (pendingNews != null && GameObject.Find("TaskController") != null) { ArrayList n = pendingNews; pendingNews = null; SetLootTextures(n); Core.AddNews(n); }
 		}
 		if (Time.time >= nextSave) {
 			nextSave = Time.time + saveInterval;
@@ -128,10 +128,11 @@ public class DataServerCS : MonoBehaviour {
 		if (r["invites"] is ArrayList) Core.setInvitesFriends((ArrayList)r["invites"]);
 	}
 
-	// A running sale's news names the pictures of its loot ("loot1".."loot3"), which its task page, the HUD and its characters draw.
+	// A running sale's news names the pictures of its loot ("loot1".."loot3"), which its task page, the HUD and its characters draw;
+	// set before Core.AddNews starts the sales, whose pages may draw at once.
 	static void SetLootTextures(ArrayList news) {
 		foreach (Hashtable item in news) {
-			if (Core.GetLatestNews((string)item["type"]) != item) continue;
+			if (Core.getServerTime() < D(item["start"]) || Core.getServerTime() > D(item["finish"])) continue;
 			if (item["loot1"] != null) PromoActions.LootTextureName1 = (string)item["loot1"];
 			if (item["loot2"] != null) PromoActions.LootTextureName2 = (string)item["loot2"];
 			if (item["loot3"] != null) PromoActions.LootTextureName3 = (string)item["loot3"];

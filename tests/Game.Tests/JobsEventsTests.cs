@@ -306,6 +306,13 @@ public class JobsEventsTests
 		return rw;
 	}
 
+	// A quest's button in the quest column, tapped.
+	static void TapQuest(string quest)
+	{
+		int slot = TaskBtnHandler.Instance.TaskIndexOf(quest);
+		Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + 90 * slot + TaskBtnHandler.btnBackground.height / 2);
+	}
+
 	// The tutorial's step, from its button at the top of the quest column: its dialog, whose OK starts it.
 	static void TakeTutorialStep(string step)
 	{
@@ -384,8 +391,7 @@ public class JobsEventsTests
 			Play.EndTutorial();
 			// The quest to connect station 1 (railview-1-2), from its button in the quest column.
 			Task quest = TaskController.GetTask("connectSpecificStationC");
-			int slot = TaskBtnHandler.Instance.TaskIndexOf(quest.quest);
-			Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + 90 * slot + TaskBtnHandler.btnBackground.height / 2);
+			TapQuest(quest.quest);
 			Play.Wait(10);
 			UITaskDialog taken = Assert.IsType<UITaskDialog>(DialogController.TopDialog());
 			Assert.Equal(1, UITaskDialog.State);
@@ -452,8 +458,7 @@ public class JobsEventsTests
 			Assert.Equal(30, Bank.GetPaymentDiscount());
 			// The Boss's Day page, from its button in the quest column, draws the whips and cakes that its news names.
 			Play.CloseDialogs();
-			int slot = TaskBtnHandler.Instance.TaskIndexOf("BossDaySale");
-			Play.Tap(TaskBtnHandler.startX + TaskBtnHandler.btnBackground.width / 2, TaskBtnHandler.startY + 90 * slot + TaskBtnHandler.btnBackground.height / 2);
+			TapQuest("BossDaySale");
 			Play.Wait(10);
 			Assert.IsType<UITaskDialog>(DialogController.TopDialog());
 			Assert.Equal("BossDaySale", UITaskDialog.GetTask().quest);
@@ -463,6 +468,36 @@ public class JobsEventsTests
 		{
 			Stop();
 			Directory.Delete(data, true);
+		}
+	}
+
+	[Fact]
+	public void PatricksDayFromTheNewsFileCountsItsLootOnTheHudAndDrawsItOnItsPageAndItsDecorationsBuyDialog()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			StartSale("PatrickDaySale", 4);
+			Play.CloseDialogs();
+			// Shamrocks and hats.
+			Assert.Equal("Shamrock", PanelObjects.Instance.addLootTexture_1.name);
+			Assert.Equal("Hat", PanelObjects.Instance.addLootTexture_2.name);
+			TapQuest("PatrickDaySale");
+			Play.Wait(10);
+			Assert.Equal("PatrickDaySale", UITaskDialog.GetTask().quest);
+			// The decoration it offers for 100 hats (an unseen button over its picture), tapped: its buy dialog.
+			foreach (Transform child in DialogController.TopDialog().transform)
+				if (child.GetComponent<UIToolkit>() != null)
+					foreach (UIObject o in child.GetComponent<UIToolkit>().elements)
+						if (o.hidden && o is UITouchableSprite && ((UITouchableSprite)o).alwaysTouch) Play.Tap((UITouchableSprite)o);
+			Play.Wait(10);
+			Assert.IsType<UIBuyDecorationDialog>(DialogController.TopDialog());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
 		}
 	}
 
@@ -622,6 +657,9 @@ public class JobsEventsTests
 		{
 			Play.Start();
 			Play.EndTutorial();
+			// A quest's page open as the sale starts is drawn again for the sale at once, with the loot picture its news names.
+			TapQuest("connectSpecificStationC");
+			Play.Wait(10);
 			StartSale("old_GroundhogDaySale", 6);
 			Play.CloseDialogs();
 			Groundhog groundhog = GameObject.Find("Groundhog").GetComponent<Groundhog>();

@@ -53,6 +53,11 @@ public static class Play
 		Initializer.Reset();
 		FogOfWar.Reset();
 		PromoActions.ReleasePromoActions();
+		// The sales' loot pictures, and the pages and buy dialogs that keep them once drawn.
+		PromoActions.LootTextureName1 = PromoActions.LootTextureName2 = PromoActions.LootTextureName3 = string.Empty;
+		foreach (Type t in new[] { typeof(UITaskDialog), typeof(UIBuyDecorationDialog) })
+			foreach (string f in new[] { "ActionLoot", "ActionLoot_2", "ActionLoot_3" })
+				t.GetField(f, BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
 		if (Field(typeof(TaskController), "tasks") != null)
 			TaskController.ReleaseTaskControllerData();
 		Marathon.Release();
