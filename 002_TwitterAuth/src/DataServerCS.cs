@@ -48,7 +48,8 @@ public class DataServerCS : MonoBehaviour {
 
 	void Update() {
 		if (SceneLoader.isInited && !Core.userInfoReset) {
-			if (pendingMessages != null) { ArrayList m = pendingMessages; pendingMessages = null; Core.AddMessages(m); }
+			// The airship guests' thanks among them wait for their time in AirshipDialogsInvoker.
+			if (pendingMessages != null) { ArrayList m = pendingMessages; pendingMessages = null; Core.AddMessages(m); AirshipDialogsInvoker.GetTime(); AirshipDialogsInvoker.startMonitor = true; }
 			// The sales start through the train scene's TaskController; after a restart the flag above still holds during pre_loader.
 			if (pendingNews != null && GameObject.Find("TaskController") != null) { ArrayList n = pendingNews; pendingNews = null; SetLootTextures(n); Core.AddNews(n); }
 		}

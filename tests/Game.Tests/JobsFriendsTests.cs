@@ -294,6 +294,37 @@ public class JobsFriendsTests
 	}
 
 	[Fact]
+	public void TheThanksOfAFriendWhoseAirshipTookThePlayerAsItsGuestOpenHalfwayThroughItsFlightAndPay()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			string b = Friend();
+			// B's airship flew with A as its guest; B's game thanks A as it sends the airship (the flight's start in the
+			// server's seconds), here 20 s short of halfway through the flight.
+			double start = Core.getServerTime() - Core.getConstant("AIRSHIP_TIME") / 2 * 60 + 20;
+			Server("message", "userid", b, "to", Me(), "msgid", "moneyForInvite", "args", JSON.JsonEncode(new Hashtable { { "name", "B" }, { "ava", "2" }, { "text", "AirshipBackThankYou" }, { "lvl", "3" }, { "time", ((int)start).ToString() } }));
+			// A save's answer brings it, and it waits for its time, kept with the save.
+			WaitFor(() => DataServerCS.GetAirshipTimes().Count == 1);
+			Assert.Empty(Core.GetCurrentMessages());
+			Assert.Null(DialogController.TopDialog());
+			WaitFor(() => DialogController.TopDialog() is UIAirshipCongratulationsResourceDialog);
+			Assert.True(Core.getServerTime() >= start + Core.getConstant("AIRSHIP_TIME") / 2 * 60 - 1);
+			UIAirshipCongratulationsResourceDialog thanks = (UIAirshipCongratulationsResourceDialog)DialogController.TopDialog();
+			long money = Core.getMoney();
+			thanks.OnOkBtnClicked();
+			Assert.Equal(money + (int)Play.Field(thanks, "coinsValue"), Core.getMoney());
+			Assert.Empty(DataServerCS.GetAirshipTimes());
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Play.Stop();
+		}
+	}
+
+	[Fact]
 	public void AirshipBoughtAndSentWithAFriendWhoseAnswerAndThanksOpenFromTheFriendsToolbar()
 	{
 		try
