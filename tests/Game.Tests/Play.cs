@@ -61,6 +61,9 @@ public static class Play
 		if (Field(typeof(TaskController), "tasks") != null)
 			TaskController.ReleaseTaskControllerData();
 		Marathon.Release();
+		AirshipDialogsInvoker.timesToInvoke.Clear();
+		AirshipDialogsInvoker.startMonitor = false;
+		typeof(AirshipDialogsInvoker).GetField("getTimesFromDataServer", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, false);
 		DataServerCS.Reset();
 		MenuPanel.Reset();
 		Core.Reset();
