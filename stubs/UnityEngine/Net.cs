@@ -176,7 +176,7 @@ namespace UnityEngine
 		}
 
 		// The size from a PNG or JPEG header; anything else is 8 x 8, as the engine's placeholder.
-		static void ImageSize(byte[] b, out int w, out int h)
+		internal static void ImageSize(byte[] b, out int w, out int h)
 		{
 			w = 8; h = 8;
 			if (b.Length >= 24 && b[0] == 0x89 && b[1] == 'P' && b[2] == 'N' && b[3] == 'G')

@@ -41,7 +41,7 @@ namespace UnityEngine
 	}
 
 	// Text files under the project's Resources folder are TextAssets; a registered prefab is returned as it
-	// is; art (no files here) gives one blank asset per path. An untyped Load tells the art kind from its
+	// is; art gives one blank asset per path (a texture as large as its blank PNG there, if it has one, else 64 x 64). An untyped Load tells the art kind from its
 	// folder as the project lays it out: *Material* paths are materials, *Anim* clips, GUIStyles/ skins, GUI/ textures.
 	public sealed class Resources
 	{
@@ -68,10 +68,19 @@ namespace UnityEngine
 			Object a;
 			string key = type.Name + ":" + path;
 			if (cache.TryGetValue(key, out a) && a != null) return a;
-			a = type == typeof(Texture2D) ? new Texture2D(64, 64) : Object.New(type);
+			a = type == typeof(Texture2D) ? Blank(path) : Object.New(type);
 			if (a is Material) ((Material)a).mainTexture = new Texture2D(64, 64);
 			a.name = path.Substring(path.LastIndexOf('/') + 1);
 			return cache[key] = a;
+		}
+
+		static Texture2D Blank(string path)
+		{
+			string f = Engine.ResourcesDir == null ? null : Path.Combine(Engine.ResourcesDir, path + ".png");
+			if (f == null || !File.Exists(f)) return new Texture2D(64, 64);
+			int w, h;
+			WWW.ImageSize(File.ReadAllBytes(f), out w, out h);
+			return new Texture2D(w, h);
 		}
 
 		static Type ArtType(string path)

@@ -269,7 +269,7 @@ public class JobsEventsTests
 	}
 
 	// A tap on the top dialog's OK button (the toolkit button that UIDialog gives OkBtnOnMouseEnter), once the dialog shows it.
-	static void TapOk()
+	internal static void TapOk()
 	{
 		UIButton ok = null;
 		for (int i = 0; i < 60 && ok == null; i++)

@@ -25,6 +25,14 @@ public class JobsExtrasTests
 
 	static Station City() { return GameObject.Find("st2").GetComponent<Station>(); }
 
+	// The city's dialog opened by a tap on the city, then a tap on the button it lays out in that rect.
+	static void TapCity(string rect)
+	{
+		JobsMapTests.TapWorld(City().transform.position);
+		Play.Wait(30);
+		JobsGoodsTests.TapCity(Assert.IsType<UICityDialog>(DialogController.TopDialog()), rect);
+	}
+
 	static int Const(string name) { return Convert.ToInt32(Core.getConstant(name)); }
 
 	// Railway a-b built and a train of type 1 on it, as the save loads them (SceneLoader) and the game saves them.
@@ -46,8 +54,7 @@ public class JobsExtrasTests
 			Play.Start();
 			Play.EndTutorial();
 			double gold = Core.getGold();
-			DialogController.ShowScroogeDialog(City(), false);
-			Play.Wait(5);
+			TapCity("shopkeeperButtonRect");
 			UIScroogeDialog d = Assert.IsType<UIScroogeDialog>(DialogController.TopDialog());
 			Call(d, "buyClick");
 			Play.Wait(5);
@@ -71,10 +78,9 @@ public class JobsExtrasTests
 			Play.Start();
 			Play.EndTutorial();
 			double gold = Core.getGold();
-			DialogController.ShowFortuneDialog(City());
-			Play.Wait(5);
-			Assert.IsType<UIFortuneDialog>(DialogController.TopDialog()).OnOkBtnClicked();
-			Play.Wait(5);
+			TapCity("fortunetellerButtonRect");
+			Assert.IsType<UIFortuneDialog>(DialogController.TopDialog());
+			JobsEventsTests.TapOk();
 			Assert.Equal(gold - Const("FUTURE_COST"), Core.getGold());
 			Assert.Equal(2, City().airship_level);
 			Assert.Equal("2", ((Hashtable)((Hashtable)Saved()["stations"])["2"])["airship_level"]);

@@ -231,8 +231,17 @@ public class JobsGoodsTests
 		}
 	}
 
+	// A tap on the middle of what the city dialog lays out in the rect of that name (in the dialog's own space).
+	internal static void TapCity(UICityDialog dlg, string rect)
+	{
+		Rect r = (Rect)Play.Field(dlg, rect);
+		Vector2 p = Program.OnScreen(dlg.GetComponentInChildren<UIToolkit>(), r.center + new Vector2((float)Play.Field(dlg, "left"), (float)Play.Field(dlg, "top")));
+		Play.Tap(p.x, p.y);
+		Play.Wait(30);
+	}
+
 	[Fact]
-	public void UpgradingTheCityDepotCostsItsSilverAndIsSaved()
+	public void UpgradingTheCityDepotAndShopByTheirButtonsCostsSilverAndIsSaved()
 	{
 		try
 		{
@@ -240,19 +249,26 @@ public class JobsGoodsTests
 			Play.EndTutorial();
 			Station city = Station(2);
 			TapOn(city.transform);
+			Play.Wait(30);
 			UICityDialog dlg = Assert.IsType<UICityDialog>(DialogController.TopDialog());
-			// The price is the next level's row (depot "2"); the silver comes as from sales.
-			int cost = Convert.ToInt32(((Hashtable)((Hashtable)((Hashtable)Core.getShopInfo()["shops"])["2"])["2"])["cost"]);
-			Core.addMoney(cost, -1);
+			// The prices are the next level's rows (depot "2", shop "1"); the silver comes as from sales.
+			Hashtable shops = (Hashtable)Core.getShopInfo()["shops"];
+			int depot = Convert.ToInt32(((Hashtable)((Hashtable)shops["2"])["2"])["cost"]), shop = Convert.ToInt32(((Hashtable)((Hashtable)shops["1"])["2"])["cost"]);
+			Core.addMoney(depot + shop, -1);
 			long money = Core.getMoney();
-			dlg.SomeButtonClicked(global::Station.BuildType.STORE);
-			Play.Wait(3);
-			Assert.IsType<UIImproveDialog>(DialogController.TopDialog()).OnOkBtnClicked();
-			Play.Wait(3);
+			TapCity(dlg, "StoresBtnRect");
+			Assert.IsType<UIImproveDialog>(DialogController.TopDialog());
+			JobsEventsTests.TapOk();
+			TapCity(dlg, "ShopsBtnRect");
+			Assert.IsType<UIImproveDialog>(DialogController.TopDialog());
+			JobsEventsTests.TapOk();
 			Assert.Equal(2, city.storeLevel);
-			Assert.Equal(money - cost, Core.getMoney());
+			Assert.Equal(2, city.shopLevel);
+			Assert.Equal(money - depot - shop, Core.getMoney());
 			Assert.Same(dlg, DialogController.TopDialog());
-			Assert.Equal("2", (string)Saved(s => (string)s["stations"]?["2"]?["depot_level"] == "2")["stations"]["2"]["depot_level"]);
+			JsonNode st = Saved(s => (string)s["stations"]?["2"]?["shop_level"] == "2")["stations"]["2"];
+			Assert.Equal("2", (string)st["depot_level"]);
+			Assert.Equal("2", (string)st["shop_level"]);
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
