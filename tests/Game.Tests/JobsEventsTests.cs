@@ -638,10 +638,13 @@ public class JobsEventsTests
 			Play.BuildRail(2, 5);
 			Play.Wait(5);
 			Play.CloseDialogs();
-			GameObject santa = GameObject.Find("Santa");
+			Santa santa = GameObject.Find("Santa").GetComponent<Santa>();
 			Fly(() => QuestCreator.GetTaskById("old_GiftMoveQuest") != null);
-			Assert.True(OnScreen(santa) || Mathf.Abs(santa.transform.position.x) < 3);
-			Assert.NotNull(Play.Field(ItemForChargeVisualizer.instance, "newItemSprite"));
+			// Santa draws one of the two cities at random; the gift's quest starts at the one drawn.
+			int drawn = (int)Play.Field(santa, "idStationPresent");
+			Assert.Contains(drawn, new[] { 2, 5 });
+			Assert.Equal(drawn, QuestCreator.GetTaskById("old_GiftMoveQuest").baseStationId);
+			Assert.False(((UISprite)Play.Field(ItemForChargeVisualizer.instance, "newItemSprite")).hidden);
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
