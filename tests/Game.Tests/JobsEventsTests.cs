@@ -47,10 +47,18 @@ public class JobsEventsTests
 		return p.x > 200 && p.x < Screen.width - 50 && p.y > 100 && p.y < Screen.height - 150;
 	}
 
-	// Taps a character until the tap is its own: a bird flying over it takes the tap first.
+	// Whether one of the map's own birds is near the thing on screen: they fly on once caught, and take the taps over them.
+	static bool BirdNear(GameObject g)
+	{
+		Vector3 p = Camera.main.WorldToScreenPoint(g.transform.position);
+		return Array.Exists((Bird[])Resources.FindObjectsOfTypeAll(typeof(Bird)), o => o != null && o.gameObject != g && o.gameObject.activeInHierarchy
+			&& !(bool)Play.Field(o, "isSingleLive") && new Rect(o.rect.x - 30, o.rect.y - 30, o.rect.width + 60, o.rect.height + 60).Contains(p));
+	}
+
+	// Taps a character until the tap is its own, each time once no bird of the map's own is near it.
 	internal static void TapUntil(GameObject g, Func<bool> done)
 	{
-		for (int i = 0; i < 5 && !done(); i++) { JobsMapTests.TapWorld(g.transform.position); Play.Wait(2); }
+		for (int i = 0; i < 5 && !done(); i++) { Fly(() => !BirdNear(g)); JobsMapTests.TapWorld(g.transform.position); Play.Wait(2); }
 		Assert.True(done());
 	}
 
@@ -517,7 +525,7 @@ public class JobsEventsTests
 			Play.Wait(2);
 			Assert.Equal(gold - 2, Core.getGold());
 			Bird bird = null;
-			Fly(() => (bird = Array.Find((Bird[])Resources.FindObjectsOfTypeAll(typeof(Bird)), b => b.name.EndsWith("(Clone)") && OnScreen(b.gameObject))) != null);
+			Fly(() => (bird = Array.Find((Bird[])Resources.FindObjectsOfTypeAll(typeof(Bird)), b => b.name.EndsWith("(Clone)") && OnScreen(b.gameObject) && !BirdNear(b.gameObject))) != null);
 			TapUntil(bird.gameObject, () => Core.getAdditionalLoot("loot1") == 1);
 			Assert.Empty(Engine.Exceptions);
 		}
