@@ -41,8 +41,9 @@ namespace UnityEngine
 	}
 
 	// Text files under the project's Resources folder are TextAssets; a registered prefab is returned as it
-	// is; art gives one blank asset per path (a texture as large as its blank PNG there, if it has one, else 64 x 64). An untyped Load tells the art kind from its
-	// folder as the project lays it out: *Material* paths are materials, *Anim* clips, GUIStyles/ skins, GUI/ textures.
+	// is; art gives one blank asset per path (a texture as large as its blank PNG there, if it has one, else 64 x 64).
+	// An untyped Load tells the art kind from its folder as the project lays it out: *Material* paths are materials,
+	// *Anim* clips, GUIStyles/ skins, GUI/ textures.
 	public sealed class Resources
 	{
 		internal static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
@@ -76,8 +77,8 @@ namespace UnityEngine
 
 		static Texture2D Blank(string path)
 		{
-			string f = Engine.ResourcesDir == null ? null : Path.Combine(Engine.ResourcesDir, path + ".png");
-			if (f == null || !File.Exists(f)) return new Texture2D(64, 64);
+			string f = Path.Combine(Engine.ResourcesDir ?? "", path + ".png");
+			if (Engine.ResourcesDir == null || !File.Exists(f)) return new Texture2D(64, 64);
 			int w, h;
 			WWW.ImageSize(File.ReadAllBytes(f), out w, out h);
 			return new Texture2D(w, h);
