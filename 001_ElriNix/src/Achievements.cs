@@ -12,9 +12,7 @@ public class Achievements
     /// </summary>
     private static Dictionary<string,AchievementPack> achivs = new Dictionary<string, AchievementPack>();
     /// <summary>
-    /// One-entry cache of the last looked-up pack. Release clears achivs but not this field, so
-    /// after a Release the cached pack can still be returned for its id until another id is looked
-    /// up.
+    /// One-entry cache of the last looked-up pack. Release clears both achivs and this field.
     /// </summary>
     private static AchievementPack cachedPack = null;
 
@@ -88,6 +86,7 @@ public class Achievements
 	{
         AchievementsData.Release();
         achivs.Clear();
+        cachedPack = null;
 	}
 
     /// <summary>
