@@ -46,6 +46,17 @@ public class Animation2D : MonoBehaviour
 	{
 		index = i;
 		animate = false;
+		if (myRenderer == null)
+		{
+			myRenderer = renderer;
+		}
+		updateSize();
+		int indexU = index % colCount;
+		int indexV = fixedRow != -1 ? fixedRow : index / colCount;
+		var offset = myRenderer.material.GetTextureOffset ("_MainTex");
+		offset.x = indexU * size.x;
+		offset.y = 1.0f - (indexV + 1) * size.y;
+		myRenderer.material.SetTextureOffset ("_MainTex", offset);
 	}
 
 	public void gotoAndPlay(int i)
@@ -85,10 +96,10 @@ public class Animation2D : MonoBehaviour
 			size.y = my / rowCount;
 
 			myRenderer.material.SetTextureScale("_MainTex", size);
-			// Dividing by the current local scale makes the result depend on the previous scale,
-			// so repeated calls do not keep the same size.
-			transform.localScale = new Vector3(size.x * myRenderer.material.mainTexture.width / 100 / transform.localScale.x,
-												size.y * myRenderer.material.mainTexture.height / 100 / transform.localScale.y, 1);
+			// The size depends only on the frame size, so repeated calls keep the same size; the
+			// sign is kept, so a mirrored object stays mirrored.
+			transform.localScale = new Vector3(Mathf.Sign(transform.localScale.x) * size.x * myRenderer.material.mainTexture.width / 100,
+												Mathf.Sign(transform.localScale.y) * size.y * myRenderer.material.mainTexture.height / 100, 1);
 		}
 	}
 
