@@ -32,7 +32,7 @@ public class AnimationSeterForStation : MonoBehaviour
 				Functions.renderEnabler(child.gameObject, true);
 				Functions.activator(child.gameObject, true);
 			}
-			else if (child.name.Remove(9, 1) == "animLevel")
+			else if (child.name.Length >= 10 && child.name.Remove(9, 1) == "animLevel")
 			{
 				Functions.renderEnabler(child.gameObject, false);
 				Functions.activator(child.gameObject, false);
