@@ -96,7 +96,7 @@ public class BanditScript : MonoBehaviour
 			_train.conv_time = currentTime;
 			//Сохраняем состояние поезда
 			_train.saveTrainState();
-			convRes = from.convers_resource;
+			convRes = _train.convers_resource;
 		}
 	
 		Station store = null;
