@@ -454,7 +454,7 @@ public class Bird : MouseHandler
         newPos = new Vector3(((birdDirection == direction.RIGHT) ? bounds.min.x : bounds.max.x) + newPos.x, newPos.y, bounds.min.y + newPos.z);
         
         myTransform.position = new Vector3(newPos.x, myTransform.position.y, newPos.z);
-        yPos = newPos.z;
+        yPos = newPos.z - bounds.min.y;
 			
         UpdatePosition();
 
