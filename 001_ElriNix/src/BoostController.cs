@@ -68,6 +68,8 @@ public class BoostController
 	
 	private static bool collectionUsed = false;
 
+	private static int collectionSlot = -1;
+
 	/// <summary>
 	/// Milliseconds from Core.getTime when the collection was last checked; zero makes the first
 	/// check run at once.
@@ -333,7 +335,7 @@ public class BoostController
 					UpdateStartTime();
 
 					// collection
-					if (collectionUsed)
+					if (collectionUsed && (i == collectionSlot))
 					{
                         ESDebug.Log("5");
                         collectionUsed = false;
@@ -435,6 +437,7 @@ public class BoostController
     {
         Hashtable tbl = (Hashtable)Core.userInfo["collectionUsedTime"];
         collectionUsed = true;
+        collectionSlot = a;
         // The collection time is in milliseconds; division by 1000 gives seconds like the other
         // start times.
         boost.startTime = (int)(System.Convert.ToDouble(tbl[(18).ToString()])/1000);
@@ -467,6 +470,7 @@ public class BoostController
             UpdateStartTime();
 			startListen = true;
 			collectionUsed = true;
+			collectionSlot = a;
         }
 
     }
