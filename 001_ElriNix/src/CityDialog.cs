@@ -1194,21 +1194,21 @@ public class CityDialog : Dialog
         Hashtable storestoreLavel = (Hashtable)store[city.storeLevel.ToString()];
         storeInfo = ((float)(countResInCity * 10)).ToString("f0") + "/" + Convert.ToInt32((string)storestoreLavel["bonus"]) * 10;
 
-        costexpText.RemoveAt(i);
-
         resInCity.Remove(itemType);
 
         // Keeps cells stable on sale: when more goods exist than the 5 cells, the first good with
-        // no cell takes over slot i in typeRes and the cell rect stays; otherwise slot and cell
-        // both go. costexpText is still removed at i, so its entries can fall out of step with
-        // typeRes after this path.
+        // no cell takes over slot i in typeRes and costexpText and the cell rect stays; otherwise
+        // slot and cell both go.
         if(resButtonRect.Count < typeRes.Count)
         {
             typeRes[i] = typeRes[resButtonRect.Count];
             typeRes.RemoveAt(resButtonRect.Count);
+            costexpText[i] = costexpText[resButtonRect.Count];
+            costexpText.RemoveAt(resButtonRect.Count);
         }
         else
         {
+            costexpText.RemoveAt(i);
             typeRes.RemoveAt(i);
             resButtonRect.RemoveAt(i);
         }
