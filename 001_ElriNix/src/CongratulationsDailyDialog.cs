@@ -140,10 +140,9 @@ public class CongratulationsDailyDialog : Dialog
            }
            int currentDayReward = System.Convert.ToInt32(dayMoney);
            int currentDayRewardGold = System.Convert.ToInt32(dayVotes);
-           // A day with money pays silver; a day without money pays gold, except day 6, which only
-           // pays out when its day 5 value has no money and then shows the item prize instead of
-           // coins.
-           if(currentDayReward != 0)
+           // A day with money pays silver; a day without money pays gold, except day 6, which
+           // always shows the item prize instead of coins.
+           if(currentDayReward != 0 && i != 5)
            {
                dailyBonus.Add(currentDayReward);
                isGoldBonus.Add(false);
