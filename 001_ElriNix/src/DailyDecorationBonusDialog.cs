@@ -148,7 +148,7 @@ public class DailyDecorationBonusDialog : Dialog
 			
 			// A nonzero money value makes the day a silver day; otherwise it pays votes as gold,
 			// except the last day, which is always the decoration item.
-			if ( moneyCount != 0 )
+			if ( moneyCount != 0 && i != 5 )
 			{
 				dailyBonus.Add( moneyCount );
 				isGoldBonus.Add( false );
