@@ -80,15 +80,15 @@ public class DecorIcon : MonoBehaviour {
 
 
 	/// <summary>
-	/// Ignored while a drag is running. The drag-started signal is sent before id changes, so it
-	/// carries the previous id.
+	/// Ignored while a drag is running. The drag-started signal carries the id of the decoration
+	/// now being dragged.
 	/// </summary>
 	public void Activate(int _decorId)
 	{
 		if(isActivated)
 			return;
 		gameObject.SetActive(true);
-		TaskSignalReceiver.OnDecorationDragStarted(id);
+		TaskSignalReceiver.OnDecorationDragStarted(_decorId);
         CameraController.Instance.DeactivateMove();
 		isDragged = true;
 		MouseHandler.isDragging = true;
