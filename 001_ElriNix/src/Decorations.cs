@@ -38,6 +38,12 @@ public static class Decorations {
 	private static Hashtable activeBonuses = new Hashtable();
 	
 	/// <summary>
+	/// Index of decoration 106 or 107 to how many of its weekday bonuses Add applied, so Remove
+	/// takes back only those.
+	/// </summary>
+	private static Hashtable weekdayBonusesApplied = new Hashtable();
+	
+	/// <summary>
 	/// Placed decorations keyed by placeid, so a placeid must stay below maxMarkersCount (45) or
 	/// Add throws.
 	/// </summary>
@@ -157,6 +163,8 @@ public static class Decorations {
 					activeBonuses[i] = (int)activeBonuses[i] + bonus;
 				}
 			}
+			if (index == GetIndexById(106) || index == GetIndexById(107))
+				weekdayBonusesApplied[index] = (weekdayBonusesApplied.ContainsKey(index) ? (int)weekdayBonusesApplied[index] : 0) + 1;
 		}else if(index == GetIndexById(109)) {
 			for(int i=5;i<115;i++) {
 				if(activeBonuses.ContainsKey(i)==false) {
@@ -253,7 +261,9 @@ public static class Decorations {
 				activeBonuses[(int)ResourceIDs.EL_CHROME] = (int)activeBonuses[(int)ResourceIDs.EL_CHROME] - bonus;
 			if(activeBonuses.ContainsKey((int)ResourceIDs.EL_RARE_EARTH))
 				activeBonuses[(int)ResourceIDs.EL_RARE_EARTH] = (int)activeBonuses[(int)ResourceIDs.EL_RARE_EARTH] - bonus;
-		}else if(index == GetIndexById(104) || index == GetIndexById(108) || index == GetIndexById(106) || index == GetIndexById(107) || index == GetIndexById(93)) {
+		}else if(index == GetIndexById(104) || index == GetIndexById(108) || ((index == GetIndexById(106) || index == GetIndexById(107)) && weekdayBonusesApplied.ContainsKey(index) && (int)weekdayBonusesApplied[index] > 0) || index == GetIndexById(93)) {
+			if (weekdayBonusesApplied.ContainsKey(index))
+				weekdayBonusesApplied[index] = (int)weekdayBonusesApplied[index] - 1;
 			for(int i=5;i<115;i++) {
 				if(activeBonuses.ContainsKey(i)==true) {
 					activeBonuses[i] = (int)activeBonuses[i] - bonus;
@@ -450,6 +460,7 @@ public static class Decorations {
 	/// </summary>
 	public static void Init() {
 		activeBonuses.Clear();
+		weekdayBonusesApplied.Clear();
 		userDecors = (ArrayList)Core.userInfo["fancy"];
 
 		InitDecorsCount();
