@@ -87,9 +87,9 @@ public class Forex : UIDialog
 		
 		double lastUpdate = (double)forexInfo["last_forex"];
 		
-		// This uses Time.time while GetForexInfo stamps Core.getTime()/1000; a stored time ahead
+		// This uses the same Core.getTime()/1000 clock that GetForexInfo stamps; a stored time ahead
 		// of now is clamped so the elapsed time is never negative.
-		double now = Time.time;
+		double now = Core.getTime()/1000.0;
 		
 		if(lastUpdate > now)
 		{
