@@ -21,14 +21,15 @@ public class FriendHelper : MonoBehaviour
 	
 	public static void InvokeDialogSignHere()
 	{
-		// RemoveAt inside the index loop shifts the next entry into slot i, so only every other
-		// entry is handled per call.
+		// RemoveAt inside the index loop shifts the next entry into slot i, so the index is
+		// stepped back after each removal.
 		for(int i=0;i<acceptrejectList.Count;i++)
 		{
 			DialogController.ShowSignHereDialog((Hashtable)acceptrejectList[i]);
 			
 			Core.DeleteMessage((Hashtable)acceptrejectList[i]);
 			acceptrejectList.RemoveAt(i);
+			i--;
 			MenuPanel.Instance.ResetMessages();
 		}
 	}
@@ -36,17 +37,20 @@ public class FriendHelper : MonoBehaviour
 	public static void InvokeDialogCongratulationsResource()
 	{
 		ArrayList messages = Core.GetCurrentMessages();
-		Hashtable ht = new Hashtable();
+		// DeleteMessage removes the message from this list, so the index is stepped back; each
+		// dialog gets its own table.
 		for(int i=0;i<messages.Count;i++)
 		{
 			Hashtable mess = (Hashtable)messages[i];
 			if((string)mess["msgid"] == "moneyForResource")
 			{
+				Hashtable ht = new Hashtable();
 				ht["par"]	   = (Hashtable)JSON.JsonDecode((string)mess["msgargs"]);
 				ht["created"]  = mess["created"];
 				ht["from"]	   = mess["from"];
 				DialogController.ShowAirshipCongratulationsResourceDialog(ht);
 				Core.DeleteMessage(mess);	
+				i--;
 			}
 		}
 		congratulationsResource = false;
