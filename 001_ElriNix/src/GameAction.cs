@@ -538,13 +538,13 @@ public class GameAction
 			if (trainId == -1) return;
 
 			// The toolbar index is the train level minus one; ids are passed one-based.
-			trainId = Train.GetTrainLevelForId(trainId + 1) - 1;
+			int toolbarIndex = Train.GetTrainLevelForId(trainId + 1) - 1;
 
 			if (MenuPanel.curState != menuStates.Trains || !MenuPanel.IsShowing()) {
 				MenuPanel.Instance.ActivateState("menuTrainsBtn");
 			}
 
-			ArrowController.ShowTaskArrowOnToolbarWithOffset(trainId, _("arrowTapTo"), _("arrowUnlockTrain"), true);
+			ArrowController.ShowTaskArrowOnToolbarWithOffset(toolbarIndex, _("arrowTapTo"), _("arrowUnlockTrain"), true);
 		} else if ( type == 21 ) { //show boost
 			if (boost == null) return;
 
