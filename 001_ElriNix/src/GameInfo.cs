@@ -1873,7 +1873,7 @@ public class GameInfo : MonoBehaviour {
 		if(possibleVictoryDaySaleForts.Count == 0){
 			return;
 		}
-		int idx = Random.Range(0, possibleVictoryDaySaleForts.Count - 1);
+		int idx = Random.Range(0, possibleVictoryDaySaleForts.Count);
 		quest			= idx;
 		
 		resCount = Random.Range(1, 3);
