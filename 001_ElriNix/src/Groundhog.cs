@@ -57,8 +57,9 @@ public class Groundhog : MouseHandler
         }
           
 		// Subtracting 0.01 keeps the cast below Count; with 4 candidates the range is 0..3.99, so
-		// the index is 0..3. If no point qualifies, the range is 0..-0.01 and the index is 0,
-		// which does not exist in an empty list.
+		// the index is 0..3. If no point qualifies, Vector3.zero is returned as when no list exists.
+		if (tmpArray.Count == 0)
+			return Vector3.zero;
 		int indexArray = (int)UnityEngine.Random.Range(0, tmpArray.Count - 0.01f);
 		ChosenPoint = tmpArray[indexArray].gameObject;
         return tmpArray[indexArray].transform.position;
@@ -115,7 +116,8 @@ public class Groundhog : MouseHandler
 			ArrowController.HideArrows();
 			if(state == 0){
 				Task task = QuestCreator.GetTaskById("GroundhogDayQuest");
-				if(task == null)
+				// With no free point the groundhog stands at the origin and has no point to dance on.
+				if(task == null || ChosenPoint == null)
 					return;
 				// The bonus pose needs a prior cloud flag, at least three clouds arrived and quest
 				// step 1; otherwise the message pose is shown.
