@@ -367,15 +367,16 @@ public class HelpPointers : MonoBehaviour
 
     public void HideRailArrow()
     {
-        // Returns early when the arrow is already hidden, so it is not shifted again; the clones
-        // are then also left in place.
-        if (!BigArrowRenderer.enabled) return;
+        // Skips the move when the arrow is already hidden, so it is not shifted again; the clones
+        // are still removed below.
+        if (BigArrowRenderer.enabled)
+        {
+            // This moves 125 to the side, more than the 25 used by DeactivateRailArrow.
+            BigArrowTransform.Translate(-125.0f, 0f, -10.0f);
+            BigArrowRenderer.enabled = false;
 
-        // This moves 125 to the side, more than the 25 used by DeactivateRailArrow.
-        BigArrowTransform.Translate(-125.0f, 0f, -10.0f);
-        BigArrowRenderer.enabled = false;
-
-        SetTextEnabled(false);
+            SetTextEnabled(false);
+        }
 
         // All clones are destroyed along with the main arrow, and the map is cleared so the ids
         // can be used again.
@@ -743,7 +744,8 @@ public class HelpPointers : MonoBehaviour
 
     private void Update()
     {
-        // A destroyed train makes this return, which also skips the bird branch for that frame.
+        // A destroyed train ends train following, so the bird branch still runs.
+        if (doFollowTrain && trainToFollow == null) doFollowTrain = false;
         if (doFollowTrain)
         {
             if (trainToFollow == null) return;
