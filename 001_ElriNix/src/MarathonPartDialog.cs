@@ -71,8 +71,8 @@ public class MarathonPartDialog : Dialog
 		isDecor = _isDecor;
 		if (isDecor)
 		{
-			// DecorPic stays unset when the index is out of range, yet DialogInit still draws it
-			// in decoration mode.
+			// DecorPic stays unset when the index is out of range, and DialogInit then skips
+			// drawing it in decoration mode.
 			if (Marathon.DecorationIndex >= 0 && Marathon.DecorationIndex < Decorations.textures.Length)
 				DecorPic = Decorations.textures[Marathon.DecorationIndex];
 		}
@@ -124,14 +124,14 @@ public class MarathonPartDialog : Dialog
 			
 			// Wide pictures are fitted to 80% of the panel width and centred vertically; tall ones
 			// to 80% of its height and centred horizontally.
-			if (DecorPic.height < DecorPic.width)
+			if (DecorPic != null && DecorPic.height < DecorPic.width)
 			{
 				float h = DecorPic.height * (panel.width *0.8f / DecorPic.width);
 				GUI.DrawTexture(new Rect(panelLeft - rect.xMin - 20 + panel.width * 0.1f, 
 			                             100 - rect.yMin + (panel.height - h) / 2, panel.width *0.8f, 
 				    								h), DecorPic);
 			}
-			else
+			else if (DecorPic != null)
 			{
 				float w = DecorPic.width * (panel.height *0.8f / DecorPic.height);
 				
