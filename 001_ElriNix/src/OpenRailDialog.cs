@@ -91,7 +91,7 @@ public class OpenRailDialog : Dialog
 			itsGoldCost = false;
 			// The silver price is the listed cost times RAILS_UNLOCK_COEF, for example 1000 * 1.5
 			// gives "1500". A fractional result text would make the parse at purchase throw.
-			mCoinsValue = (System.Convert.ToInt32((string)railInfo["cost"]) * Core.getConstant("RAILS_UNLOCK_COEF")).ToString();
+			mCoinsValue = System.Convert.ToInt32(System.Convert.ToInt32((string)railInfo["cost"]) * Core.getConstant("RAILS_UNLOCK_COEF")).ToString();
 		}
 		
 		
