@@ -231,9 +231,9 @@ public class PlayFlashAnimation : MonoBehaviour {
 			// scaled by the offsets.
 			pos = new Vector3(initialPos.x - ScaleOffsetX * x/100.0f, initialPos.y * Mathf.Lerp(1.0f, 2.0f, 1.0f - scale), initialPos.z + ScaleOffsetY * y/100.0f);
 		} else {
-			pos = new Vector3(initialPos.x - ScaleOffsetX * x/100.0f, initialPos.y * Mathf.Lerp(1.0f, 2.0f, 1.0f - scale), initialPos.z + ScaleOffsetY * y/100.0f);
+			pos = new Vector3(initialPos.x - ScaleOffsetX * x/100.0f, initialPos.y * Mathf.Lerp(1.0f, 2.0f, 1.0f - scale) + ScaleOffsetY * y/100.0f, initialPos.z);
 		}
-		// Keyframe scaleY drives the z axis, matching y being mapped onto z above.
+		// For the transform, keyframe scaleY drives the z axis, matching y being mapped onto z above.
 		Vector3 newScale = new Vector3(initialScale.x * scaleX * this.scale, initialScale.y * this.scale, initialScale.z * scaleY * this.scale);
 
 		Quaternion rotation = transform.localRotation;
@@ -246,7 +246,7 @@ public class PlayFlashAnimation : MonoBehaviour {
 			transform.localRotation = rotation;
 			transform.localScale = newScale;
 		} else {
-			xform.SetTRS(pos, rotation, newScale);
+			xform.SetTRS(pos, rotation, new Vector3(initialScale.x * scaleX * this.scale, initialScale.y * scaleY * this.scale, initialScale.z * this.scale));
 		}
 	}
 }
