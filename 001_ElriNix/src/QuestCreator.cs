@@ -3,6 +3,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.Reflection;
+using System.Globalization;
 
 using System.Linq;
 
@@ -66,6 +67,14 @@ public class QuestCreator : MonoBehaviour
                 TaskData.SetInt(keyNew, valToLoad);
                 TaskData.DeleteKey(keyOld);
             }
+        }
+
+        internal static double ParseTime(string value)
+        {
+            double result;
+            if (double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
+                return result;
+            return Convert.ToDouble(value);
         }
 
         /// <summary>
@@ -186,11 +195,11 @@ public class QuestCreator : MonoBehaviour
                     tsk.isViewed = true;
 
                 string startTime_key = TaskData.GetString(questId + "start", "0");
-                // The times are saved with double.ToString and parsed here with the current
-                // culture, so the two must agree.
-                tsk.start = Convert.ToDouble(startTime_key);
+                // The times are saved with double.ToString; a value that does not parse with the
+                // invariant culture is read with the current one.
+                tsk.start = ParseTime(startTime_key);
                 string finishTime_key = TaskData.GetString(questId + "finish", "0");
-                tsk.finish = Convert.ToDouble(finishTime_key);
+                tsk.finish = ParseTime(finishTime_key);
 
                 QuestInitalizer.InsertStates(tsk);
 
