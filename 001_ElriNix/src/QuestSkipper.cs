@@ -148,7 +148,7 @@ public class QuestSkipper
             BridgeBuildButton btn = bridge.GetBridgeBuildbutton();
             ESDebug.Log("get btn = " + (btn == null ? "false" : "true"));
             // Only bridges that are not under construction and not yet built are finished here.
-            if (!btn.IsBuilded) { btn.InternalBuild(); }
+            if (btn != null && !btn.IsBuilded) { btn.InternalBuild(); }
         }
         railway.setRailsMeshVisible(true);
         for (int i = 0; i < railway.rails.Count; i++)
