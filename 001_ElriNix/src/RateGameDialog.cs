@@ -25,7 +25,7 @@ public class RateGameDialog : Dialog {
 		LoadTextures();
 		typeDialog 		= 35;
 		// When the texture fails to load, isLoaded stays false and DialogInit draws nothing. The
-		// lines after BasicStart still read Girl.
+		// lines after BasicStart that read Girl are skipped as well.
 		if(LoadResources()){
 			InitBaseParams();
 			isLoaded = true;
@@ -37,10 +37,12 @@ public class RateGameDialog : Dialog {
 		
 		base.BasicStart();
 
-		posFonY 		= Girl.height * 0.9f / 3 - 9f;
-		offsetY 		= (int)(Girl.height * 0.9f) / 6; 
-		offsetX 		= (int)(Girl.width * 0.9f) / 3;
-		InitLayout();
+		if(isLoaded){
+			posFonY 		= Girl.height * 0.9f / 3 - 9f;
+			offsetY 		= (int)(Girl.height * 0.9f) / 6; 
+			offsetX 		= (int)(Girl.width * 0.9f) / 3;
+			InitLayout();
+		}
 	}
 	
 	bool LoadResources(){
