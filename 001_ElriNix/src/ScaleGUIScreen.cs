@@ -22,7 +22,8 @@ public class ScaleGUIScreen : MonoBehaviour
     {
         if (guiTexture != null)
         {
-            originalPixelInset = new Rect(-512f, -288f, 1024f, 576f);
+            if (needUpdateOriginalPixelInset)
+                originalPixelInset = new Rect(-512f, -288f, 1024f, 576f);
             // The inset is captured only on the first run. After that the serialized rect is the
             // source, so repeated edit-mode runs do not compound the scaling.
             if (needUpdateOriginalPixelInset)
