@@ -23,6 +23,7 @@ public class ScaleSetter : MonoBehaviour
 		{
 			Texture mainTexture = transform.gameObject.renderer.sharedMaterial.mainTexture;
 			transform.localScale = new Vector3((float)mainTexture.width / 100f, (float)mainTexture.height / 100f, 1f);
+			transform.gameObject.renderer.enabled = true;
 		}
 	}
 }
