@@ -83,6 +83,7 @@ public class Scroll : MonoBehaviour {
 		scrollPosition.x = newScrollPos.x;
 		scrollPosition.z = newScrollPos.y;
 		lastTouchPosition = WorldToScreen(scrollPosition);
+		touchOffset = scrollPosition - ScreenToWorld(lastTouchPosition);
 	} 
     #endregion
 
