@@ -68,7 +68,13 @@ public class Snowdrift : MouseHandler
 		
 		// Range(0, Count - 0.01f) is the float overload, so the cast truncates to an index from 0
 		// to Count - 1. With 4 candidates, a roll of 3.98 gives index 3. With no free point inside
-		// |x| < 10 and |z| < 6, the list is empty and indexing throws.
+		// |x| < 10 and |z| < 6, no point is chosen and the origin is returned.
+		if(chosenPointsArray.Count == 0)
+		{
+			ChosenPoint = null;
+			return Vector3.zero;
+		}
+		
 		int rand = (int)UnityEngine.Random.Range(0, chosenPointsArray.Count - 0.01f);
 		ChosenPoint = chosenPointsArray[rand].gameObject;
 				
@@ -302,6 +308,12 @@ public class Snowdrift : MouseHandler
 	
 	public void SpawnSnowdrift(int stateSpawn)
 	{
+		Vector3 point = getPoint();
+		if(ChosenPoint == null)
+		{
+			return;
+		}
+		
 		Color _myColor = myRenderer.sharedMaterial.color;
 		Material matSpawn = mat1;
 		
@@ -330,8 +342,6 @@ public class Snowdrift : MouseHandler
 		{
 			myRenderer.sharedMaterial.color = new Color(_myColor.r, _myColor.g, _myColor.b, 0);
 		}
-		
-		Vector3 point = getPoint();
 		
 		myTransform.position = new Vector3(point.x,
 		                                   0.8f,
@@ -445,12 +455,10 @@ public class Snowdrift : MouseHandler
 			}
 		}
 		// The first frame that passes the task checks restores the saved stage. The ClownPoints
-		// have to be registered by then.
+		// have to be registered by then; until one is free, later frames try again.
 		if(!isStart)
 		{
 			SpawnSnowdrift(TaskData.GetInt("wasSnowdrift"));
-			
-			isStart = true;
 		}
 		
 		if(state == 3)
