@@ -492,7 +492,7 @@ public bool IsResUnlockedById(int resId)
 				Functions.renderEnabler(item.gameObject, true);
 				Functions.activator(item.gameObject, true);
 			}
-			else if (item.name.Remove(9, 1) == "animLevel")
+			else if (item.name.Length >= 10 && item.name.Remove(9, 1) == "animLevel")
 			{
 				Functions.renderEnabler(item.gameObject, false);
 				Functions.activator(item.gameObject, false);
@@ -565,7 +565,7 @@ public bool IsResUnlockedById(int resId)
 		}
 		// Old decorations are removed immediately; Destroy would leave them in place until end of
 		// frame, and they would be duplicated by the children spawned below.
-		for (int j = 0; j < myTransform.childCount; j++)
+		for (int j = myTransform.childCount - 1; j >= 0; j--)
 		{
 			Transform child = myTransform.GetChild(j);
 			if (child.name == "animLevel")
