@@ -178,9 +178,17 @@ public class TaskCamera : MonoBehaviour
             {
                 MoveTo(birdToFollow.myTransform.position, false);
             }
+            else if (witchToFollow != null)
+            {
+                MoveTo(witchToFollow.myTransform.position, false);
+            }
+            else if (santaToFollow != null)
+            {
+                MoveTo(santaToFollow.myTransform.position, false);
+            }
             else
             {
-                // If the followed bird is gone, following stops instead of moving to a missing
+                // If the followed bird, witch or santa is gone, following stops instead of moving to a missing
                 // transform.
                 followBird = false;
             }
@@ -205,6 +213,8 @@ public class TaskCamera : MonoBehaviour
         followBird = true;
         
         birdToFollow = bird;
+        witchToFollow = null;
+        santaToFollow = null;
         CameraController.SetCameraStoppedCallback((obj) => { SetSensivity(false); SetCameraLocked(false); }, "follow");
     }
 
@@ -215,6 +225,8 @@ public class TaskCamera : MonoBehaviour
         followBird = true;
 
         witchToFollow = witch;
+        birdToFollow = null;
+        santaToFollow = null;
         CameraController.SetCameraStoppedCallback((obj) => { SetSensivity(false); SetCameraLocked(false); }, "follow");
     }
 
@@ -225,6 +237,8 @@ public class TaskCamera : MonoBehaviour
         followBird = true;
 
         santaToFollow = santa;
+        birdToFollow = null;
+        witchToFollow = null;
         CameraController.SetCameraStoppedCallback((obj) => { SetSensivity(false); SetCameraLocked(false); }, "follow");
     }
 
