@@ -1655,11 +1655,11 @@ public class TaskSignalReceiver: MonoBehaviour
                 for (int j = 0; j < QuestCreator.dailyQuests[i].stateText.Count; j++)
                 {
                     Hashtable hash = JSON.JsonDecode(QuestCreator.dailyQuests[i].stateText[j]) as Hashtable;
-                    if (hash["string"] as string == "fallenTreeQuestTutor_0")
+                    if (type == ObstacleType.fallenTree && hash["string"] as string == "fallenTreeQuestTutor_0")
                     {
                         QuestCreator.dailyQuests[i].ProgressIncreasedForLocalStep(1, j);
                     }
-                    if (hash["string"] as string == "banditsQuestTutor_0")
+                    if (type == ObstacleType.bandit && hash["string"] as string == "banditsQuestTutor_0")
                     {
                         QuestCreator.dailyQuests[i].ProgressIncreasedForLocalStep(1, j);
                     }
