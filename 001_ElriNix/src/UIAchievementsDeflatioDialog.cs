@@ -131,7 +131,7 @@ public class UIAchievementsDeflatioDialog : UIDialog
 	}
 
 	
-	float prevScrollPosition = 0;
+	float prevScrollPosition = float.NaN;
 	public override void DialogInit (int wnd)
 	{
 		Rect backRect = new Rect(50, 52, dlgWidth - 70, dlgHeight - 80 + 6);
@@ -397,9 +397,8 @@ public class UIAchievementsDeflatioDialog : UIDialog
 	{
 		float newScrollPosition = scroller.scrollPosition.y;
 		
-		// Rows are rebuilt only when the offset changes. prevScrollPosition starts at 0, so
-		// nothing is drawn until the scroller first leaves offset 0; DialogInit sets a non-zero
-		// offset before its call.
+		// Rows are rebuilt only when the offset changes. prevScrollPosition starts as NaN, so
+		// the first call always builds the visible rows, whatever the initial offset.
 		if(newScrollPosition == prevScrollPosition)
 			return;
 		prevScrollPosition = newScrollPosition;
@@ -480,8 +479,9 @@ public class UIAchievementsDeflatioDialog : UIDialog
 		Vector3 pos = new Vector3(scrollButtonSprite.position.x, scrollButtonSprite.position.y, scrollButtonSprite.position.z);
 		// Maps the scroll offset linearly onto the thumb track. Offset 0 puts the thumb at
 		// scrollMinYPos, and offset -(contentSize.y - touchFrame.height) puts it at scrollMaxYPos.
-		// The divisor is zero when content fits the frame exactly.
-		pos.y = scrollMinYPos - (scrollMinYPos - scrollMaxYPos) * scroller.scrollPosition.y / (scroller.contentSize.y - scroller.touchFrame.height);
+		// Content that fits the frame leaves the thumb at scrollMinYPos.
+		float scrollSpan = scroller.contentSize.y - scroller.touchFrame.height;
+		pos.y = scrollSpan > 0 ? scrollMinYPos - (scrollMinYPos - scrollMaxYPos) * scroller.scrollPosition.y / scrollSpan : scrollMinYPos;
 		scrollButtonSprite.position = pos;
 		
 		// The top arrow is hidden within 5 units of the top. Toggling only when the state differs
