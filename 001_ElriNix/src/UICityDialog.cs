@@ -1328,9 +1328,9 @@ public class UICityDialog : UIDialog
 				typeRes.Add (resType);
 			}
 			else {
-				// The special transport entry is stored as -10 and placed first in typeRes, to
-				// match its first slot.
-				resInCity.Add (resType, -10f);
+				// The special transport entry is keyed -10 with no amount and placed first in
+				// typeRes, to match its first slot.
+				resInCity.Add (resType, 0f);
 				typeRes.Insert (0, resType);
 			}
 			Station resCity = null;
@@ -1413,11 +1413,11 @@ public class UICityDialog : UIDialog
 				}
 			}
 			else {
-				// When the special button is added at the front, the first up to five slots are
-				// rebuilt so every button shifts one place right.
+				// When the special button is added at the front, all slots are rebuilt so every
+				// button shifts one place right.
 				int oldButtonCount = resButtonRect.Count;
 				resButtonRect.Clear ();
-				for (int i = 0; i < (oldButtonCount + 1) && i < 5; ++i) {
+				for (int i = 0; i < (oldButtonCount + 1); ++i) {
 					resButtonRect.Insert (i,
 						new Rect (((Vector2)coordOfRes[i]).x - UIDialog.borderItem.width / 2,
 						((Vector2)coordOfRes[i]).y - UIDialog.borderItem.height / 2, UIDialog.borderItem.width, UIDialog.borderItem.height));
@@ -1864,6 +1864,7 @@ public class UICityDialog : UIDialog
 
 		DestroyResButton (i);
 		resButton.RemoveAt (i);
+		resButtonRect.RemoveAt (resButtonRect.Count - 1);
 
 		
 		scroller.calculateMinMaxInsets ();
