@@ -87,7 +87,7 @@ public class UIDailyDecorationBonusDialog : UIDialog
         for (int idx = 0; idx < PANEL_NUM; ++idx)
         {            
             // There is no case 5, so on the last pass moneyStr and goldStr still hold the DAY_5
-            // strings; that day is sent to the item branch below only when DAY_5_MONEY is zero.
+            // strings; that day is always sent to the item branch below regardless of them.
             switch (idx)
             {
                 case 0:
@@ -118,7 +118,7 @@ public class UIDailyDecorationBonusDialog : UIDialog
             int gold = Convert.ToInt32(goldStr);
             // A non-zero silver amount wins even when votes are also set; gold is used only when
             // money is zero.
-            if (money != 0)
+            if (money != 0 && idx != 5)
             {
                 dailyBonus.Add(money);                
                 isGoldBonus.Add(false);
