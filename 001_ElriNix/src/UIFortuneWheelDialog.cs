@@ -1,5 +1,6 @@
 using System;
 using System.Collections;
+using System.Linq;
 using UnityEngine;
 
 /// <summary>
@@ -667,11 +668,11 @@ public class UIFortuneWheelDialog : UIDialog
 		};
 		if (!ObstaclesController.IsBanditsIntroduced())
 		{
-			// Prize 1 has zero weight until bandits are introduced. Its 0.05 share then falls
-			// through to the following prizes.
+			// Prize 1 has zero weight until bandits are introduced. The draw then covers only
+			// the remaining weights.
 			array[0] = 0f;
 		}
-		float value = UnityEngine.Random.Range(0.02f, 1f);
+		float value = UnityEngine.Random.Range(0.02f, array.Sum());
 		float num3 = 0f;
 		for (int i = 0; i < 10; i++)
 		{
