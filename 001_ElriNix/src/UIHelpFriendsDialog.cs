@@ -375,8 +375,9 @@ public class UIHelpFriendsDialog : UIDialog {
 		Vector3 scrollButtonDest = new Vector3 (scrollButtonSprite.position.x, scrollButtonSprite.position.y, scrollButtonSprite.position.z);
 		// Maps scroll offset linearly onto the thumb track: offset 0 puts the thumb at
 		// scroollMinYPos, offset equal to contentSize.y minus touchFrame.height puts it at
-		// scroollMaxYPos. If content is no taller than the frame the divisor is zero or negative.
-		scrollButtonDest.y = scroollMinYPos - (scroollMinYPos - scroollMaxYPos) * scroller.scrollPosition.y / (scroller.contentSize.y - scroller.touchFrame.height);
+		// scroollMaxYPos. If content is no taller than the frame the thumb stays at scroollMinYPos.
+		float scrollSpan = scroller.contentSize.y - scroller.touchFrame.height;
+		scrollButtonDest.y = scrollSpan > 0 ? scroollMinYPos - (scroollMinYPos - scroollMaxYPos) * scroller.scrollPosition.y / scrollSpan : scroollMinYPos;
 		scrollButtonSprite.position = scrollButtonDest;
 		if (arrowTopButton != null)  {
 			// The top arrow is hidden once the offset is within 5 px of the top; hidden is toggled
