@@ -133,8 +133,9 @@ public class UIHighscoreDialog : UIDialog
 		// Maps the scroller offset onto the thumb track. At offset 0 the thumb sits at
 		// scroollMinYPos, and at -(contentSize.y - touchFrame.height) it sits at scroollMaxYPos.
 		// Scroll offsets grow more negative going down the list. If the content is no taller than
-		// the frame, the divisor is zero or negative.
-		newPos.y = scroollMinYPos - (scroollMinYPos-scroollMaxYPos)*scroller.scrollPosition.y/(scroller.contentSize.y-scroller.touchFrame.height);
+		// the frame, the thumb stays at scroollMinYPos.
+		float scrollSpan = scroller.contentSize.y-scroller.touchFrame.height;
+		newPos.y = scrollSpan > 0 ? scroollMinYPos - (scroollMinYPos-scroollMaxYPos)*scroller.scrollPosition.y/scrollSpan : scroollMinYPos;
 		
 		scrollButtonSprite.position = newPos;
 
@@ -563,7 +564,7 @@ public class UIHighscoreDialog : UIDialog
 				
 				UITextInstance scoreLabel = null;
 				
-				if ( dict[ key ].ToString() != null )
+				if ( dict[ key ] != null )
 				{
 					
 					scoreLabel = GUILabel(
