@@ -137,9 +137,8 @@ public class UIInventoryDialog : UIDialog
         }
         
 
-        // itemButton is never assigned in createItem, so the scroller is given whatever that field
-        // holds.
-        scroller.addChild(new UISprite[] { item.itemButton });
+        // The item picture is drawn into the cell rect and handed to the scroller.
+        scroller.addChild(new UISprite[] { GUIDrawTexture(rect_of_item, item.inventoryTex) });
         scroller.addChild(item.countLabel);
         return item;
     }
@@ -148,8 +147,9 @@ public class UIInventoryDialog : UIDialog
     {
         Vector3 scrollPos = new Vector3(scrollButtonSprite.position.x, scrollButtonSprite.position.y, scrollButtonSprite.position.z);
         // Maps the scroll offset onto the thumb's range between scrollMinYPos and scrollMaxYPos.
-        // Content no taller than the frame makes the divisor zero or negative.
-        scrollPos.y = scrollMinYPos - (scrollMinYPos - scrollMaxYPos) * scroller.scrollPosition.y / (scroller.contentSize.y - scroller.touchFrame.height);
+        // Content no taller than the frame leaves the thumb at its top.
+        float scrollSpan = scroller.contentSize.y - scroller.touchFrame.height;
+        scrollPos.y = scrollSpan > 0 ? scrollMinYPos - (scrollMinYPos - scrollMaxYPos) * scroller.scrollPosition.y / scrollSpan : scrollMinYPos;
         scrollButtonSprite.position = scrollPos;
         if (arrowTopButton != null)
         {
