@@ -94,7 +94,7 @@ public class UIMarathonPartDialog : UIDialog
         if (isDecor)
         {
             // An out-of-range index leaves DecorPic null; the decoration branch of DialogInit then
-            // reads DecorPic.height without a check.
+            // skips drawing the picture.
             if (Marathon.DecorationIndex >= 0 && Marathon.DecorationIndex < Decorations.ids.Length)
             {
                 DecorPic = UILoadTexture("GUI/buttons/menu/decors/decor_"
@@ -151,7 +151,7 @@ public class UIMarathonPartDialog : UIDialog
 
             // Wide pictures are fitted to 80% of the panel width and centered vertically; tall or
             // square ones are fitted to 80% of the panel height.
-            if (DecorPic.height < DecorPic.width)
+            if (DecorPic != null && DecorPic.height < DecorPic.width)
             {
                 float height = DecorPic.height * (panel.width * 0.8f / DecorPic.width);
 
@@ -161,7 +161,7 @@ public class UIMarathonPartDialog : UIDialog
                     DecorPic,
                     (0));
             }
-            else
+            else if (DecorPic != null)
             {
                 float width = DecorPic.width * (panel.height * 0.8f / DecorPic.height);
 
