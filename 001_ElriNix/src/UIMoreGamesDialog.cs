@@ -15,7 +15,7 @@ public class UIMoreGamesDialog : UIDialog
 	private UISprite loaderSprite;
 	/// <summary>
 	/// Static, so it keeps its value across dialog instances. Update shows the spinner while it is
-	/// true and only builds the list once DownloadImage sets it false.
+	/// true and only builds the list once it is set false.
 	/// </summary>
 	static private bool isRequst = true;
 	private UITexture panel;
@@ -110,6 +110,7 @@ public class UIMoreGamesDialog : UIDialog
 		scroller.onEndedScrollingHandler = onStopScrollingHandler;
 		scroller.onScrollingHandler = onNotifyHandler;
 		
+		isRequst = true;
 		initState = 1;
 		StartCoroutine(getData());
 	}
@@ -122,8 +123,9 @@ public class UIMoreGamesDialog : UIDialog
 		// Maps the scroll offset onto the thumb's track between scroollMinYPos and scroollMaxYPos,
 		// scaled by the scrollable range. For example, with min 0, max 400, contentSize.y 1000,
 		// frame height 420 and offset -290: 0 - (400 * -290) / 580 = 200. If the content is no
-		// taller than the frame, the divisor is zero or negative.
-		curPos.y = scroollMinYPos - ((scroollMinYPos - scroollMaxYPos) * scroller.scrollPosition.y) / (scroller.contentSize.y - scroller.touchFrame.height);
+		// taller than the frame, the thumb stays at its top.
+		float scrollSpan = scroller.contentSize.y - scroller.touchFrame.height;
+		curPos.y = scrollSpan > 0 ? scroollMinYPos - ((scroollMinYPos - scroollMaxYPos) * scroller.scrollPosition.y) / scrollSpan : scroollMinYPos;
 		scrollButtonSprite.position = curPos;
 		
 		if(arrowTopButton != null){
@@ -183,6 +185,8 @@ public class UIMoreGamesDialog : UIDialog
 				gameInfo["iconLoaded"] = false;
 				StartCoroutine(DownloadImage(gameInfo["iconUrl"].ToString(), i));
 			}
+			if(data.Count == 0)
+				isRequst = false;
 		}
 	}
 	
