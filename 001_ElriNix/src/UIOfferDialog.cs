@@ -972,9 +972,9 @@ public class UIOfferDialog : UIDialog
 	{
 		string url = string.Empty;
 		
-		if (parameters[@"banner480"] != null && parameters[@"banner240"] != null)
+		if (parameters[@"banner480"] != null || parameters[@"banner240"] != null)
 		{
-			if (Screen.width >= 800)
+			if ((Screen.width >= 800 && parameters[@"banner480"] != null) || parameters[@"banner240"] == null)
 			{
 				url = (string)parameters[@"banner480"];
 			}
