@@ -568,8 +568,8 @@ public class UIProfileDialog : UIDialog
 								}, BtnOnMouseEnter);
 		
 		
-		// At open only boy (1) gets the highlighted state. Any other avatarType, including girl
-		// (2), opens with both plain buttons showing, even though the value itself is kept.
+		// At open the saved avatar, boy (1) or girl (2), gets the highlighted state. Any other
+		// avatarType opens with both plain buttons showing, even though the value itself is kept.
 		girlButtonOn.hidden = true;
 		boyButtonOn.hidden = true;
 		if (avatarType == 1)
@@ -578,6 +578,13 @@ public class UIProfileDialog : UIDialog
 			boyButtonOn.hidden = false;
 			girlButton.hidden = false;
 			girlButtonOn.hidden = true;
+		}
+		else if (avatarType == 2)
+		{
+			boyButton.hidden = false;
+			boyButtonOn.hidden = true;
+			girlButton.hidden = true;
+			girlButtonOn.hidden = false;
 		}
 		else
 		{
@@ -921,8 +928,10 @@ public class UIProfileDialog : UIDialog
 		bool isValid = Core.isValidUserName(stringToEdit);
 		
 		// An invalid name is neither uploaded nor renamed in game. The avatar is still written to
-		// the record, after the upload has been encoded, and the receiver is told whether the name
+		// the record, before the upload is encoded, and the receiver is told whether the name
 		// was valid.
+		user["avatar"] = avatarType.ToString();
+		
 		if (isValid)
 		{
 			user["name"] = stringToEdit;
@@ -938,8 +947,6 @@ public class UIProfileDialog : UIDialog
 			Core.refreshPlayerNameInGame(user["name"].ToString());
 		}
 		
-		
-		user["avatar"] = avatarType.ToString();
 		
 		TaskSignalReceiver.OnProfileSaved(isValid, avatarType);
 	}
