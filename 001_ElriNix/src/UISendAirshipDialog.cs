@@ -129,8 +129,8 @@ public class UISendAirshipDialog : UIDialog
     {
         if (city.airship_resource == 0)
         {
-            // The float is truncated toward zero to get the resource index.
-            city.airship_resource = (int)UnityEngine.Random.Range(1.0f, 3.0f);
+            // The integer overload excludes its upper bound, so the resource index is 1, 2 or 3.
+            city.airship_resource = UnityEngine.Random.Range(1, 4);
             city.saveStationState();
         }
         else
