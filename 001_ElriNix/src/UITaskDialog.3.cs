@@ -453,7 +453,7 @@ public partial class UITaskDialog : UIDialog
             itemStyle.color = DialogBase.shadowColor;
             // The shown cost is scaled by Core.deflatio and cut toward zero. A cost of 100 with a
             // deflatio of 0.75 shows 75.
-            base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.05f)) + 150f, (float) (num2 + 460), 30f, 20f), ((int) (PromoActions.GetGrandSaleBuyItemsCost() * Core.deflatio)).ToString(), itemStyle);
+            base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.05f)) + 150f, (float) (num2 + 460), 30f, 20f), ((int) (PromoActions.GetThanksgivingSaleBuyItemsCost() * Core.deflatio)).ToString(), itemStyle);
             base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.05f)) + 180f, (float) (num2 + 450), (float) UIDialog.coinsGold.width, (float) UIDialog.coinsGold.height), UIDialog.coinsGold);
             this.DrawGrandSaleBuyLoot((float) (num2 + 0x145));
         }
@@ -537,12 +537,12 @@ public partial class UITaskDialog : UIDialog
         {
             if (Core.getGold() >= PromoActions.GetThanksgivingSaleBuyItemsCost())
             {
-                Core.addGold(-PromoActions.GetGrandSaleBuyItemsCost(), 0x834);
+                Core.addGold(-PromoActions.GetThanksgivingSaleBuyItemsCost(), 0x834);
                 PromoActions.SetGrandparentsItemsBought();
-                // Brings loot1 to exactly 50 and loot2 to exactly 40. A player holding 12 of loot1
-                // gets 38.
-                int num = 50 - Core.getAdditionalLoot("loot1");
-                int num2 = 40 - Core.getAdditionalLoot("loot2");
+                // Brings loot1 up to 50 and loot2 up to 40. A player holding 12 of loot1 gets 38;
+                // one holding more keeps it.
+                int num = Mathf.Max(0, 50 - Core.getAdditionalLoot("loot1"));
+                int num2 = Mathf.Max(0, 40 - Core.getAdditionalLoot("loot2"));
                 Core.addAdditionalLoot(num, "loot1");
                 Core.addAdditionalLoot(num2, "loot2");
                 // Rebuilds the task dialog for the current task so the new balances and the hidden
