@@ -190,7 +190,7 @@ public partial class UITaskDialog : UIDialog
         {
 			if (scale == scaleNorm)
 			{
-				OnBuyRedsSale(decorId);
+				OnBuyGrandSale(decorId);
 			}
         }) as UIZoomButton;
 
@@ -223,9 +223,9 @@ public partial class UITaskDialog : UIDialog
 			// Each grant tops the player up to the target rather than adding a fixed amount. For
 			// example, holding 5 of loot1 adds 15. These counts must be computed before the
 			// addAdditionalLoot calls change the stored values.
-			int rareLootCount = 20 - Core.getAdditionalLoot("loot1");
-			int epicLootCount = 10 - Core.getAdditionalLoot("loot2");
-			int classicLootCount = 10 - Core.getAdditionalLoot("loot3");
+			int rareLootCount = Mathf.Max(0, 20 - Core.getAdditionalLoot("loot1"));
+			int epicLootCount = Mathf.Max(0, 10 - Core.getAdditionalLoot("loot2"));
+			int classicLootCount = Mathf.Max(0, 10 - Core.getAdditionalLoot("loot3"));
 
 			Core.addAdditionalLoot(rareLootCount, "loot1"); // rare
 			Core.addAdditionalLoot(epicLootCount, "loot2"); // epic
