@@ -75,6 +75,7 @@ public class Utilities : MonoBehaviour
             }
         }
         texR.Apply ();
+        Destroy (tTemp);
         return texR;
     }
 }
