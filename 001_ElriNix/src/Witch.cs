@@ -86,6 +86,7 @@ public class Witch : MouseHandler
 		}
 		// The float Random.Range includes its max, so the 0.01 keeps the cast index below Count;
 		// with 3 candidates the top value is 2.99, giving index 2.
+		if (sortClownPoints.Count == 0) return Vector3.zero;
 		int select = (int)Random.Range(0, sortClownPoints.Count - 0.01f);
 		ChosenPoint = sortClownPoints[select].gameObject;
 
