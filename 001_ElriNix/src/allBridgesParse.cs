@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Places bridge pieces from the "allBridges" layout: each symbol instance names a group file whose
@@ -37,19 +38,21 @@ public class allBridgesParse : MonoBehaviour
 				if(reader.Name == "DOMSymbolInstance")
 			{
 				libraryItemName = reader.GetAttribute("libraryItemName", string.Empty);			
+				XmlReader outer = reader;
+				reader = reader.ReadSubtree();
 				// ReadToFollowing moves past the symbol element, so libraryItemName must be read
 				// before this call.
 				reader.ReadToFollowing("Matrix");		
 				string _x = reader.GetAttribute("tx", string.Empty);			
 				if (_x != null)
 				{
-					tx = float.Parse(_x);
+					tx = float.Parse(_x, CultureInfo.InvariantCulture);
 				}
 				
 				string _y = reader.GetAttribute("ty", string.Empty);
 				if (_y != null)
 				{
-					ty = float.Parse(_y);
+					ty = float.Parse(_y, CultureInfo.InvariantCulture);
 				}
 				
 				
@@ -62,10 +65,10 @@ public class allBridgesParse : MonoBehaviour
 				// float.Parse(null) throws.
 				if (StrX != null)
 				{
-					m._a = float.Parse(StrX);
-					m._b = float.Parse(StrY);
-					m._c = float.Parse(StrZ);
-					m._d = float.Parse(Str);
+					m._a = float.Parse(StrX, CultureInfo.InvariantCulture);
+					m._b = StrY != null ? float.Parse(StrY, CultureInfo.InvariantCulture) : 0f;
+					m._c = StrZ != null ? float.Parse(StrZ, CultureInfo.InvariantCulture) : 0f;
+					m._d = float.Parse(Str, CultureInfo.InvariantCulture);
 				}
 				
 				reader.ReadToFollowing("Point");
@@ -73,15 +76,17 @@ public class allBridgesParse : MonoBehaviour
 				string StrXX = reader.GetAttribute("x", string.Empty);			
 				if (StrXX != null)
 				{
-					x = float.Parse(StrXX);
+					x = float.Parse(StrXX, CultureInfo.InvariantCulture);
 				}
 				
 				string StrYY = reader.GetAttribute("y", string.Empty);
 				if (StrYY != null)
 				{
-					y = float.Parse(StrYY);
+					y = float.Parse(StrYY, CultureInfo.InvariantCulture);
 				}
 							
+				reader.Close();
+				reader = outer;
 				// The instance offset is the matrix translation plus the Point, for example tx 200
 				// with x 15 passes 215.
 				parseBridge(libraryItemName, m, tx + x , ty + y);
@@ -116,17 +121,19 @@ public class allBridgesParse : MonoBehaviour
 				if(reader.Name == "DOMBitmapInstance")
 				{							
 					libraryItemName = reader.GetAttribute("libraryItemName", string.Empty);			
+					XmlReader outer = reader;
+					reader = reader.ReadSubtree();
 					reader.ReadToFollowing("Matrix");
 					string strTx = reader.GetAttribute("tx", string.Empty);			
 					if (strTx != null)
 					{
-						tx = float.Parse(strTx);
+						tx = float.Parse(strTx, CultureInfo.InvariantCulture);
 					}
 			
 					string strTy = reader.GetAttribute("ty", string.Empty);
 					if (strTy != null)
 					{
-						ty = float.Parse(strTy);
+						ty = float.Parse(strTy, CultureInfo.InvariantCulture);
 					}
 
 					string StrX = reader.GetAttribute("a", string.Empty);
@@ -136,10 +143,10 @@ public class allBridgesParse : MonoBehaviour
 			
 					if (StrX != null)
 					{
-						_m._a = float.Parse(StrX);
-						_m._b = float.Parse(StrY);
-						_m._c = float.Parse(StrZ);
-						_m._d = float.Parse(Str);
+						_m._a = float.Parse(StrX, CultureInfo.InvariantCulture);
+						_m._b = StrY != null ? float.Parse(StrY, CultureInfo.InvariantCulture) : 0f;
+						_m._c = StrZ != null ? float.Parse(StrZ, CultureInfo.InvariantCulture) : 0f;
+						_m._d = float.Parse(Str, CultureInfo.InvariantCulture);
 					}
 			
 					reader.ReadToFollowing("Point");
@@ -147,15 +154,17 @@ public class allBridgesParse : MonoBehaviour
 					string StrXX = reader.GetAttribute("x", string.Empty);			
 					if (StrXX != null)
 					{
-						x = float.Parse(StrXX);
+						x = float.Parse(StrXX, CultureInfo.InvariantCulture);
 					}
 			
 					string StrYY = reader.GetAttribute("y", string.Empty);
 					if (StrYY != null)
 					{
-						y = float.Parse(StrYY);
+						y = float.Parse(StrYY, CultureInfo.InvariantCulture);
 					}
 			
+					reader.Close();
+					reader = outer;
 					Vector3 pos;
 					pos.x = 0;
 					pos.y = 0;
