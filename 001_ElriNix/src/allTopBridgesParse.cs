@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Places bridge tops from the "bridgetops" layout using the same per-bitmap cloning and mesh
@@ -36,18 +37,21 @@ public class allTopBridgesParse : MonoBehaviour
 			if(reader.NodeType == XmlNodeType.Element)
 				if(reader.Name == "DOMSymbolInstance")
 			{
+				m = new Matrix3x3();
+				tx = 0; ty = 0;
+				x = 0; y = 0;
 				libraryItemName = reader.GetAttribute("libraryItemName", string.Empty);			
 				reader.ReadToFollowing("Matrix");		
 				string _x = reader.GetAttribute("tx", string.Empty);			
 				if (_x != null)
 				{
-					tx = float.Parse(_x);
+					tx = float.Parse(_x, CultureInfo.InvariantCulture);
 				}
 				
 				string _y = reader.GetAttribute("ty", string.Empty);
 				if (_y != null)
 				{
-					ty = float.Parse(_y);
+					ty = float.Parse(_y, CultureInfo.InvariantCulture);
 				}
 				
 				
@@ -58,22 +62,22 @@ public class allTopBridgesParse : MonoBehaviour
 				
 				if (StrX != null)
 				{
-					m._a = float.Parse(StrX);
+					m._a = float.Parse(StrX, CultureInfo.InvariantCulture);
 				}
 				
 				if (StrY != null)
 				{
-					m._b = float.Parse(StrY);
+					m._b = float.Parse(StrY, CultureInfo.InvariantCulture);
 				}
 				
 				if (StrZ != null)
 				{
-					m._c = float.Parse(StrZ);
+					m._c = float.Parse(StrZ, CultureInfo.InvariantCulture);
 				}
 				
 				if (Str != null)
 				{
-					m._d = float.Parse(Str);
+					m._d = float.Parse(Str, CultureInfo.InvariantCulture);
 				}
 				
 				reader.ReadToFollowing("Point");
@@ -81,13 +85,13 @@ public class allTopBridgesParse : MonoBehaviour
 				string StrXX = reader.GetAttribute("x", string.Empty);			
 				if (StrXX != null)
 				{
-					x = float.Parse(StrXX);
+					x = float.Parse(StrXX, CultureInfo.InvariantCulture);
 				}
 				
 				string StrYY = reader.GetAttribute("y", string.Empty);
 				if (StrYY != null)
 				{
-					y = float.Parse(StrYY);
+					y = float.Parse(StrYY, CultureInfo.InvariantCulture);
 				}
 				
 							
@@ -129,13 +133,13 @@ public class allTopBridgesParse : MonoBehaviour
 				string strTx = reader.GetAttribute("tx", string.Empty);			
 				if (strTx != null)
 				{
-					tx = float.Parse(strTx);
+					tx = float.Parse(strTx, CultureInfo.InvariantCulture);
 				}
 				
 				string strTy = reader.GetAttribute("ty", string.Empty);
 				if (strTy != null)
 				{
-					ty = float.Parse(strTy);
+					ty = float.Parse(strTy, CultureInfo.InvariantCulture);
 				}
 				
 				string StrX = reader.GetAttribute("a", string.Empty);
@@ -143,13 +147,14 @@ public class allTopBridgesParse : MonoBehaviour
 				string StrZ = reader.GetAttribute("c", string.Empty);
 				string Str = reader.GetAttribute("d", string.Empty);
 				
-				// Only "a" is checked; a missing b, c or d makes float.Parse throw.
+				// Read when "a" is present; a missing b or c is taken as zero and a missing d as one,
+				// as in the identity.
 				if (StrX != null)
 				{
-					_m._a = float.Parse(StrX);
-					_m._b = float.Parse(StrY);
-					_m._c = float.Parse(StrZ);
-					_m._d = float.Parse(Str);
+					_m._a = float.Parse(StrX, CultureInfo.InvariantCulture);
+					_m._b = StrY != null ? float.Parse(StrY, CultureInfo.InvariantCulture) : 0f;
+					_m._c = StrZ != null ? float.Parse(StrZ, CultureInfo.InvariantCulture) : 0f;
+					_m._d = Str != null ? float.Parse(Str, CultureInfo.InvariantCulture) : 1f;
 				}
 				
 				reader.ReadToFollowing("Point");
@@ -157,13 +162,13 @@ public class allTopBridgesParse : MonoBehaviour
 				string StrXX = reader.GetAttribute("x", string.Empty);			
 				if (StrXX != null)
 				{
-					x = float.Parse(StrXX);
+					x = float.Parse(StrXX, CultureInfo.InvariantCulture);
 				}
 				
 				string StrYY = reader.GetAttribute("y", string.Empty);
 				if (StrYY != null)
 				{
-					y = float.Parse(StrYY);
+					y = float.Parse(StrYY, CultureInfo.InvariantCulture);
 				}
 				
 				Vector3 pos;
