@@ -56,11 +56,15 @@ public class ESDebug
     {
         ESDebug.Log("Log ArrayList");
         StringBuilder sb = new StringBuilder();
-        // Every element is cast to Hashtable, so a list holding anything else throws
-        // InvalidCastException.
-        foreach (Hashtable item in result)
+        // Hashtable and ArrayList elements are expanded; any other element is appended as text.
+        foreach (object item in result)
         {
-            addHashtableToString(sb, item);
+            if (item is Hashtable)
+                addHashtableToString(sb, (Hashtable)item);
+            else if (item is ArrayList)
+                addArraylistToString(sb, (ArrayList)item);
+            else
+                sb.Append(item);
             sb.Append("\n--------------------\n");
         }
 
