@@ -284,12 +284,12 @@ public class Functions : MonoBehaviour {
         try
         {
             msBZip2 = new MemoryStream();
-            int size = text.Length;
+            int size = Encoding.UTF8.GetByteCount(text);
             using (BinaryWriter writer = new BinaryWriter(msBZip2, Encoding.ASCII))
             {
                 writer.Write(size);
                 osBZip2 = new BZip2OutputStream(msBZip2, 1);
-                osBZip2.Write(Encoding.UTF8.GetBytes(text), 0, text.Length);
+                osBZip2.Write(Encoding.UTF8.GetBytes(text), 0, size);
                 osBZip2.Close();
                 string result = Convert.ToBase64String(msBZip2.ToArray());
                 msBZip2.Close();
@@ -315,7 +315,7 @@ public class Functions : MonoBehaviour {
         try
         {
             msBZip2 = new MemoryStream();
-            int size = text.Length;
+            int size = Encoding.UTF8.GetByteCount(text);
             using (BinaryWriter writer = new BinaryWriter(msBZip2, Encoding.ASCII))
             {
                 writer.Write(size);
@@ -352,7 +352,7 @@ public class Functions : MonoBehaviour {
         try
         {
             msGZip = new MemoryStream();
-            int size = text.Length;
+            int size = Encoding.UTF8.GetByteCount(text);
             using (BinaryWriter writer = new BinaryWriter(msGZip, Encoding.ASCII))
             {
                 writer.Write(0); // mark it as GZip
