@@ -7,8 +7,7 @@ public class LinearAnimation
 {
 
 	/// <summary>
-	/// These fields are shared by all keys, so a ping-pong swap on one key carries over to the next
-	/// key stepped.
+	/// These fields are scratch values reloaded from each key's table whenever that key is stepped.
 	/// </summary>
 	private float val;
 	private float start;
@@ -86,8 +85,8 @@ public class LinearAnimation
 		
 		val = (float)temp["refValue"];
 		
-		// After a cycle swap the fields keep the reversed bounds, since the table still holds the
-		// originals.
+		// After a cycle swap the key's table holds the reversed bounds, so each key keeps its own
+		// direction.
 		if (!isRead)
 		{
 			start = (float)temp["start"];
@@ -124,7 +123,8 @@ public class LinearAnimation
 					tempVal = end;
 					end = start;
 					start = tempVal;
-					isRead = true;
+					temp["start"] = start;
+					temp["end"] = end;
 				}
 				else
 				{
@@ -151,7 +151,8 @@ public class LinearAnimation
 					tempVal = end;
 					end = start;
 					start = tempVal;
-					isRead = true;
+					temp["start"] = start;
+					temp["end"] = end;
 				}
 				else
 				{
