@@ -354,11 +354,11 @@ public class Quests
     /// <summary>
     /// Resets quest progress: social skips are set back to 0 and city, transport and character-move
     /// keys are deleted. The transport-loot chance and started-task keys are not touched here.
-    /// `cached` is not cleared, so a previously cached start id can still be returned by
-    /// GetTransportTaskStartId.
+    /// `cached` is cleared, so GetTransportTaskStartId rereads the deleted start id.
     /// </summary>
     public static void Release()
     {
+        cached = false;
         PlayerPrefs.SetInt("FBQuestSkipped", 0);
         PlayerPrefs.SetInt("TWQuestSkipped", 0);
         PlayerPrefs.SetInt("VKQuestSkipped", 0);
