@@ -168,7 +168,7 @@ public class TwitterAndroidEventListener : MonoBehaviour {
 
         // A response naming one of the official accounts records that they are followed.
         System.Collections.Hashtable friendsList = response as System.Collections.Hashtable;
-        if (friendsList != null)
+        if (friendsList != null && friendsList["screen_name"] != null)
         {
             if (friendsList["screen_name"].ToString() == "ExampleStudioEast" ||
                 friendsList["screen_name"].ToString() == "ExampleStudio" ||
