@@ -243,7 +243,7 @@ public class UICollectionPanel : UIDialog, IColectionPanel {
 		}
 		else if (Core.getTime()-shotTime>2000&&isNewItemOnPlace){
 			heightPos+=Time.deltaTime*(speed+heightPos*2);
-			if (heightPos>1000){
+			if (heightPos>Mathf.Max(1000f, 1000f*screenScale)){
 				// Resting start height for the next showing.
 				heightPos=-120;
 				isShow=false;
