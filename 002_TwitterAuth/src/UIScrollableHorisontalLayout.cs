@@ -82,10 +82,10 @@ public class UIScrollableHorisontalLayout : UIAbstractTouchableContainer {
                 if (newLeft > this._maxEdgeInset.x && newLeft < this._minEdgeInset.x) {
                     _scrollPosition.x = newLeft;
                     avgVelocity *= 0.93f;
-                } else if (newLeft >= this._maxEdgeInset.x) {
+                } else if (newLeft <= this._maxEdgeInset.x) {
                     _scrollPosition.x = this._maxEdgeInset.x;
                     avgVelocity = 0;
-                } else if (newLeft <= this._minEdgeInset.x) {
+                } else if (newLeft >= this._minEdgeInset.x) {
                     _scrollPosition.x = this._minEdgeInset.x;
                     avgVelocity = 0;
                 }
@@ -194,7 +194,7 @@ public class UIScrollableHorisontalLayout : UIAbstractTouchableContainer {
             // the UV width.
             if (child_left_in) {
                 if (child.gameObjectOriginInCenter) {
-                    real_width = -child.position.x + touchFrame.xMax - child.real_width / 2;
+                    real_width = -child.position.x + touchFrame.xMax + child.real_width / 2;
                     uv_rect_width = real_width / child.real_width * child.getReal_uvFrame().getWidth(child.manager.textureSize);
                 } else {
                     real_width = -child.position.x + touchFrame.xMax;
