@@ -21,10 +21,10 @@ public class textScript : MonoBehaviour
     public void setLocalScale(Vector3 t)
     {
         transform.localScale = t;
-        edgeUp.transform.localScale = t;
-        edgeDown.transform.localScale = t;
-        edgeLeft.transform.localScale = t;
-        edgeRight.transform.localScale = t;
+        edgeUp.transform.localScale = Vector3.one;
+        edgeDown.transform.localScale = Vector3.one;
+        edgeLeft.transform.localScale = Vector3.one;
+        edgeRight.transform.localScale = Vector3.one;
     }
 
     public void setTextAnchor(TextAnchor t)
