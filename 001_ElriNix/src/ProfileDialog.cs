@@ -263,11 +263,12 @@ public class ProfileDialog : Dialog
 
 	void SaveProfileInfo()
 	{
-		// An invalid name is not saved, but the avatar is always written to the user table. Here
-		// that happens after the save, so the new avatar is held locally until the next save.
+		// An invalid name is not saved, but the avatar is always written to the user table, before
+		// the save, so the new avatar goes with it.
 		MainSocialController.saveProfileInfoAnyway = false;
 
 		System.Collections.Hashtable user = (System.Collections.Hashtable)Core.userInfo["user"];
+		user["avatar"] = avatarType.ToString();
 		
 		if(Core.isValidUserName(stringToEdit))
 		{
@@ -278,7 +279,5 @@ public class ProfileDialog : Dialog
 			DataServerCS.DoSaveState();
 			Core.refreshUserInfoInGame();
 		}
-		
-		user["avatar"] = avatarType.ToString();
 	}
 }
