@@ -118,11 +118,11 @@ public partial class TaskController : MonoBehaviour
 			taskByQuest.expBonus = TaskData.GetInt(quest + "expBonus");
 			taskByQuest.moneyBonus = TaskData.GetInt(quest + "moneyBonus");
 			string sTime = TaskData.GetString(quest + "specialTime", "0");
-			taskByQuest.specialTime = Convert.ToDouble(sTime);
+			taskByQuest.specialTime = QuestCreator.QuestCreatorData.ParseTime(sTime);
 			string sStart = TaskData.GetString(quest + "start", "0");
-			taskByQuest.start = Convert.ToDouble(sStart);
+			taskByQuest.start = QuestCreator.QuestCreatorData.ParseTime(sStart);
 			string sFinish = TaskData.GetString(quest + "finish", "0");
-			taskByQuest.finish = Convert.ToDouble(sFinish);
+			taskByQuest.finish = QuestCreator.QuestCreatorData.ParseTime(sFinish);
 			
 			return taskByQuest.IsDone();
 		}
