@@ -50,6 +50,9 @@ public class Leprechaun : MouseHandler
 				tmpArray.Add(_t);
         }
           
+		// If no point qualifies, Vector3.zero is returned as when no list exists.
+		if (tmpArray.Count == 0)
+			return Vector3.zero;
 		int indexArray = (int)UnityEngine.Random.Range(0, tmpArray.Count - 0.01f);
 		// Avoids reusing the previous point by stepping to a neighbour; with one candidate it
 		// repeats.
