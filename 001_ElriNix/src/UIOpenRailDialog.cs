@@ -72,7 +72,7 @@ public class UIOpenRailDialog : UIDialog
 			itsGoldCost = false;
 			// The regular price is the shop cost scaled by the RAILS_UNLOCK_COEF constant; a cost
 			// of 100 with a coefficient of 3 shows "300".
-			mCoinsValue = (System.Convert.ToInt32( shopInfo["cost"] ) * Core.getConstant("RAILS_UNLOCK_COEF")).ToString() ;
+			mCoinsValue = System.Convert.ToInt32(System.Convert.ToInt32( shopInfo["cost"] ) * Core.getConstant("RAILS_UNLOCK_COEF")).ToString() ;
 		}
 		else
 		{
