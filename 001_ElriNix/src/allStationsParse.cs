@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.IO;
+using System.Globalization;
 using System.Xml;
 
 
@@ -48,8 +49,8 @@ public class allStationsParse : MonoBehaviour
                     string _cx = reader.GetAttribute("centerPoint3DX", string.Empty);
                     string _cy = reader.GetAttribute("centerPoint3DY", string.Empty);
 
-                    cx = float.Parse(_cx);
-                    cy = float.Parse(_cy);
+                    cx = float.Parse(_cx, CultureInfo.InvariantCulture);
+                    cy = float.Parse(_cy, CultureInfo.InvariantCulture);
 
                     string mapArea = reader.GetAttribute("mapArea", string.Empty);
 
@@ -57,13 +58,13 @@ public class allStationsParse : MonoBehaviour
                     string _tx = reader.GetAttribute("tx", string.Empty);
                     string _ty = reader.GetAttribute("ty", string.Empty);
 
-                    tx = float.Parse(_tx);
-                    ty = float.Parse(_ty);
+                    tx = float.Parse(_tx, CultureInfo.InvariantCulture);
+                    ty = float.Parse(_ty, CultureInfo.InvariantCulture);
 
                     reader.ReadToFollowing("Point");
 
-                    x = float.Parse(reader.GetAttribute("x", string.Empty));
-                    y = float.Parse(reader.GetAttribute("y", string.Empty));
+                    x = float.Parse(reader.GetAttribute("x", string.Empty), CultureInfo.InvariantCulture);
+                    y = float.Parse(reader.GetAttribute("y", string.Empty), CultureInfo.InvariantCulture);
 
                     parseStationAndSetParam(libraryItemName, name, mapArea, tx, ty, cx, cy, x, y);
                     i++;
@@ -111,7 +112,7 @@ public class allStationsParse : MonoBehaviour
 			
 						if ( _x != null)
 						{
-							tx = float.Parse(_x);
+							tx = float.Parse(_x, CultureInfo.InvariantCulture);
 						}
 						else
 						{
@@ -121,7 +122,7 @@ public class allStationsParse : MonoBehaviour
 						string _y = reader_sp.GetAttribute("ty", string.Empty);
 						if (_y != null)
 						{
-							ty = float.Parse(_y);
+							ty = float.Parse(_y, CultureInfo.InvariantCulture);
 						}
 						else
 						{
@@ -133,7 +134,7 @@ public class allStationsParse : MonoBehaviour
 						string x_s = reader_sp.GetAttribute("x", string.Empty);			
 						if (x_s != null)
 						{
-							x = float.Parse(x_s);
+							x = float.Parse(x_s, CultureInfo.InvariantCulture);
 						}
 						else
 						{
@@ -143,7 +144,7 @@ public class allStationsParse : MonoBehaviour
 						string y_s = reader_sp.GetAttribute("y", string.Empty);
 						if (y_s != null)
 						{
-							y = float.Parse(y_s);
+							y = float.Parse(y_s, CultureInfo.InvariantCulture);
 						}
 						else
 						{
