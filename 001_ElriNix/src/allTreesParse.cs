@@ -2,6 +2,7 @@ using UnityEngine;
 using System.Collections;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Places tree quads from the "allTrees" layout and sizes and textures each one from a sprite
@@ -46,7 +47,7 @@ public class allTreesParse : MonoBehaviour
 				string _x = reader.GetAttribute("tx", string.Empty);			
 				if (_x != null)
 				{
-					tx = float.Parse(_x);
+					tx = float.Parse(_x, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -56,7 +57,7 @@ public class allTreesParse : MonoBehaviour
 				string _y = reader.GetAttribute("ty", string.Empty);
 				if (_y != null)
 				{
-					ty = float.Parse(_y);
+					ty = float.Parse(_y, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -112,7 +113,7 @@ public class allTreesParse : MonoBehaviour
 				string _x = reader_sp.GetAttribute("tx", string.Empty);			
 				if (_x != null)
 				{
-					tx = float.Parse(_x);
+					tx = float.Parse(_x, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -122,7 +123,7 @@ public class allTreesParse : MonoBehaviour
 				string _y = reader_sp.GetAttribute("ty", string.Empty);
 				if (_y != null)
 				{
-					ty = float.Parse(_y);
+					ty = float.Parse(_y, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
