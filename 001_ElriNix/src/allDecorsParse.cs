@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Places decorations from the "allDecors" layout and gives each one a place id parsed from its
@@ -47,7 +48,7 @@ public class allDecorsParse : MonoBehaviour
 				string _x = reader.GetAttribute("tx", string.Empty);			
 				if (_x != null)
 				{
-					tx = float.Parse(_x);
+					tx = float.Parse(_x, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -57,7 +58,7 @@ public class allDecorsParse : MonoBehaviour
 				string _y = reader.GetAttribute("ty", string.Empty);
 				if (_y != null)
 				{
-					ty = float.Parse(_y);
+					ty = float.Parse(_y, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
