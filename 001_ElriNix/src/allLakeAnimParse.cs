@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Places lake animation prefabs from the "lakeAnim" layout, using libraryItemName as the prefab
@@ -49,7 +50,7 @@ public class allLakeAnimParse : MonoBehaviour
 				string _x = reader.GetAttribute("tx", string.Empty);			
 				if (_x != null)
 				{
-					tx = float.Parse(_x);
+					tx = float.Parse(_x, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -59,7 +60,7 @@ public class allLakeAnimParse : MonoBehaviour
 				string _y = reader.GetAttribute("ty", string.Empty);
 				if (_y != null)
 				{
-					ty = float.Parse(_y);
+					ty = float.Parse(_y, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -71,7 +72,7 @@ public class allLakeAnimParse : MonoBehaviour
 				string x_s = reader.GetAttribute("x", string.Empty);			
 				if (x_s != null)
 				{
-					x = float.Parse(x_s);
+					x = float.Parse(x_s, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -81,7 +82,7 @@ public class allLakeAnimParse : MonoBehaviour
 				string y_s = reader.GetAttribute("y", string.Empty);
 				if (y_s != null)
 				{
-					y = float.Parse(y_s);
+					y = float.Parse(y_s, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
