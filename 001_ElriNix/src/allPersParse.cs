@@ -1,6 +1,7 @@
 using UnityEngine;
 using System.Xml;
 using System.IO;
+using System.Globalization;
 
 /// <summary>
 /// Places character prefabs from the "allPers" layout.
@@ -45,7 +46,7 @@ public class allPersParse : MonoBehaviour
 				string _x = reader.GetAttribute("tx", string.Empty);			
 				if (_x != null)
 				{
-					tx = float.Parse(_x);
+					tx = float.Parse(_x, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -55,7 +56,7 @@ public class allPersParse : MonoBehaviour
 				string _y = reader.GetAttribute("ty", string.Empty);
 				if (_y != null)
 				{
-					ty = float.Parse(_y);
+					ty = float.Parse(_y, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -67,7 +68,7 @@ public class allPersParse : MonoBehaviour
 				string x_s = reader.GetAttribute("x", string.Empty);			
 				if (x_s != null)
 				{
-					x = float.Parse(x_s);
+					x = float.Parse(x_s, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
@@ -77,7 +78,7 @@ public class allPersParse : MonoBehaviour
 				string y_s = reader.GetAttribute("y", string.Empty);
 				if (y_s != null)
 				{
-					y = float.Parse(y_s);
+					y = float.Parse(y_s, CultureInfo.InvariantCulture);
 				}
 				else
 				 {
