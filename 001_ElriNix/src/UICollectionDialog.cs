@@ -132,8 +132,9 @@ public class UICollectionDialog : UIDialog
         Vector3 oldPossitionScrollObj = new Vector3(this.scrollButtonSprite.position.x, this.scrollButtonSprite.position.y, this.scrollButtonSprite.position.z);
         // Maps the scroller offset onto the thumb track: offset 0 puts the thumb at scrollMinYPos,
         // full offset (contentSize.y minus touchFrame.height) puts it at scrollMaxYPos. If content
-        // is no taller than the frame the divisor is zero or negative.
-        oldPossitionScrollObj.y = this.scrollMinYPos - (this.scrollMinYPos - this.scrollMaxYPos) * this.scroller.scrollPosition.y / (this.scroller.contentSize.y - this.scroller.touchFrame.height);
+        // is no taller than the frame the thumb stays at its top.
+        float scrollSpan = this.scroller.contentSize.y - this.scroller.touchFrame.height;
+        oldPossitionScrollObj.y = scrollSpan > 0 ? this.scrollMinYPos - (this.scrollMinYPos - this.scrollMaxYPos) * this.scroller.scrollPosition.y / scrollSpan : this.scrollMinYPos;
         this.scrollButtonSprite.position = oldPossitionScrollObj;
         if (this.arrowTopButton != null)
         {
