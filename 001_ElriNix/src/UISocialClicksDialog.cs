@@ -88,8 +88,9 @@ public class UISocialClicksDialog : UIDialog
         // Maps the scroll offset onto the thumb's track. The offset runs from 0 down to
         // -(contentSize.y - touchFrame.height). For example, with content 600, frame 390 and
         // offset -105, the ratio is 0.5 and the thumb sits halfway between the min and max
-        // positions. If the content is no taller than the frame, the divisor is zero or negative.
-        pos.y = scroollMinYPos - (scroollMinYPos- scroollMaxYPos)* this.scroller.scrollPosition.y / (this.scroller.contentSize.y - this.scroller.touchFrame.height);
+        // positions. If the content is no taller than the frame, the thumb stays at its top.
+        float scrollSpan = this.scroller.contentSize.y - this.scroller.touchFrame.height;
+        pos.y = scrollSpan > 0 ? scroollMinYPos - (scroollMinYPos- scroollMaxYPos)* this.scroller.scrollPosition.y / scrollSpan : scroollMinYPos;
         scrollButtonSprite.position = pos;
         if (arrowTopButton!= null)
         {
