@@ -41,8 +41,9 @@ public class UIHelpDialog : UIDialog
         Vector3 pos = new Vector3(scrollButtonSprite.position.x, scrollButtonSprite.position.y, scrollButtonSprite.position.z);
         // Maps scroll offset onto the thumb track: offset 0 puts the thumb at scroollMinYPos,
         // offset equal to contentSize.y minus touchFrame.height puts it at scroollMaxYPos. When
-        // content is no taller than the frame the divisor is zero or negative.
-        pos.y = scroollMinYPos - (scroollMinYPos - scroollMaxYPos) * scroller.scrollPosition.y / (scroller.contentSize.y - scroller.touchFrame.height);
+        // content is no taller than the frame the thumb stays at its top.
+        float scrollSpan = scroller.contentSize.y - scroller.touchFrame.height;
+        pos.y = scrollSpan > 0 ? scroollMinYPos - (scroollMinYPos - scroollMaxYPos) * scroller.scrollPosition.y / scrollSpan : scroollMinYPos;
         scrollButtonSprite.position = pos;
 
         if (arrowTopButton != null)
