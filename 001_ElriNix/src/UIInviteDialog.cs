@@ -152,7 +152,8 @@ public class UIInviteDialog : UIDialog
         // Maps the scroll offset onto the thumb's track. At offset 0 the thumb sits at
         // scroollMinYPos. The offset is divided by the scrollable range (content height minus
         // visible height), so the thumb moves in proportion to how far the list has scrolled.
-        v3.y = scroollMinYPos - (scroollMinYPos - scroollMaxYPos) * this.scroller.scrollPosition.y / (this.scroller.contentSize.y - this.scroller.touchFrame.height);
+        float scrollSpan = this.scroller.contentSize.y - this.scroller.touchFrame.height;
+        v3.y = scrollSpan > 0 ? scroollMinYPos - (scroollMinYPos - scroollMaxYPos) * this.scroller.scrollPosition.y / scrollSpan : scroollMinYPos;
         scrollButtonSprite.position = v3;
         if(arrowTopButton!=null)
 		{
