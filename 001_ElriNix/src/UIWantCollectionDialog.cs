@@ -48,8 +48,9 @@ public class UIWantCollectionDialog : UIDialog
     Vector3 posScroll = new Vector3(scrollButtonSprite.position.x, scrollButtonSprite.position.y, scrollButtonSprite.position.z);
     // Maps the scroll offset onto the thumb track: 0 puts the thumb at scrollMinYPos, and an
     // offset equal to content height minus frame height puts it at scrollMaxYPos. Content no
-    // taller than the frame divides by zero or a negative.
-    posScroll.y = scrollMinYPos - ((scrollMinYPos-scrollMaxYPos)*(scroller.scrollPosition.y/(scroller.contentSize.y-scroller.touchFrame.height)));
+    // taller than the frame leaves the thumb at its top.
+    float scrollSpan = scroller.contentSize.y-scroller.touchFrame.height;
+    posScroll.y = scrollSpan > 0 ? scrollMinYPos - ((scrollMinYPos-scrollMaxYPos)*(scroller.scrollPosition.y/scrollSpan)) : scrollMinYPos;
     scrollButtonSprite.position = posScroll;
 
     // Toggling only on mismatch avoids resetting hidden every frame; the top arrow hides within 5
