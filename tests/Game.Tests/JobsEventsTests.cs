@@ -535,6 +535,60 @@ public class JobsEventsTests
 		}
 	}
 
+	// The grandparents' page: its gold row trades scarves and mittens for a gold; when the sale's time is up its last
+	// day offers the bundle for gold, which tops the loot up to its targets and takes none above them.
+	[Fact]
+	public void TheGrandparentsDaysGoldRowTradesLootForGoldAndItsLastDaysBundleKeepsLootAboveItsTargets()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			StartSale("NewGrandparentsSale", 6);
+			Play.CloseDialogs();
+			// Socks, scarves and mittens, as the sale's characters drop them.
+			Core.addAdditionalLoot(30, "loot1");
+			Core.addAdditionalLoot(25, "loot2");
+			Core.addAdditionalLoot(5, "loot3");
+			double gold = Core.getGold();
+			TapQuest("NewGrandparentsSale");
+			Play.Wait(30);
+			// The gold row's button, the page's third "Buy".
+			Play.TapLabel(Initializer.Localize("buy"), 2);
+			Play.Wait(5);
+			Assert.Equal(gold + 1, Core.getGold());
+			Assert.Equal(5, Core.getAdditionalLoot("loot2"));
+			Assert.Equal(0, Core.getAdditionalLoot("loot3"));
+			Play.CloseDialogs();
+			// The sale's time runs out: its news end a second ago.
+			Core.GetLatestNews("NewGrandparentsSale")["finish"] = (Core.getServerTime() - 1).ToString();
+			for (int i = 0; i < 100 && !PromoActions.IsGrandparentsLastStep(); i++) Play.Wait(1);
+			Play.Wait(30);
+			Assert.IsType<UITaskDialog>(DialogController.TopDialog());
+			int price = PromoActions.GetGrandSaleBuyItemsCost();
+			// The player gets the gold that the bundle asks.
+			Core.addGold(price, 0);
+			gold = Core.getGold();
+			// The bundle's button: unseen, under its "Buy".
+			UITouchableSprite bundle = null;
+			foreach (Transform child in DialogController.TopDialog().transform)
+				if (child.GetComponent<UIToolkit>() != null)
+					foreach (UIObject o in child.GetComponent<UIToolkit>().elements)
+						if (o.hidden && o is UITouchableSprite && ((UITouchableSprite)o).alwaysTouch) { Assert.Null(bundle); bundle = (UITouchableSprite)o; }
+			Play.Tap(bundle);
+			Play.Wait(5);
+			Assert.Equal(gold - price, Core.getGold());
+			Assert.Equal(30, Core.getAdditionalLoot("loot1"));
+			Assert.Equal(10, Core.getAdditionalLoot("loot2"));
+			Assert.Equal(10, Core.getAdditionalLoot("loot3"));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
 	// The characters of the seasonal sales come on the map in their sale; a tap trades the sale's loot for the next one.
 	[Fact]
 	public void TheLeprechaunOfPatricksDayTradesAShamrockForAHat()
