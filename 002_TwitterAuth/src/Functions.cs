@@ -9,8 +9,8 @@ using Debug = UnityEngine.Debug;
 using Math = System.Math;
 using Random = System.Random;
 
-using ZipLib.GZip;
-using ZipLib.BZip2;
+using ICSharpCode.SharpZipLib.GZip;
+using ICSharpCode.SharpZipLib.BZip2;
 using System.Collections.Generic;
 
 public class Functions : MonoBehaviour {

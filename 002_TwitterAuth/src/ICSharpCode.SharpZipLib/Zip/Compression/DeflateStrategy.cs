@@ -1,4 +1,4 @@
-namespace ZipLib.Zip.Compression 
+namespace ICSharpCode.SharpZipLib.Zip.Compression 
 {
 	/// <summary>
 	/// Strategies for deflater
