@@ -4,7 +4,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 8: a state call of DataServerCS followed by the game code that reads it back gives the same value.
+// A state call of DataServerCS followed by the game code that reads it back gives the same value.
 public class DataServerTests
 {
 	static Hashtable Save()

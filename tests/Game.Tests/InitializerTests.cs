@@ -6,7 +6,7 @@ using Xunit;
 // The engine stand-in is one global state, so tests must not run at the same time.
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-// Issue 7: pre_loader -> train once Core has its tables, then the registered objects by priority.
+// pre_loader -> train once Core has its tables, then the registered objects by priority.
 public class InitializerTests
 {
     static readonly List<string> log = new List<string>();

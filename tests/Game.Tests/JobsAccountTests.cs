@@ -6,7 +6,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 36-44 of JOBS.md: social logins, posts, screenshot, profile, purchase, bonus code, restore, restart, exit.
+// Social logins, posts, screenshot, profile, purchase, bonus code, restore, restart, exit.
 public class JobsAccountTests
 {
 	readonly List<string> log = new List<string>();

@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 21-27 of JOBS.md: daily bonus, chest, fortune wheel, birds, seasonal sales, quests and tutorial, collections.
+// Daily bonus, chest, fortune wheel, birds, seasonal sales, quests and tutorial, collections.
 public class JobsEventsTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).

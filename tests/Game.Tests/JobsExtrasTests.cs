@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 13, 14, 15, 18 and 20 of JOBS.md: treasurer, fortune teller, train repair, whip and cake, obstacles.
+// Treasurer, fortune teller, train repair, whip and cake, obstacles.
 public class JobsExtrasTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).

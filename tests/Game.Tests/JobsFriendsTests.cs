@@ -5,7 +5,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Jobs 28-35 of JOBS.md: wish list, achievements, level-up and end of game, highscores, friends, visits, help and gifts, airship.
+// Wish list, achievements, level-up and end of game, highscores, friends, visits, help and gifts, airship.
 public class JobsFriendsTests
 {
 	// Closes the welcome dialog and steps the tutorial to its end as its quests do (TaskController state 1, saved).

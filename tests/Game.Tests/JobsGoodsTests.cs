@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// Jobs 6-12 of JOBS.md: factory contracts, selling goods, extras, unlocking goods, city upgrades and renaming.
+// Factory contracts, selling goods, extras, unlocking goods, city upgrades and renaming.
 public class JobsGoodsTests
 {
 	// A new start; the dialog stack is a static a new process starts without.
@@ -37,7 +37,7 @@ public class JobsGoodsTests
 		Play.Wait(3);
 	}
 
-	// Runs the farm's first good, as job 6 does, and opens the farm's dialog again on it; its tap brings up DialogForceStopGood.
+	// Runs the farm's first good, as a contract is started, and opens the farm's dialog again on it; its tap brings up DialogForceStopGood.
 	static Station RunningFarm()
 	{
 		Station farm = Station(3);

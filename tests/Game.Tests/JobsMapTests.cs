@@ -5,7 +5,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-// Jobs 1-5, 16 and 19 (JOBS.md): build a railway, connect a station, unlock a rail type, unlock a territory, buy a train, build a
+// Build a railway, connect a station, unlock a rail type, unlock a territory, buy a train, build a
 // bridge, place decorations.
 public class JobsMapTests
 {

@@ -5,7 +5,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-// Jobs 45-48: settings, help and outside links, the camera, push and telemetry.
+// Settings, help and outside links, the camera, push and telemetry.
 public class JobsSettingsTests
 {
 	// Past the tutorial as its last step leaves it (TaskController.OnSwitchTutorialTasks), the welcome dialog closed.
@@ -26,7 +26,7 @@ public class JobsSettingsTests
 	}
 
 	[Fact]
-	public void Job45_SettingsPanelTurnsMusicAndSoundOffAndZoomsOut()
+	public void SettingsPanelTurnsMusicAndSoundOffAndZoomsOut()
 	{
 		try
 		{
@@ -63,7 +63,7 @@ public class JobsSettingsTests
 	}
 
 	[Fact]
-	public void Job47_CameraPansByDragZoomsByPinchAndFollowsAQuestTarget()
+	public void CameraPansByDragZoomsByPinchAndFollowsAQuestTarget()
 	{
 		try
 		{
@@ -104,7 +104,7 @@ public class JobsSettingsTests
 	}
 
 	[Fact]
-	public void Job46_HelpUpdateRateAndMoreGames()
+	public void HelpUpdateRateAndMoreGames()
 	{
 		try
 		{
@@ -161,7 +161,7 @@ public class JobsSettingsTests
 	}
 
 	[Fact]
-	public void Job48_PushIdAndTelemetryOfACurrencyChangeAndTheSessionMoney()
+	public void PushIdAndTelemetryOfACurrencyChangeAndTheSessionMoney()
 	{
 		try
 		{

@@ -3,7 +3,7 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-// Issue 9: the mode set by ActivateState or a menu button decides what a press on the toolbar gives the map
+// The mode set by ActivateState or a menu button decides what a press on the toolbar gives the map
 // (rail type to build, train or decoration to drop), and the same button again closes the menu.
 public class MenuPanelTests
 {

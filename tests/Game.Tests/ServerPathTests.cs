@@ -9,7 +9,7 @@ using System.Threading;
 using UnityEngine;
 using Xunit;
 
-// Issue 10: a save made through DataServerCS reaches the server stand-in over loopback and a new start loads it back.
+// A save made through DataServerCS reaches the server stand-in over loopback and a new start loads it back.
 public class ServerPathTests
 {
 	static string Temp()

@@ -5,7 +5,7 @@ using System.Text.Json.Nodes;
 using UnityEngine;
 using Xunit;
 
-// Issue 11: the start program, started as its README command does, reaches the running train scene of a new player.
+// The start program, started as its README command does, reaches the running train scene of a new player.
 public class StartTests
 {
 	// The text of one of the HUD's labels.

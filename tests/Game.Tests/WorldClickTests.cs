@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// Job 15 rests on this: a tap on a train's state icon reaches the train as "onStateIconClicked".
+// Repairing a broken train rests on this: a tap on a train's state icon reaches the train as "onStateIconClicked".
 public class WorldClickTests
 {
     class TrainReceiver : MonoBehaviour
