@@ -308,8 +308,8 @@ public class TaskBtnHandler : UIDialog
 		// The layout is designed for a height of 768. screenScale is the plain ratio and mScale
 		// its square root, so the buttons grow more slowly than the screen. Example: height 1536
 		// gives screenScale 2 and mScale about 1.414.
-		TaskBtnHandler.mScale = Mathf.Sqrt(scaleForHd * ((float)Screen.height / 768f));
-		TaskBtnHandler.screenScale = scaleForHd * ((float)Screen.height / 768f);
+		TaskBtnHandler.mScale = Mathf.Sqrt(scaleForHd * (Screen.height / 768f));
+		TaskBtnHandler.screenScale = scaleForHd * (Screen.height / 768f);
 		keepOpenedOnTouchedOutside = true;
 		LoadTextures();
 		isScaledToMax = true;
@@ -338,14 +338,14 @@ public class TaskBtnHandler : UIDialog
 	/// </summary>
 	private void SetRects()
 	{
-		float num = 90f;
-		float num2 = (float)btnYOffset / 2f;
-		rectBackBtn = new Rect((float)startX - upListUI.width * 0.15f / 2f + num, (float)startY - 47.7f - upListUI.height * 0.15f / 2f + num2, upListUI.width * 1.15f, upListUI.height * 1.15f);
-		rectBackBtnToRender = new Rect((float)startX + num, (float)startY - 47.7f + num2, upListUI.width, upListUI.height);
+		float offsetX = 90f;
+		float offsetY = btnYOffset / 2f;
+		rectBackBtn = new Rect(startX - upListUI.width * 0.15f / 2f + offsetX, startY - 47.7f - upListUI.height * 0.15f / 2f + offsetY, upListUI.width * 1.15f, upListUI.height * 1.15f);
+		rectBackBtnToRender = new Rect(startX + offsetX, startY - 47.7f + offsetY, upListUI.width, upListUI.height);
 		// The forward arrow's y grows by btnYOffset per slot, so with 5 slots it is 4 * 90 = 360
 		// px lower than with one.
-		rectForwardBtn = new Rect((float)startX - downListUI.width * 0.15f / 2f + num, (float)startY + btnYOffset * (maxBtnNumber - 1) + 83.7f - downListUI.height * 0.15f / 2f - num2 + 6f, downListUI.width * 1.15f, downListUI.height * 1.15f);
-		rectForwardBtnToRender = new Rect((float)startX + num, (float)startY + btnYOffset * (maxBtnNumber - 1) + 83.7f - num2 + 6f, downListUI.width, downListUI.height);
+		rectForwardBtn = new Rect(startX - downListUI.width * 0.15f / 2f + offsetX, (float)startY + btnYOffset * (maxBtnNumber - 1) + 83.7f - downListUI.height * 0.15f / 2f - offsetY + 6f, downListUI.width * 1.15f, downListUI.height * 1.15f);
+		rectForwardBtnToRender = new Rect(startX + offsetX, (float)startY + btnYOffset * (maxBtnNumber - 1) + 83.7f - offsetY + 6f, downListUI.width, downListUI.height);
 		chestBtnRect = new Rect(startX + 8, 60f, 40f, 40f);
 	}
 
@@ -367,12 +367,11 @@ public class TaskBtnHandler : UIDialog
 		}
 		if (index - startIndex >= 0 && index - startIndex < maxBtnNumber)
 		{
-			Vector2 vector = new Vector2((float)startX + (float)btnBackground.width * 0.5f, (float)startY + 90f * (float)(index - startIndex) + (float)btnBackground.height * 0.5f);
-			Vector2 vector2 = new Vector2(vector.x * mScale / screenScale, vector.y * mScale / screenScale);
+			Vector2 btnCenter = new Vector2(startX + btnBackground.width * 0.5f, startY + 90f * (index - startIndex) + btnBackground.height * 0.5f);
+			Vector2 scaledCenter = new Vector2(btnCenter.x * mScale / screenScale, btnCenter.y * mScale / screenScale);
 			// For a 4:3 screen, 384 * w / h = 512 and the shift is 0; wider screens move the
 			// firework left by the extra width in 1024 x 768 units.
-			Vector2 pos = new Vector2(512f - 384f * (float)Screen.width / (float)Screen.height + vector2.x, vector2.y);
-			Fire(pos);
+			Fire(new Vector2(512f - 384f * Screen.width / Screen.height + scaledCenter.x, scaledCenter.y));
 		}
 	}
 
@@ -402,9 +401,7 @@ public class TaskBtnHandler : UIDialog
 
 	public void showNotification(Hashtable notifiParams)
 	{
-		string text = (string)notifiParams["text"];
-		bool isSuccessfully = (bool)notifiParams["isSuccessfully"];
-		showNotification(text, isSuccessfully);
+		showNotification((string)notifiParams["text"], (bool)notifiParams["isSuccessfully"]);
 	}
 
 	/// <summary>
@@ -427,18 +424,17 @@ public class TaskBtnHandler : UIDialog
 			texture = UILoadTexture("newsmarker.png");
 		}
 		// The notice is scaled by the square root of height / 768, the same rule as mScale.
-		float num = (float)Math.Sqrt((float)Screen.height / 768f);
-		notifiSprite = GUIDrawTexture(new Rect((1024 - texture.width - 315) * scale / 2f / scaleForHd, (768 - texture.height - 40) * num / 2f / scaleForHd, texture.width * scale / scaleForHd, texture.height * scale / scaleForHd), texture, -9);
-		UIText font = new UIText("LATINOOUT", "LATINOOUT.png");
-		UITextStyle style = new UITextStyle(font)
+		float heightScale = (float)Math.Sqrt(Screen.height / 768f);
+		notifiSprite = GUIDrawTexture(new Rect((1024 - texture.width - 315) * scale / 2f / scaleForHd, (768 - texture.height - 40) * heightScale / 2f / scaleForHd, texture.width * scale / scaleForHd, texture.height * scale / scaleForHd), texture, -9);
+		UITextStyle style = new UITextStyle(new UIText("LATINOOUT", "LATINOOUT.png"))
 		{
 			alignment = TextAnchor.MiddleCenter
 		};
-		notifiLabel = GUILabel(new Rect(416.3f / scaleForHd, 718f * num / 2f / scaleForHd, 345f / scaleForHd, 57.5f / scaleForHd), _text, style, -9);
+		notifiLabel = GUILabel(new Rect(416.3f / scaleForHd, 718f * heightScale / 2f / scaleForHd, 345f / scaleForHd, 57.5f / scaleForHd), _text, style, -9);
 		shownNotifi = true;
 		timeStartShowNotifi = Core.getTime();
-		UITexture texture2 = UILoadTexture("shadow.png");
-		notifiBackSprite = GUIDrawTexture(new Rect(0f, 0f, 1177.6f / scaleForHd, 768f * num), texture2, -8);
+		UITexture shadowTexture = UILoadTexture("shadow.png");
+		notifiBackSprite = GUIDrawTexture(new Rect(0f, 0f, 1177.6f / scaleForHd, 768f * heightScale), shadowTexture, -8);
 	}
 
 	/// <summary>
@@ -518,13 +514,11 @@ public class TaskBtnHandler : UIDialog
 	public static void LoadTaskPics()
 	{
 		taskPics.Clear();
-		Dictionary<int, Task>.KeyCollection keys = tasks.Keys;
-		foreach (int item in keys)
+		foreach (int index in tasks.Keys)
 		{
-			if (tasks[item] != null && !tasks[item].needSpecialDrawing)
+			if (tasks[index] != null && !tasks[index].needSpecialDrawing)
 			{
-				UITexture value = Instance.UILoadTexture(tasks[item].PictureSource);
-				taskPics.Add(item, value);
+				taskPics.Add(index, Instance.UILoadTexture(tasks[index].PictureSource));
 			}
 		}
 		Instance.startIndex = 0;
@@ -545,7 +539,7 @@ public class TaskBtnHandler : UIDialog
 		{
 			// The GUI matrix is scaled by mScale for drawing and put back afterwards, because
 			// other GUI code shares the same matrix.
-			Matrix4x4 matrix = GUI.matrix;
+			Matrix4x4 savedMatrix = GUI.matrix;
 			GUI.matrix = Matrix4x4.Scale(new Vector3(mScale, mScale, 1f));
 			if (TaskController.ControllerState == 1)
 			{
@@ -557,28 +551,27 @@ public class TaskBtnHandler : UIDialog
 			}
 			// The arrow and hint appear only after a delay (2200 ms in controller state 1, else
 			// 1200 ms) counted from notificationAppeared.
-			if (Core.getTime() - notificationAppeared > (double)notificationEffectInterval)
+			if (Core.getTime() - notificationAppeared > notificationEffectInterval)
 			{
-				Rect destRect = new Rect((float)startX + (float)arrowOffset + arrowStep, startY, arrowNotification.width, arrowNotification.height);
+				Rect destRect = new Rect((float)startX + arrowOffset + arrowStep, startY, arrowNotification.width, arrowNotification.height);
 				Rect source = new Rect(0f, 0f, arrowNotification.width, arrowNotification.height);
 				MenuPanel.Instance.DrawTutorialShadow(startX + arrowOffset, startY, "notification");
 				Graphics.DrawTexture(destRect, arrowNotification, Functions.PixelsToUV(source, arrowNotification), 0, 0, 0, 0, new Color(0.5f, 0.5f, 0.5f, 1f));
 				if (isHelperActive)
 				{
-					Rect helpWindow = new Rect((float)startX + (float)arrowOffset + (float)arrowNotification.width * 1.5f, startY, 250f, 120f);
+					Rect helpWindow = new Rect((float)startX + arrowOffset + arrowNotification.width * 1.5f, startY, 250f, 120f);
 					HelpDrawer.DrawHelpWindow(helpWindow);
-					Rect canvas = new Rect(helpWindow.x + 0.05f * helpWindow.width, helpWindow.y, helpWindow.width * 0.9f, helpWindow.height);
-					Functions.Label3D(canvas, helperText, Color.black, highlightColor);
+					Functions.Label3D(new Rect(helpWindow.x + 0.05f * helpWindow.width, helpWindow.y, helpWindow.width * 0.9f, helpWindow.height), helperText, Color.black, highlightColor);
 					GUI.DrawTexture(new Rect(helpWindow.x - helpGirl.width / 2 - 5f, helpWindow.yMax - helpGirl.height / 2 - 10f, helpGirl.width, helpGirl.height), helpGirl);
 				}
 			}
-			GUI.matrix = matrix;
+			GUI.matrix = savedMatrix;
 		}
 		else if (isChestNotificationActive)
 		{
-			Matrix4x4 matrix2 = GUI.matrix;
+			Matrix4x4 savedMatrix = GUI.matrix;
 			GUI.matrix = Matrix4x4.Scale(new Vector3(mScale, mScale, 1f));
-			Rect position = new Rect((float)startX + (float)arrowOffset + arrowStep2, 55f, arrowNotification.width, arrowNotification.height);
+			Rect position = new Rect((float)startX + arrowOffset + arrowStep2, 55f, arrowNotification.width, arrowNotification.height);
 			Rect sourceRect = new Rect(0f, 0f, arrowNotification.width, arrowNotification.height);
 			if (Event.current.type.Equals(EventType.Repaint))
 			{
@@ -586,13 +579,12 @@ public class TaskBtnHandler : UIDialog
 			}
 			if (isHelperActive)
 			{
-				Rect helpWindow2 = new Rect((float)startX + (float)arrowOffset + (float)arrowNotification.width * 1.5f, startY - 25, 250f, 120f);
-				HelpDrawer.DrawHelpWindow(helpWindow2);
-				Rect canvas2 = new Rect(helpWindow2.x + 0.05f * helpWindow2.width, helpWindow2.y, helpWindow2.width * 0.9f, helpWindow2.height);
-				Functions.Label3D(canvas2, helperText, Color.black, highlightColor);
-				GUI.DrawTexture(new Rect(helpWindow2.x - helpGirl.width / 2 - 5f, helpWindow2.yMax - helpGirl.height / 2 - 10f, helpGirl.width, helpGirl.height), helpGirl);
+				Rect helpWindow = new Rect((float)startX + arrowOffset + arrowNotification.width * 1.5f, startY - 25, 250f, 120f);
+				HelpDrawer.DrawHelpWindow(helpWindow);
+				Functions.Label3D(new Rect(helpWindow.x + 0.05f * helpWindow.width, helpWindow.y, helpWindow.width * 0.9f, helpWindow.height), helperText, Color.black, highlightColor);
+				GUI.DrawTexture(new Rect(helpWindow.x - helpGirl.width / 2 - 5f, helpWindow.yMax - helpGirl.height / 2 - 10f, helpGirl.width, helpGirl.height), helpGirl);
 			}
-			GUI.matrix = matrix2;
+			GUI.matrix = savedMatrix;
 		}
 	}
 
@@ -606,15 +598,14 @@ public class TaskBtnHandler : UIDialog
 		{
 			return;
 		}
-		bool flag = false;
+		bool isSleeping = false;
 		if (!wakingSetted)
 		{
-			flag = !Core.IsPlayingLastDays();
+			isSleeping = !Core.IsPlayingLastDays();
 			// The wake button needs the friend to be inactive lately and to have a push id.
-			needWaking = flag && Core.IsUrbanAirshipIdAvaliable();
+			needWaking = isSleeping && Core.IsUrbanAirshipIdAvaliable();
 			wakingSetted = true;
-			string uid = (string)((Hashtable)Core.userInfo["user"])["userid"];
-			DataServerCS.refreshFriendPlayerSleepState(uid, flag);
+			DataServerCS.refreshFriendPlayerSleepState((string)((Hashtable)Core.userInfo["user"])["userid"], isSleeping);
 		}
 		else
 		{
@@ -623,17 +614,17 @@ public class TaskBtnHandler : UIDialog
 		if (needWaking)
 		{
 			Rect rect = new Rect(5f, 275f, 110f, 30f);
-			UIZoomButton uIZoomButton = (UIZoomButton)GUIButton(rect, btnGold1, delegate
+			UIZoomButton wakeButton = (UIZoomButton)GUIButton(rect, btnGold1, delegate
 			{
 				OnWakePlayer();
 			});
-			uIZoomButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
+			wakeButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
 			GUILabel(rect, _("WakePlayerBtnText"), new UITextStyle(smallStyle)
 			{
 				color = labelColor
 			});
 		}
-		if (flag && Zzz != null)
+		if (isSleeping && Zzz != null)
 		{
 			GUIDrawTexture(new Rect(50f, 114f, Zzz.width, Zzz.height), new UITexture(Zzz));
 		}
@@ -646,8 +637,8 @@ public class TaskBtnHandler : UIDialog
 	public void OnWakePlayer()
 	{
 		string uid = (string)((Hashtable)Core.userInfo["user"])["userid"];
-		int num = Profiles.CanSendPushToUser(uid);
-		if (num == 0)
+		int sendState = Profiles.CanSendPushToUser(uid);
+		if (sendState == 0)
 		{
 			if (!string.IsNullOrEmpty(uid))
 			{
@@ -656,11 +647,11 @@ public class TaskBtnHandler : UIDialog
 			Profiles.OnPushSentToUser(uid);
 			DialogController.ShowSpecialContractInfoDialog(_("UrbanAirshipNotificationSent"));
 		}
-		else if (num == 1)
+		else if (sendState == 1)
 		{
 			DialogController.ShowSpecialContractInfoDialog(_("UrbanAirshipLimitReached"));
 		}
-		else if (num == 2)
+		else if (sendState == 2)
 		{
 			DialogController.ShowSpecialContractInfoDialog(_("UrbanAirshipLimitReachedForUser"));
 		}
@@ -676,47 +667,47 @@ public class TaskBtnHandler : UIDialog
 		{
 			return;
 		}
-		Hashtable hashtable = (Hashtable)Core.getRealUserInfo()["user"];
-		Hashtable hashtable2 = (Hashtable)hashtable["friendsWhoWeAlreadyGetBag"];
+		Hashtable realUser = (Hashtable)Core.getRealUserInfo()["user"];
+		Hashtable friendsWithBag = (Hashtable)realUser["friendsWhoWeAlreadyGetBag"];
 		string key = (string)((Hashtable)Core.userInfo["user"])["userid"];
-		Hashtable hashtable3 = null;
-		if (hashtable2.Contains(key))
+		Hashtable bagInfo = null;
+		if (friendsWithBag.Contains(key))
 		{
-			hashtable3 = (Hashtable)hashtable2[key];
+			bagInfo = (Hashtable)friendsWithBag[key];
 		}
 		else
 		{
-			hashtable3 = new Hashtable();
-			hashtable3["lastBagTime"] = ((int)(Core.getTime() / 1000.0)).ToString();
-			hashtable3["countDeals"] = "0";
-			hashtable2[key] = hashtable3;
+			bagInfo = new Hashtable();
+			bagInfo["lastBagTime"] = ((int)(Core.getTime() / 1000.0)).ToString();
+			bagInfo["countDeals"] = "0";
+			friendsWithBag[key] = bagInfo;
 		}
-		int num = (int)(Core.getTime() / 1000.0);
-		int value = Convert.ToInt32(hashtable3["lastBagTime"]);
+		int nowSeconds = (int)(Core.getTime() / 1000.0);
+		int lastBagTime = Convert.ToInt32(bagInfo["lastBagTime"]);
 		// The window lasts 86400 s from lastBagTime. Example: 3600 s after the last bag there are
 		// 82800 s, 23 hours, left.
-		double num2 = 86400 - (num - value);
-		string text = Functions.TimeToShortString((int)num2);
+		double secondsLeft = 86400 - (nowSeconds - lastBagTime);
+		string timeLeftText = Functions.TimeToShortString((int)secondsLeft);
 		// At or past the end of the window the window starts again now and the count of deals goes
 		// back to 0.
-		if (num2 <= 0.0)
+		if (secondsLeft <= 0.0)
 		{
-			hashtable3["lastBagTime"] = ((int)(Core.getTime() / 1000.0)).ToString();
-			hashtable3["countDeals"] = "0";
+			bagInfo["lastBagTime"] = ((int)(Core.getTime() / 1000.0)).ToString();
+			bagInfo["countDeals"] = "0";
 		}
 		// The avatar, frame and name are drawn once, the first time friendPanelSprite is still
 		// null.
 		if (friendPanelSprite == null)
 		{
 			UITexture texture = null;
-			Hashtable hashtable4 = (Hashtable)Core.getUserInfo()["user"];
-			if ((string)hashtable4["userid"] == "bot")
+			Hashtable friendUser = (Hashtable)Core.getUserInfo()["user"];
+			if ((string)friendUser["userid"] == "bot")
 			{
 				texture = botAva;
 			}
 			else
 			{
-				switch (Convert.ToInt32(hashtable4["avatar"]))
+				switch (Convert.ToInt32(friendUser["avatar"]))
 				{
 				case 0:
 					texture = nobodyAva;
@@ -729,47 +720,47 @@ public class TaskBtnHandler : UIDialog
 					break;
 				}
 			}
-			float num3 = 10f;
-			float num4 = 165f;
-			float num5 = 100f;
-			GUIDrawTexture(new Rect(num3 + (num5 - (float)texture.width) / 2f + 1f, num4 - (float)friendPanelItem.height + 4f, texture.width, texture.height), texture, 40);
-			friendPanelSprite = GUIDrawTexture(new Rect(num3 + (num5 - (float)friendPanelItem.width) / 2f, num4 - (float)friendPanelItem.height, friendPanelItem.width, friendPanelItem.height), friendPanelItem, 40);
-			string text2 = (string)hashtable4["name"];
-			if ((string)hashtable4["userid"] == "bot")
+			float panelX = 10f;
+			float panelBottom = 165f;
+			float panelWidth = 100f;
+			GUIDrawTexture(new Rect(panelX + (panelWidth - texture.width) / 2f + 1f, panelBottom - friendPanelItem.height + 4f, texture.width, texture.height), texture, 40);
+			friendPanelSprite = GUIDrawTexture(new Rect(panelX + (panelWidth - friendPanelItem.width) / 2f, panelBottom - friendPanelItem.height, friendPanelItem.width, friendPanelItem.height), friendPanelItem, 40);
+			string friendName = (string)friendUser["name"];
+			if ((string)friendUser["userid"] == "bot")
 			{
-				text2 = _("katy");
+				friendName = _("katy");
 			}
-			else if (string.IsNullOrEmpty(text2))
+			else if (string.IsNullOrEmpty(friendName))
 			{
 				// Friends without a name show a code made from their id without its first
 				// character.
-				text2 = Functions.ToReadableBonusCode(hashtable4["userid"].ToString().Substring(1));
+				friendName = Functions.ToReadableBonusCode(friendUser["userid"].ToString().Substring(1));
 			}
-			else if (text2.Length > 8)
+			else if (friendName.Length > 8)
 			{
-				text2 = text2.Substring(0, 6) + "...";
+				friendName = friendName.Substring(0, 6) + "...";
 			}
-			GUILabel(new Rect(num3, num4 - 25f, num5, 25f), text2, new UITextStyle(smallStyle)
+			GUILabel(new Rect(panelX, panelBottom - 25f, panelWidth, 25f), friendName, new UITextStyle(smallStyle)
 			{
 				color = labelColor
 			}, 40);
 		}
-		int num6 = Convert.ToInt32((string)hashtable["level"]);
+		int playerLevel = Convert.ToInt32((string)realUser["level"]);
 		// The number of bags is the game maximum capped by the player's level.
-		int count = Math.Min(Core.getCountMaxBag(), num6);
+		int count = Math.Min(Core.getCountMaxBag(), playerLevel);
 		DataServerCS.refreshFriendPlayerState(key, count);
-		// num7 is the number of bags still available, shown in the deal label.
-		int num7 = count - DataServerCS.canGetBag(key);
-		drawingResetBagBtn = DataServerCS.canGetBag(key) >= Math.Min(Core.getCountMaxBag(), num6);
+		// bagsLeft is the number of bags still available, shown in the deal label.
+		int bagsLeft = count - DataServerCS.canGetBag(key);
+		drawingResetBagBtn = DataServerCS.canGetBag(key) >= Math.Min(Core.getCountMaxBag(), playerLevel);
 		if (drawingResetBagBtn)
 		{
 			if (timeToRestartBagTextInst == null)
 			{
-				timeToRestartBagTextInst = Label3D(new Rect(110f, 70f, 150f, 100f), text, Color.black, highlightColor, labelStyle, 1, 35);
+				timeToRestartBagTextInst = Label3D(new Rect(110f, 70f, 150f, 100f), timeLeftText, Color.black, highlightColor, labelStyle, 1, 35);
 			}
 			else
 			{
-				timeToRestartBagTextInst = Label3D(timeToRestartBagTextInst, text);
+				timeToRestartBagTextInst = Label3D(timeToRestartBagTextInst, timeLeftText);
 			}
 			if (btnSprite != null)
 			{
@@ -800,19 +791,19 @@ public class TaskBtnHandler : UIDialog
 			{
 				resetBagTextInst.hidden = false;
 			}
-			UITextStyle uITextStyle = new UITextStyle(UIDialog.textStyle);
-			uITextStyle.color = new Color(0.291f, 0.227f, 0.007f, 1f);
-			uITextStyle.alignment = TextAnchor.UpperCenter;
+			UITextStyle resetStyle = new UITextStyle(UIDialog.textStyle);
+			resetStyle.color = new Color(0.291f, 0.227f, 0.007f, 1f);
+			resetStyle.alignment = TextAnchor.UpperCenter;
 			GUIDrawTexture(ref btnSprite, new Rect(126f, 130f, 110f, 30f), btnGold1, 40);
-			GUIDrawTexture(ref coinsSprite, new Rect(220f, 132f, (float)UIDialog.coinsGold.width * 0.6f, (float)UIDialog.coinsGold.height * 0.6f), coinsGold, 40);
+			GUIDrawTexture(ref coinsSprite, new Rect(220f, 132f, UIDialog.coinsGold.width * 0.6f, UIDialog.coinsGold.height * 0.6f), coinsGold, 40);
 			if (resetBagTextInst == null)
 			{
 				// The shown price is RESET_BAG_COST multiplied by Core.deflatio and cut to an int.
-				resetBagTextInst = GUILabel(new Rect(100f, 132f, 150f, 30f), _("reset") + " " + (int)((float)RESET_BAG_COST * (float)Core.deflatio), uITextStyle, 35);
+				resetBagTextInst = GUILabel(new Rect(100f, 132f, 150f, 30f), _("reset") + " " + (int)(RESET_BAG_COST * (float)Core.deflatio), resetStyle, 35);
 			}
 			else
 			{
-				resetBagTextInst = GUILabel(resetBagTextInst, _("reset") + " " + (int)((float)RESET_BAG_COST * (float)Core.deflatio));
+				resetBagTextInst = GUILabel(resetBagTextInst, _("reset") + " " + (int)(RESET_BAG_COST * (float)Core.deflatio));
 			}
 			return;
 		}
@@ -849,11 +840,11 @@ public class TaskBtnHandler : UIDialog
 		}
 		if (dealBagTextInst == null)
 		{
-			dealBagTextInst = Label3D(new Rect(85f, 120f, 150f, 30f), num7.ToString(), Color.black, highlightColor, labelStyle, 1, 35);
+			dealBagTextInst = Label3D(new Rect(85f, 120f, 150f, 30f), bagsLeft.ToString(), Color.black, highlightColor, labelStyle, 1, 35);
 		}
 		else
 		{
-			dealBagTextInst = Label3D(dealBagTextInst, num7.ToString());
+			dealBagTextInst = Label3D(dealBagTextInst, bagsLeft.ToString());
 		}
 	}
 
@@ -867,11 +858,11 @@ public class TaskBtnHandler : UIDialog
 		}
 		if (Core.isDebug)
 		{
-			UITextStyle uITextStyle = new UITextStyle(UIDialog.textStyle);
-			uITextStyle.color = new Color(1f, 1f, 1f, 1f);
+			UITextStyle debugStyle = new UITextStyle(UIDialog.textStyle);
+			debugStyle.color = new Color(1f, 1f, 1f, 1f);
 			if (developerBuildLabel == null)
 			{
-				developerBuildLabel = Label3D(new Rect(10f, 40f, 200f, 20f), "TEST BUILD!!!", Color.black, uITextStyle.color, uITextStyle, 1, 30);
+				developerBuildLabel = Label3D(new Rect(10f, 40f, 200f, 20f), "TEST BUILD!!!", Color.black, debugStyle.color, debugStyle, 1, 30);
 			}
 		}
 		if (Event.current.type.Equals(EventType.Repaint))
@@ -886,8 +877,8 @@ public class TaskBtnHandler : UIDialog
 
 	private void HideTaskButton(int i)
 	{
-		int num = i - startIndex;
-		if (num >= 0 && num < maxBtnNumber)
+		int slot = i - startIndex;
+		if (slot >= 0 && slot < maxBtnNumber)
 		{
 			HideUIGlow(i);
 			HideUITaskBackground(i);
@@ -942,72 +933,72 @@ public class TaskBtnHandler : UIDialog
 
 	private void DrawTasks(double time)
 	{
-		bool flag = false;
-		for (int num = startIndex; num < startIndex + maxBtnNumber; num++)
+		bool needsFix = false;
+		for (int taskIndex = startIndex; taskIndex < startIndex + maxBtnNumber; taskIndex++)
 		{
-			if (num >= tasks.Count)
+			if (taskIndex >= tasks.Count)
 			{
-				HideTaskButton(num);
+				HideTaskButton(taskIndex);
 				continue;
 			}
-			bool flag2 = false;
-			bool flag3 = false;
-			bool flag4 = false;
+			bool isSettled = false;
+			bool isOnScreen = false;
+			bool isNew = false;
 			// With no offset applied, x = startX - (startX + 1.2 * button width) = -1.2 * button
 			// width, so a button that has not slid in yet sits fully left of the screen.
-			Rect rect = new Rect((float)startX - ((float)startX + (float)btnBackground.width * 1.2f), startY + 90 * (num - startIndex), btnBackground.width, btnBackground.height);
-			bool flag5 = true;
-			if (tasks.ContainsKey(num) && tasks[num] != null)
+			Rect rect = new Rect(startX - (startX + btnBackground.width * 1.2f), startY + 90 * (taskIndex - startIndex), btnBackground.width, btnBackground.height);
+			bool isMoving = true;
+			if (tasks.ContainsKey(taskIndex) && tasks[taskIndex] != null)
 			{
-				currentTask = tasks[num];
-				float num2 = 0f;
+				currentTask = tasks[taskIndex];
+				float offset = 0f;
 				// 800 ms is the 0.4 s pause plus the 0.4 s slide, so a new task counts as moving
 				// only while its slide-in can still be under way.
-				flag5 = currentTask.IsNew && 800.0 > time - currentTask.TimeTaskAppeared;
+				isMoving = currentTask.IsNew && 800.0 > time - currentTask.TimeTaskAppeared;
 				// A button marked for removal slides out first; it is removed from tasks only once
 				// the slide-out offset reaches exactly 0.
-				if (removingIndex == num)
+				if (removingIndex == taskIndex)
 				{
-					num2 = BtnMoveOffset(currentTask.TimeTaskDisappeared, false, time);
-					if (0.0 == (double)num2)
+					offset = BtnMoveOffset(currentTask.TimeTaskDisappeared, false, time);
+					if (0.0 == offset)
 					{
 						// ProcessRemoving changes tasks and may shift startIndex while this loop
 						// is still running over the visible slots.
-						ProcessRemoving(num);
-						flag5 = false;
+						ProcessRemoving(taskIndex);
+						isMoving = false;
 					}
 					else
 					{
-						flag5 = true;
+						isMoving = true;
 						currentTask.isMoving = true;
 					}
 				}
-				else if (flag5)
+				else if (isMoving)
 				{
-					num2 = BtnMoveOffset(currentTask.TimeTaskAppeared, true, time);
+					offset = BtnMoveOffset(currentTask.TimeTaskAppeared, true, time);
 					currentTask.isMoving = true;
 				}
 				else
 				{
-					num2 = 1f;
+					offset = 1f;
 					// The frame after a button settles still counts as moving, so background and
 					// picture are drawn once more at their final place before being cached.
-					flag5 = currentTask.isMoving;
+					isMoving = currentTask.isMoving;
 					currentTask.isMoving = false;
-					flag2 = true;
+					isSettled = true;
 				}
 				// An offset of 0 means the button is off screen, so nothing is drawn for it and
 				// its sprites are hidden further down.
-				if (0.0 != (double)num2)
+				if (0.0 != offset)
 				{
-					rect = new Rect((float)startX - ((float)startX + (float)btnBackground.width * 1.2f) * (1f - num2), startY + 90 * (num - startIndex), btnBackground.width, btnBackground.height);
-					flag3 = true;
+					rect = new Rect(startX - (startX + btnBackground.width * 1.2f) * (1f - offset), startY + 90 * (taskIndex - startIndex), btnBackground.width, btnBackground.height);
+					isOnScreen = true;
 					if (currentTask.IsNew)
 					{
-						flag4 = true;
+						isNew = true;
 						// The new-task sound plays once, when the slide-in passes 0.8, and
 						// IsNewSoundPlayed stops it from repeating on later frames.
-						if (!currentTask.IsNewSoundPlayed && num2 > 0.8f)
+						if (!currentTask.IsNewSoundPlayed && offset > 0.8f)
 						{
 							SoundManagerController.PlaySound(SoundType.onNewQuest);
 							currentTask.IsNewSoundPlayed = true;
@@ -1020,56 +1011,56 @@ public class TaskBtnHandler : UIDialog
 				// An index below tasks.Count with no entry means the dictionary keys are no longer
 				// 0..Count-1, for example after a removal; Fix rebuilds the whole list after the
 				// loop.
-				flag = true;
+				needsFix = true;
 			}
-			if (flag2)
+			if (isSettled)
 			{
-				DrawGlow(num);
+				DrawGlow(taskIndex);
 			}
 			else
 			{
-				HideUIGlow(num);
+				HideUIGlow(taskIndex);
 			}
-			if (flag3)
+			if (isOnScreen)
 			{
-				DrawTaskBackground(num, rect, flag5);
-				DrawTaskPic(num, rect, flag5);
+				DrawTaskBackground(taskIndex, rect, isMoving);
+				DrawTaskPic(taskIndex, rect, isMoving);
 				// The countdown is drawn only once the button has stopped, so the text does not
 				// lag behind a sliding button.
 				if (!currentTask.isMoving)
 				{
-					DrawTimerForAction(rect, rect, num);
+					DrawTimerForAction(rect, rect, taskIndex);
 				}
 			}
 			else
 			{
-				HideUITaskBackground(num);
-				HideUITaskPic(num);
+				HideUITaskBackground(taskIndex);
+				HideUITaskPic(taskIndex);
 			}
-			if (flag4)
+			if (isNew)
 			{
-				DrawIsNewFlag(num, rect, time);
+				DrawIsNewFlag(taskIndex, rect, time);
 			}
-			else if (flag3)
+			else if (isOnScreen)
 			{
-				DrawProgressFlag(num, rect, time);
-			}
-			else
-			{
-				HideUIFlag(num);
-			}
-			if (flag3)
-			{
-				DrawTaskCompletedControls(num, rect);
+				DrawProgressFlag(taskIndex, rect, time);
 			}
 			else
 			{
-				HideUITaskCompleted(num);
+				HideUIFlag(taskIndex);
+			}
+			if (isOnScreen)
+			{
+				DrawTaskCompletedControls(taskIndex, rect);
+			}
+			else
+			{
+				HideUITaskCompleted(taskIndex);
 			}
 		}
-		if (flag)
+		if (needsFix)
 		{
-			flag = false;
+			needsFix = false;
 			Fix();
 		}
 	}
@@ -1105,8 +1096,7 @@ public class TaskBtnHandler : UIDialog
 	public void FireOnChest()
 	{
 		Rect rect = new Rect(startX + 8, 60f, 60f, 60f);
-		Vector2 pos = new Vector2(rect.x - 90f, rect.y + 80f);
-		Fire(pos);
+		Fire(new Vector2(rect.x - 90f, rect.y + 80f));
 	}
 
 	/// <summary>
@@ -1292,26 +1282,26 @@ public class TaskBtnHandler : UIDialog
 	/// </summary>
 	private void DrawGlow(int i)
 	{
-		int num = (int)Time.time;
+		int wholeSeconds = (int)Time.time;
 		float x;
-		bool flag;
-		if (num % 2 == 0)
+		bool growing;
+		if (wholeSeconds % 2 == 0)
 		{
-			x = Time.time - (float)num;
-			flag = true;
+			x = Time.time - wholeSeconds;
+			growing = true;
 		}
 		else
 		{
-			x = 1f - (Time.time - (float)num);
-			flag = false;
+			x = 1f - (Time.time - wholeSeconds);
+			growing = false;
 		}
-		if (flag != isGrowing)
+		if (growing != isGrowing)
 		{
-			if (flag)
+			if (growing)
 			{
 				IncGlowIndex();
 			}
-			isGrowing = flag;
+			isGrowing = growing;
 		}
 		// glowIndex counts visible slots but is compared with the absolute index i, so it matches
 		// only while startIndex is 0.
@@ -1322,7 +1312,7 @@ public class TaskBtnHandler : UIDialog
 		}
 		// The glow spreads 15 px on every side at full size, so it grows by 30 px in width and
 		// height while staying centred on the button.
-		GUIDrawTexture(ref glowSprites[i - startIndex], new Rect((float)startX - x * 15f, (float)startY + 90f * (float)(i - startIndex) - x * 15f, (float)btnBackground.width + x * 30f, (float)btnBackground.height + x * 30f), taskGlow, 29);
+		GUIDrawTexture(ref glowSprites[i - startIndex], new Rect(startX - x * 15f, startY + 90f * (i - startIndex) - x * 15f, btnBackground.width + x * 30f, btnBackground.height + x * 30f), taskGlow, 29);
 	}
 
 	private void HideUITaskBackground(int i)
@@ -1345,8 +1335,8 @@ public class TaskBtnHandler : UIDialog
 			{
 				// Hovering enlarges the button by scale = 1.15 around its centre; (1 - 1.15) / 2 =
 				// -0.075, so the rectangle moves 7.5% of the button width up and left.
-				taskRect.x += (float)btnBackground.width * (1f - scale) / 2f;
-				taskRect.y += (float)btnBackground.width * (1f - scale) / 2f;
+				taskRect.x += btnBackground.width * (1f - scale) / 2f;
+				taskRect.y += btnBackground.width * (1f - scale) / 2f;
 				taskRect.width *= scale;
 				taskRect.height *= scale;
 			}
@@ -1371,36 +1361,36 @@ public class TaskBtnHandler : UIDialog
 	{
 		// A pressed arrow uses the larger hit rectangle, which is 15% bigger and centred on the
 		// normal one.
-		Rect dstRect = ((increasedIndex != -1) ? rectBackBtnToRender : rectBackBtn);
-		Rect dstRect2 = ((increasedIndex != maxBtnNumber) ? rectForwardBtnToRender : rectForwardBtn);
-		float tint = 0f;
-		float tint2 = 0f;
+		Rect backRect = ((increasedIndex != -1) ? rectBackBtnToRender : rectBackBtn);
+		Rect forwardRect = ((increasedIndex != maxBtnNumber) ? rectForwardBtnToRender : rectForwardBtn);
+		float backTint = 0f;
+		float forwardTint = 0f;
 		if (tasks.Count > maxBtnNumber)
 		{
 			// With exactly one more task than slots there are only two positions, startIndex 0 and
 			// 1, so each arrow is active in just one of them.
 			if (tasks.Count == maxBtnNumber + 1)
 			{
-				tint = ((startIndex == 1) ? 0.5f : 0.2f);
-				tint2 = ((startIndex == 0) ? 0.5f : 0.2f);
+				backTint = ((startIndex == 1) ? 0.5f : 0.2f);
+				forwardTint = ((startIndex == 0) ? 0.5f : 0.2f);
 			}
 			else
 			{
-				tint = ((startIndex <= 0) ? 0.2f : 0.5f);
-				tint2 = ((startIndex >= tasks.Count - maxBtnNumber) ? 0.2f : 0.5f);
+				backTint = ((startIndex <= 0) ? 0.2f : 0.5f);
+				forwardTint = ((startIndex >= tasks.Count - maxBtnNumber) ? 0.2f : 0.5f);
 			}
 		}
 		// The sprite is rebuilt only when the tint changes; -1 is the starting value that forces
 		// the first draw.
-		if (prevBackAlpha == -1f || prevBackAlpha != tint)
+		if (prevBackAlpha == -1f || prevBackAlpha != backTint)
 		{
-			prevBackAlpha = tint;
-			GUIDrawTexture(ref upListSprite, dstRect, (!(tint <= 0f)) ? upListUI : null, new Color(1f, 1f, 1f, 2f * tint), 25);
+			prevBackAlpha = backTint;
+			GUIDrawTexture(ref upListSprite, backRect, (!(backTint <= 0f)) ? upListUI : null, new Color(1f, 1f, 1f, 2f * backTint), 25);
 		}
-		if (prevForwAlpha == -1f || prevForwAlpha != tint2)
+		if (prevForwAlpha == -1f || prevForwAlpha != forwardTint)
 		{
-			prevForwAlpha = tint2;
-			GUIDrawTexture(ref downListSprite, dstRect2, (!(tint2 <= 0f)) ? downListUI : null, new Color(1f, 1f, 1f, 2f * tint2), 25);
+			prevForwAlpha = forwardTint;
+			GUIDrawTexture(ref downListSprite, forwardRect, (!(forwardTint <= 0f)) ? downListUI : null, new Color(1f, 1f, 1f, 2f * forwardTint), 25);
 		}
 	}
 
@@ -1410,24 +1400,24 @@ public class TaskBtnHandler : UIDialog
 	/// </summary>
 	private void DrawDecoration(Rect dstRect, int i, float coefX, float coefY)
 	{
-		int num = currentTask.decorId;
-		if (decTex == null || locDecId != num)
+		int decorId = currentTask.decorId;
+		if (decTex == null || locDecId != decorId)
 		{
-			decTex = UILoadTexture("decor_" + Decorations.ids[num] + ".png");
-			locDecId = num;
+			decTex = UILoadTexture("decor_" + Decorations.ids[decorId] + ".png");
+			locDecId = decorId;
 		}
 		if (!(decTex == null))
 		{
-			float num2 = btnBackground.width;
-			float num3 = btnBackground.height;
-			float num4 = ((num != 2) ? 0 : 4);
-			float num5 = (float)decTex.width * coefX;
-			float num6 = (float)decTex.height * coefY;
-			Rect rect = new Rect(dstRect.x + num4, dstRect.y, num2, num3);
+			float areaWidth = btnBackground.width;
+			float areaHeight = btnBackground.height;
+			float shiftX = ((decorId != 2) ? 0 : 4);
+			float picWidth = decTex.width * coefX;
+			float picHeight = decTex.height * coefY;
+			Rect area = new Rect(dstRect.x + shiftX, dstRect.y, areaWidth, areaHeight);
 			// Any 3D station left in this slot is destroyed before the flat picture is drawn, so
 			// the two never overlap.
 			destroyStation(ref stationParts[i - startIndex]);
-			GUIDrawTexture(ref taskPicSprites[i - startIndex], new Rect(rect.x + (rect.width - num5) * 0.5f, rect.y + (rect.height - num6) * 0.5f, num5, num6), decTex, 27);
+			GUIDrawTexture(ref taskPicSprites[i - startIndex], new Rect(area.x + (area.width - picWidth) * 0.5f, area.y + (area.height - picHeight) * 0.5f, picWidth, picHeight), decTex, 27);
 		}
 	}
 
@@ -1569,21 +1559,21 @@ public class TaskBtnHandler : UIDialog
 			SetOffsetParams(ref coefW, ref coefH, ref xOffset, i);
 			// Pictures are drawn at 75% of their size, multiplied by the per-quest factor, and
 			// centred in the button.
-			float num = 0.75f * (float)taskPics[i].width * coefW;
-			float num2 = 0.75f * (float)taskPics[i].height * coefH;
-			rect.x += 0.5f * ((float)btnBackground.width - num) + xOffset;
-			rect.y += 0.5f * ((float)btnBackground.height - num2);
-			rect.width = num;
-			rect.height = num2;
+			float picWidth = 0.75f * taskPics[i].width * coefW;
+			float picHeight = 0.75f * taskPics[i].height * coefH;
+			rect.x += 0.5f * (btnBackground.width - picWidth) + xOffset;
+			rect.y += 0.5f * (btnBackground.height - picHeight);
+			rect.width = picWidth;
+			rect.height = picHeight;
 			destroyStation(ref stationParts[i - startIndex]);
 			if (taskPicSprites[i - startIndex] != null && taskPicSprites[i - startIndex].sourceTexture is UITexture)
 			{
-				UITexture uITexture = (UITexture)taskPicSprites[i - startIndex].sourceTexture;
+				UITexture shownTexture = (UITexture)taskPicSprites[i - startIndex].sourceTexture;
 				// The existing sprite is reused only if it shows the same texture; any other one
 				// is destroyed first so two images never overlap.
-				if (uITexture.name == taskPics[i].name)
+				if (shownTexture.name == taskPics[i].name)
 				{
-					GUIDrawTexture(ref taskPicSprites[i - startIndex], rect, uITexture, 27);
+					GUIDrawTexture(ref taskPicSprites[i - startIndex], rect, shownTexture, 27);
 				}
 				else
 				{
@@ -1596,10 +1586,10 @@ public class TaskBtnHandler : UIDialog
 				taskPicSprites[i - startIndex].destroy();
 				taskPicSprites[i - startIndex] = null;
 			}
-			UITexture uITexture2 = UILoadTexture(taskPics[i].name);
-			if (uITexture2 != null)
+			UITexture loadedTexture = UILoadTexture(taskPics[i].name);
+			if (loadedTexture != null)
 			{
-				GUIDrawTexture(ref taskPicSprites[i - startIndex], rect, uITexture2, 27);
+				GUIDrawTexture(ref taskPicSprites[i - startIndex], rect, loadedTexture, 27);
 			}
 			else
 			{
@@ -1619,27 +1609,27 @@ public class TaskBtnHandler : UIDialog
 		{
 			if (isMoving || taskPicSprites[i - startIndex] == null || !taskPicSpritesActive[i - startIndex])
 			{
-				Rect rect2 = new Rect(taskRect.x + 10f, taskRect.y + 10f, taskRect.width * 0.75f, taskRect.height * 0.75f);
-				float num3 = rect2.width;
-				float num4 = rect2.height;
-				Rect rect3 = (Rect)AllStationsInfo.imageNameOfResourse[currentTask.specificValue];
-				float num5 = rect3.width / rect3.height;
+				Rect resRect = new Rect(taskRect.x + 10f, taskRect.y + 10f, taskRect.width * 0.75f, taskRect.height * 0.75f);
+				float fitWidth = resRect.width;
+				float fitHeight = resRect.height;
+				Rect resFrame = (Rect)AllStationsInfo.imageNameOfResourse[currentTask.specificValue];
+				float frameAspect = resFrame.width / resFrame.height;
 				// Fits the resource frame inside 75% of the button with its aspect kept. Example:
 				// a 2:1 frame in a 60 x 60 area becomes 60 x 30, centred vertically.
-				if (num5 > num3 / num4)
+				if (frameAspect > fitWidth / fitHeight)
 				{
-					num4 = num3 / num5;
+					fitHeight = fitWidth / frameAspect;
 				}
 				else
 				{
-					num3 = num4 * num5;
+					fitWidth = fitHeight * frameAspect;
 				}
-				rect2.x += (rect2.width - num3) / 2f;
-				rect2.y += (rect2.height - num4) / 2f;
-				rect2.width = num3;
-				rect2.height = num4;
+				resRect.x += (resRect.width - fitWidth) / 2f;
+				resRect.y += (resRect.height - fitHeight) / 2f;
+				resRect.width = fitWidth;
+				resRect.height = fitHeight;
 				destroyStation(ref stationParts[i - startIndex]);
-				GraphicsDrawTexture(ref taskPicSprites[i - startIndex], rect2, resTexture, rect3, 0, 0, 0, 0, 27);
+				GraphicsDrawTexture(ref taskPicSprites[i - startIndex], resRect, resTexture, resFrame, 0, 0, 0, 0, 27);
 				taskPicSpritesActive[i - startIndex] = true;
 			}
 		}
@@ -1651,9 +1641,9 @@ public class TaskBtnHandler : UIDialog
 			{
 				return;
 			}
-			float width = (float)btnBackground.width * 0.95f;
-			float height = (float)btnBackground.height * 0.95f;
-			Rect rect4 = new Rect(taskRect.x + (float)btnBackground.width * 0.5f, taskRect.y + (float)btnBackground.height * 0.5f, width, height);
+			float width = btnBackground.width * 0.95f;
+			float height = btnBackground.height * 0.95f;
+			Rect stationRect = new Rect(taskRect.x + btnBackground.width * 0.5f, taskRect.y + btnBackground.height * 0.5f, width, height);
 			Station station = AllStationsInfo.getStation(currentTask.stationId);
 			if (station == null)
 			{
@@ -1674,24 +1664,24 @@ public class TaskBtnHandler : UIDialog
 			{
 				if (isMoving || taskPicSprites[i - startIndex] == null || !taskPicSpritesActive[i - startIndex])
 				{
-					float x = (station.isCity ? 7 : 0);
-					float y = (station.isCity ? (-2) : 0);
-					Vector2 vector = new Vector2(rect4.x + x, rect4.y + y);
-					Vector2 vector2 = new Vector2(rect4.width, rect4.height);
-					Vector2 vector3 = new Vector2(currentTask.specialIcon.width, currentTask.specialIcon.height);
-					float num6 = vector3.x / vector2.x;
-					float num7 = vector3.y / vector2.y;
+					float shiftX = (station.isCity ? 7 : 0);
+					float shiftY = (station.isCity ? (-2) : 0);
+					Vector2 center = new Vector2(stationRect.x + shiftX, stationRect.y + shiftY);
+					Vector2 maxSize = new Vector2(stationRect.width, stationRect.height);
+					Vector2 iconSize = new Vector2(currentTask.specialIcon.width, currentTask.specialIcon.height);
+					float ratioX = iconSize.x / maxSize.x;
+					float ratioY = iconSize.y / maxSize.y;
 					// The icon is scaled down by its larger overflow factor and never scaled up,
 					// because the factor is kept at least 1.
-					float num8 = ((num6 > num7) ? num6 : num7);
-					if (num8 < 1f)
+					float shrink = ((ratioX > ratioY) ? ratioX : ratioY);
+					if (shrink < 1f)
 					{
-						num8 = 1f;
+						shrink = 1f;
 					}
-					Vector2 vector4 = new Vector2(vector3.x / num8, vector3.y / num8);
-					Rect rect5 = new Rect(vector.x - vector4.x / 2f, vector.y - vector4.y / 2f, vector4.x, vector4.y);
+					Vector2 drawSize = new Vector2(iconSize.x / shrink, iconSize.y / shrink);
+					Rect iconRect = new Rect(center.x - drawSize.x / 2f, center.y - drawSize.y / 2f, drawSize.x, drawSize.y);
 					destroyStation(ref stationParts[i - startIndex]);
-					GUIDrawTexture(ref taskPicSprites[i - startIndex], rect5, currentTask.specialIcon, 27);
+					GUIDrawTexture(ref taskPicSprites[i - startIndex], iconRect, currentTask.specialIcon, 27);
 					taskPicSpritesActive[i - startIndex] = true;
 				}
 			}
@@ -1704,10 +1694,10 @@ public class TaskBtnHandler : UIDialog
 				}
 				if (isMoving || stationParts[i - startIndex] == null || !taskPicSpritesActive[i - startIndex])
 				{
-					float x2 = (station.isCity ? 7 : 0);
-					float y2 = (station.isCity ? (-2) : 0);
-					Vector2 pos = new Vector2(rect4.x + x2, rect4.y + y2);
-					Vector2 size = new Vector2(rect4.width, rect4.height);
+					float shiftX = (station.isCity ? 7 : 0);
+					float shiftY = (station.isCity ? (-2) : 0);
+					Vector2 pos = new Vector2(stationRect.x + shiftX, stationRect.y + shiftY);
+					Vector2 size = new Vector2(stationRect.width, stationRect.height);
 					destroyStation(ref stationParts[i - startIndex]);
 					stationParts[i - startIndex] = renderStationOnGUI(station.gameObject, pos, size, false, 27);
 					taskPicSpritesActive[i - startIndex] = true;
@@ -1728,25 +1718,25 @@ public class TaskBtnHandler : UIDialog
 		{
 			return;
 		}
-		bool flag = false;
+		bool copyFromNews = false;
 		if (!currentTask.TimeForActionsSetted() || currentTask.news == null)
 		{
-			flag = true;
+			copyFromNews = true;
 			if (currentTask.quest == "NewGrandparentsSale")
 			{
 				if (PromoActions.IsGrandparentsLastStep())
 				{
 					currentTask.news = new Hashtable();
-					flag = false;
+					copyFromNews = false;
 				}
 				else
 				{
-					flag = true;
+					copyFromNews = true;
 				}
 			}
 			if (currentTask.hasTimer)
 			{
-				flag = false;
+				copyFromNews = false;
 				// A SocialQuest timer is started on first display and runs 172800 s, that is 48
 				// hours, counted from the server time.
 				if (!currentTask.TimeForActionsSetted() && currentTask.DailyId == "SocialQuest")
@@ -1761,7 +1751,7 @@ public class TaskBtnHandler : UIDialog
 			{
 				currentTask.news = Core.GetLatestNews(currentTask.quest);
 			}
-			if (currentTask.news != null && flag)
+			if (currentTask.news != null && copyFromNews)
 			{
 				currentTask.start = Convert.ToDouble(currentTask.news["start"]);
 				currentTask.finish = Convert.ToDouble(currentTask.news["finish"]);
@@ -1783,7 +1773,7 @@ public class TaskBtnHandler : UIDialog
 		{
 			currentTask.finish = Convert.ToDouble(currentTask.news["finish"]);
 		}
-		if (flag && currentTask.news != null)
+		if (copyFromNews && currentTask.news != null)
 		{
 			currentTask.start = Convert.ToDouble(currentTask.news["start"]);
 			currentTask.finish = Convert.ToDouble(currentTask.news["finish"]);
@@ -1925,16 +1915,16 @@ public class TaskBtnHandler : UIDialog
 			needUpdateTimeText = false;
 			DestroyTimeText();
 		}
-		bool flag = false;
-		UITextInstance[] value;
+		bool updated = false;
+		UITextInstance[] existing;
 		// Labels are kept per absolute task index; an existing label gets new text and a missing
 		// one is created at rc.
-		if (timeText.TryGetValue(i, out value) && value != null)
+		if (timeText.TryGetValue(i, out existing) && existing != null)
 		{
 			timeText[i] = Label3D(timeText[i], text);
-			flag = true;
+			updated = true;
 		}
-		if (!flag)
+		if (!updated)
 		{
 			timeText.Add(i, Label3D(rc, text, shadowColor, highlightColor, style, 0, 20));
 		}
@@ -1944,12 +1934,11 @@ public class TaskBtnHandler : UIDialog
 	{
 		if (timeText != null)
 		{
-			foreach (UITextInstance[] value in timeText.Values)
+			foreach (UITextInstance[] labels in timeText.Values)
 			{
-				UITextInstance[] array = value;
-				foreach (UITextInstance uITextInstance in array)
+				foreach (UITextInstance label in labels)
 				{
-					uITextInstance.destroy();
+					label.destroy();
 				}
 			}
 			timeText.Clear();
@@ -1971,20 +1960,20 @@ public class TaskBtnHandler : UIDialog
 	/// </summary>
 	private void DrawIsNewFlag(int i, Rect taskRect, double time)
 	{
-		float tint;
+		float offset;
 		if (currentTask.timeTaskAppeared > currentTask.timeTaskClicked)
 		{
-			tint = CalculateMovementOffset(currentTask.timeTaskAppeared, 20f, true, time);
+			offset = CalculateMovementOffset(currentTask.timeTaskAppeared, 20f, true, time);
 		}
 		else
 		{
-			tint = BtnMoveOffset(currentTask.timeTaskClicked, false, time);
+			offset = BtnMoveOffset(currentTask.timeTaskClicked, false, time);
 		}
-		if (tint <= 0f)
+		if (offset <= 0f)
 		{
 			tasks[i].IsNew = false;
 		}
-		Rect destRect = new Rect((float)startX + ((float)btnBackground.width - (float)taskNew.width) * 0.5f - ((float)startX + (float)btnBackground.width * 1.2f) * (1f - tint), (float)taskRect.y + (float)btnBackground.height * 0.63f, taskNew.width, taskNew.height);
+		Rect destRect = new Rect(startX + ((float)btnBackground.width - taskNew.width) * 0.5f - (startX + btnBackground.width * 1.2f) * (1f - offset), taskRect.y + btnBackground.height * 0.63f, taskNew.width, taskNew.height);
 		GUIDrawTexture(ref flagSprites[i - startIndex], destRect, taskNew, 25);
 	}
 
@@ -2020,24 +2009,24 @@ public class TaskBtnHandler : UIDialog
 			// flag is already fully in and does not slide in again.
 			if (-1 == currentTask.currentValToComplete || currentTask.IsDone())
 			{
-				double num = time - 5000.0;
-				if (currentTask.timeTaskProgress > num)
+				double latestProgress = time - 5000.0;
+				if (currentTask.timeTaskProgress > latestProgress)
 				{
-					currentTask.timeTaskProgress = num;
+					currentTask.timeTaskProgress = latestProgress;
 				}
 			}
-			float num2 = CalculateMovementOffset(currentTask.timeTaskProgress, 5f, false, time);
+			float offset = CalculateMovementOffset(currentTask.timeTaskProgress, 5f, false, time);
 			// Only a click after the last progress change slides the flag out; the slide out
 			// ending also clears needProgressNotify.
-			if (1f == num2 && currentTask.timeTaskProgress < currentTask.timeTaskClicked)
+			if (1f == offset && currentTask.timeTaskProgress < currentTask.timeTaskClicked)
 			{
-				num2 = BtnMoveOffset(currentTask.timeTaskClicked, false, time);
-				if (0.0 == (double)num2)
+				offset = BtnMoveOffset(currentTask.timeTaskClicked, false, time);
+				if (0.0 == offset)
 				{
 					currentTask.needProgressNotify = false;
 				}
 			}
-			Rect destRect = new Rect((float)startX + ((float)btnBackground.width - (float)taskProgress.width) * 0.5f - ((float)startX + (float)btnBackground.width * 1.2f) * (1f - num2), (float)taskRect.y + (float)btnBackground.height * 0.63f, taskProgress.width, taskProgress.height);
+			Rect destRect = new Rect(startX + ((float)btnBackground.width - taskProgress.width) * 0.5f - (startX + btnBackground.width * 1.2f) * (1f - offset), taskRect.y + btnBackground.height * 0.63f, taskProgress.width, taskProgress.height);
 			GUIDrawTexture(ref flagSprites[i - startIndex], destRect, taskProgress, 25);
 		}
 	}
@@ -2061,7 +2050,7 @@ public class TaskBtnHandler : UIDialog
 		{
 			if (-1 == currentTask.currentValToComplete || currentTask.IsDone())
 			{
-				GUIDrawTexture(ref completedSprites[i - startIndex], new Rect(taskRect.x + (float)btnBackground.width - (float)UIDialog.taskCompletedIcon.width + 4f, taskRect.y + (float)btnBackground.height - (float)UIDialog.taskCompletedIcon.height + 4f, UIDialog.taskCompletedIcon.width, UIDialog.taskCompletedIcon.height), UIDialog.taskCompletedIcon, 24);
+				GUIDrawTexture(ref completedSprites[i - startIndex], new Rect(taskRect.x + btnBackground.width - UIDialog.taskCompletedIcon.width + 4f, taskRect.y + btnBackground.height - UIDialog.taskCompletedIcon.height + 4f, UIDialog.taskCompletedIcon.width, UIDialog.taskCompletedIcon.height), UIDialog.taskCompletedIcon, 24);
 			}
 			else
 			{
@@ -2077,14 +2066,14 @@ public class TaskBtnHandler : UIDialog
 	/// </summary>
 	private float CalculateMovementOffset(double time, float visibleDuration, bool doNotGoBack, double curTime)
 	{
-		float num = (float)(curTime - time) / 1000f;
+		float elapsed = (float)(curTime - time) / 1000f;
 		// 0.4f + visibleDuration - 0.4f is just visibleDuration, so the slide-in curve is used for
 		// the first visibleDuration seconds.
-		if (num < 0.4f + visibleDuration - 0.4f)
+		if (elapsed < 0.4f + visibleDuration - 0.4f)
 		{
 			return BtnMoveOffset(time, true, curTime);
 		}
-		if (num < 0.4f + visibleDuration)
+		if (elapsed < 0.4f + visibleDuration)
 		{
 			if (doNotGoBack)
 			{
@@ -2093,7 +2082,7 @@ public class TaskBtnHandler : UIDialog
 			// The slide out starts visibleDuration - 0.4 s after time; BtnMoveOffset adds its own
 			// 0.4 s pause, so motion starts at visibleDuration and the window ends 0.4 s later.
 			// Example with 5 s: in from 0.4 to 0.8 s, held, out from 5.0 s, and 0 from 5.4 s on.
-			return BtnMoveOffset(time + (double)((visibleDuration - 0.4f) * 1000f), false, curTime);
+			return BtnMoveOffset(time + (visibleDuration - 0.4f) * 1000f, false, curTime);
 		}
 		if (doNotGoBack)
 		{
@@ -2109,44 +2098,44 @@ public class TaskBtnHandler : UIDialog
 	/// </summary>
 	private float BtnMoveOffset(double time, bool forward, double curTime)
 	{
-		float num = (float)(curTime - time) / 1000f;
+		float progress = (float)(curTime - time) / 1000f;
 		// The first 0.4 s after time is the pause, so elapsed time is measured from its end and
 		// clamped at 0 before that.
-		num = ((num < 0.4f) ? 0f : (num - 0.4f));
-		if (num < 0.4f)
+		progress = ((progress < 0.4f) ? 0f : (progress - 0.4f));
+		if (progress < 0.4f)
 		{
 			// The slide has two phases split at one third of a second: a square-root ease out up
 			// to an overshoot, then a quadratic settle back.
-			float num2 = 0.3333333f;
-			if (num < num2)
+			float split = 0.3333333f;
+			if (progress < split)
 			{
 				// Example: 0.1667 s into the slide gives 0.1667 / 0.3333 = 0.5, sqrt = 0.707, /
 				// 0.8 = 0.884.
-				num /= num2;
-				num = Mathf.Sqrt(num);
+				progress /= split;
+				progress = Mathf.Sqrt(progress);
 			}
 			else
 			{
 				// The settle maps the remaining 0.0667 s to 0..1; 1 - x*x*0.2 falls from 1 to 0.8,
 				// and after dividing by 0.8 the offset goes from 1.25 back to exactly 1, so the
 				// button overshoots by a quarter and settles.
-				num = (num - num2) / (0.4f - num2);
-				num = 1f - num * num * 0.2f;
+				progress = (progress - split) / (0.4f - split);
+				progress = 1f - progress * progress * 0.2f;
 			}
-			num /= 0.8f;
+			progress /= 0.8f;
 		}
 		else
 		{
 			// Once 0.8 s have passed since time the offset is exactly 1, and 1 - 1 = 0 when
 			// sliding out, which is the exact 0.0 that DrawTasks waits for before removing a
 			// button.
-			num = 1f;
+			progress = 1f;
 		}
 		if (forward)
 		{
-			return num;
+			return progress;
 		}
-		return 1f - num;
+		return 1f - progress;
 	}
 
 	/// <summary>
@@ -2292,12 +2281,12 @@ public class TaskBtnHandler : UIDialog
 			return;
 		}
 		ShowNotification(false);
-		Task value;
-		if (tasks.TryGetValue(_index, out value) && value != null)
+		Task task;
+		if (tasks.TryGetValue(_index, out task) && task != null)
 		{
 			// The click time is recorded before the dialog checks, because the new and progress
 			// flags slide out from it even when the click goes nowhere.
-			value.timeTaskClicked = Core.getTime();
+			task.timeTaskClicked = Core.getTime();
 			if (!UITaskDialog.isActive)
 			{
 				if (GUIMouseHandler.blocked || MouseHandler.blocked)
@@ -2306,18 +2295,18 @@ public class TaskBtnHandler : UIDialog
 				}
 				// currentValToComplete == -1 marks a finished task, which goes to the completed
 				// handler instead of opening it.
-				if (value.currentValToComplete == -1)
+				if (task.currentValToComplete == -1)
 				{
-					TaskController.OnCompletedTaskClicked(value);
+					TaskController.OnCompletedTaskClicked(task);
 				}
 				else
 				{
-					TaskController.OnTaskBtnClicked(value);
+					TaskController.OnTaskBtnClicked(task);
 				}
 			}
 			else
 			{
-				TaskController.OnSwitchDialogTasks(value);
+				TaskController.OnSwitchDialogTasks(task);
 			}
 		}
 	}
@@ -2390,16 +2379,16 @@ public class TaskBtnHandler : UIDialog
 		{
 			if (tasks[i].quest == quest)
 			{
-				int num = i - startIndex;
-				if (num < 0)
+				int slot = i - startIndex;
+				if (slot < 0)
 				{
 					return 0;
 				}
-				if (num >= btnNumber)
+				if (slot >= btnNumber)
 				{
 					return btnNumber - 1;
 				}
-				return num;
+				return slot;
 			}
 		}
 		return 0;
@@ -2572,17 +2561,16 @@ public class TaskBtnHandler : UIDialog
 		if (Core.userInfoReset && Initializer.isInited && !MenuPanel.drawShadow && drawingResetBagBtn)
 		{
 			SoundManagerController.PlaySound(SoundType.onClick);
-			Hashtable hashtable = (Hashtable)Core.getRealUserInfo()["user"];
-			Hashtable hashtable2 = (Hashtable)hashtable["friendsWhoWeAlreadyGetBag"];
+			Hashtable friendsWithBag = (Hashtable)((Hashtable)Core.getRealUserInfo()["user"])["friendsWhoWeAlreadyGetBag"];
 			string key = (string)((Hashtable)Core.userInfo["user"])["userid"];
-			if (hashtable2.Contains(key))
+			if (friendsWithBag.Contains(key))
 			{
-				Hashtable hashtable3 = (Hashtable)hashtable2[key];
+				Hashtable bagInfo = (Hashtable)friendsWithBag[key];
 				// Gold is taken first and the window is reset only if addGold reports success.
 				if (Core.addGold((int)(0.0 - Core.getConstant("RESET_BAG_COST")), 1103))
 				{
-					hashtable3["lastBagTime"] = ((int)(Core.getTime() / 1000.0)).ToString();
-					hashtable3["countDeals"] = "0";
+					bagInfo["lastBagTime"] = ((int)(Core.getTime() / 1000.0)).ToString();
+					bagInfo["countDeals"] = "0";
 				}
 			}
 			isResetBtn = false;
@@ -2643,23 +2631,23 @@ public class TaskBtnHandler : UIDialog
 	{
 		if (shownNotifi)
 		{
-			float num = (float)(Core.getTime() - timeStartShowNotifi);
-			if (num < 1000f)
+			float elapsed = (float)(Core.getTime() - timeStartShowNotifi);
+			if (elapsed < 1000f)
 			{
 				// Example: 500 ms after the notice appeared, all colour channels and alpha are
 				// 0.5.
-				notifiSprite.color = new Color(num / 1000f, num / 1000f, num / 1000f, num / 1000f);
-				notifiLabel.color = new Color(num / 1000f, num / 1000f, num / 1000f, num / 1000f);
-				notifiBackSprite.color = new Color(num / 1000f, num / 1000f, num / 1000f, num / 1000f);
+				notifiSprite.color = new Color(elapsed / 1000f, elapsed / 1000f, elapsed / 1000f, elapsed / 1000f);
+				notifiLabel.color = new Color(elapsed / 1000f, elapsed / 1000f, elapsed / 1000f, elapsed / 1000f);
+				notifiBackSprite.color = new Color(elapsed / 1000f, elapsed / 1000f, elapsed / 1000f, elapsed / 1000f);
 			}
-			else if (num > 3000f && num < 4000f)
+			else if (elapsed > 3000f && elapsed < 4000f)
 			{
-				float num2 = num - 3000f;
-				notifiSprite.color = new Color(1f - num2 / 1000f, 1f - num2 / 1000f, 1f - num2 / 1000f, 1f - num2 / 1000f);
-				notifiLabel.color = new Color(1f - num2 / 1000f, 1f - num2 / 1000f, 1f - num2 / 1000f, 1f - num2 / 1000f);
-				notifiBackSprite.color = new Color(1f - num2 / 1000f, 1f - num2 / 1000f, 1f - num2 / 1000f, 1f - num2 / 1000f);
+				float fadeElapsed = elapsed - 3000f;
+				notifiSprite.color = new Color(1f - fadeElapsed / 1000f, 1f - fadeElapsed / 1000f, 1f - fadeElapsed / 1000f, 1f - fadeElapsed / 1000f);
+				notifiLabel.color = new Color(1f - fadeElapsed / 1000f, 1f - fadeElapsed / 1000f, 1f - fadeElapsed / 1000f, 1f - fadeElapsed / 1000f);
+				notifiBackSprite.color = new Color(1f - fadeElapsed / 1000f, 1f - fadeElapsed / 1000f, 1f - fadeElapsed / 1000f, 1f - fadeElapsed / 1000f);
 			}
-			else if (num > 4000f)
+			else if (elapsed > 4000f)
 			{
 				shownNotifi = false;
 				notifiSprite.destroy();
@@ -2681,46 +2669,44 @@ public class TaskBtnHandler : UIDialog
 			{
 				return;
 			}
-			Vector2 vector = new Vector2();
+			Vector2 touchPos = new Vector2();
 			// Touch points are turned into layout units by dividing by screenScale and multiplying
 			// by mScale, matching the GUI matrix scaled by mScale. The y axis is flipped because
 			// touch origin is at the bottom of the screen.
-			vector.x = Input.GetTouch(0).position.x / screenScale * mScale;
-			vector.y = ((float)Screen.height - Input.GetTouch(0).position.y) / screenScale * mScale;
+			touchPos.x = Input.GetTouch(0).position.x / screenScale * mScale;
+			touchPos.y = (Screen.height - Input.GetTouch(0).position.y) / screenScale * mScale;
 			if (Input.GetTouch(0).phase.Equals(TouchPhase.Began))
 			{
 				// Only btnNumber slots take touches, which is the number of filled slots capped at
 				// maxBtnNumber.
 				for (int i = 0; i < btnNumber; i++)
 				{
-					Rect rect = new Rect(startX, (float)startY + 90 * i, btnBackground.width, btnBackground.height);
-					if (rect.Contains(vector))
+					if (new Rect(startX, (float)startY + 90 * i, btnBackground.width, btnBackground.height).Contains(touchPos))
 					{
 						OnMouseEnter(i);
 						OnMouseOver(i);
 					}
 				}
-				Rect rect2 = new Rect(126f, 130f, 110f, 30f);
-				if (rect2.Contains(vector))
+				if (new Rect(126f, 130f, 110f, 30f).Contains(touchPos))
 				{
 					OnResetCountBagOver();
 					OnResetCountBagEnter();
 				}
-				if (CollectionPanelBase.instance.isPanelShowing() && CollectionPanelBase.btnRect.Contains(vector))
+				if (CollectionPanelBase.instance.isPanelShowing() && CollectionPanelBase.btnRect.Contains(touchPos))
 				{
 					OnCollectBtnEnter();
 				}
-				if (rectBackBtn.Contains(vector))
+				if (rectBackBtn.Contains(touchPos))
 				{
 					OnMouseEnter(-1);
 					OnMouseOver(-1);
 				}
-				if (rectForwardBtn.Contains(vector))
+				if (rectForwardBtn.Contains(touchPos))
 				{
 					OnMouseEnter(maxBtnNumber);
 					OnMouseOver(maxBtnNumber);
 				}
-				if (chestBtnRect.Contains(vector))
+				if (chestBtnRect.Contains(touchPos))
 				{
 					OnMouseEnter(maxBtnNumber + 1);
 					OnMouseOver(maxBtnNumber + 1);
@@ -2732,8 +2718,7 @@ public class TaskBtnHandler : UIDialog
 			{
 				for (int j = 0; j < btnNumber; j++)
 				{
-					Rect rect3 = new Rect(startX, (float)startY + 90 * j, btnBackground.width, btnBackground.height);
-					if (rect3.Contains(vector))
+					if (new Rect(startX, (float)startY + 90 * j, btnBackground.width, btnBackground.height).Contains(touchPos))
 					{
 						if (0 == isOver)
 						{
@@ -2754,7 +2739,7 @@ public class TaskBtnHandler : UIDialog
 				}
 				if (collectBtn)
 				{
-					if (CollectionPanelBase.btnRect.Contains(vector))
+					if (CollectionPanelBase.btnRect.Contains(touchPos))
 					{
 						OnCollectBtnEnter();
 					}
@@ -2765,8 +2750,7 @@ public class TaskBtnHandler : UIDialog
 				}
 				if (isResetBtn)
 				{
-					Rect rect4 = new Rect(126f, 130f, 110f, 30f);
-					if (rect4.Contains(vector))
+					if (new Rect(126f, 130f, 110f, 30f).Contains(touchPos))
 					{
 						if (0 == isOver)
 						{
@@ -2779,7 +2763,7 @@ public class TaskBtnHandler : UIDialog
 						OnResetCountBagExit();
 					}
 				}
-				if (rectBackBtn.Contains(vector))
+				if (rectBackBtn.Contains(touchPos))
 				{
 					if (0 == isOver)
 					{
@@ -2791,7 +2775,7 @@ public class TaskBtnHandler : UIDialog
 				{
 					OnMouseExit(maxBtnNumber);
 				}
-				if (rectForwardBtn.Contains(vector))
+				if (rectForwardBtn.Contains(touchPos))
 				{
 					if (0 == isOver)
 					{
@@ -2803,7 +2787,7 @@ public class TaskBtnHandler : UIDialog
 				{
 					OnMouseExit(maxBtnNumber);
 				}
-				if (chestBtnRect.Contains(vector))
+				if (chestBtnRect.Contains(touchPos))
 				{
 					if (0 == isOver)
 					{
@@ -2848,9 +2832,9 @@ public class TaskBtnHandler : UIDialog
 		}
 		if (Input.GetMouseButton(0))
 		{
-			Vector2 vector2 = new Vector2();
-			vector2.x = Input.mousePosition.x / screenScale * mScale;
-			vector2.y = ((float)Screen.height - Input.mousePosition.y) / screenScale * mScale;
+			Vector2 mousePos = new Vector2();
+			mousePos.x = Input.mousePosition.x / screenScale * mScale;
+			mousePos.y = (Screen.height - Input.mousePosition.y) / screenScale * mScale;
 			// The first frame of a press does hit testing; the following frames only track
 			// movement until release.
 			if (!isMouseDown)
@@ -2858,8 +2842,7 @@ public class TaskBtnHandler : UIDialog
 				isMouseDown = true;
 				for (int k = 0; k < btnNumber; k++)
 				{
-					Rect rect5 = new Rect(startX, (float)startY + 90 * k, btnBackground.width, btnBackground.height);
-					if (rect5.Contains(vector2))
+					if (new Rect(startX, (float)startY + 90 * k, btnBackground.width, btnBackground.height).Contains(mousePos))
 					{
 						OnMouseEnter(k);
 						OnMouseOver(k);
@@ -2868,29 +2851,28 @@ public class TaskBtnHandler : UIDialog
 						k = btnNumber;
 					}
 				}
-				Rect rect6 = new Rect(126f, 130f, 110f, 30f);
-				if (rect6.Contains(vector2))
+				if (new Rect(126f, 130f, 110f, 30f).Contains(mousePos))
 				{
 					OnResetCountBagOver();
 					OnResetCountBagEnter();
 				}
-				if (CollectionPanelBase.instance.isPanelShowing() && CollectionPanelBase.btnRect.Contains(vector2))
+				if (CollectionPanelBase.instance.isPanelShowing() && CollectionPanelBase.btnRect.Contains(mousePos))
 				{
 					OnCollectBtnEnter();
 				}
 				// The mouse path checks the arrows only when they can scroll, unlike the touch
 				// path.
-				if (rectBackBtn.Contains(vector2) && ShowBackBtn())
+				if (rectBackBtn.Contains(mousePos) && ShowBackBtn())
 				{
 					OnMouseEnter(-1);
 					OnMouseOver(-1);
 				}
-				if (rectForwardBtn.Contains(vector2) && ShowForwardBtn())
+				if (rectForwardBtn.Contains(mousePos) && ShowForwardBtn())
 				{
 					OnMouseEnter(maxBtnNumber);
 					OnMouseOver(maxBtnNumber);
 				}
-				if (chestBtnRect.Contains(vector2))
+				if (chestBtnRect.Contains(mousePos))
 				{
 					OnMouseEnter(maxBtnNumber + 1);
 					OnMouseOver(maxBtnNumber + 1);
@@ -2899,8 +2881,7 @@ public class TaskBtnHandler : UIDialog
 			}
 			for (int l = 0; l < btnNumber; l++)
 			{
-				Rect rect7 = new Rect(startX, (float)startY + 90 * l, btnBackground.width, btnBackground.height);
-				if (rect7.Contains(vector2))
+				if (new Rect(startX, (float)startY + 90 * l, btnBackground.width, btnBackground.height).Contains(mousePos))
 				{
 					if (0 == isOver)
 					{
@@ -2921,8 +2902,7 @@ public class TaskBtnHandler : UIDialog
 			}
 			if (isResetBtn)
 			{
-				Rect rect8 = new Rect(126f, 130f, 110f, 30f);
-				if (rect8.Contains(vector2))
+				if (new Rect(126f, 130f, 110f, 30f).Contains(mousePos))
 				{
 					if (0 == isOver)
 					{
@@ -2937,7 +2917,7 @@ public class TaskBtnHandler : UIDialog
 			}
 			if (collectBtn)
 			{
-				if (CollectionPanelBase.btnRect.Contains(vector2))
+				if (CollectionPanelBase.btnRect.Contains(mousePos))
 				{
 					OnCollectBtnEnter();
 				}
@@ -2948,7 +2928,7 @@ public class TaskBtnHandler : UIDialog
 			}
 			if (ShowBackBtn())
 			{
-				if (rectBackBtn.Contains(vector2))
+				if (rectBackBtn.Contains(mousePos))
 				{
 					if (0 == isOver)
 					{
@@ -2963,7 +2943,7 @@ public class TaskBtnHandler : UIDialog
 			}
 			if (ShowForwardBtn())
 			{
-				if (rectForwardBtn.Contains(vector2))
+				if (rectForwardBtn.Contains(mousePos))
 				{
 					if (0 == isOver)
 					{
@@ -2976,7 +2956,7 @@ public class TaskBtnHandler : UIDialog
 					OnMouseExit(maxBtnNumber);
 				}
 			}
-			if (chestBtnRect.Contains(vector2))
+			if (chestBtnRect.Contains(mousePos))
 			{
 				if (0 == isOver)
 				{
@@ -3028,7 +3008,7 @@ public class TaskBtnHandler : UIDialog
 	public void IconBadgeNotificatin(string number)
 	{
 		int parsedVal;
-		GameObject gameObject = GameObject.Find("k_blog_noanim");
+		GameObject blogIcon = GameObject.Find("k_blog_noanim");
 		if (int.TryParse(number, out parsedVal))
 		{
 			badge = parsedVal;
@@ -3036,49 +3016,49 @@ public class TaskBtnHandler : UIDialog
 			{
 				blogExclamationLabel.clear();
 			}
-			if (gameObject != null && exclamationBadgeIcon != null)
+			if (blogIcon != null && exclamationBadgeIcon != null)
 			{
-				Rect screenRect = gameObject.guiTexture.GetScreenRect();
+				Rect screenRect = blogIcon.guiTexture.GetScreenRect();
 				// The badge is placed at the centre of the icon's right half, with the screen y
 				// flipped into GUI coordinates and then moved into layout units like the touch
 				// input.
-				Rect rect = new Rect((screenRect.x + screenRect.width / 2f) * mScale / screenScale, ((float)Screen.height - screenRect.y - screenRect.height) * mScale / screenScale, (float)exclamationBadgeIcon.width / 1.5f, (float)exclamationBadgeIcon.height / 1.5f);
-				UITextStyle uITextStyle = new UITextStyle(UIDialog.labelStyle);
-				uITextStyle.scale = 0.8f;
-				uITextStyle.color = Color.white;
+				Rect badgeRect = new Rect((screenRect.x + screenRect.width / 2f) * mScale / screenScale, (Screen.height - screenRect.y - screenRect.height) * mScale / screenScale, exclamationBadgeIcon.width / 1.5f, exclamationBadgeIcon.height / 1.5f);
+				UITextStyle badgeStyle = new UITextStyle(UIDialog.labelStyle);
+				badgeStyle.scale = 0.8f;
+				badgeStyle.color = Color.white;
 				if (null == blogExclamation)
 				{
-					blogExclamation = GUIDrawTexture(rect, exclamationBadgeIcon, 2);
+					blogExclamation = GUIDrawTexture(badgeRect, exclamationBadgeIcon, 2);
 					if (0 >= parsedVal)
 					{
 						blogExclamation.hidden = true;
-						blogExclamationLabel = GUILabel(rect, string.Empty, uITextStyle, 1);
+						blogExclamationLabel = GUILabel(badgeRect, string.Empty, badgeStyle, 1);
 					}
 					else if (parsedVal > 9)
 					{
 						blogExclamation.hidden = false;
-						blogExclamationLabel = GUILabel(rect, "9", uITextStyle, 1);
+						blogExclamationLabel = GUILabel(badgeRect, "9", badgeStyle, 1);
 					}
 					else
 					{
 						blogExclamation.hidden = false;
-						blogExclamationLabel = GUILabel(rect, number, uITextStyle, 1);
+						blogExclamationLabel = GUILabel(badgeRect, number, badgeStyle, 1);
 					}
 				}
 				else if (0 >= parsedVal)
 				{
 					blogExclamation.hidden = true;
-					blogExclamationLabel = GUILabel(rect, string.Empty, uITextStyle, 1);
+					blogExclamationLabel = GUILabel(badgeRect, string.Empty, badgeStyle, 1);
 				}
 				else if (parsedVal > 9)
 				{
 					blogExclamation.hidden = false;
-					blogExclamationLabel = GUILabel(rect, "9", uITextStyle, 1);
+					blogExclamationLabel = GUILabel(badgeRect, "9", badgeStyle, 1);
 				}
 				else
 				{
 					blogExclamation.hidden = false;
-					blogExclamationLabel = GUILabel(rect, number, uITextStyle, 1);
+					blogExclamationLabel = GUILabel(badgeRect, number, badgeStyle, 1);
 				}
 			}
 		}
@@ -3087,10 +3067,10 @@ public class TaskBtnHandler : UIDialog
 	public void IconBadgeAchiveNotificatin(string number)
 	{
 		// The achievement badge is shown only when Core.deflatio is above 1.
-		if (!((double)Core.deflatio <= 1.0))
+		if (!(Core.deflatio <= 1.0))
 		{
 			int parsedVal;
-			GameObject gameObject = GameObject.Find("j_gamecenter_noanim");
+			GameObject achiveIcon = GameObject.Find("j_gamecenter_noanim");
 			if (int.TryParse(number, out parsedVal))
 			{
 				// After the first update an unchanged count is skipped; the count is stored in
@@ -3106,46 +3086,46 @@ public class TaskBtnHandler : UIDialog
 				{
 					achiveExclamationLabel.clear();
 				}
-				if (gameObject != null && exclamationBadgeIcon != null)
+				if (achiveIcon != null && exclamationBadgeIcon != null)
 				{
-					Rect rect = new Rect(gameObject.guiTexture.GetScreenRect());
-					Rect rect2 = new Rect((rect.x + rect.width / 2f) * mScale / screenScale, ((float)Screen.height - rect.y - rect.height) * mScale / screenScale, (float)exclamationBadgeIcon.width / 1.5f, (float)exclamationBadgeIcon.height / 1.5f);
-					UITextStyle uITextStyle = new UITextStyle(UIDialog.labelStyle);
-					uITextStyle.scale = 0.8f;
-					uITextStyle.color = Color.white;
+					Rect screenRect = new Rect(achiveIcon.guiTexture.GetScreenRect());
+					Rect badgeRect = new Rect((screenRect.x + screenRect.width / 2f) * mScale / screenScale, (Screen.height - screenRect.y - screenRect.height) * mScale / screenScale, exclamationBadgeIcon.width / 1.5f, exclamationBadgeIcon.height / 1.5f);
+					UITextStyle badgeStyle = new UITextStyle(UIDialog.labelStyle);
+					badgeStyle.scale = 0.8f;
+					badgeStyle.color = Color.white;
 					if (null == achiveExclamation)
 					{
-						achiveExclamation = GUIDrawTexture(rect2, exclamationBadgeIcon, 2);
+						achiveExclamation = GUIDrawTexture(badgeRect, exclamationBadgeIcon, 2);
 						if (0 >= parsedVal)
 						{
 							achiveExclamation.hidden = true;
-							achiveExclamationLabel = GUILabel(rect2, string.Empty, uITextStyle, 1);
+							achiveExclamationLabel = GUILabel(badgeRect, string.Empty, badgeStyle, 1);
 						}
 						else if (parsedVal > 9)
 						{
 							achiveExclamation.hidden = false;
-							achiveExclamationLabel = GUILabel(rect2, "9", uITextStyle, 1);
+							achiveExclamationLabel = GUILabel(badgeRect, "9", badgeStyle, 1);
 						}
 						else
 						{
 							achiveExclamation.hidden = false;
-							achiveExclamationLabel = GUILabel(rect2, number, uITextStyle, 1);
+							achiveExclamationLabel = GUILabel(badgeRect, number, badgeStyle, 1);
 						}
 					}
 					else if (0 >= parsedVal)
 					{
 						achiveExclamation.hidden = true;
-						achiveExclamationLabel = GUILabel(rect2, string.Empty, uITextStyle, 1);
+						achiveExclamationLabel = GUILabel(badgeRect, string.Empty, badgeStyle, 1);
 					}
 					else if (parsedVal > 9)
 					{
 						achiveExclamation.hidden = false;
-						achiveExclamationLabel = GUILabel(rect2, "9", uITextStyle, 1);
+						achiveExclamationLabel = GUILabel(badgeRect, "9", badgeStyle, 1);
 					}
 					else
 					{
 						achiveExclamation.hidden = false;
-						achiveExclamationLabel = GUILabel(rect2, number, uITextStyle, 1);
+						achiveExclamationLabel = GUILabel(badgeRect, number, badgeStyle, 1);
 					}
 				}
 			}
