@@ -10,113 +10,112 @@ public partial class UITaskDialog : UIDialog
     {
         // Working Y offset. It starts at 175 and drops to 25 further down, so all marker Y
         // positions are relative to 25.
-        int num2 = 175;
-        string str = DialogBase._("mapQuest_Title");
-        title = str;
-        UITexture uitexture = new UITexture(Core.loadTexture("GUI/MapQuest/map"));
-        UITexture uitexture2 = new UITexture(Core.loadTexture("GUI/MapQuest/st_07_on"));
-        UITexture uitexture3 = new UITexture(Core.loadTexture("GUI/MapQuest/st_07_off"));
-        UITexture uitexture4 = new UITexture(Core.loadTexture("GUI/MapQuest/st_06_on"));
-        UITexture uitexture5 = new UITexture(Core.loadTexture("GUI/MapQuest/st_06_off"));
-        UITexture uitexture6 = new UITexture(Core.loadTexture("GUI/MapQuest/st_03_on"));
-        UITexture uitexture7 = new UITexture(Core.loadTexture("GUI/MapQuest/st_03_off"));
-        UITexture uitexture8 = new UITexture(Core.loadTexture("GUI/MapQuest/st_04_on"));
-        UITexture uitexture9 = new UITexture(Core.loadTexture("GUI/MapQuest/st_04_off"));
-        UITexture uitexture10 = new UITexture(Core.loadTexture("GUI/MapQuest/st_05_on"));
-        UITexture uitexture11 = new UITexture(Core.loadTexture("GUI/MapQuest/st_05_off"));
-        UITexture uitexture12 = new UITexture(Core.loadTexture("GUI/MapQuest/st_02_on"));
-        UITexture uitexture13 = new UITexture(Core.loadTexture("GUI/MapQuest/st_02_off"));
-        UITexture uitexture14 = new UITexture(Core.loadTexture("GUI/MapQuest/st_01_on"));
-        UITexture should_draw_texture = base.UILoadTexture("GUI/girl/deta4ca03");
+        int offsetY = 175;
+        title = DialogBase._("mapQuest_Title");
+        UITexture mapTexture = new UITexture(Core.loadTexture("GUI/MapQuest/map"));
+        UITexture chestMarkerOn = new UITexture(Core.loadTexture("GUI/MapQuest/st_07_on"));
+        UITexture chestMarkerOff = new UITexture(Core.loadTexture("GUI/MapQuest/st_07_off"));
+        UITexture goldMarkerOn = new UITexture(Core.loadTexture("GUI/MapQuest/st_06_on"));
+        UITexture goldMarkerOff = new UITexture(Core.loadTexture("GUI/MapQuest/st_06_off"));
+        UITexture rateMarkerOn = new UITexture(Core.loadTexture("GUI/MapQuest/st_03_on"));
+        UITexture rateMarkerOff = new UITexture(Core.loadTexture("GUI/MapQuest/st_03_off"));
+        UITexture inviteMarkerOn = new UITexture(Core.loadTexture("GUI/MapQuest/st_04_on"));
+        UITexture inviteMarkerOff = new UITexture(Core.loadTexture("GUI/MapQuest/st_04_off"));
+        UITexture screenshotMarkerOn = new UITexture(Core.loadTexture("GUI/MapQuest/st_05_on"));
+        UITexture screenshotMarkerOff = new UITexture(Core.loadTexture("GUI/MapQuest/st_05_off"));
+        UITexture stationMarkerOn = new UITexture(Core.loadTexture("GUI/MapQuest/st_02_on"));
+        UITexture stationMarkerOff = new UITexture(Core.loadTexture("GUI/MapQuest/st_02_off"));
+        UITexture startMarker = new UITexture(Core.loadTexture("GUI/MapQuest/st_01_on"));
+        UITexture girlTexture = base.UILoadTexture("GUI/girl/deta4ca03");
         // Loads the extra loot textures before anything is drawn, so later draws on this screen
         // can use the shared statics.
         this.TryLoadAddLootTextures();
-        base.GUIDrawTexture(new Rect(-10f, 230f, (float) should_draw_texture.width * 0.9f, (float) should_draw_texture.height * 0.9f), should_draw_texture, -1);
-        this.DrawBackPanel(new Rect((float) panelStartX, 45f, (float) UITaskDialog.panelWidth, 490f));
-        base.GUILabel(new Rect((float) (UITaskDialog.panelStartX - 12), 45f, 255f, 33f), DialogBase._("newStationTitle"));
-        base.GUILabel(new Rect((float) (UITaskDialog.panelStartX - 12), 85f, 255f, 33f), DialogBase._("tapToOpen"));
-        base.GUILabel(new Rect((float) (UITaskDialog.panelStartX - 25), 125f, 255f, 33f), DialogBase._("rateTheGame_Title"));
-        base.GUILabel(new Rect((float) (UITaskDialog.panelStartX + 0x11e), 45f, 255f, 33f), DialogBase._("getMoney"));
-        base.GUILabel(new Rect((float) (UITaskDialog.panelStartX + 0x113), 85f, 255f, 33f), DialogBase._("InviteCode"));
-        base.GUILabel(new Rect((float) (UITaskDialog.panelStartX + 0x109), 125f, 255f, 33f), DialogBase._("sendScreenshot_Title"));
+        base.GUIDrawTexture(new Rect(-10f, 230f, girlTexture.width * 0.9f, girlTexture.height * 0.9f), girlTexture, -1);
+        this.DrawBackPanel(new Rect(panelStartX, 45f, UITaskDialog.panelWidth, 490f));
+        base.GUILabel(new Rect(UITaskDialog.panelStartX - 12, 45f, 255f, 33f), DialogBase._("newStationTitle"));
+        base.GUILabel(new Rect(UITaskDialog.panelStartX - 12, 85f, 255f, 33f), DialogBase._("tapToOpen"));
+        base.GUILabel(new Rect(UITaskDialog.panelStartX - 25, 125f, 255f, 33f), DialogBase._("rateTheGame_Title"));
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + 286, 45f, 255f, 33f), DialogBase._("getMoney"));
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + 275, 85f, 255f, 33f), DialogBase._("InviteCode"));
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + 265, 125f, 255f, 33f), DialogBase._("sendScreenshot_Title"));
         // 175 - 150 = 25, so the first marker sits at Y 25 + 395 = 420.
-        num2 -= 0x96;
-        base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 30), num2 + 395f, (float) uitexture14.width * 0.9f, (float) uitexture14.height * 0.9f), uitexture14);
-        // Six back panels in two columns. The right column is offset by 0x127 (295) px; the
+        offsetY -= 150;
+        base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 30, offsetY + 395f, startMarker.width * 0.9f, startMarker.height * 0.9f), startMarker);
+        // Six back panels in two columns. The right column is offset by 295 px; the
         // checkbox X positions below use the same offset.
-        this.DrawBackPanel(new Rect((float) (UITaskDialog.panelStartX + 5), 45f, 255f, 33f));
-        this.DrawBackPanel(new Rect((float) (UITaskDialog.panelStartX + 5), 85f, 255f, 33f));
-        this.DrawBackPanel(new Rect((float) (UITaskDialog.panelStartX + 5), 125f, 255f, 33f));
-        this.DrawBackPanel(new Rect((float) (UITaskDialog.panelStartX + 0x127), 45f, 255f, 33f));
-        this.DrawBackPanel(new Rect((float) (UITaskDialog.panelStartX + 0x127), 85f, 255f, 33f));
-        this.DrawBackPanel(new Rect((float) (UITaskDialog.panelStartX + 0x127), 125f, 255f, 33f));
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX + 5, 45f, 255f, 33f));
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX + 5, 85f, 255f, 33f));
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX + 5, 125f, 255f, 33f));
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX + 295, 45f, 255f, 33f));
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX + 295, 85f, 255f, 33f));
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX + 295, 125f, 255f, 33f));
         // Each task flag counts as done only when it is exactly 1. A missing key reads as 0, so a
         // task not yet done shows the dim marker and an empty checkbox.
         if (TaskData.GetInt("WasStationConnected", 0) == 1)
         {
             // The marker and the checkbox are picked by the same flag, so they always agree. The
             // checkbox Y (38, 78, 118) matches its panel row at 45, 85 and 125, moved 7 px up.
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0x37), num2 + 235f, (float) uitexture12.width * 0.8f, (float) uitexture12.height * 0.8f), uitexture12);
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 220), 38f, (float) UIDialog.checkboxChecked.width, (float) UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 55, offsetY + 235f, stationMarkerOn.width * 0.8f, stationMarkerOn.height * 0.8f), stationMarkerOn);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 220, 38f, UIDialog.checkboxChecked.width, UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
         }
         else
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0x37), num2 + 235f, (float) uitexture13.width * 0.8f, (float) uitexture13.height * 0.8f), uitexture13);
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 220), 38f, (float) UIDialog.checkboxUnchecked.width, (float) UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 55, offsetY + 235f, stationMarkerOff.width * 0.8f, stationMarkerOff.height * 0.8f), stationMarkerOff);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 220, 38f, UIDialog.checkboxUnchecked.width, UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
         }
         if (TaskData.GetInt("WasChestOpened", 0) == 1)
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0x9b), num2 + 135f, (float) uitexture2.width * 0.8f, (float) uitexture2.height * 0.8f), uitexture2);
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 220), 78f, (float) UIDialog.checkboxChecked.width, (float) UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 155, offsetY + 135f, chestMarkerOn.width * 0.8f, chestMarkerOn.height * 0.8f), chestMarkerOn);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 220, 78f, UIDialog.checkboxChecked.width, UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
         }
         else
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0x9b), num2 + 135f, (float) uitexture3.width * 0.8f, (float) uitexture3.height * 0.8f), uitexture3);
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 220), 78f, (float) UIDialog.checkboxUnchecked.width, (float) UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 155, offsetY + 135f, chestMarkerOff.width * 0.8f, chestMarkerOff.height * 0.8f), chestMarkerOff);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 220, 78f, UIDialog.checkboxUnchecked.width, UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
         }
         if (TaskData.GetInt("WasGameRated", 0) == 1)
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0xaf), num2 + 210f, (float) uitexture6.width * 0.8f, (float) uitexture6.height * 0.8f), uitexture6);
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 220), 118f, (float) UIDialog.checkboxChecked.width, (float) UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 175, offsetY + 210f, rateMarkerOn.width * 0.8f, rateMarkerOn.height * 0.8f), rateMarkerOn);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 220, 118f, UIDialog.checkboxChecked.width, UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
         }
         else
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0xaf), num2 + 210f, (float) uitexture7.width * 0.8f, (float) uitexture7.height * 0.8f), uitexture7);
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 220), 118f, (float) UIDialog.checkboxUnchecked.width, (float) UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 175, offsetY + 210f, rateMarkerOff.width * 0.8f, rateMarkerOff.height * 0.8f), rateMarkerOff);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 220, 118f, UIDialog.checkboxUnchecked.width, UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
         }
         if (TaskData.GetInt("WasGoldBuyed", 0) == 1)
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0x109), num2 + 250f, (float) uitexture4.width * 0.8f, (float) uitexture4.height * 0.8f), uitexture4);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 265, offsetY + 250f, goldMarkerOn.width * 0.8f, goldMarkerOn.height * 0.8f), goldMarkerOn);
             // The checkbox sits at X 220 + 295 in the right column, for the three tasks listed on
             // the right.
-            base.GUIDrawTexture(new Rect((float) ((UITaskDialog.panelStartX + 220) + 0x127), 38f, (float) UIDialog.checkboxChecked.width, (float) UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + 220) + 295, 38f, UIDialog.checkboxChecked.width, UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
         }
         else
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0x109), num2 + 250f, (float) uitexture5.width * 0.8f, (float) uitexture5.height * 0.8f), uitexture5);
-            base.GUIDrawTexture(new Rect((float) ((UITaskDialog.panelStartX + 220) + 0x127), 38f, (float) UIDialog.checkboxUnchecked.width, (float) UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 265, offsetY + 250f, goldMarkerOff.width * 0.8f, goldMarkerOff.height * 0.8f), goldMarkerOff);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + 220) + 295, 38f, UIDialog.checkboxUnchecked.width, UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
         }
         if (TaskData.GetInt("WasFriendInvited", 0) == 1)
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 290), num2 + 235f, (float) uitexture8.width * 0.8f, (float) uitexture8.height * 0.8f), uitexture8);
-            base.GUIDrawTexture(new Rect((float) ((UITaskDialog.panelStartX + 220) + 0x127), 78f, (float) UIDialog.checkboxChecked.width, (float) UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 290, offsetY + 235f, inviteMarkerOn.width * 0.8f, inviteMarkerOn.height * 0.8f), inviteMarkerOn);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + 220) + 295, 78f, UIDialog.checkboxChecked.width, UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
         }
         else
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 290), num2 + 235f, (float) uitexture9.width * 0.8f, (float) uitexture9.height * 0.8f), uitexture9);
-            base.GUIDrawTexture(new Rect((float) ((UITaskDialog.panelStartX + 220) + 0x127), 78f, (float) UIDialog.checkboxUnchecked.width, (float) UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 290, offsetY + 235f, inviteMarkerOff.width * 0.8f, inviteMarkerOff.height * 0.8f), inviteMarkerOff);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + 220) + 295, 78f, UIDialog.checkboxUnchecked.width, UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
         }
         if (TaskData.GetInt("WasScreenshotPostedMap", 0) == 1)
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 400), num2 + 295f, (float) uitexture10.width * 0.8f, (float) uitexture10.height * 0.8f), uitexture10);
-            base.GUIDrawTexture(new Rect((float) ((UITaskDialog.panelStartX + 220) + 0x127), 118f, (float) UIDialog.checkboxChecked.width, (float) UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 400, offsetY + 295f, screenshotMarkerOn.width * 0.8f, screenshotMarkerOn.height * 0.8f), screenshotMarkerOn);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + 220) + 295, 118f, UIDialog.checkboxChecked.width, UIDialog.checkboxChecked.height), UIDialog.checkboxChecked);
         }
         else
         {
-            base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 400), num2 + 295f, (float) uitexture11.width * 0.8f, (float) uitexture11.height * 0.8f), uitexture11);
-            base.GUIDrawTexture(new Rect((float) ((UITaskDialog.panelStartX + 220) + 0x127), 118f, (float) UIDialog.checkboxUnchecked.width, (float) UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 400, offsetY + 295f, screenshotMarkerOff.width * 0.8f, screenshotMarkerOff.height * 0.8f), screenshotMarkerOff);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + 220) + 295, 118f, UIDialog.checkboxUnchecked.width, UIDialog.checkboxUnchecked.height), UIDialog.checkboxUnchecked);
         }
-        base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 30), num2 + 135f, (float) uitexture.width * 0.8f, (float) uitexture.height * 0.8f), uitexture);
+        base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 30, offsetY + 135f, mapTexture.width * 0.8f, mapTexture.height * 0.8f), mapTexture);
     }
 
     /// <summary>
@@ -125,11 +124,10 @@ public partial class UITaskDialog : UIDialog
     /// </summary>
     private void DrawHalloweenDaySale()
     {
-        int num2 = 175;
-        string title = DialogBase._("HalloweenDaySale_Title");
-        this.title = title;
-        Texture texture = Core.loadTexture("GUI/task/ActHelloweenDay/Broomstick");
-        Texture texture2 = Core.loadTexture("GUI/task/ActHelloweenDay/ghost_02");
+        int offsetY = 175;
+        this.title = DialogBase._("HalloweenDaySale_Title");
+        Texture broomTexture = Core.loadTexture("GUI/task/ActHelloweenDay/Broomstick");
+        Texture ghostTexture = Core.loadTexture("GUI/task/ActHelloweenDay/ghost_02");
         // GirlMap is a static cache shared by all sale screens. It is loaded only while it is
         // null, so whatever texture it already holds is reused here.
         if (UITaskDialog.GirlMap == null)
@@ -137,36 +135,36 @@ public partial class UITaskDialog : UIDialog
             UITaskDialog.GirlMap = Core.loadTexture("GUI/task/ActHelloweenDay/witch");
         }
         this.TryLoadAddLootTextures();
-        base.GUIDrawTexture(new Rect(-10f, 75f, (float) UITaskDialog.GirlMap.width * 0.9f, (float) UITaskDialog.GirlMap.height * 0.9f), UITaskDialog.GirlMap, -1);
-        this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, 45f, (float) UITaskDialog.panelWidth, 480f));
-        base.GUILabel(new Rect((float) UITaskDialog.panelStartX, 55f, (float) UITaskDialog.panelWidth, 105f), DialogBase._("HalloweenDaySale"));
-        // The offset becomes 25, so the rows start at Y 25 + 0x88 = 161, 25 + 0xf6 = 271 and 25 +
-        // 0x164 = 381.
-        num2 -= 150;
-        this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, (float) (num2 + 0x88), (float) UITaskDialog.panelWidth, 100f));
-        base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 10), (float) (num2 + 0x88), UITaskDialog.panel.width * 0.5f, UITaskDialog.panel.height * 0.5f), UITaskDialog.panel);
-        base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 15), (float) (num2 + 150), (float) texture.width, (float) texture.height), texture, -1);
-        base.GUILabel(new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.2f) + 15f, (float) (num2 + 170), 380f, 40f), DialogBase._("useBroomAction"));
-        base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 10), (float) (num2 + 0xf6), UITaskDialog.panel.width * 0.5f, UITaskDialog.panel.height * 0.5f), UITaskDialog.panel);
-        this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, (float) (num2 + 0xf6), (float) UITaskDialog.panelWidth, 100f));
-        base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0x1b), (float) (num2 + 0x109), (float) texture2.width, (float) texture2.height), texture2, -1);
-        base.GUILabel(new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.2f), (float) (num2 + 0x113), 435f, 40f), DialogBase._("catchGhost"));
-        this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, (float) (num2 + 0x164), (float) UITaskDialog.panelWidth, 100f));
-        this.DrawDecoration(new Rect((float) (UITaskDialog.panelStartX + 20), (float) (num2 + 0x174), 0f, 0f), Decorations.GetIndexById(0x68), 0.5f, 0.5f, false, 0.7f, 0.7f);
-        base.GUILabel(new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.2f), (float) (num2 + 0x181), 435f, 40f), DialogBase._("HalloweenDecorTitle"));
-        Rect rect = new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.48f)) + 5f, (float) (num2 + 0x1c7), 290f, 50f);
-        this.DrawButton(rect, DialogBase._("NewElvisDaySaleTutor_2"));
+        base.GUIDrawTexture(new Rect(-10f, 75f, UITaskDialog.GirlMap.width * 0.9f, UITaskDialog.GirlMap.height * 0.9f), UITaskDialog.GirlMap, -1);
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, 45f, UITaskDialog.panelWidth, 480f));
+        base.GUILabel(new Rect(UITaskDialog.panelStartX, 55f, UITaskDialog.panelWidth, 105f), DialogBase._("HalloweenDaySale"));
+        // The offset becomes 25, so the rows start at Y 25 + 136 = 161, 25 + 246 = 271 and 25 +
+        // 356 = 381.
+        offsetY -= 150;
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, offsetY + 136, UITaskDialog.panelWidth, 100f));
+        base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 10, offsetY + 136, UITaskDialog.panel.width * 0.5f, UITaskDialog.panel.height * 0.5f), UITaskDialog.panel);
+        base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 15, offsetY + 150, broomTexture.width, broomTexture.height), broomTexture, -1);
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.2f) + 15f, offsetY + 170, 380f, 40f), DialogBase._("useBroomAction"));
+        base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 10, offsetY + 246, UITaskDialog.panel.width * 0.5f, UITaskDialog.panel.height * 0.5f), UITaskDialog.panel);
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, offsetY + 246, UITaskDialog.panelWidth, 100f));
+        base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 27, offsetY + 265, ghostTexture.width, ghostTexture.height), ghostTexture, -1);
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.2f), offsetY + 275, 435f, 40f), DialogBase._("catchGhost"));
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, offsetY + 356, UITaskDialog.panelWidth, 100f));
+        this.DrawDecoration(new Rect(UITaskDialog.panelStartX + 20, offsetY + 372, 0f, 0f), Decorations.GetIndexById(104), 0.5f, 0.5f, false, 0.7f, 0.7f);
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.2f), offsetY + 385, 435f, 40f), DialogBase._("HalloweenDecorTitle"));
+        Rect discountsButtonRect = new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.48f)) + 5f, offsetY + 455, 290f, 50f);
+        this.DrawButton(discountsButtonRect, DialogBase._("NewElvisDaySaleTutor_2"));
         // The press is ignored while the dialog is still scaling (scale != scaleNorm), so a tap
         // during the open or close animation does nothing.
-        base.GUIButton(rect, string.Empty, delegate {
+        base.GUIButton(discountsButtonRect, string.Empty, delegate {
             if (this.scale == this.scaleNorm)
             {
                 this.OnGoToDiscounts();
             }
         });
-        Rect rect2 = new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.28f)) - 160f, (float) (num2 + 0x1c7), 290f, 50f);
-        this.DrawButton(rect2, DialogBase._("buyBrooms"));
-        base.GUIButton(rect2, string.Empty, delegate {
+        Rect broomsButtonRect = new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.28f)) - 160f, offsetY + 455, 290f, 50f);
+        this.DrawButton(broomsButtonRect, DialogBase._("buyBrooms"));
+        base.GUIButton(broomsButtonRect, string.Empty, delegate {
             // OnOkBtnClicked runs before the scale check, so it runs on every press, even during
             // an animation. Only the hammer dialog is gated.
             this.OnOkBtnClicked();
@@ -183,16 +181,13 @@ public partial class UITaskDialog : UIDialog
     /// </summary>
     private void DrawHalloweenSaleCurrentLoot(float baseY)
     {
-        int additionalLoot = Core.getAdditionalLoot("loot1");
-        base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.07f)) - 32f + 170f, baseY + 135f, 30f, 20f), additionalLoot.ToString());
-        base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.07f)) + 170f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot.width * 0.75f, UITaskDialog.ActionLoot.height * 0.75f), UITaskDialog.ActionLoot, -1);
-        int num2 = Core.getAdditionalLoot("loot2");
-        base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.22f)) - 32f + 190f, baseY + 135f, 30f, 20f), num2.ToString());
-        base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.22f)) + 190f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot_2.width * 0.65f, UITaskDialog.ActionLoot_2.height * 0.65f), UITaskDialog.ActionLoot_2, -1);
-        int num3 = Core.getAdditionalLoot("loot3");
-        base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.35f)) - 32f + 210f, baseY + 135f, 30f, 20f), num3.ToString());
+        base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.07f)) - 32f + 170f, baseY + 135f, 30f, 20f), Core.getAdditionalLoot("loot1").ToString());
+        base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.07f)) + 170f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot.width * 0.75f, UITaskDialog.ActionLoot.height * 0.75f), UITaskDialog.ActionLoot, -1);
+        base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.22f)) - 32f + 190f, baseY + 135f, 30f, 20f), Core.getAdditionalLoot("loot2").ToString());
+        base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.22f)) + 190f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot_2.width * 0.65f, UITaskDialog.ActionLoot_2.height * 0.65f), UITaskDialog.ActionLoot_2, -1);
+        base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.35f)) - 32f + 210f, baseY + 135f, 30f, 20f), Core.getAdditionalLoot("loot3").ToString());
         // The size comes from ActionLoot while the image drawn is ActionLoot_3.
-        base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.35f)) + 210f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot.width * 0.75f, UITaskDialog.ActionLoot.height * 0.75f), UITaskDialog.ActionLoot_3, -1);
+        base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.35f)) + 210f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot.width * 0.75f, UITaskDialog.ActionLoot.height * 0.75f), UITaskDialog.ActionLoot_3, -1);
     }
 
     /// <summary>
@@ -226,7 +221,7 @@ public partial class UITaskDialog : UIDialog
         string text = loot.ToString();
         UITextStyle itemStyle = new UITextStyle(UIDialog.labelStyle);
         itemStyle.alignment = TextAnchor.UpperRight;
-        UITextInstance instance = base.GUILabel(new Rect(baseX, baseY + 135f, (float) (text.Length * 7), 20f), text, itemStyle);
+        UITextInstance instance = base.GUILabel(new Rect(baseX, baseY + 135f, text.Length * 7, 20f), text, itemStyle);
         // A null texture draws only the number.
         if (lootTextur != null)
         {
@@ -249,12 +244,10 @@ public partial class UITaskDialog : UIDialog
     /// </summary>
     private void DrawBossSaleCurrentLoot(float baseY)
     {
-        int additionalLoot = Core.getAdditionalLoot("loot1");
-        base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.07f)) - 32f + 170f, baseY + 135f, 30f, 20f), additionalLoot.ToString());
-        base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.07f)) + 170f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot.width * 0.75f, UITaskDialog.ActionLoot.height * 0.75f), UITaskDialog.ActionLoot, -1);
-        int num2 = Core.getAdditionalLoot("loot2");
-        base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.22f)) - 32f + 190f, baseY + 135f, 30f, 20f), num2.ToString());
-        base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.22f)) + 190f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot_2.width * 0.65f, UITaskDialog.ActionLoot_2.height * 0.65f), UITaskDialog.ActionLoot_2, -1);
+        base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.07f)) - 32f + 170f, baseY + 135f, 30f, 20f), Core.getAdditionalLoot("loot1").ToString());
+        base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.07f)) + 170f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot.width * 0.75f, UITaskDialog.ActionLoot.height * 0.75f), UITaskDialog.ActionLoot, -1);
+        base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.22f)) - 32f + 190f, baseY + 135f, 30f, 20f), Core.getAdditionalLoot("loot2").ToString());
+        base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.22f)) + 190f, (baseY + 135f) - 14f, UITaskDialog.ActionLoot_2.width * 0.65f, UITaskDialog.ActionLoot_2.height * 0.65f), UITaskDialog.ActionLoot_2, -1);
     }
 
     /// <summary>
@@ -272,46 +265,46 @@ public partial class UITaskDialog : UIDialog
 
     /// <summary>
     /// Draws the Reds Day sale screen: bird catching, fallen-tree wood, and the decoration with id
-    /// 0x67 with its price panel, the player's balance and a discounts button.
+    /// 103 with its price panel, the player's balance and a discounts button.
     /// </summary>
     private void DrawRedsDaySale()
     {
-        int num2 = 175;
+        int offsetY = 175;
         // BanditTexture and GirlMap are static and loaded once, while null. Later opens reuse
         // them.
         if (UITaskDialog.BanditTexture == null)
         {
             UITaskDialog.BanditTexture = Core.loadTexture("GUI/FallenTree/Logger");
         }
-        UITexture should_draw_texture = base.UILoadTexture("GUI/task/bird");
+        UITexture birdTexture = base.UILoadTexture("GUI/task/bird");
         if (UITaskDialog.GirlMap == null)
         {
             UITaskDialog.GirlMap = Core.loadTexture("GUI/task/ActRedsDay/Indian_girl");
         }
         this.TryLoadAddLootTextures();
-        base.GUIDrawTexture(new Rect(-10f, 60f, (float) UITaskDialog.GirlMap.width * 0.9f, (float) UITaskDialog.GirlMap.height * 0.9f), UITaskDialog.GirlMap, -1);
-        this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, 60f, (float) UITaskDialog.panelWidth, 455f));
-        base.GUILabel(new Rect((float) (UITaskDialog.panelStartX + 10), 50f, (float) UITaskDialog.panelWidth, 105f), DialogBase._("NewRedsDaySale"));
+        base.GUIDrawTexture(new Rect(-10f, 60f, UITaskDialog.GirlMap.width * 0.9f, UITaskDialog.GirlMap.height * 0.9f), UITaskDialog.GirlMap, -1);
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, 60f, UITaskDialog.panelWidth, 455f));
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + 10, 50f, UITaskDialog.panelWidth, 105f), DialogBase._("NewRedsDaySale"));
         // The offset becomes 25, so the three rows start at Y 145, 255 and 365.
-        num2 -= 150;
-        this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, (float) (num2 + 120), (float) UITaskDialog.panelWidth, 100f));
-        base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 10), (float) (num2 + 120), UITaskDialog.panel.width * 0.5f, UITaskDialog.panel.height * 0.5f), UITaskDialog.panel);
-        base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 0x1c), (float) (num2 + 0x8a), (float) should_draw_texture.width, (float) should_draw_texture.height), should_draw_texture);
-        base.GUILabel(new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.2f) + 15f, (float) (num2 + 0x91), 380f, 40f), DialogBase._("catchBirdsFeatherResource"));
-        this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, (float) (num2 + 230), (float) UITaskDialog.panelWidth, 100f));
-        base.GUIDrawTexture(new Rect((float) (UITaskDialog.panelStartX + 4), (float) (num2 + 200), (float) UITaskDialog.BanditTexture.width, (float) UITaskDialog.BanditTexture.height), UITaskDialog.BanditTexture, -1);
-        base.GUILabel(new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.2f), (float) (num2 + 0x107), 435f, 40f), DialogBase._("collectWoodFallenTrees"));
-        this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, (float) (num2 + 340), (float) UITaskDialog.panelWidth, 100f));
-        this.DrawDecoration(new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.8f) + 8f, (float) (num2 + 0x163), 0f, 0f), Decorations.GetIndexById(0x67), 0.5f, 0.5f, false, 0.7f, 0.7f);
-        // The price of decoration 0x67 is 45, 25 and 20 of the three loot types. It is drawn at
-        // baseY 25 + 0xe1 = 250.
-        this.DrawRedsSalePricePanel((float) (num2 + 0xe1), 0x2d, 0x19, 20, 0x67);
-        // The balance row sits at 25 + 0x145 = 350 and uses the same 135 px offset as the price
+        offsetY -= 150;
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, offsetY + 120, UITaskDialog.panelWidth, 100f));
+        base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 10, offsetY + 120, UITaskDialog.panel.width * 0.5f, UITaskDialog.panel.height * 0.5f), UITaskDialog.panel);
+        base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 28, offsetY + 138, birdTexture.width, birdTexture.height), birdTexture);
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.2f) + 15f, offsetY + 145, 380f, 40f), DialogBase._("catchBirdsFeatherResource"));
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, offsetY + 230, UITaskDialog.panelWidth, 100f));
+        base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + 4, offsetY + 200, UITaskDialog.BanditTexture.width, UITaskDialog.BanditTexture.height), UITaskDialog.BanditTexture, -1);
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.2f), offsetY + 263, 435f, 40f), DialogBase._("collectWoodFallenTrees"));
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, offsetY + 340, UITaskDialog.panelWidth, 100f));
+        this.DrawDecoration(new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.8f) + 8f, offsetY + 355, 0f, 0f), Decorations.GetIndexById(103), 0.5f, 0.5f, false, 0.7f, 0.7f);
+        // The price of decoration 103 is 45, 25 and 20 of the three loot types. It is drawn at
+        // baseY 25 + 225 = 250.
+        this.DrawRedsSalePricePanel(offsetY + 225, 45, 25, 20, 103);
+        // The balance row sits at 25 + 325 = 350 and uses the same 135 px offset as the price
         // panel, so it lines up under it.
-        this.DrawRedsSaleCurrentLoot((float) (num2 + 0x145));
-        Rect rect = new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.48f), (float) (num2 + 0x1ba), 290f, 50f);
-        this.DrawButton(rect, DialogBase._("NewElvisDaySaleTutor_2"));
-        base.GUIButton(rect, string.Empty, delegate {
+        this.DrawRedsSaleCurrentLoot(offsetY + 325);
+        Rect discountsButtonRect = new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.48f), offsetY + 442, 290f, 50f);
+        this.DrawButton(discountsButtonRect, DialogBase._("NewElvisDaySaleTutor_2"));
+        base.GUIButton(discountsButtonRect, string.Empty, delegate {
             if (this.scale == this.scaleNorm)
             {
                 this.OnGoToDiscounts();
@@ -325,23 +318,20 @@ public partial class UITaskDialog : UIDialog
     /// </summary>
     private void DrawRedsSaleCurrentLoot(float baseY)
     {
-        int additionalLoot = Core.getAdditionalLoot("loot1");
-        base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.07f)) - 32f, baseY + 135f, 30f, 20f), additionalLoot.ToString());
+        base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.07f)) - 32f, baseY + 135f, 30f, 20f), Core.getAdditionalLoot("loot1").ToString());
         if (UITaskDialog.ActionLoot_3 != null)
         {
-            base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.07f)), (baseY + 135f) - 14f, UITaskDialog.ActionLoot_3.width * 0.75f, UITaskDialog.ActionLoot_3.height * 0.75f), UITaskDialog.ActionLoot_3, -1);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.07f)), (baseY + 135f) - 14f, UITaskDialog.ActionLoot_3.width * 0.75f, UITaskDialog.ActionLoot_3.height * 0.75f), UITaskDialog.ActionLoot_3, -1);
         }
-        int num2 = Core.getAdditionalLoot("loot2");
-        base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.22f)) - 32f, baseY + 135f, 30f, 20f), num2.ToString());
+        base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.22f)) - 32f, baseY + 135f, 30f, 20f), Core.getAdditionalLoot("loot2").ToString());
         if (UITaskDialog.ActionLoot_2 != null)
         {
-            base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.22f)), (baseY + 135f) - 14f, UITaskDialog.ActionLoot_2.width * 0.65f, UITaskDialog.ActionLoot_2.height * 0.65f), UITaskDialog.ActionLoot_2, -1);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.22f)), (baseY + 135f) - 14f, UITaskDialog.ActionLoot_2.width * 0.65f, UITaskDialog.ActionLoot_2.height * 0.65f), UITaskDialog.ActionLoot_2, -1);
         }
-        int num3 = Core.getAdditionalLoot("loot3");
-        base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.35f)) - 32f, baseY + 135f, 30f, 20f), num3.ToString());
+        base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.35f)) - 32f, baseY + 135f, 30f, 20f), Core.getAdditionalLoot("loot3").ToString());
         if (UITaskDialog.ActionLoot != null)
         {
-            base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.35f)), (baseY + 135f) - 14f, UITaskDialog.ActionLoot.width * 0.75f, UITaskDialog.ActionLoot.height * 0.75f), UITaskDialog.ActionLoot, -1);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.35f)), (baseY + 135f) - 14f, UITaskDialog.ActionLoot.width * 0.75f, UITaskDialog.ActionLoot.height * 0.75f), UITaskDialog.ActionLoot, -1);
         }
     }
 
@@ -355,42 +345,41 @@ public partial class UITaskDialog : UIDialog
         baseY += 5f;
         if (firstPrice > 0)
         {
-            base.GUILabel(new Rect(((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.13f)) - 35f), baseY + 135f, 30f, 20f), firstPrice.ToString());
+            base.GUILabel(new Rect(((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.13f)) - 35f), baseY + 135f, 30f, 20f), firstPrice.ToString());
             if (UITaskDialog.ActionLoot != null)
             {
-                base.GUIDrawTexture(new Rect(((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.13f))), (baseY + 135f) - 17f, UITaskDialog.ActionLoot.width * 0.95f, UITaskDialog.ActionLoot.height * 0.95f), UITaskDialog.ActionLoot_3, -1);
+                base.GUIDrawTexture(new Rect(((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.13f))), (baseY + 135f) - 17f, UITaskDialog.ActionLoot.width * 0.95f, UITaskDialog.ActionLoot.height * 0.95f), UITaskDialog.ActionLoot_3, -1);
             }
         }
         if (secondPrice > 0)
         {
-            base.GUILabel(new Rect(((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.38f)) - 35f), baseY + 135f, 30f, 20f), secondPrice.ToString());
+            base.GUILabel(new Rect(((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.38f)) - 35f), baseY + 135f, 30f, 20f), secondPrice.ToString());
             if (UITaskDialog.ActionLoot_2 != null)
             {
-                base.GUIDrawTexture(new Rect(((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.38f))), (baseY + 135f) - 14f, UITaskDialog.ActionLoot_2.width * 0.7f, UITaskDialog.ActionLoot_2.height * 0.7f), UITaskDialog.ActionLoot_2, -1);
+                base.GUIDrawTexture(new Rect(((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.38f))), (baseY + 135f) - 14f, UITaskDialog.ActionLoot_2.width * 0.7f, UITaskDialog.ActionLoot_2.height * 0.7f), UITaskDialog.ActionLoot_2, -1);
             }
         }
         if (thirdPrice > 0)
         {
-            base.GUILabel(new Rect(((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.63f)) - 35f), baseY + 135f, 30f, 20f), thirdPrice.ToString());
+            base.GUILabel(new Rect(((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.63f)) - 35f), baseY + 135f, 30f, 20f), thirdPrice.ToString());
             if (UITaskDialog.ActionLoot_3 != null)
             {
-                base.GUIDrawTexture(new Rect(((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.63f))), (baseY + 135f) - 17f, UITaskDialog.ActionLoot_3.width * 0.8f, UITaskDialog.ActionLoot_3.height * 0.8f), UITaskDialog.ActionLoot, -1);
+                base.GUIDrawTexture(new Rect(((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.63f))), (baseY + 135f) - 17f, UITaskDialog.ActionLoot_3.width * 0.8f, UITaskDialog.ActionLoot_3.height * 0.8f), UITaskDialog.ActionLoot, -1);
             }
         }
         baseY -= 5f;
-        bool flag = false;
-        // Only decoration 0x67 can enable purchase. Any other id leaves flag false, so the button
+        bool canBuy = false;
+        // Only decoration 103 can enable purchase. Any other id leaves canBuy false, so the button
         // is always silver.
-        if (decorId == 0x67)
+        if (decorId == 103)
         {
-            flag = PromoActions.CanBuyRedsDecor();
+            canBuy = PromoActions.CanBuyRedsDecor();
         }
         // A gold button means the decoration can be bought now; silver means it cannot. The button
         // still takes taps either way.
-        UITexture texture = !flag ? UIDialog.btnSilver1 : UIDialog.btnGold1;
-        Rect position = new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.3f), (baseY + 135f) + 42f, 150f, 38f);
+        UITexture buttonTexture = !canBuy ? UIDialog.btnSilver1 : UIDialog.btnGold1;
         // decorId is captured by the closure, so each button buys its own item.
-        UIZoomButton button = base.GUIButton(position, texture, DialogBase._("buy"), delegate {
+        UIZoomButton button = base.GUIButton(new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.3f), (baseY + 135f) + 42f, 150f, 38f), buttonTexture, DialogBase._("buy"), delegate {
             if (this.scale == this.scaleNorm)
             {
                 this.OnBuyRedsSale(decorId);
@@ -404,10 +393,10 @@ public partial class UITaskDialog : UIDialog
     {
         // Availability is checked again when the button is pressed, because a silver button still
         // fires. Nothing happens, not even the click sound, when the item cannot be bought.
-        if ((goodsId == 0x67) && PromoActions.CanBuyRedsDecor())
+        if ((goodsId == 103) && PromoActions.CanBuyRedsDecor())
         {
             SoundManagerController.PlaySound(SoundType.onClick);
-            DialogController.ShowBuyDecorationDialog(Decorations.GetIndexById(0x67));
+            DialogController.ShowBuyDecorationDialog(Decorations.GetIndexById(103));
             // The task dialog closes after the buy dialog opens, so only the buy dialog stays on
             // screen.
             this.Deactivate();
@@ -420,7 +409,7 @@ public partial class UITaskDialog : UIDialog
     /// </summary>
     private void DrawThanksgivingSale()
     {
-        int num2 = 175;
+        int offsetY = 175;
         if (UITaskDialog.GirlMap == null)
         {
             UITaskDialog.GirlMap = Core.loadTexture("GUI/task/Thanksgivning/Girl_thankgiving");
@@ -428,22 +417,22 @@ public partial class UITaskDialog : UIDialog
         this.TryLoadAddLootTextures();
         // The character's bottom edge is pinned to the dialog bottom: Y = dlgHeight - texture
         // height + 1.
-        base.GUIDrawTexture(new Rect(-35f, (float) (this.dlgHeight - UITaskDialog.GirlMap.height) + 1f, (float) UITaskDialog.GirlMap.width, (float) UITaskDialog.GirlMap.height), UITaskDialog.GirlMap, -1);
-        this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, 60f, (float) UITaskDialog.panelWidth, 455f));
+        base.GUIDrawTexture(new Rect(-35f, (this.dlgHeight - UITaskDialog.GirlMap.height) + 1f, UITaskDialog.GirlMap.width, UITaskDialog.GirlMap.height), UITaskDialog.GirlMap, -1);
+        this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, 60f, UITaskDialog.panelWidth, 455f));
         // The header text is the localized quest key of the current task, not a fixed key.
-        base.GUILabel(new Rect((float) (UITaskDialog.panelStartX + 15), 50f, (float) (UITaskDialog.panelWidth - 13), 105f), DialogBase._(currentTask.quest));
-        num2 -= 150;
-        // The offset is 25. The decoration row (id 0x69) costs 50 and 40 at baseY 125; the gold
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + 15, 50f, UITaskDialog.panelWidth - 13, 105f), DialogBase._(currentTask.quest));
+        offsetY -= 150;
+        // The offset is 25. The decoration row (id 105) costs 50 and 40 at baseY 125; the gold
         // row (id 0) costs 50 and 60 at baseY 245.
-        this.DrawThenksgivinSalePricePanel((float) (num2 + 100), 0x32, 40, 0x69);
-        this.DrawThenksgivinSalePricePanel((float) (num2 + 220), 0x32, 60, 0);
+        this.DrawThenksgivinSalePricePanel(offsetY + 100, 50, 40, 105);
+        this.DrawThenksgivinSalePricePanel(offsetY + 220, 50, 60, 0);
         // The buy-all offer appears only on the last Thanksgiving step, and only until the items
         // have been bought.
         if (PromoActions.IsThanksgivingLastStep() && !PromoActions.IsThanksgivingItemsBought())
         {
-            Rect rect = new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.05f), (float) (num2 + 0x1ba), 210f, 55f);
-            this.DrawButton(rect, DialogBase._("buy"), -25f);
-            base.GUIButton(rect, string.Empty, delegate {
+            Rect buyAllButtonRect = new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.05f), offsetY + 442, 210f, 55f);
+            this.DrawButton(buyAllButtonRect, DialogBase._("buy"), -25f);
+            base.GUIButton(buyAllButtonRect, string.Empty, delegate {
                 if (this.scale == this.scaleNorm)
                 {
                     this.OnBuyThanksgivingSaleItems();
@@ -453,70 +442,70 @@ public partial class UITaskDialog : UIDialog
             itemStyle.color = DialogBase.shadowColor;
             // The shown cost is scaled by Core.deflatio and cut toward zero. A cost of 100 with a
             // deflatio of 0.75 shows 75.
-            base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.05f)) + 150f, (float) (num2 + 460), 30f, 20f), ((int) (PromoActions.GetThanksgivingSaleBuyItemsCost() * Core.deflatio)).ToString(), itemStyle);
-            base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.05f)) + 180f, (float) (num2 + 450), (float) UIDialog.coinsGold.width, (float) UIDialog.coinsGold.height), UIDialog.coinsGold);
-            this.DrawGrandSaleBuyLoot((float) (num2 + 0x145));
+            base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.05f)) + 150f, offsetY + 460, 30f, 20f), ((int) (PromoActions.GetThanksgivingSaleBuyItemsCost() * Core.deflatio)).ToString(), itemStyle);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.05f)) + 180f, offsetY + 450, UIDialog.coinsGold.width, UIDialog.coinsGold.height), UIDialog.coinsGold);
+            this.DrawGrandSaleBuyLoot(offsetY + 325);
         }
     }
 
     /// <summary>
-    /// decorId 0 means the row sells gold, and 0x69 means the first decoration. Any other id keeps
-    /// flag true and draws the decoration for that id.
+    /// decorId 0 means the row sells gold, and 105 means the first decoration. Any other id keeps
+    /// canBuy true and draws the decoration for that id.
     /// </summary>
     private void DrawThenksgivinSalePricePanel(float baseY, int firstPrice, int secondPrice, uint decorId)
     {
-        bool flag = true;
+        bool canBuy = true;
         if (decorId == 0)
         {
-            flag = PromoActions.CanBuyThanksgivingDaySaleGold();
+            canBuy = PromoActions.CanBuyThanksgivingDaySaleGold();
         }
-        else if (decorId == 0x69)
+        else if (decorId == 105)
         {
-            flag = PromoActions.CanBuyThanksgivingDaySaleFirstDecor();
+            canBuy = PromoActions.CanBuyThanksgivingDaySaleFirstDecor();
         }
-        UITexture texture = !flag ? UIDialog.btnSilver1 : UIDialog.btnGold1;
+        UITexture buttonTexture = !canBuy ? UIDialog.btnSilver1 : UIDialog.btnGold1;
         // The button rectangle is fixed before baseY moves, so it sits at the original baseY +
         // 182.
-        Rect position = new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.3f), baseY + 182f, 150f, 38f);
+        Rect position = new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.3f), baseY + 182f, 150f, 38f);
         // The item panel is drawn 120 px lower. The offset is undone right after, so the price
         // labels use the original baseY.
         baseY += 120f;
         if (decorId == 0)
         {
-            this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, baseY, (float) UITaskDialog.panelWidth, 100f));
-            base.GUIDrawTexture(new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.8f), baseY, UITaskDialog.panel.width * 0.5f, UITaskDialog.panel.height * 0.5f), UITaskDialog.panel);
-            base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.8f)) + 20f, baseY + 25f, UIDialog.coinsGold.width * 1.2f, UIDialog.coinsGold.height * 1.2f), UIDialog.coinsGold);
+            this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, baseY, UITaskDialog.panelWidth, 100f));
+            base.GUIDrawTexture(new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.8f), baseY, UITaskDialog.panel.width * 0.5f, UITaskDialog.panel.height * 0.5f), UITaskDialog.panel);
+            base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.8f)) + 20f, baseY + 25f, UIDialog.coinsGold.width * 1.2f, UIDialog.coinsGold.height * 1.2f), UIDialog.coinsGold);
             // Gold reward shown as x followed by 5 * deflatio, cut toward zero. A deflatio of 1.5
             // shows x7.
-            base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.8f)) + 60f, baseY + 65f, 30f, 20f), "x" + ((int) (5.0 * Core.deflatio)).ToString());
+            base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.8f)) + 60f, baseY + 65f, 30f, 20f), "x" + ((int) (5.0 * Core.deflatio)).ToString());
         }
         else
         {
-            this.DrawBackPanel(new Rect((float) UITaskDialog.panelStartX, baseY, (float) UITaskDialog.panelWidth, 100f));
-            this.DrawDecoration(new Rect(((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.8f) + 10f, baseY + 15f, 0f, 0f), Decorations.GetIndexById(decorId), 0.5f, 0.5f, false);
+            this.DrawBackPanel(new Rect(UITaskDialog.panelStartX, baseY, UITaskDialog.panelWidth, 100f));
+            this.DrawDecoration(new Rect(UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.8f) + 10f, baseY + 15f, 0f, 0f), Decorations.GetIndexById(decorId), 0.5f, 0.5f, false);
         }
         baseY -= 120f;
         baseY += 5f;
-        base.GUILabel(new Rect((float) (UITaskDialog.panelStartX + 50), baseY + 135f, 30f, 20f), DialogBase._("ThanksgivingDaySaleNeeded").ToString());
+        base.GUILabel(new Rect(UITaskDialog.panelStartX + 50, baseY + 135f, 30f, 20f), DialogBase._("ThanksgivingDaySaleNeeded").ToString());
         // A price of zero or less hides that slot.
         if (firstPrice > 0)
         {
-            base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.13f)) + 130f, baseY + 135f, 30f, 20f), "x" + firstPrice.ToString());
+            base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.13f)) + 130f, baseY + 135f, 30f, 20f), "x" + firstPrice.ToString());
             if (UITaskDialog.ActionLoot != null)
             {
-                base.GUIDrawTexture(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.13f)) + 40f, (baseY + 140f) - 20f, UITaskDialog.ActionLoot.width * 0.7f, UITaskDialog.ActionLoot.height * 0.7f), UITaskDialog.ActionLoot, -1);
+                base.GUIDrawTexture(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.13f)) + 40f, (baseY + 140f) - 20f, UITaskDialog.ActionLoot.width * 0.7f, UITaskDialog.ActionLoot.height * 0.7f), UITaskDialog.ActionLoot, -1);
             }
         }
         if (secondPrice > 0)
         {
-            base.GUILabel(new Rect((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.38f)) + 130f, baseY + 135f, 30f, 20f), "x" + secondPrice.ToString());
+            base.GUILabel(new Rect((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.38f)) + 130f, baseY + 135f, 30f, 20f), "x" + secondPrice.ToString());
             if (UITaskDialog.ActionLoot_2 != null)
             {
-                base.GUIDrawTexture(new Rect(((((float) UITaskDialog.panelStartX) + (((float) UITaskDialog.panelWidth) * 0.38f)) + 40f), (baseY + 140f) - 20f, UITaskDialog.ActionLoot_2.width * 0.7f, UITaskDialog.ActionLoot_2.height * 0.7f), UITaskDialog.ActionLoot_2, -1);
+                base.GUIDrawTexture(new Rect(((UITaskDialog.panelStartX + (UITaskDialog.panelWidth * 0.38f)) + 40f), (baseY + 140f) - 20f, UITaskDialog.ActionLoot_2.width * 0.7f, UITaskDialog.ActionLoot_2.height * 0.7f), UITaskDialog.ActionLoot_2, -1);
             }
         }
         baseY -= 5f;
-        UIZoomButton button = base.GUIButton(position, texture, DialogBase._("buy"), delegate {
+        UIZoomButton button = base.GUIButton(position, buttonTexture, DialogBase._("buy"), delegate {
             if (this.scale == this.scaleNorm)
             {
                 this.OnBuyThanksgivingSale(decorId);
@@ -537,14 +526,14 @@ public partial class UITaskDialog : UIDialog
         {
             if (Core.getGold() >= PromoActions.GetThanksgivingSaleBuyItemsCost())
             {
-                Core.addGold(-PromoActions.GetThanksgivingSaleBuyItemsCost(), 0x834);
+                Core.addGold(-PromoActions.GetThanksgivingSaleBuyItemsCost(), 2100);
                 PromoActions.SetGrandparentsItemsBought();
                 // Brings loot1 up to 50 and loot2 up to 40. A player holding 12 of loot1 gets 38;
                 // one holding more keeps it.
-                int num = Mathf.Max(0, 50 - Core.getAdditionalLoot("loot1"));
-                int num2 = Mathf.Max(0, 40 - Core.getAdditionalLoot("loot2"));
-                Core.addAdditionalLoot(num, "loot1");
-                Core.addAdditionalLoot(num2, "loot2");
+                int missingLoot1 = Mathf.Max(0, 50 - Core.getAdditionalLoot("loot1"));
+                int missingLoot2 = Mathf.Max(0, 40 - Core.getAdditionalLoot("loot2"));
+                Core.addAdditionalLoot(missingLoot1, "loot1");
+                Core.addAdditionalLoot(missingLoot2, "loot2");
                 // Rebuilds the task dialog for the current task so the new balances and the hidden
                 // offer show at once.
                 TaskController.OnSwitchDialogTasksByObj(UITaskDialog.currentTask);
