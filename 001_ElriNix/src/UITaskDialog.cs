@@ -292,16 +292,14 @@ public partial class UITaskDialog : UIDialog
 			{
 				// The header moves up 7 when stateNum is 2 and up 24 when it is 4. For example,
 				// stateNum 4 gives y = 63 - 24 = 39.
-				Rect rect = new Rect(panelStartX, 63 + ((currentTask.stateNum == 2) ? (-7) : 0) + ((currentTask.stateNum == 4) ? (-24) : 0), panelWidth, 90f);
-				GUILabel(rect, JSONStringToTextString(currentTask.HeaderText), headerStyle);
+				GUILabel(new Rect(panelStartX, 63 + ((currentTask.stateNum == 2) ? (-7) : 0) + ((currentTask.stateNum == 4) ? (-24) : 0), panelWidth, 90f), JSONStringToTextString(currentTask.HeaderText), headerStyle);
 			}
 			else
 			{
 				// The header is inset 2% of the panel width and takes 95% of it. The base y is 68,
 				// minus 4 when stateNum is 1 and minus 10 otherwise, then minus 24 more when
 				// stateNum is 4. For example, stateNum 4 gives 68 - 10 - 24 = 34.
-				Rect rect2 = new Rect((float)panelStartX + (float)panelWidth * 0.02f, (float)(68 + ((currentTask.stateNum != 1) ? (-10) : (-4)) + ((currentTask.stateNum == 4) ? (-24) : 0)), (float)panelWidth * 0.95f, 90f);
-				GUILabel(rect2, JSONStringToTextString(currentTask.HeaderDoneText), headerStyle);
+				GUILabel(new Rect(panelStartX + panelWidth * 0.02f, 68 + ((currentTask.stateNum != 1) ? (-10) : (-4)) + ((currentTask.stateNum == 4) ? (-24) : 0), panelWidth * 0.95f, 90f), JSONStringToTextString(currentTask.HeaderDoneText), headerStyle);
 			}
 			DrawTaskPanels();
 			if (currentTask.DailyId == "customSellSpecResource")
@@ -318,7 +316,7 @@ public partial class UITaskDialog : UIDialog
 					// the space empty and raises no error.
 					if (GirlElvis != null)
 					{
-						GUIDrawTexture(new Rect(-110f, 185f, (float)GirlElvis.width * 0.9f, (float)GirlElvis.height * 0.9f), GirlElvis, -5);
+						GUIDrawTexture(new Rect(-110f, 185f, GirlElvis.width * 0.9f, GirlElvis.height * 0.9f), GirlElvis, -5);
 					}
 				}
 				else
@@ -391,13 +389,13 @@ public partial class UITaskDialog : UIDialog
 				}
 				else if (State == 2)
 				{
-					GUIDrawTexture(new Rect(20f, 47f, (float)GirlDone.width * 0.9f, (float)GirlDone.height * 0.9f), GirlDone, -2);
+					GUIDrawTexture(new Rect(20f, 47f, GirlDone.width * 0.9f, GirlDone.height * 0.9f), GirlDone, -2);
 				}
-				Rect rect3 = new Rect(300f, 270f, 290f, 50f);
-				DrawButton(rect3, DialogBase._("NewElvisDaySaleTutor_2"));
+				Rect discountsButtonRect = new Rect(300f, 270f, 290f, 50f);
+				DrawButton(discountsButtonRect, DialogBase._("NewElvisDaySaleTutor_2"));
 				// The button is drawn with an empty caption over the DrawButton graphic, so the
 				// click area matches the drawn button exactly.
-				GUIButton(rect3, string.Empty, delegate
+				GUIButton(discountsButtonRect, string.Empty, delegate
 				{
 					// Clicks count only while scale equals scaleNorm, which ignores taps during
 					// the open or close scale animation.
@@ -424,7 +422,7 @@ public partial class UITaskDialog : UIDialog
 			}
 			else if (State == 2)
 			{
-				GUIDrawTexture(new Rect(20f, 47f, (float)GirlDone.width * 0.9f, (float)GirlDone.height * 0.9f), GirlDone, -2);
+				GUIDrawTexture(new Rect(20f, 47f, GirlDone.width * 0.9f, GirlDone.height * 0.9f), GirlDone, -2);
 			}
 			DrawRewardInfo();
 		}
@@ -544,13 +542,13 @@ public partial class UITaskDialog : UIDialog
 	{
 		// This portrait is loaded on every draw instead of being cached in a static field like the
 		// other artwork.
-		UITexture uITexture = new UITexture(Core.loadTexture("GUI/girl/deta4ca"));
-		GUIDrawTexture(new Rect(-10f, 60f, (float)uITexture.width * 0.9f, (float)uITexture.height * 0.9f), uITexture, -1);
+		UITexture girlTexture = new UITexture(Core.loadTexture("GUI/girl/deta4ca"));
+		GUIDrawTexture(new Rect(-10f, 60f, girlTexture.width * 0.9f, girlTexture.height * 0.9f), girlTexture, -1);
 		DrawBackPanel(new Rect(panelStartX, 60f, panelWidth, 455f));
 		GUILabel(new Rect(200f, 110f, 440f, 50f), DialogBase._("CasualGoldSaleTutor_0"));
-		Rect rect = new Rect(300f, 270f, 290f, 50f);
-		DrawButton(rect, DialogBase._("NewElvisDaySaleTutor_2"));
-		GUIButton(rect, string.Empty, delegate
+		Rect discountsButtonRect = new Rect(300f, 270f, 290f, 50f);
+		DrawButton(discountsButtonRect, DialogBase._("NewElvisDaySaleTutor_2"));
+		GUIButton(discountsButtonRect, string.Empty, delegate
 		{
 			if (scale == scaleNorm)
 			{
@@ -577,29 +575,29 @@ public partial class UITaskDialog : UIDialog
 		}
 		DrawBackPanel(new Rect(panelStartX, 60f, panelWidth, 455f));
 		// The label x uses panelSingleHeight as a width offset: 165 + 200 * 0.2 = 205.
-		GUILabel(new Rect((int)((float)panelStartX + (float)panelSingleHeight * 0.2f), 65f, (float)panelWidth * 0.9f, 105f), Initializer.Localize("FathersDaySale"));
-		float num = 175f;
-		DrawBackPanel(new Rect(panelStartX, num, panelWidth, 115f));
-		GUILabel(new Rect((float)panelStartX + (float)panelWidth * 0.35f, num + 30f, 280f, 60f), Initializer.Localize("FathersDaySaleTutor_0"));
-		Rect rect = new Rect(panelStartX + 10, num + 1f, 115f, 115f);
+		GUILabel(new Rect((int)(panelStartX + panelSingleHeight * 0.2f), 65f, panelWidth * 0.9f, 105f), Initializer.Localize("FathersDaySale"));
+		float offsetY = 175f;
+		DrawBackPanel(new Rect(panelStartX, offsetY, panelWidth, 115f));
+		GUILabel(new Rect(panelStartX + panelWidth * 0.35f, offsetY + 30f, 280f, 60f), Initializer.Localize("FathersDaySaleTutor_0"));
+		Rect banditSlotRect = new Rect(panelStartX + 10, offsetY + 1f, 115f, 115f);
 		// BanditTexture is used without a null check, so the load above must succeed.
-		GUIDrawTexture(new Rect(rect.x + 8f, num - 20f, BanditTexture.width, BanditTexture.height), BanditTexture, -1);
+		GUIDrawTexture(new Rect(banditSlotRect.x + 8f, offsetY - 20f, BanditTexture.width, BanditTexture.height), BanditTexture, -1);
 		// Moves the later panels down 15, so the decoration panel starts at 175 + 15 + 120 = 310.
-		num += 15f;
-		DrawBackPanel(new Rect(panelStartX, num + 120f, panelWidth, 115f));
-		DrawDecoration(new Rect(panelStartX + 30, num + 135f, 0f, 0f), Decorations.GetIndexById(93u), 0.6f, 0.6f, false, 0.8f, 0.8f);
-		Rect rect2 = new Rect((float)panelStartX + (float)panelWidth * 0.37f, num + 150f, 250f, 65f);
-		DrawButton(rect2, DialogBase._("FathersDaySaleTutor_1"));
-		GUIButton(rect2, string.Empty, delegate
+		offsetY += 15f;
+		DrawBackPanel(new Rect(panelStartX, offsetY + 120f, panelWidth, 115f));
+		DrawDecoration(new Rect(panelStartX + 30, offsetY + 135f, 0f, 0f), Decorations.GetIndexById(93u), 0.6f, 0.6f, false, 0.8f, 0.8f);
+		Rect decorButtonRect = new Rect(panelStartX + panelWidth * 0.37f, offsetY + 150f, 250f, 65f);
+		DrawButton(decorButtonRect, DialogBase._("FathersDaySaleTutor_1"));
+		GUIButton(decorButtonRect, string.Empty, delegate
 		{
 			if (scale == scaleNorm)
 			{
 				OnGoToDecors(93u);
 			}
 		});
-		Rect rect3 = new Rect((float)panelStartX + (float)panelWidth * 0.37f, num + 250f, 250f, 65f);
-		DrawButton(rect3, DialogBase._("FathersDaySaleTutor_2"));
-		GUIButton(rect3, string.Empty, delegate
+		Rect discountsButtonRect = new Rect(panelStartX + panelWidth * 0.37f, offsetY + 250f, 250f, 65f);
+		DrawButton(discountsButtonRect, DialogBase._("FathersDaySaleTutor_2"));
+		GUIButton(discountsButtonRect, string.Empty, delegate
 		{
 			if (scale == scaleNorm)
 			{
@@ -607,17 +605,17 @@ public partial class UITaskDialog : UIDialog
 			}
 		});
 		// Shows collected loot1 against a fixed target of 50, for example "12/50".
-		GUILabel(new Rect(panelStartX + 25, num + 250f, 50f, 40f), Core.getAdditionalLoot("loot1") + "/" + 50);
+		GUILabel(new Rect(panelStartX + 25, offsetY + 250f, 50f, 40f), Core.getAdditionalLoot("loot1") + "/" + 50);
 		if (ActionLoot != null)
 		{
-			GUIDrawTexture(new Rect(panelStartX + 85, num + 245f, (float)ActionLoot.width * 0.7f, (float)ActionLoot.height * 0.7f), ActionLoot, -1);
+			GUIDrawTexture(new Rect(panelStartX + 85, offsetY + 245f, ActionLoot.width * 0.7f, ActionLoot.height * 0.7f), ActionLoot, -1);
 		}
 	}
 
 	private void DrawNewYearSale()
 	{
-		float num = 175f;
-		Texture texture = Core.loadTexture("GUI/buttons/present");
+		float offsetY = 175f;
+		Texture presentTexture = Core.loadTexture("GUI/buttons/present");
 		if (GirlMap == null)
 		{
 			GirlMap = Core.loadTexture("GUI/task/NewYear/Girl_Christmas");
@@ -625,36 +623,35 @@ public partial class UITaskDialog : UIDialog
 		TryLoadAddLootTextures();
 		// GirlMap is also the cache for the Independence Day flag artwork. If that texture was
 		// loaded first, it is what appears here.
-		GUIDrawTexture(new Rect(-10f, 60f, (float)GirlMap.width * 0.9f, (float)GirlMap.height * 0.9f), GirlMap, -1);
+		GUIDrawTexture(new Rect(-10f, 60f, GirlMap.width * 0.9f, GirlMap.height * 0.9f), GirlMap, -1);
 		DrawBackPanel(new Rect(panelStartX, 60f, panelWidth, 455f));
 		GUILabel(new Rect(panelStartX, 85f, panelWidth, 105f), DialogBase._("NewYearSale"));
-		// num becomes 25, and the rows below are placed from that base. For example, the second
+		// offsetY becomes 25, and the rows below are placed from that base. For example, the second
 		// panel's y is 25 + 120 * 2 + 80 = 345.
-		num -= 150f;
-		DrawBackPanel(new Rect(panelStartX, num + (float)panelDoubleHeight + 80f, panelWidth, 100f));
-		GUIDrawTexture(new Rect(panelStartX + 10, num + 200f, (float)panel.width * 0.5f, (float)panel.height * 0.5f), panel);
-		GUIDrawTexture(new Rect(panelStartX + 20, num + 203f, texture.width, texture.height), texture, -1);
-		GUILabel(new Rect((float)panelStartX + (float)panelWidth * 0.2f + 15f, num + 230f, 380f, 40f), DialogBase._("NewYearSale_bringPresents"));
-		DrawBackPanel(new Rect(panelStartX, num + (float)panelDoubleHeight * 2f + 80f, panelWidth, 120f));
-		DrawDecoration(new Rect((float)panelStartX + (float)panelWidth * 0.8f + 8f, num + (float)panelDoubleHeight * 2f + 95f, 0f, 0f), Decorations.GetIndexById(106u), 0.5f, 0.5f, false, 0.7f, 0.7f);
+		offsetY -= 150f;
+		DrawBackPanel(new Rect(panelStartX, offsetY + panelDoubleHeight + 80f, panelWidth, 100f));
+		GUIDrawTexture(new Rect(panelStartX + 10, offsetY + 200f, panel.width * 0.5f, panel.height * 0.5f), panel);
+		GUIDrawTexture(new Rect(panelStartX + 20, offsetY + 203f, presentTexture.width, presentTexture.height), presentTexture, -1);
+		GUILabel(new Rect(panelStartX + panelWidth * 0.2f + 15f, offsetY + 230f, 380f, 40f), DialogBase._("NewYearSale_bringPresents"));
+		DrawBackPanel(new Rect(panelStartX, offsetY + panelDoubleHeight * 2f + 80f, panelWidth, 120f));
+		DrawDecoration(new Rect(panelStartX + panelWidth * 0.8f + 8f, offsetY + panelDoubleHeight * 2f + 95f, 0f, 0f), Decorations.GetIndexById(106u), 0.5f, 0.5f, false, 0.7f, 0.7f);
 		// The decoration's click rect passes panelHeightOk as the width and panelWidthOk as the
 		// height. Both are 90, so the result is the same.
-		GUIButton(new Rect((float)panelStartX + (float)panelWidth * 0.8f + 8f, num + (float)panelDoubleHeight * 2f + 95f, panelHeightOk, panelWidthOk), string.Empty, delegate
+		GUIButton(new Rect(panelStartX + panelWidth * 0.8f + 8f, offsetY + panelDoubleHeight * 2f + 95f, panelHeightOk, panelWidthOk), string.Empty, delegate
 		{
 			SoundManagerController.PlaySound(SoundType.onClick);
 			Decorations.Buy(Decorations.GetIndexById(106u));
 		});
-		GUILabel(new Rect(panelStartX, num + 330f, 420f, 40f), DialogBase._("NewYearSale_reward"));
-		int additionalLoot = Core.getAdditionalLoot("loot1");
-		DrawNewYearLoot(panelStartX + 120, num + (float)panelDoubleHeight * 2f + 15f, additionalLoot);
-		GUILabel(new Rect(panelStartX, num + 380f, 100f, 40f), DialogBase._("NewYearSale_got"));
-		GUILabel(new Rect(panelStartX + 200, num + 380f, 100f, 40f), DialogBase._("NewYearSale_needed"));
+		GUILabel(new Rect(panelStartX, offsetY + 330f, 420f, 40f), DialogBase._("NewYearSale_reward"));
+		DrawNewYearLoot(panelStartX + 120, offsetY + panelDoubleHeight * 2f + 15f, Core.getAdditionalLoot("loot1"));
+		GUILabel(new Rect(panelStartX, offsetY + 380f, 100f, 40f), DialogBase._("NewYearSale_got"));
+		GUILabel(new Rect(panelStartX + 200, offsetY + 380f, 100f, 40f), DialogBase._("NewYearSale_needed"));
 		// The needed amount is a fixed 50 and is drawn in the same loot style as the collected
 		// count.
-		DrawNewYearLoot(panelStartX + 340, num + (float)panelDoubleHeight * 2f + 15f, 50);
-		Rect rect = new Rect((float)panelStartX + (float)panelWidth * 0.48f - 130f, num + (float)panelDoubleHeight * 3f + 82f, 290f, 50f);
-		DrawButton(rect, DialogBase._("NewElvisDaySaleTutor_2"));
-		GUIButton(rect, string.Empty, delegate
+		DrawNewYearLoot(panelStartX + 340, offsetY + panelDoubleHeight * 2f + 15f, 50);
+		Rect discountsButtonRect = new Rect(panelStartX + panelWidth * 0.48f - 130f, offsetY + panelDoubleHeight * 3f + 82f, 290f, 50f);
+		DrawButton(discountsButtonRect, DialogBase._("NewElvisDaySaleTutor_2"));
+		GUIButton(discountsButtonRect, string.Empty, delegate
 		{
 			if (scale == scaleNorm)
 			{
@@ -665,7 +662,7 @@ public partial class UITaskDialog : UIDialog
 
 	private void DrawFirstSpringDaySale()
 	{
-		float num = 175f;
+		float offsetY = 175f;
 		if (GirlValentine == null)
 		{
 			GirlValentine = Core.loadTexture("GUI/task/ActFirstDaySpring/Girl_Spring");
@@ -676,45 +673,42 @@ public partial class UITaskDialog : UIDialog
 		GUIDrawTexture(new Rect(-55f, 28f, 216f, 540f), GirlValentine, -1);
 		DrawBackPanel(new Rect(panelStartX, 60f, panelWidth, 455f));
 		GUILabel(new Rect(panelStartX, 50f, panelWidth, 105f), DialogBase._("FirstSpringDaySale"));
-		num -= 150f;
-		DrawBackPanel(new Rect(panelStartX, num + 155f - 55f, panelWidth, 130f));
-		GUILabel(new Rect(panelStartX, num + 185f - 40f, 380f, 40f), DialogBase._("FirstSpringDaySale_need"));
-		Rect rect = new Rect(panelStartX + 60 + 250 + 70, num + 185f - 40f, 170f, 50f);
-		UIZoomButton uIZoomButton = (UIZoomButton)GUIButton(rect, btnGold1, DialogBase._("getItDone"), delegate
+		offsetY -= 150f;
+		DrawBackPanel(new Rect(panelStartX, offsetY + 155f - 55f, panelWidth, 130f));
+		GUILabel(new Rect(panelStartX, offsetY + 185f - 40f, 380f, 40f), DialogBase._("FirstSpringDaySale_need"));
+		UIZoomButton getItDoneButton = (UIZoomButton)GUIButton(new Rect(panelStartX + 60 + 250 + 70, offsetY + 185f - 40f, 170f, 50f), btnGold1, DialogBase._("getItDone"), delegate
 		{
 			// The dialog is deactivated before the camera moves, so the snowdrift and its arrow
 			// are visible.
 			Deactivate();
 			// This depends on a scene object named exactly "Snowdrift". The arrow targets the same
 			// name.
-			GameObject gameObject = GameObject.Find("Snowdrift");
-			TaskCamera.MoveToGameObject(gameObject, false);
+			TaskCamera.MoveToGameObject(GameObject.Find("Snowdrift"), false);
 			ArrowController.MoveArrowOnObject("Snowdrift", DialogBase._("SnowdriftArrow"), new Vector3(0.6f, 0.6f, 0.6f), new Vector3(0.1f, 0.1f, 0.1f));
 		});
-		uIZoomButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
-		GUILabel(new Rect(panelStartX, num + 295f, 405f, 40f), DialogBase._("FirstSpringDaySale_reward"));
-		DrawBackPanel(new Rect(panelStartX, num + 240f, panelWidth, 150f));
-		DrawDecoration(new Rect((float)panelStartX + (float)panelWidth * 0.8f - 10f, num + 265f, 0f, 0f), Decorations.GetIndexById(109u), 0.5f, 0.5f, false, 0.7f, 0.7f);
-		GUIButton(new Rect((float)panelStartX + (float)panelWidth * 0.8f - 10f, num + 265f, panelHeightOk, panelWidthOk), string.Empty, delegate
+		getItDoneButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
+		GUILabel(new Rect(panelStartX, offsetY + 295f, 405f, 40f), DialogBase._("FirstSpringDaySale_reward"));
+		DrawBackPanel(new Rect(panelStartX, offsetY + 240f, panelWidth, 150f));
+		DrawDecoration(new Rect(panelStartX + panelWidth * 0.8f - 10f, offsetY + 265f, 0f, 0f), Decorations.GetIndexById(109u), 0.5f, 0.5f, false, 0.7f, 0.7f);
+		GUIButton(new Rect(panelStartX + panelWidth * 0.8f - 10f, offsetY + 265f, panelHeightOk, panelWidthOk), string.Empty, delegate
 		{
 			SoundManagerController.PlaySound(SoundType.onClick);
 			// OnOkBtnClicked runs before the purchase, so the dialog's OK handling comes first.
 			OnOkBtnClicked();
 			Decorations.Buy(Decorations.GetIndexById(109u));
 		});
-		DrawLoot(panelStartX + (float)panelWidth * 0.8f + 30f, num + 225f, 100, ActionLoot_2, 0.4f);
-		int additionalLoot = Core.getAdditionalLoot("loot2");
-		GUILabel(new Rect(panelStartX + 125, num + 400f, 100f, 40f), DialogBase._("NewYearSale_got"));
+		DrawLoot(panelStartX + panelWidth * 0.8f + 30f, offsetY + 225f, 100, ActionLoot_2, 0.4f);
+		int collectedLoot2 = Core.getAdditionalLoot("loot2");
+		GUILabel(new Rect(panelStartX + 125, offsetY + 400f, 100f, 40f), DialogBase._("NewYearSale_got"));
 		// The label is kept so the collected loot2 count can be updated later.
-		loot_2_label = DrawLoot(panelStartX + 125 + 150, num + 275f, additionalLoot, ActionLoot_2, 0.4f);
-		DrawLoot(panelStartX + 60 + 100, num + 285f + 30f, 10, ActionLoot_2, 0.4f);
-		GUILabel(new Rect(panelStartX + 60 + 150, num + 410f + 30f, 100f, 40f), "=");
+		loot_2_label = DrawLoot(panelStartX + 125 + 150, offsetY + 275f, collectedLoot2, ActionLoot_2, 0.4f);
+		DrawLoot(panelStartX + 60 + 100, offsetY + 285f + 30f, 10, ActionLoot_2, 0.4f);
+		GUILabel(new Rect(panelStartX + 60 + 150, offsetY + 410f + 30f, 100f, 40f), "=");
 		// The exchange rate shown is 1 gold scaled by Core.deflatio and truncated to an int. For
 		// example, a deflatio of 2.7 shows 2.
-		GUILabel(new Rect(panelStartX + 60 + 170 + 40, num + 410f + 30f, 100f, 40f), ((int)(1.0 * Core.deflatio)).ToString());
-		GUIDrawTexture(new Rect(panelStartX + 60 + 250 + 20, num + 410f + 30f, coinsGold.width, coinsGold.height), coinsGold);
-		Rect rect2 = new Rect(panelStartX + 60 + 250 + 70, num + 410f + 30f, 170f, 50f);
-		UIZoomButton uIZoomButton2 = (UIZoomButton)GUIButton(rect2, btnGold1, DialogBase._("changeBtn"), OnShowHammerDialogClicked);
-		uIZoomButton2.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
+		GUILabel(new Rect(panelStartX + 60 + 170 + 40, offsetY + 410f + 30f, 100f, 40f), ((int)(1.0 * Core.deflatio)).ToString());
+		GUIDrawTexture(new Rect(panelStartX + 60 + 250 + 20, offsetY + 410f + 30f, coinsGold.width, coinsGold.height), coinsGold);
+		UIZoomButton changeButton = (UIZoomButton)GUIButton(new Rect(panelStartX + 60 + 250 + 70, offsetY + 410f + 30f, 170f, 50f), btnGold1, DialogBase._("changeBtn"), OnShowHammerDialogClicked);
+		changeButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
 	}
 }
