@@ -268,8 +268,7 @@ public class UIFortuneWheelDialog : UIDialog
 		}
 		set
 		{
-			Hashtable realUserInfo = Core.getRealUserInfo();
-			realUserInfo["totalSpinAmount"] = value.ToString();
+			Core.getRealUserInfo()["totalSpinAmount"] = value.ToString();
 			DataServerCSHelper.DoSaveUserCoroutine();
 		}
 	}
@@ -649,11 +648,11 @@ public class UIFortuneWheelDialog : UIDialog
 	{
 		// The int cast of Range(3, 4.1) gives 3 full turns, or 4 only when the draw is at least
 		// 4.0 (about 9% of draws).
-		int num = (int)UnityEngine.Random.Range(3f, 4.1f);
-		int num2 = 0;
+		int fullTurns = (int)UnityEngine.Random.Range(3f, 4.1f);
+		int targetPrize = 0;
 		// Weights for prizes 1 to 10, summing to 1.0. Subtracting them from a uniform draw selects
-		// prize i+1 with probability array[i].
-		float[] array = new float[10]
+		// prize i+1 with probability weights[i].
+		float[] weights = new float[10]
 		{
 			0.05f,
 			0.25f,
@@ -670,71 +669,69 @@ public class UIFortuneWheelDialog : UIDialog
 		{
 			// Prize 1 has zero weight until bandits are introduced. The draw then covers only
 			// the remaining weights.
-			array[0] = 0f;
+			weights[0] = 0f;
 		}
-		float value = UnityEngine.Random.Range(0.02f, array.Sum());
-		float num3 = 0f;
+		float roll = UnityEngine.Random.Range(0.02f, weights.Sum());
+		float targetAngle = 0f;
 		for (int i = 0; i < 10; i++)
 		{
-			if (value > array[i])
+			if (roll > weights[i])
 			{
-				value -= array[i];
+				roll -= weights[i];
 				continue;
 			}
-			num2 = i + 1;
+			targetPrize = i + 1;
 			break;
 		}
 		// The overrides apply in order, so a nonzero prizeNum wins over both the first-spin rule
 		// and the prize-10 cap.
 		if (totalSpinAmount == 0)
 		{
-			num2 = 3;
+			targetPrize = 3;
 		}
-		if (totalSpinAmount < 40 && num2 == 10)
+		if (totalSpinAmount < 40 && targetPrize == 10)
 		{
-			num2 = 2;
+			targetPrize = 2;
 		}
 		if (prizeNum != 0)
 		{
-			num2 = prizeNum;
+			targetPrize = prizeNum;
 		}
 		// Prize 1 straddles 0 degrees, so its target is drawn from either 351..360 or 0..9.
-		if (num2 == 1)
+		if (targetPrize == 1)
 		{
-			if ((double)UnityEngine.Random.value < 0.5)
+			if (UnityEngine.Random.value < 0.5)
 			{
-				num3 = UnityEngine.Random.Range(351f, 360f);
+				targetAngle = UnityEngine.Random.Range(351f, 360f);
 			}
 			else
 			{
-				num3 = UnityEngine.Random.Range(0f, 9f);
+				targetAngle = UnityEngine.Random.Range(0f, 9f);
 			}
 		}
-		else if (num2 > 1 && num2 < 11)
+		else if (targetPrize > 1 && targetPrize < 11)
 		{
 			// The target stays 9 degrees inside the sector edges. For example, prize 3 gives
 			// 63..90.
-			float num4 = (float)((num2 - 1) * 36) - 18f + 9f;
-			float max = num4 + 36f - 9f;
-			num3 = UnityEngine.Random.Range(num4, max);
+			float minAngle = (targetPrize - 1) * 36 - 18f + 9f;
+			targetAngle = UnityEngine.Random.Range(minAngle, minAngle + 36f - 9f);
 		}
-		neededPrize = num2;
+		neededPrize = targetPrize;
 		// Distance to travel: full turns plus the target, corrected by the current rotation and
 		// kept at least one turn. For example, with 3 turns, target 70 and z = 0: 1080 - 70 + 9 -
 		// 360 = 659.
-		float num5 = (float)(360 * num) - num3 + 9f;
-		num5 -= 360f - rouletteSprite.eulerAngles.z;
-		if (num5 < 360f)
+		float distance = 360 * fullTurns - targetAngle + 9f;
+		distance -= 360f - rouletteSprite.eulerAngles.z;
+		if (distance < 360f)
 		{
-			num5 += 360f;
+			distance += 360f;
 		}
 		realL = 0f;
-		ESDebug.Log("Needed angle = " + num5);
+		ESDebug.Log("Needed angle = " + distance);
 		// Under uniform deceleration s, distance d needs speed sqrt(2·d·s). The factor 5 scales it
 		// to this loop's per-tick units. For example, d = 659 and s = 0.5 give 5 · 0.5 ·
 		// sqrt(2636) ≈ 128.
-		float num6 = Mathf.Sqrt(2f * num5 / velocitySlowdown);
-		return velocitySlowdown * num6 * 5f;
+		return velocitySlowdown * Mathf.Sqrt(2f * distance / velocitySlowdown) * 5f;
 	}
 
 	/// <summary>
@@ -745,15 +742,15 @@ public class UIFortuneWheelDialog : UIDialog
 	private bool RatchetCollides(float angle)
 	{
 		angle = 360f - angle - -5f;
-		float num = 18f;
-		float num2 = (float)Functions.RealModulus(angle, num);
-		float num3 = num2;
-		num2 /= num;
-		if (num2 < 0.5f)
+		float pegSpacing = 18f;
+		float gapPhase = (float)Functions.RealModulus(angle, pegSpacing);
+		float gapOffset = gapPhase;
+		gapPhase /= pegSpacing;
+		if (gapPhase < 0.5f)
 		{
-			rouletteX = num3;
+			rouletteX = gapOffset;
 		}
-		return num2 < 0.5f;
+		return gapPhase < 0.5f;
 	}
 
 	/// <summary>
@@ -764,13 +761,13 @@ public class UIFortuneWheelDialog : UIDialog
 	private float AlignSector(float angle)
 	{
 		angle = 360f - angle - -5f;
-		float num = 36f;
-		float num2 = (float)Functions.RealModulus(angle, num);
-		if (num2 >= 18f)
+		float sectorWidth = 36f;
+		float remainder = (float)Functions.RealModulus(angle, sectorWidth);
+		if (remainder >= 18f)
 		{
-			num2 -= num;
+			remainder -= sectorWidth;
 		}
-		return 360f - num2 - -5f;
+		return 360f - remainder - -5f;
 	}
 
 	/// <summary>
@@ -779,21 +776,21 @@ public class UIFortuneWheelDialog : UIDialog
 	/// </summary>
 	private int PrizeNumber(float angle)
 	{
-		int num = Mathf.CeilToInt((angle + 18f) / 36f);
-		return (num > 10) ? 1 : num;
+		int sectorIndex = Mathf.CeilToInt((angle + 18f) / 36f);
+		return (sectorIndex > 10) ? 1 : sectorIndex;
 	}
 
 	private void ShowPrizeWindow(bool value)
 	{
-		UISprite[] array = prizeBorder;
-		foreach (UISprite uISprite in array)
+		UISprite[] windowSprites = prizeBorder;
+		foreach (UISprite windowSprite in windowSprites)
 		{
-			uISprite.hidden = !value;
+			windowSprite.hidden = !value;
 		}
-		array = prizeCenter;
-		foreach (UISprite uISprite2 in array)
+		windowSprites = prizeCenter;
+		foreach (UISprite windowSprite in windowSprites)
 		{
-			uISprite2.hidden = !value;
+			windowSprite.hidden = !value;
 		}
 	}
 
@@ -845,24 +842,23 @@ public class UIFortuneWheelDialog : UIDialog
 				{
 					return;
 				}
-				int num = 10;
-				string text2 = num.ToString();
+				int stars = 10;
+				string starsText = stars.ToString();
 				UITextStyle labelStyle = new UITextStyle(UIDialog.labelStyle);
 				labelStyle.alignment = TextAnchor.MiddleCenter;
-				float num2 = 50f;
+				float iconOffsetX = 50f;
 				if (thirdFactorStage)
 				{
-					num = 20;
+					stars = 20;
 					// The label is built from the already doubled amount, showing for example "10
 					// x 2 = 20".
-					text2 = num / 2 + " x 2 = " + num;
-					num2 = 100f;
+					starsText = stars / 2 + " x 2 = " + stars;
+					iconOffsetX = 100f;
 				}
-				int sheriffStarsCount = DataServerCS.GetSheriffStarsCount() + num;
-				DataServerCS.SetSheriffStarsCount(sheriffStarsCount);
+				DataServerCS.SetSheriffStarsCount(DataServerCS.GetSheriffStarsCount() + stars);
 				Statistics.AddEvent(2900, 0, 3.0, (int)Core.getServerTime());
-				prizeText = GUILabel(prizeTextRect, text2, labelStyle);
-				prizeIconSprite = GUIDrawTexture(new Rect(prizeText.xPos - num2, 390f, 50f, 56f), sheriffStar);
+				prizeText = GUILabel(prizeTextRect, starsText, labelStyle);
+				prizeIconSprite = GUIDrawTexture(new Rect(prizeText.xPos - iconOffsetX, 390f, 50f, 56f), sheriffStar);
 			}
 			if (prize == 2)
 			{
@@ -872,21 +868,21 @@ public class UIFortuneWheelDialog : UIDialog
 				}
 				// Scales with level^1.5 times a random 500..1499, rounded by Functions.Round. For
 				// example, level 9 with a draw of 1000 gives 9·3·1000 = 27000.
-				int num3 = Core.getLevel() * (int)Mathf.Sqrt(Core.getLevel()) * UnityEngine.Random.Range(500, 1500);
-				num3 = Functions.Round(num3, 100);
-				string text3 = num3.ToString();
-				float num4 = 60f;
-				UITextStyle labelStyle2 = new UITextStyle(UIDialog.labelStyle);
-				labelStyle2.alignment = TextAnchor.MiddleCenter;
+				int silverAmount = Core.getLevel() * (int)Mathf.Sqrt(Core.getLevel()) * UnityEngine.Random.Range(500, 1500);
+				silverAmount = Functions.Round(silverAmount, 100);
+				string silverText = silverAmount.ToString();
+				float iconOffsetX = 60f;
+				UITextStyle labelStyle = new UITextStyle(UIDialog.labelStyle);
+				labelStyle.alignment = TextAnchor.MiddleCenter;
 				if (spinAmount > 1)
 				{
-					num3 *= 2;
-					text3 = num3 / 2 + " x 2 = " + num3;
-					num4 = 120f;
+					silverAmount *= 2;
+					silverText = silverAmount / 2 + " x 2 = " + silverAmount;
+					iconOffsetX = 120f;
 				}
-				Core.addMoney(num3, 2902);
-				prizeText = GUILabel(prizeTextRect, text3, labelStyle2);
-				prizeIconSprite = GUIDrawTexture(new Rect(prizeText.xPos - num4, 400f, 46f, 42f), silver);
+				Core.addMoney(silverAmount, 2902);
+				prizeText = GUILabel(prizeTextRect, silverText, labelStyle);
+				prizeIconSprite = GUIDrawTexture(new Rect(prizeText.xPos - iconOffsetX, 400f, 46f, 42f), silver);
 			}
 			if (prize == 3)
 			{
@@ -894,23 +890,23 @@ public class UIFortuneWheelDialog : UIDialog
 				{
 					return;
 				}
-				int num5 = 3;
-				int num6 = (int)((double)num5 * Core.deflatio);
-				string text4 = num6.ToString();
-				float num7 = 30f;
-				UITextStyle labelStyle3 = new UITextStyle(UIDialog.labelStyle);
-				labelStyle3.alignment = TextAnchor.MiddleCenter;
+				int goldAmount = 3;
+				int shownGold = (int)(goldAmount * Core.deflatio);
+				string goldText = shownGold.ToString();
+				float iconOffsetX = 30f;
+				UITextStyle labelStyle = new UITextStyle(UIDialog.labelStyle);
+				labelStyle.alignment = TextAnchor.MiddleCenter;
 				if (thirdFactorStage)
 				{
-					text4 = num6 + " x 2 = " + num6 * 2;
+					goldText = shownGold + " x 2 = " + shownGold * 2;
 					// The awarded gold doubles the unscaled 3, while the label shows the
 					// deflatio-scaled value.
-					num5 *= 2;
-					num7 = 85f;
+					goldAmount *= 2;
+					iconOffsetX = 85f;
 				}
-				Core.addGold(num5, 2901);
-				prizeText = GUILabel(prizeTextRect, text4, labelStyle3);
-				prizeIconSprite = GUIDrawTexture(new Rect(prizeText.xPos - num7, 395f, 46f, 42f), gold);
+				Core.addGold(goldAmount, 2901);
+				prizeText = GUILabel(prizeTextRect, goldText, labelStyle);
+				prizeIconSprite = GUIDrawTexture(new Rect(prizeText.xPos - iconOffsetX, 395f, 46f, 42f), gold);
 			}
 			if (prize == 4)
 			{
@@ -918,8 +914,8 @@ public class UIFortuneWheelDialog : UIDialog
 				{
 					return;
 				}
-				UITextStyle labelStyle4 = new UITextStyle(UIDialog.labelStyle);
-				labelStyle4.alignment = TextAnchor.MiddleCenter;
+				UITextStyle labelStyle = new UITextStyle(UIDialog.labelStyle);
+				labelStyle.alignment = TextAnchor.MiddleCenter;
 				canTakeGold = false;
 				canRotateForGold = false;
 				goldButton.hidden = false;
@@ -928,7 +924,7 @@ public class UIFortuneWheelDialog : UIDialog
 				buttonWithMoneyCostText.hidden = true;
 				buttonWithMoneySprite.hidden = true;
 				buttonWithMoneyText.hidden = true;
-				prizeText = GUILabel(prizeTextRect, _("FortuneWheelFreeRotation"), labelStyle4);
+				prizeText = GUILabel(prizeTextRect, _("FortuneWheelFreeRotation"), labelStyle);
 			}
 			// With two boosts, the first draw goes 50 px higher and sets upperPrizeIconIsDraw, and
 			// the second goes 25 px lower and clears it.
@@ -936,19 +932,16 @@ public class UIFortuneWheelDialog : UIDialog
 			{
 				if (firstFactorStage && !secondCall)
 				{
-					BoostType boostTypeByIndex = GetBoost(secondCall);
-					DrawBoost(boostTypeByIndex, 0f);
+					DrawBoost(GetBoost(secondCall), 0f);
 				}
 				else if (secondFactorStage && !upperPrizeIconIsDraw)
 				{
-					BoostType boostTypeByIndex2 = GetBoost(secondCall);
-					DrawBoost(boostTypeByIndex2, -50f);
+					DrawBoost(GetBoost(secondCall), -50f);
 					upperPrizeIconIsDraw = true;
 				}
 				else if (secondFactorStage && upperPrizeIconIsDraw)
 				{
-					BoostType boostTypeByIndex3 = GetBoost(secondCall);
-					DrawBoost(boostTypeByIndex3, 25f);
+					DrawBoost(GetBoost(secondCall), 25f);
 					upperPrizeIconIsDraw = false;
 				}
 			}
@@ -970,26 +963,22 @@ public class UIFortuneWheelDialog : UIDialog
 				{
 					return;
 				}
-				long experience = GetExperience();
-				DrawExperience(experience);
+				DrawExperience(GetExperience());
 			}
 			if (prize == 8)
 			{
 				if (spinAmount <= 8 && !secondCall)
 				{
-					uint decoration = GetDecoration(secondCall);
-					DrawDecoration(decoration, 0f);
+					DrawDecoration(GetDecoration(secondCall), 0f);
 				}
 				else if (thirdFactorStage && !upperPrizeIconIsDraw)
 				{
-					uint decoration2 = GetDecoration(secondCall);
-					DrawDecoration(decoration2, -50f);
+					DrawDecoration(GetDecoration(secondCall), -50f);
 					upperPrizeIconIsDraw = true;
 				}
 				else if (thirdFactorStage && upperPrizeIconIsDraw)
 				{
-					uint decoration3 = GetDecoration(secondCall);
-					DrawDecoration(decoration3, 25f);
+					DrawDecoration(GetDecoration(secondCall), 25f);
 					upperPrizeIconIsDraw = false;
 				}
 			}
@@ -1001,17 +990,16 @@ public class UIFortuneWheelDialog : UIDialog
 				{
 					if (!secondCall)
 					{
-						int train = GetTrain();
-						DrawTrain(train);
+						DrawTrain(GetTrain());
 						return;
 					}
 				}
 				if (secondFactorStage && prize != 10)
 				{
-					int train2 = GetTrain();
+					int trainId = GetTrain();
 					if (!secondCall)
 					{
-						DrawTrain(train2);
+						DrawTrain(trainId);
 					}
 				}
 			}
@@ -1023,30 +1011,30 @@ public class UIFortuneWheelDialog : UIDialog
 		// The int cast of Range(0, 2.4) yields 0, 1 or 2, doubled to boost index 0, 2 or 4. On the
 		// second call a repeat of the first pick is shifted in the cycle 4 to 2 to 0 to 4, so the
 		// two boosts differ.
-		int num = (int)UnityEngine.Random.Range(0f, 2.4f) * 2;
+		int boostIndex = (int)UnityEngine.Random.Range(0f, 2.4f) * 2;
 		if (!secondCall)
 		{
-			firstBoost = num;
+			firstBoost = boostIndex;
 		}
-		else if (num == firstBoost)
+		else if (boostIndex == firstBoost)
 		{
-			if (num == 4)
+			if (boostIndex == 4)
 			{
-				num = 2;
+				boostIndex = 2;
 			}
-			else if (num == 2)
+			else if (boostIndex == 2)
 			{
-				num = 0;
+				boostIndex = 0;
 			}
 			else
 			{
-				num = 4;
+				boostIndex = 4;
 			}
 		}
-		BoostType boostTypeByIndex = BoostController.GetBoostTypeByIndex(num);
-		DataServerCS.buyBoost(boostTypeByIndex);
+		BoostType boostType = BoostController.GetBoostTypeByIndex(boostIndex);
+		DataServerCS.buyBoost(boostType);
 		Statistics.AddEvent(2903, 10000, 0.0, (int)Core.getServerTime());
-		return boostTypeByIndex;
+		return boostType;
 	}
 
 	private void DrawBoost(BoostType bstType, float yOffset)
@@ -1072,7 +1060,7 @@ public class UIFortuneWheelDialog : UIDialog
 			text = _("Brown Coal");
 		}
 		prizeText = GUILabel(pos, text, labelStyle);
-		prizeIconSprite = GUIDrawTexture(new Rect(pos.x - (float)texture.width - 5f, 390f + yOffset, texture.width, texture.height), texture);
+		prizeIconSprite = GUIDrawTexture(new Rect(pos.x - texture.width - 5f, 390f + yOffset, texture.width, texture.height), texture);
 		// Keeps references to the first labels in the Up fields so DestroyPrizeInfo can remove
 		// both copies when a second icon overwrites prizeText.
 		if (!upperPrizeIconIsDraw)
@@ -1092,8 +1080,7 @@ public class UIFortuneWheelDialog : UIDialog
 		{
 			yield return new WaitForSeconds(7f);
 		}
-		int num = (int)UnityEngine.Random.Range(0f, 18.99f);
-		CollectionController.GetNewRandomItemForCollection(num + 1, new Vector2(350f, 300f), true);
+		CollectionController.GetNewRandomItemForCollection((int)UnityEngine.Random.Range(0f, 18.99f) + 1, new Vector2(350f, 300f), true);
 		Statistics.AddEvent(2904, 0, 2.0, (int)Core.getServerTime());
 	}
 
@@ -1113,36 +1100,36 @@ public class UIFortuneWheelDialog : UIDialog
 		int level = Core.getLevel();
 		// One tenth of the experience still missing to the next level, doubled in the second
 		// stage. At level 60 a fixed 10,000,000 is granted instead.
-		long num = Convert.ToInt64(Core.getMaxExpOnLevel(level) - Core.GetUserCurrentExp()) / 10L;
+		long exp = Convert.ToInt64(Core.getMaxExpOnLevel(level) - Core.GetUserCurrentExp()) / 10L;
 		if (secondFactorStage)
 		{
-			num *= 2;
+			exp *= 2;
 		}
 		if (level == 60)
 		{
-			num = 10000000L;
+			exp = 10000000L;
 		}
-		Core.addExp(num, 2907);
-		return num;
+		Core.addExp(exp, 2907);
+		return exp;
 	}
 
 	private void DrawExperience(long exp)
 	{
 		UITextStyle labelStyle = new UITextStyle(UIDialog.labelStyle);
 		labelStyle.alignment = TextAnchor.MiddleCenter;
-		float num = 10f;
+		float iconGap = 10f;
 		if (Core.getLevel() > 45)
 		{
-			num = 25f;
+			iconGap = 25f;
 		}
 		prizeText = GUILabel(prizeTextRect, exp.ToString(), labelStyle);
-		prizeIconSprite = GUIDrawTexture(new Rect(prizeText.xPos - (float)experience.width - num, 390f, experience.width, experience.height), experience);
+		prizeIconSprite = GUIDrawTexture(new Rect(prizeText.xPos - experience.width - iconGap, 390f, experience.width, experience.height), experience);
 		MenuPanel.Instance.VisualBonus(this, exp, 0.0, false, 0f);
 	}
 
 	private uint GetDecoration(bool secondCall)
 	{
-		uint[] array = new uint[14]
+		uint[] decorIds = new uint[14]
 		{
 			32u,
 			34u,
@@ -1161,50 +1148,47 @@ public class UIFortuneWheelDialog : UIDialog
 		};
 		// The int overload excludes the upper bound, so the first pick is index 0..12. On the
 		// second call a repeat is moved up one, and index 13 is stepped back to 12.
-		int num = UnityEngine.Random.Range(0, 13);
+		int pickIndex = UnityEngine.Random.Range(0, 13);
 		if (!secondCall)
 		{
-			firstDecoration = num;
+			firstDecoration = pickIndex;
 		}
-		else if (num == firstDecoration)
+		else if (pickIndex == firstDecoration)
 		{
-			if (num >= 0 && num <= 12)
+			if (pickIndex >= 0 && pickIndex <= 12)
 			{
-				num++;
+				pickIndex++;
 			}
-			if (num == 13)
+			if (pickIndex == 13)
 			{
-				num--;
+				pickIndex--;
 			}
 		}
-		uint num2 = array[num];
-		int indexById = Decorations.GetIndexById(num2);
-		DataServerCS.buyDecor(num2);
+		uint decorId = decorIds[pickIndex];
+		int decorIndex = Decorations.GetIndexById(decorId);
+		DataServerCS.buyDecor(decorId);
 		// The local count is raised alongside buyDecor so the menu shows the new decoration
 		// immediately.
-		Decorations.counts[indexById]++;
+		Decorations.counts[decorIndex]++;
 		MenuPanel.Instance.updateDecorCount();
-		MenuPanel.Instance.SelectDecor(indexById);
+		MenuPanel.Instance.SelectDecor(decorIndex);
 		Statistics.AddEvent(2905, 0, 3.0, (int)Core.getServerTime());
-		return num2;
+		return decorId;
 	}
 
 	private void DrawDecoration(uint decorId, float yOffset)
 	{
-		float num = 0f;
+		float sizeReduction = 0f;
 		if (yOffset != 0f)
 		{
-			num = 10f;
+			sizeReduction = 10f;
 		}
-		UITexture uITexture = UILoadTexture("GUI/buttons/menu/decors/decor_" + decorId);
+		UITexture decorTexture = UILoadTexture("GUI/buttons/menu/decors/decor_" + decorId);
 		UITextStyle labelStyle = new UITextStyle(UIDialog.labelStyle);
 		labelStyle.alignment = TextAnchor.MiddleCenter;
-		int indexById = Decorations.GetIndexById(decorId);
-		string text = Decorations.titles[indexById];
-		Rect pos = new Rect(580f, 250f + yOffset, 200f, 350f);
-		prizeText = GUILabel(pos, text, labelStyle);
-		Rect pos2 = new Rect(prizeText.xPos - (float)uITexture.width - 70f, 390f + yOffset, (float)uITexture.width - num, (float)uITexture.height - num);
-		prizeIconSprite = GUIDrawTexture(pos2, uITexture);
+		string text = Decorations.titles[Decorations.GetIndexById(decorId)];
+		prizeText = GUILabel(new Rect(580f, 250f + yOffset, 200f, 350f), text, labelStyle);
+		prizeIconSprite = GUIDrawTexture(new Rect(prizeText.xPos - decorTexture.width - 70f, 390f + yOffset, decorTexture.width - sizeReduction, decorTexture.height - sizeReduction), decorTexture);
 		if (!upperPrizeIconIsDraw)
 		{
 			prizeTextUp = prizeText;
@@ -1214,41 +1198,41 @@ public class UIFortuneWheelDialog : UIDialog
 
 	private int GetTrain()
 	{
-		int num;
-		int num2;
+		int trainId;
+		int statValue;
 		if (prize == 9)
 		{
 			// Above level 17 prize 9 gives train 7 (statistic 5), otherwise train 4 (statistic 1).
 			// Prize 10 always gives train 10 (statistic 50).
-			num = ((Core.getLevel() > 17) ? 7 : 4);
-			num2 = ((num == 7) ? 5 : 1);
+			trainId = ((Core.getLevel() > 17) ? 7 : 4);
+			statValue = ((trainId == 7) ? 5 : 1);
 		}
 		else
 		{
-			num = 10;
-			num2 = 50;
+			trainId = 10;
+			statValue = 50;
 		}
-		ArrayList arrayList = new ArrayList();
-		arrayList.Add(num);
-		arrayList.Add(Train.getBrokenTime(num));
-		TaskSignalReceiver.OnTrainBought(num);
-		DataServerCS.buyTrain(arrayList);
+		ArrayList buyArgs = new ArrayList();
+		buyArgs.Add(trainId);
+		buyArgs.Add(Train.getBrokenTime(trainId));
+		TaskSignalReceiver.OnTrainBought(trainId);
+		DataServerCS.buyTrain(buyArgs);
 		MenuPanel.Instance.updateTrainCount();
-		Statistics.AddEvent(2906, 0, num2, (int)Core.getServerTime());
-		return num;
+		Statistics.AddEvent(2906, 0, statValue, (int)Core.getServerTime());
+		return trainId;
 	}
 
 	private void DrawTrain(int idTrain)
 	{
-		UITexture uITexture = UILoadTexture("GUI/trains/parr" + idTrain);
-		Rect pos = new Rect(490f, 390f, uITexture.width - 70, uITexture.height - 70);
+		UITexture trainTexture = UILoadTexture("GUI/trains/parr" + idTrain);
+		Rect pos = new Rect(490f, 390f, trainTexture.width - 70, trainTexture.height - 70);
 		Rect pos2 = new Rect(500f, 250f, 340f, 350f);
 		string text = _("train" + idTrain + "Title").ToString();
 		if (secondFactorStage && idTrain != 10)
 		{
 			text += " x 2";
 		}
-		prizeIconSprite = GUIDrawTexture(pos, uITexture);
+		prizeIconSprite = GUIDrawTexture(pos, trainTexture);
 		prizeText = GUILabel(pos2, text);
 	}
 
@@ -1273,14 +1257,12 @@ public class UIFortuneWheelDialog : UIDialog
 
 	private double GetLastTimeRoulette()
 	{
-		Hashtable realUserInfo = Core.getRealUserInfo();
-		return Convert.ToDouble(realUserInfo["rouletteTime"]);
+		return Convert.ToDouble(Core.getRealUserInfo()["rouletteTime"]);
 	}
 
 	private void SetLastTimeRoulette()
 	{
-		Hashtable realUserInfo = Core.getRealUserInfo();
-		realUserInfo["rouletteTime"] = Core.getTime().ToString();
+		Core.getRealUserInfo()["rouletteTime"] = Core.getTime().ToString();
 		DataServerCSHelper.SaveAll();
 	}
 
