@@ -81,7 +81,7 @@ public class UICongratulationsAchievementCollectedDialog : UIDialog
 		{
 			dlgHeight = 470;
 		}
-		TopDialogRealrect = new Rect((float)(1024 - dlgWidth) / 2f - left + 10f, 10f, dlgWidth - 22, dlgHeight - 4);
+		TopDialogRealrect = new Rect((1024 - dlgWidth) / 2f - left + 10f, 10f, dlgWidth - 22, dlgHeight - 4);
 		DrawWindowCenter(TopDialogRealrect);
 		DrawWindowBorder(TopDialogRealrect);
 	}
@@ -96,31 +96,31 @@ public class UICongratulationsAchievementCollectedDialog : UIDialog
 		// Runs on every DialogInit call and grants the reward each time, with a new random type;
 		// repeated calls add currency again.
 		GetRewardForAchivement();
-		UITextStyle uITextStyle = new UITextStyle(labelStyle);
-		uITextStyle.alignment = TextAnchor.MiddleLeft;
-		float num = 0f;
+		UITextStyle rewardStyle = new UITextStyle(labelStyle);
+		rewardStyle.alignment = TextAnchor.MiddleLeft;
+		float rewardShiftX = 0f;
 		// When deflatio is above 1 gold is also shown, and the main reward shifts 80 pixels left
 		// to make room for it.
 		if (Core.deflatio > 1.0)
 		{
-			num = 80f;
-			GUILabel(new Rect(400f + num, 360f, 100f, 50f), bonusGoldText, uITextStyle);
-			GUIDrawTexture(new Rect(345f + num, 360f, 45f, 45f), goldCoins);
+			rewardShiftX = 80f;
+			GUILabel(new Rect(400f + rewardShiftX, 360f, 100f, 50f), bonusGoldText, rewardStyle);
+			GUIDrawTexture(new Rect(345f + rewardShiftX, 360f, 45f, 45f), goldCoins);
 		}
 		if (canShowSocialButtons)
 		{
 			DrawWindowCenter(UIDialog.backWnd, new Rect(215f, 60f, dlgWidth - 233, dlgHeight - 90), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f));
 			DrawWindowBorder(UIDialog.backWnd, new Rect(215f, 60f, dlgWidth - 233, dlgHeight - 90), 8f, 8f, 8f, 8f);
 			GUIDrawTexture(new Rect(20f, 220f, girl.width, girl.height), girl);
-			float num2 = 1f;
-			resRect = new Rect(420f - (float)achievTex.width * num2 / 2f, 120f - (float)achievTex.height * num2 / 2f, (float)achievTex.width * num2, (float)achievTex.height * num2);
+			float iconScale = 1f;
+			resRect = new Rect(420f - achievTex.width * iconScale / 2f, 120f - achievTex.height * iconScale / 2f, achievTex.width * iconScale, achievTex.height * iconScale);
 			GUIDrawTexture(resRect, achievBg, -1);
 			GUIDrawTexture(resRect, achievTex, -2);
 			GUILabel(new Rect(220f, 100f, 390f, 230f), achievement.Description);
 			GUILabel(new Rect(220f, 160f, 390f, 230f), string.Format(_("achievementText"), achievement.TypeTitle, achievement.Title));
 			GUILabel(new Rect(360f, 320f, 100f, 50f), _("bonusTutor"));
-			GUILabel(new Rect(400f - num, 360f, 100f, 50f), rewardText, uITextStyle);
-			GUIDrawTexture(new Rect(345f - num, 360f, 45f, 45f), (rewardType == 0) ? silverCoins : expStar);
+			GUILabel(new Rect(400f - rewardShiftX, 360f, 100f, 50f), rewardText, rewardStyle);
+			GUIDrawTexture(new Rect(345f - rewardShiftX, 360f, 45f, 45f), (rewardType == 0) ? silverCoins : expStar);
 			if (!MainSocialController.ShouldUseVkontakte())
 			{
 				AddFBButton(new Vector2(310f, 450f));
@@ -130,9 +130,9 @@ public class UICongratulationsAchievementCollectedDialog : UIDialog
 			{
 				// The Facebook and Twitter buttons move 65 pixels left to leave space for the VK
 				// button.
-				float num3 = 65f;
-				AddFBButton(new Vector2(310f - num3, 450f));
-				AddTWButton(new Vector2(430f - num3, 450f));
+				float vkShiftX = 65f;
+				AddFBButton(new Vector2(310f - vkShiftX, 450f));
+				AddTWButton(new Vector2(430f - vkShiftX, 450f));
 				AddVKButton(new Vector2(485f, 450f));
 			}
 		}
@@ -141,15 +141,15 @@ public class UICongratulationsAchievementCollectedDialog : UIDialog
 			DrawWindowCenter(UIDialog.backWnd, new Rect(215f, 60f, dlgWidth - 233, dlgHeight - 90), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f));
 			DrawWindowBorder(UIDialog.backWnd, new Rect(215f, 60f, dlgWidth - 233, dlgHeight - 90), 8f, 8f, 8f, 8f);
 			GUIDrawTexture(new Rect(20f, 160f, girl.width, girl.height), girl);
-			float num4 = 1f;
-			resRect = new Rect(420f - (float)achievTex.width * num4 / 2f, 120f - (float)achievTex.height * num4 / 2f, (float)achievTex.width * num4, (float)achievTex.height * num4);
+			float iconScale = 1f;
+			resRect = new Rect(420f - achievTex.width * iconScale / 2f, 120f - achievTex.height * iconScale / 2f, achievTex.width * iconScale, achievTex.height * iconScale);
 			GUIDrawTexture(resRect, achievBg, -1);
 			GUIDrawTexture(resRect, achievTex, -2);
 			GUILabel(new Rect(220f, 100f, 390f, 230f), achievement.Description);
 			GUILabel(new Rect(220f, 160f, 390f, 230f), string.Format(_("achievementText"), achievement.TypeTitle, achievement.Title));
 			GUILabel(new Rect(360f, 320f, 100f, 50f), _("bonusTutor"));
-			GUILabel(new Rect(400f - num, 360f, 100f, 50f), rewardText, uITextStyle);
-			GUIDrawTexture(new Rect(345f - num, 360f, 45f, 45f), (rewardType == 0) ? silverCoins : expStar);
+			GUILabel(new Rect(400f - rewardShiftX, 360f, 100f, 50f), rewardText, rewardStyle);
+			GUIDrawTexture(new Rect(345f - rewardShiftX, 360f, 45f, 45f), (rewardType == 0) ? silverCoins : expStar);
 		}
 	}
 
@@ -158,63 +158,63 @@ public class UICongratulationsAchievementCollectedDialog : UIDialog
 		// Casting Range(0, 1.4) to int gives 0 for about five sevenths of the range and 1
 		// otherwise, so coins are more likely than experience.
 		rewardType = (int)Random.Range(0f, 1.4f);
-		double val = achievement.RewardBonus;
+		double rewardBonus = achievement.RewardBonus;
 		if (Core.deflatio > 1.0)
 		{
 			// Gold is added as the raw bonus, while the label shows it multiplied by deflatio;
 			// bonus 5 with deflatio 2 adds 5 and shows "10".
-			Core.addGold(val, 3202);
-			bonusGoldText = ((int)(val * Core.deflatio)).ToString();
+			Core.addGold(rewardBonus, 3202);
+			bonusGoldText = ((int)(rewardBonus * Core.deflatio)).ToString();
 		}
 		if (rewardType == 0)
 		{
-			int num = 300;
+			int coinsBase = 300;
 			if (achievement.KeyType == "Silver")
 			{
-				num = 500;
+				coinsBase = 500;
 			}
 			if (achievement.KeyType == "Gold")
 			{
-				num = 800;
+				coinsBase = 800;
 			}
 			// Coins are level × floor(sqrt(level)) × base, rounded via Functions.Round with 100;
 			// level 10 with a Silver key gives 10 × 3 × 500 = 15000.
-			int num2 = Core.getLevel() * (int)Mathf.Sqrt(Core.getLevel()) * num;
-			num2 = Functions.Round(num2, 100);
-			Core.addMoney(num2, 3200);
-			rewardText = num2.ToString();
+			int coins = Core.getLevel() * (int)Mathf.Sqrt(Core.getLevel()) * coinsBase;
+			coins = Functions.Round(coins, 100);
+			Core.addMoney(coins, 3200);
+			rewardText = coins.ToString();
 			if (Core.deflatio > 1.0)
 			{
-				MenuPanel.Instance.VisualBonus(this, 0L, val, true);
+				MenuPanel.Instance.VisualBonus(this, 0L, rewardBonus, true);
 			}
 			else
 			{
-				MenuPanel.Instance.VisualBonus(this, 0L, num2);
+				MenuPanel.Instance.VisualBonus(this, 0L, coins);
 			}
 		}
 		if (rewardType == 1)
 		{
 			// Experience is one tenth, sixth or third of the current level's span for the default,
 			// Silver and Gold keys.
-			int num3 = 10;
+			int expDivisor = 10;
 			if (achievement.KeyType == "Silver")
 			{
-				num3 = 6;
+				expDivisor = 6;
 			}
 			if (achievement.KeyType == "Gold")
 			{
-				num3 = 3;
+				expDivisor = 3;
 			}
 			int level = Core.getLevel();
-			int num4 = System.Convert.ToInt32((Core.getMaxExpOnLevel(level) - Core.getMaxExpOnLevel(level - 1)) / num3);
+			int exp = System.Convert.ToInt32((Core.getMaxExpOnLevel(level) - Core.getMaxExpOnLevel(level - 1)) / expDivisor);
 			// Level 60 gets a fixed amount instead of the span-based one.
 			if (level == 60)
 			{
-				num4 = 10000000;
+				exp = 10000000;
 			}
-			Core.addExp(num4, 3201);
-			rewardText = num4.ToString();
-			MenuPanel.Instance.VisualBonus(this, num4, 0.0);
+			Core.addExp(exp, 3201);
+			rewardText = exp.ToString();
+			MenuPanel.Instance.VisualBonus(this, exp, 0.0);
 		}
 	}
 
