@@ -363,13 +363,11 @@ public class Station : MouseHandler, IInitializable
         }
         if (TaskController.CheckTaskName("NewElvisDaySale"))
         {
-            MusicSaluteScript a = saluteBang.GetComponent<MusicSaluteScript>();
-            a.BeginAnim();
+            saluteBang.GetComponent<MusicSaluteScript>().BeginAnim();
         }
         else
         {
-            HeartSaluteScript a = saluteBang.GetComponent<HeartSaluteScript>();
-            a.BeginAnim();
+            saluteBang.GetComponent<HeartSaluteScript>().BeginAnim();
         }
     }
 
@@ -380,10 +378,10 @@ public class Station : MouseHandler, IInitializable
     {
         if (saluteBang != null)
         {
-            HeartSaluteScript a = saluteBang.GetComponent<HeartSaluteScript>();
-            if (a != null)
+            HeartSaluteScript heartScript = saluteBang.GetComponent<HeartSaluteScript>();
+            if (heartScript != null)
             {
-                a.StopAnim();
+                heartScript.StopAnim();
             }
         }
     }
@@ -419,8 +417,7 @@ public bool IsResUnlockedById(int resId)
         {
             int shopsMinLevel = shopLevel < storeLevel ? shopLevel : storeLevel;
             int educationalMinLevel = academyLevel < townhallLevel ? academyLevel : townhallLevel;
-            int locMinLevel = shopsMinLevel < educationalMinLevel ? shopsMinLevel : educationalMinLevel;
-            return locMinLevel;
+            return shopsMinLevel < educationalMinLevel ? shopsMinLevel : educationalMinLevel;
         }
         else
         {
@@ -476,7 +473,7 @@ public bool IsResUnlockedById(int resId)
 		Vector2 texScale = renderer.sharedMaterial.GetTextureScale("_MainTex");
 		// Texture pixels with tiling scale are divided by 100, so 100 pixels equal one world unit.
 		// Example: a 256 px texture at scale 0.5 gives 1.28.
-		transform.localScale = new Vector3((float)mat.mainTexture.width * texScale.x / 100f, (float)mat.mainTexture.height * texScale.y / 100f, 1f);
+		transform.localScale = new Vector3(mat.mainTexture.width * texScale.x / 100f, mat.mainTexture.height * texScale.y / 100f, 1f);
 		if (level == 2)
 		{
 			transform.Translate(secondLevelShift);
@@ -485,17 +482,17 @@ public bool IsResUnlockedById(int resId)
 		{
 			transform.Translate(thirdLevelShift);
 		}
-		foreach (Transform item in transform)
+		foreach (Transform child in transform)
 		{
-			if (item.name == "animLevel" + level)
+			if (child.name == "animLevel" + level)
 			{
-				Functions.renderEnabler(item.gameObject, true);
-				Functions.activator(item.gameObject, true);
+				Functions.renderEnabler(child.gameObject, true);
+				Functions.activator(child.gameObject, true);
 			}
-			else if (item.name.Length >= 10 && item.name.Remove(9, 1) == "animLevel")
+			else if (child.name.Length >= 10 && child.name.Remove(9, 1) == "animLevel")
 			{
-				Functions.renderEnabler(item.gameObject, false);
-				Functions.activator(item.gameObject, false);
+				Functions.renderEnabler(child.gameObject, false);
+				Functions.activator(child.gameObject, false);
 			}
 		}
 		UpdatePosition();
@@ -516,9 +513,9 @@ public bool IsResUnlockedById(int resId)
 			ESDebug.LogError("Error loading : " + path);
 			return;
 		}
-		((Component) myTransform).gameObject.renderer.material = mat;
-		Vector2 texScale = ((Component) transform).gameObject.renderer.material.GetTextureScale("_MainTex");
-		myTransform.localScale = new Vector3((float)mat.mainTexture.width * texScale.x / 100f, (float)mat.mainTexture.height * texScale.y / 100f, 1f);
+		myTransform.gameObject.renderer.material = mat;
+		Vector2 texScale = transform.gameObject.renderer.material.GetTextureScale("_MainTex");
+		myTransform.localScale = new Vector3(mat.mainTexture.width * texScale.x / 100f, mat.mainTexture.height * texScale.y / 100f, 1f);
 		if (level == 2)
 		{
 			myTransform.Translate(secondLevelShift);
@@ -544,7 +541,7 @@ public bool IsResUnlockedById(int resId)
 		Vector3 textPos = new Vector3();
 		textPos.x = myTransform.position.x + ((!isCity) ? 0.3f : iconZOrder);
 		textPos.y = -0.5f;
-		textPos.z = myTransform.position.z - (float)renderer.material.mainTexture.height * 0.8f / 100f + titleShift;
+		textPos.z = myTransform.position.z - renderer.material.mainTexture.height * 0.8f / 100f + titleShift;
 		textName.transform.position = new Vector3(textPos.x, textPos.y, textPos.z);
 		if (isTextShifted)
 		{
@@ -557,7 +554,7 @@ public bool IsResUnlockedById(int resId)
 		{
 			textPos.x = myTransform.position.x + 0.4f;
 			textPos.y = -0.5f;
-			textPos.z = myTransform.position.z - (float)renderer.material.mainTexture.height * 0.8f / 100f + titleShift;
+			textPos.z = myTransform.position.z - renderer.material.mainTexture.height * 0.8f / 100f + titleShift;
 			if (textTreasurerTimer != null)
 			{
 				textTreasurerTimer.transform.position = new Vector3(textPos.x, textPos.y, textPos.z);
@@ -573,50 +570,50 @@ public bool IsResUnlockedById(int resId)
 				DestroyImmediate(child.gameObject);
 			}
 		}
-		Hashtable hashtable = (Hashtable)levelsAnimInfo["animLevel" + level];
-		if (hashtable != null)
+		Hashtable animLevelInfo = (Hashtable)levelsAnimInfo["animLevel" + level];
+		if (animLevelInfo != null)
 		{
-			foreach (DictionaryEntry item in hashtable)
+			foreach (DictionaryEntry entry in animLevelInfo)
 			{
-				Hashtable ht = (Hashtable)item.Value;
-				GameObject gameObject = (GameObject)UnityEngine.Object.Instantiate(ht.ContainsKey("isFlag") ? flagPref : animPref, new Vector3((float)((double)ht["posX"]), (float)((double)ht["posY"]), (float)((double)ht["posZ"])), Quaternion.identity);
-				gameObject.name = "animLevel";
-				gameObject.transform.localScale = new Vector3((float)((double)ht["sX"]), (float)((double)ht["sY"]), (float)((double)ht["sZ"]));
-				gameObject.transform.Rotate(-90f, 0f, 0f);
+				Hashtable decorationInfo = (Hashtable)entry.Value;
+				GameObject decoration = (GameObject)UnityEngine.Object.Instantiate(decorationInfo.ContainsKey("isFlag") ? flagPref : animPref, new Vector3((float)((double)decorationInfo["posX"]), (float)((double)decorationInfo["posY"]), (float)((double)decorationInfo["posZ"])), Quaternion.identity);
+				decoration.name = "animLevel";
+				decoration.transform.localScale = new Vector3((float)((double)decorationInfo["sX"]), (float)((double)decorationInfo["sY"]), (float)((double)decorationInfo["sZ"]));
+				decoration.transform.Rotate(-90f, 0f, 0f);
 				// Parenting happens after the world position and scale are set, so the JSON values
 				// are in world space.
-				gameObject.transform.parent = base.transform;
-				gameObject.renderer.sharedMaterial = (Material)Resources.Load("stMaterials/" + (string)ht["materialName"], typeof(Material));
-				if (ht.ContainsKey("isFlag"))
+				decoration.transform.parent = base.transform;
+				decoration.renderer.sharedMaterial = (Material)Resources.Load("stMaterials/" + (string)decorationInfo["materialName"], typeof(Material));
+				if (decorationInfo.ContainsKey("isFlag"))
 				{
-					Animation2D animation2d = (Animation2D)gameObject.GetComponent("Animation2D");
-					animation2d.fixedRow = (int)((double)ht["FixedRow"]);
+					Animation2D animation2d = (Animation2D)decoration.GetComponent("Animation2D");
+					animation2d.fixedRow = (int)((double)decorationInfo["FixedRow"]);
 				}
-				else if ((string)ht["materialName"] != "df")
+				else if ((string)decorationInfo["materialName"] != "df")
 				{
-					Texture mainTexture = gameObject.renderer.sharedMaterial.mainTexture;
-					Vector2 mainTextureScale = gameObject.renderer.sharedMaterial.mainTextureScale;
-					gameObject.transform.localScale = new Vector3((float)mainTexture.width * mainTextureScale.x / myTransform.localScale.x / 100f, (float)mainTexture.height * mainTextureScale.y / myTransform.localScale.y / 100f, 1f);
+					Texture mainTexture = decoration.renderer.sharedMaterial.mainTexture;
+					Vector2 mainTextureScale = decoration.renderer.sharedMaterial.mainTextureScale;
+					decoration.transform.localScale = new Vector3(mainTexture.width * mainTextureScale.x / myTransform.localScale.x / 100f, mainTexture.height * mainTextureScale.y / myTransform.localScale.y / 100f, 1f);
 				}
 			}
 		}
 		UpdatePosition();
-		scale = ((Component)transform).gameObject.transform.localScale;
+		scale = transform.gameObject.transform.localScale;
 		// On low-performance devices the "df" decorations are created and then immediately
 		// removed.
 		if (Core.isLowPerformance)
 		{
-			ArrayList arrayList = new ArrayList();
-			foreach (Transform item2 in transform)
+			ArrayList dfChildren = new ArrayList();
+			foreach (Transform child in transform)
 			{
-				if (item2.name.StartsWith("animLevel") && ((Component)item2).renderer.sharedMaterial.name == "df")
+				if (child.name.StartsWith("animLevel") && child.renderer.sharedMaterial.name == "df")
 				{
-					arrayList.Add(item2);
+					dfChildren.Add(child);
 				}
 			}
-			foreach (Transform item3 in arrayList)
+			foreach (Transform dfChild in dfChildren)
 			{
-				DestroyImmediate(item3.gameObject);
+				DestroyImmediate(dfChild.gameObject);
 			}
 		}
 	}
@@ -629,20 +626,19 @@ public bool IsResUnlockedById(int resId)
 	{
 		Texture mainTexture = renderer.material.mainTexture;
 		Vector2 mainTextureScale = renderer.material.mainTextureScale;
-		Vector2 vector = new Vector2(mainTextureScale.x * (float)mainTexture.width, mainTextureScale.y * (float)mainTexture.height);
-		float num = vector.x / maxSize.x;
-		float num2 = vector.y / maxSize.y;
-		float num3 = num;
-		if (num2 >= num)
+		Vector2 texPixelSize = new Vector2(mainTextureScale.x * mainTexture.width, mainTextureScale.y * mainTexture.height);
+		float ratioX = texPixelSize.x / maxSize.x;
+		float ratioY = texPixelSize.y / maxSize.y;
+		float divisor = ratioX;
+		if (ratioY >= ratioX)
 		{
-			num3 = num2;
+			divisor = ratioY;
 		}
-		if (num3 < 1f)
+		if (divisor < 1f)
 		{
-			num3 = 1f;
+			divisor = 1f;
 		}
-		Vector2 result = new Vector2(vector.x / num3, vector.y / num3);
-		return result;
+		return new Vector2(texPixelSize.x / divisor, texPixelSize.y / divisor);
 	}
 
 	public void renderOnGUI(Vector2 stationPos, Vector2 maxSize)
@@ -654,28 +650,28 @@ public bool IsResUnlockedById(int resId)
 	{
 		Texture mainTexture = renderer.material.mainTexture;
 		Vector2 mainTextureScale = renderer.material.mainTextureScale;
-		Vector2 vector = new Vector2(mainTextureScale.x * (float)mainTexture.width, mainTextureScale.y * (float)mainTexture.height);
-		float num = vector.x / maxSize.x;
-		float num2 = vector.y / maxSize.y;
-		float num3 = num;
-		if (num2 >= num)
+		Vector2 texPixelSize = new Vector2(mainTextureScale.x * mainTexture.width, mainTextureScale.y * mainTexture.height);
+		float ratioX = texPixelSize.x / maxSize.x;
+		float ratioY = texPixelSize.y / maxSize.y;
+		float divisor = ratioX;
+		if (ratioY >= ratioX)
 		{
-			num3 = num2;
+			divisor = ratioY;
 		}
-		if (num3 < 1f)
+		if (divisor < 1f)
 		{
-			num3 = 1f;
+			divisor = 1f;
 		}
-		Vector2 texSize = new Vector2(vector.x / num3, vector.y / num3);
-		renderOnGUIWithParams(stationPos, texSize, mainTextureScale, mainTexture, num3, useAnim);
+		Vector2 texSize = new Vector2(texPixelSize.x / divisor, texPixelSize.y / divisor);
+		renderOnGUIWithParams(stationPos, texSize, mainTextureScale, mainTexture, divisor, useAnim);
 	}
 
 	public void renderOnGUI(Vector2 stationPos)
 	{
 		Texture mainTexture = renderer.material.mainTexture;
 		Vector2 mainTextureScale = renderer.material.mainTextureScale;
-		Vector2 vector = new Vector2(mainTextureScale.x * (float)mainTexture.width, mainTextureScale.y * (float)mainTexture.height);
-		Vector2 texSize = new Vector2(vector.x, vector.y);
+		Vector2 texPixelSize = new Vector2(mainTextureScale.x * mainTexture.width, mainTextureScale.y * mainTexture.height);
+		Vector2 texSize = new Vector2(texPixelSize.x, texPixelSize.y);
 		renderOnGUIWithParams(stationPos, texSize, mainTextureScale, mainTexture, 1f, true);
 	}
 
@@ -850,17 +846,17 @@ public bool IsResUnlockedById(int resId)
 		{
 			if (textTreasurerTimer == null && !immortalTreasurer)
 			{
-				Vector3 vector = Vector3.zero;
-				textTreasurerTimer = (GameObject)UnityEngine.Object.Instantiate(HelpPointers.Instance.nullTextObj, vector, Quaternion.identity);
+				Vector3 offset = Vector3.zero;
+				textTreasurerTimer = (GameObject)UnityEngine.Object.Instantiate(HelpPointers.Instance.nullTextObj, offset, Quaternion.identity);
 				textTreasurerTimer.transform.Rotate(90f, 0f, 180f);
 				// Positions are built as negated offsets and applied with Translate on a rotated
 				// object, so axes are swapped: x, then z as local y, then y as local z.
-				vector.x = -textTreasurerTimer.transform.position.x - myTransform.position.x - 0.4f;
-				vector.y = -textTreasurerTimer.transform.position.y - (-0.5f);
-				vector.z = -textTreasurerTimer.transform.position.z - myTransform.position.z + (float)renderer.material.mainTexture.height * 0.8f / 100f;
+				offset.x = -textTreasurerTimer.transform.position.x - myTransform.position.x - 0.4f;
+				offset.y = -textTreasurerTimer.transform.position.y - (-0.5f);
+				offset.z = -textTreasurerTimer.transform.position.z - myTransform.position.z + renderer.material.mainTexture.height * 0.8f / 100f;
 				textTreasurerTimer.GetComponent<SceneText>().ResetText(title);
 				textTreasurerTimer.GetComponent<SceneText>().SetTextAnchor(TextAnchor.MiddleLeft);
-				textTreasurerTimer.transform.Translate(vector.x, vector.z, vector.y);
+				textTreasurerTimer.transform.Translate(offset.x, offset.z, offset.y);
 				textTreasurerTimer.transform.parent = myTransform;
 				textTreasurerTimer.renderer.material.color = DialogBase.highlightColor;
 			}
@@ -1238,12 +1234,12 @@ public bool IsResUnlockedById(int resId)
             {
                 if (!MenuPanel.IsShowing())
                 {
-                    CameraController pp = CameraController.Instance;
+                    CameraController cameraController = CameraController.Instance;
                     // The camera is moved up when the station sits above the camera so the panel
                     // does not cover it.
-                    if (pp.transform.position.z + 1f < myTransform.position.z)
+                    if (cameraController.transform.position.z + 1f < myTransform.position.z)
                     {
-                        pp.OffsetBy(124f * Vector2.up);
+                        cameraController.OffsetBy(124f * Vector2.up);
                     }
                 }
                 MenuPanel.Instance.ActivateState("menuRailsBtn");
@@ -1287,12 +1283,12 @@ public bool IsResUnlockedById(int resId)
         int buildingCost = 0;
         Hashtable shops= (Hashtable)shopInfo["shops"];
         Hashtable level = new Hashtable();
-        Hashtable t;
+        Hashtable buildingLevels;
 
         for (int i = storeLevel; i <= MAX_CITY_LEVEL; ++i)
         {
-            t = (Hashtable)shops["2"];
-            level = (Hashtable)t[i.ToString()];
+            buildingLevels = (Hashtable)shops["2"];
+            level = (Hashtable)buildingLevels[i.ToString()];
             int cost = Convert.ToInt32(level["votes"]);
             if (cost == 0)
                 buildingCost += 2;
@@ -1302,8 +1298,8 @@ public bool IsResUnlockedById(int resId)
 
         for (int i = academyLevel; i <= MAX_CITY_LEVEL; ++i)
         {
-            t = (Hashtable)shops["3"];
-            level = (Hashtable)t[i.ToString()];
+            buildingLevels = (Hashtable)shops["3"];
+            level = (Hashtable)buildingLevels[i.ToString()];
             int cost2 = Convert.ToInt32(level["votes"]);
             if (cost2 == 0)
                 buildingCost += 2;
@@ -1313,8 +1309,8 @@ public bool IsResUnlockedById(int resId)
 
         for (int i = townhallLevel; i <= MAX_CITY_LEVEL; ++i)
         {
-            t = (Hashtable)shops["4"];
-            level = (Hashtable)t[i.ToString()];
+            buildingLevels = (Hashtable)shops["4"];
+            level = (Hashtable)buildingLevels[i.ToString()];
             int cost3 = Convert.ToInt32(level["votes"]);
             if (cost3 == 0)
                 buildingCost += 2;
@@ -1324,8 +1320,8 @@ public bool IsResUnlockedById(int resId)
 
         for (int i = shopLevel; i <= MAX_CITY_LEVEL; ++i)
         {
-            t = (Hashtable)shops["1"];
-            level = (Hashtable)t[i.ToString()];
+            buildingLevels = (Hashtable)shops["1"];
+            level = (Hashtable)buildingLevels[i.ToString()];
             int cost4 = Convert.ToInt32(level["votes"]);
             if (cost4 == 0)
                 buildingCost += 2;
@@ -1346,23 +1342,23 @@ public bool IsResUnlockedById(int resId)
 		Hashtable shops = new Hashtable();
 		if (bType == BuildType.STORE)
 		{
-            Hashtable t = (Hashtable)resultInfo["2"];
-			shops = (Hashtable)t[storeLevel.ToString()];
+            Hashtable buildingLevels = (Hashtable)resultInfo["2"];
+			shops = (Hashtable)buildingLevels[storeLevel.ToString()];
 		}
 		else if (bType == BuildType.ACADEMY)
 		{
-            Hashtable t = (Hashtable)resultInfo["3"];
-			shops = (Hashtable)t[academyLevel.ToString()];
+            Hashtable buildingLevels = (Hashtable)resultInfo["3"];
+			shops = (Hashtable)buildingLevels[academyLevel.ToString()];
 		}
 		else if (bType == BuildType.TOWNHALL)
 		{
-            Hashtable t = (Hashtable)resultInfo["4"];
-			shops = (Hashtable)t[townhallLevel.ToString()];
+            Hashtable buildingLevels = (Hashtable)resultInfo["4"];
+			shops = (Hashtable)buildingLevels[townhallLevel.ToString()];
 		}
 		else if (bType == BuildType.SHOP)
 		{
-            Hashtable t = (Hashtable)resultInfo["1"];
-			shops = (Hashtable)t[shopLevel.ToString()];
+            Hashtable buildingLevels = (Hashtable)resultInfo["1"];
+			shops = (Hashtable)buildingLevels[shopLevel.ToString()];
 		}
 		bool isVotes = true;
 		int countMoney = System.Convert.ToInt32(shops["votes"]);
@@ -1372,8 +1368,7 @@ public bool IsResUnlockedById(int resId)
 			isVotes = false;
 		}
 
-		Coins result2 = new Coins(countMoney, isVotes);
-		return result2;
+		return new Coins(countMoney, isVotes);
 	}
 
     public void ActivateDialog()
@@ -1527,7 +1522,7 @@ public bool IsResUnlockedById(int resId)
         else if (isCity)
         {
             #region TransportationQuest
-            bool flag = false;
+            bool hasSpecialCargo = false;
             bool isTrainStop = false;
             Task taskOfType = null;
             if (Quests.GetTransportQuestType() == 0)
@@ -1564,7 +1559,7 @@ public bool IsResUnlockedById(int resId)
                  && (Quests.GetTransportTaskStartId() == -1)
                  && (taskOfType.objName != "1"))
                 {
-                    flag = true;
+                    hasSpecialCargo = true;
                 }
 
                 // The destination shows the cargo icon on the last step of a running transport
@@ -1573,18 +1568,18 @@ public bool IsResUnlockedById(int resId)
                     (taskOfType.currentValToComplete == taskOfType.valToComplete - 1)) &&
                     ((this.idOnServer == taskOfType.GetSpecialTransportDestinationCity()) && (Quests.GetTransportTaskStartId() == -1) && (taskOfType.objName == "1")))
                 {
-                    flag = true;
+                    hasSpecialCargo = true;
                 }
                 else if (this.idOnServer == taskOfType.GetCityWithSpecialTransportBtn())
                 {
                     if (IsSpecialTransport)
                     {
-                        flag = true;
+                        hasSpecialCargo = true;
                     }
                     isTrainStop = true;
                 }
 
-                if (!flag)
+                if (!hasSpecialCargo)
                 {
                     saluteActive = false;
                     StopBang();
@@ -1592,7 +1587,7 @@ public bool IsResUnlockedById(int resId)
             }
 
 			
-			if (flag && !Core.userInfoReset)
+			if (hasSpecialCargo && !Core.userInfoReset)
 			{
                 icon = AllStationsInfo.specialCargo;
 
@@ -1635,7 +1630,7 @@ public bool IsResUnlockedById(int resId)
                 {
                     scaleStation = new Vector2(0.75f, 0.75f);
                 }
-                stateIcon.transform.localScale = new Vector3(scaleStation.x * (float)icon.width / 100f / myTransform.localScale.x, scaleStation.y * (float)icon.height / 100f / myTransform.localScale.y, 1f);
+                stateIcon.transform.localScale = new Vector3(scaleStation.x * icon.width / 100f / myTransform.localScale.x, scaleStation.y * icon.height / 100f / myTransform.localScale.y, 1f);
                 iconPosition.x = -stateIcon.transform.position.x + myTransform.position.x + getIconShiftX();
                 iconPosition.y = -stateIcon.transform.position.y + iconZOrder;
                 iconPosition.z = -stateIcon.transform.position.z + myTransform.position.z + getIconShiftY();
@@ -1675,7 +1670,7 @@ public bool IsResUnlockedById(int resId)
 			#endregion
 			if (Core.getTime() - treasurer < (TREASURER_TIME_INT * 60000) || immortalTreasurer)
 			{
-				if (!flag)
+				if (!hasSpecialCargo)
 				{
 					icon = AllStationsInfo.tresurer;
 					stateIcon.renderer.enabled = true;
@@ -1685,7 +1680,7 @@ public bool IsResUnlockedById(int resId)
 					stateIcon.transform.localScale = new Vector3((float)icon.width / 100f / transform.localScale.x, (float)icon.height / 100f / myTransform.localScale.y, 1f);
 					iconPosition.x = -stateIcon.transform.position.x + myTransform.position.x + ((!immortalTreasurer) ? 0.65f : iconZOrder);
 					iconPosition.y = -stateIcon.transform.position.y + iconZOrder + iconZOrder;
-					iconPosition.z = -stateIcon.transform.position.z + myTransform.position.z - (float)renderer.material.mainTexture.height * 0.8f / 100f;
+					iconPosition.z = -stateIcon.transform.position.z + myTransform.position.z - renderer.material.mainTexture.height * 0.8f / 100f;
 					stateIcon.transform.Translate(iconPosition.x, -iconPosition.z, iconPosition.y);
 				}
 			}
@@ -1760,7 +1755,7 @@ public bool IsResUnlockedById(int resId)
 				
 				iconPosition.x = -resIcon.transform.position.x + myTransform.position.x + 0.55f;
 				iconPosition.y = -resIcon.transform.position.y + iconZOrder + iconZOrder;
-                iconPosition.z = -resIcon.transform.position.z + myTransform.position.z - (float)renderer.material.mainTexture.height * animatedMatMod * 0.8f / 100f + titleShift;
+                iconPosition.z = -resIcon.transform.position.z + myTransform.position.z - renderer.material.mainTexture.height * animatedMatMod * 0.8f / 100f + titleShift;
 				resIcon.transform.Translate(iconPosition.x, -iconPosition.z, iconPosition.y);
                 
                 touchFRI();
@@ -1826,16 +1821,16 @@ public bool IsResUnlockedById(int resId)
 			AllStationsInfo.addTypeOpenedStation(AllStationsInfo.getStation(idOnServer).getLibraryName());
 		}
 		title = Initializer.Localize(nameObj);
-		Vector3 vector = default(Vector3);
-		vector.x = 0f;
-		vector.y = 0f;
-		vector.z = 0f;
+		Vector3 offset = default(Vector3);
+		offset.x = 0f;
+		offset.y = 0f;
+		offset.z = 0f;
         origTextNameScale = HelpPointers.Instance.nullTextObj.transform.localScale;
-		textName = (GameObject)UnityEngine.Object.Instantiate(HelpPointers.Instance.nullTextObj, vector, Quaternion.identity);
+		textName = (GameObject)UnityEngine.Object.Instantiate(HelpPointers.Instance.nullTextObj, offset, Quaternion.identity);
 		textName.transform.Rotate(90f, 0f, 180f);
-		vector.x = -textName.transform.position.x - myTransform.position.x - ((!isCity) ? 0.24f : iconZOrder);
-		vector.y = -textName.transform.position.y - (-0.5f);
-		vector.z = -textName.transform.position.z - myTransform.position.z + ((!isCity) ? ((float)renderer.material.mainTexture.height * 0.8f / 100f) : 1.2f) + titleShift;
+		offset.x = -textName.transform.position.x - myTransform.position.x - ((!isCity) ? 0.24f : iconZOrder);
+		offset.y = -textName.transform.position.y - (-0.5f);
+		offset.z = -textName.transform.position.z - myTransform.position.z + ((!isCity) ? (renderer.material.mainTexture.height * 0.8f / 100f) : 1.2f) + titleShift;
 		if (!isCity)
 		{
 			textName.GetComponent<SceneText>().Hide();
@@ -1845,24 +1840,24 @@ public bool IsResUnlockedById(int resId)
 		{
 			textName.GetComponent<SceneText>().ResetText(title);
 		}
-		textName.transform.Translate(vector.x, vector.z, vector.y);
+		textName.transform.Translate(offset.x, offset.z, offset.y);
 		textName.transform.parent = myTransform;
-		GameObject gameObject = GameObject.Find("question");
-		stateIcon = (GameObject)UnityEngine.Object.Instantiate(gameObject, Vector3.zero, gameObject.transform.rotation);
+		GameObject questionTemplate = GameObject.Find("question");
+		stateIcon = (GameObject)UnityEngine.Object.Instantiate(questionTemplate, Vector3.zero, questionTemplate.transform.rotation);
 		stateIcon.transform.parent = myTransform;
 		stateIcon.renderer.enabled = false;
 		if (!isCity)
 		{
-			resIcon = (GameObject)UnityEngine.Object.Instantiate(gameObject, Vector3.zero, gameObject.transform.rotation);
+			resIcon = (GameObject)UnityEngine.Object.Instantiate(questionTemplate, Vector3.zero, questionTemplate.transform.rotation);
 			resIcon.transform.parent = myTransform;	
 			resIcon.renderer.enabled = false;
 		}
 		updateAnim();
 		updateIcons();
-		int num = System.Convert.ToInt32(Core.getConstant("TIME_STATE_ICON_ANIM"));
+		int stateIconAnimTime = System.Convert.ToInt32(Core.getConstant("TIME_STATE_ICON_ANIM"));
 		// The bounce interval is 80% of the constant plus or minus 30% random, so stations do not
 		// bounce in sync. Example: 10 gives 5 to 11.
-		timer = new Timer((float)num * 0.8f + UnityEngine.Random.Range(0f - (float)num * 0.3f, (float)num * 0.3f));
+		timer = new Timer(stateIconAnimTime * 0.8f + UnityEngine.Random.Range(0f - stateIconAnimTime * 0.3f, stateIconAnimTime * 0.3f));
 		timer.StartTimer();
 		scale = myTransform.localScale;
 	}
@@ -1925,13 +1920,13 @@ public bool IsResUnlockedById(int resId)
                 otherStation = _train.railWay.station2;
             }
 
-            double num = Core.getTime();
+            double curTime = Core.getTime();
             if (otherStation.isCity)
             {
                 // The previous conversion time is kept before being reset, so the city-to-city
                 // count still uses the old span.
-                double locTime = (double)_train.conv_time;
-                _train.conv_time = (double)num;
+                double locTime = _train.conv_time;
+                _train.conv_time = curTime;
                 _train.saveTrainState();
                 if (isCity && _train.convers_resource == SPECIAL_TRANSPORT)
                 {
@@ -1944,13 +1939,13 @@ public bool IsResUnlockedById(int resId)
                 }
                 else
                 {
-                    ResGetterForCitys.updateResCount(this, otherStation, (RailWay)_train.railWay, otherStation.convers_resource, num, locTime);
+                    ResGetterForCitys.updateResCount(this, otherStation, _train.railWay, otherStation.convers_resource, curTime, locTime);
                 }
             }
             else
             {
-                ResGetterForCitys.updateResCount(this, otherStation, (RailWay)_train.railWay, _train.convers_resource, num, _train.conv_time);
-                _train.conv_time = num;
+                ResGetterForCitys.updateResCount(this, otherStation, _train.railWay, _train.convers_resource, curTime, _train.conv_time);
+                _train.conv_time = curTime;
                 _train.saveTrainState();
                 otherStation.saveStationState();
             }
@@ -1987,7 +1982,7 @@ public bool IsResUnlockedById(int resId)
             }
         }
 
-        ArrayList sortedFabricResources = (ArrayList)AllStationsInfo.factProd[(object)getLibraryName()];
+        ArrayList sortedFabricResources = (ArrayList)AllStationsInfo.factProd[getLibraryName()];
         int local_convers_resource = convers_resource;
         int countRes = 0;
         bool itNormalTransportation = false;
@@ -2188,23 +2183,23 @@ public bool IsResUnlockedById(int resId)
         Hashtable shops = (Hashtable)shopInfo["shops"];
         Hashtable sty = (Hashtable)shops["1"];
         Hashtable store = (Hashtable)sty[shopLevel.ToString()];
-        float num = (float)(1.0 + (double)System.Convert.ToInt32((string)store["bonus"]) / 100.0);
+        float shopMultiplier = (float)(1.0 + (double)System.Convert.ToInt32((string)store["bonus"]) / 100.0);
 
         Hashtable sty2 = (Hashtable)shops["3"];
         Hashtable store2 = (Hashtable)sty2[academyLevel.ToString()];
-        float num2xp = (float)(1.0 + (double)System.Convert.ToInt32((string)store2["bonus"]) / 100.0);
+        float academyMultiplier = (float)(1.0 + (double)System.Convert.ToInt32((string)store2["bonus"]) / 100.0);
 
         Hashtable sty3 = (Hashtable)shops["4"];
         Hashtable store3 = (Hashtable)sty3[townhallLevel.ToString()];
-        float num3 = (float)(1.0 + (double)System.Convert.ToInt32((string)store3["bonus"]) / 100.0);
+        float townhallMultiplier = (float)(1.0 + (double)System.Convert.ToInt32((string)store3["bonus"]) / 100.0);
 
         float monMulByConsumable = BoostController.getCurrentMonFactor();
 
         // Money is multiplied by the resource, shop, townhall and boost factors; experience uses
         // academy and townhall instead of shop.
-        ceilingCount = (int)(ceilingCount * priceBonusOnResource * num * num3 * monMulByConsumable);
+        ceilingCount = (int)(ceilingCount * priceBonusOnResource * shopMultiplier * townhallMultiplier * monMulByConsumable);
         Core.addMoney(ceilingCount, 800 + resId);
-        ceilingXP = (int)(ceilingXP * num2xp * num3 * BoostController.getCurrentExpFactor());
+        ceilingXP = (int)(ceilingXP * academyMultiplier * townhallMultiplier * BoostController.getCurrentExpFactor());
         if (TaskController.ControllerState != 3)
         {
             Core.addExp(ceilingXP, 800 + resId);
@@ -2264,15 +2259,15 @@ public bool IsResUnlockedById(int resId)
         Hashtable shops = (Hashtable)shopInfo["shops"];
         Hashtable sty = (Hashtable)shops["1"];
         Hashtable store = (Hashtable)sty[shopLevel.ToString()];
-        float num = (float)(1.0 + (double)System.Convert.ToInt32((string)store["bonus"]) / 100.0);
+        float shopMultiplier = (float)(1.0 + (double)System.Convert.ToInt32((string)store["bonus"]) / 100.0);
 
         Hashtable sty3 = (Hashtable)shops["4"];
         Hashtable store3 = (Hashtable)sty3[townhallLevel.ToString()];
-        float num3 = (float)(1.0 + (double)System.Convert.ToInt32((string)store3["bonus"]) / 100.0);
+        float townhallMultiplier = (float)(1.0 + (double)System.Convert.ToInt32((string)store3["bonus"]) / 100.0);
 
         float monMulByConsumable = BoostController.getCurrentMonFactor();
 
-        ceilingCount = (int)(ceilingCount * priceBonusOnResource * num * num3 * monMulByConsumable);
+        ceilingCount = (int)(ceilingCount * priceBonusOnResource * shopMultiplier * townhallMultiplier * monMulByConsumable);
         Core.addMoney(ceilingCount, 800 + resId);
         TaskSignalReceiver.OnResourceSold(resId, (int)(countRes * 1), idOnServer);
     }
@@ -2438,8 +2433,7 @@ public bool IsResUnlockedById(int resId)
         Forex.OnContractLaunched(((ResourseInfo)sortedFabProd[idRes]).typeID);
         convers_resource = ((ResourseInfo)sortedFabProd[idRes]).typeID;
         lastConversResource = convers_resource;
-        double time = Core.getTime();
-        convers_start = time;
+        convers_start = Core.getTime();
         dropConvTimeAllTrains();
         if (((ResourseInfo)sortedFabProd[idRes]).pos < 5)
         {
@@ -2481,8 +2475,7 @@ public bool IsResUnlockedById(int resId)
         Forex.OnContractLaunched(contractId);
         convers_resource = contractId;
         lastConversResource = convers_resource;
-        double time = Core.getTime();
-        convers_start = time;
+        convers_start = Core.getTime();
         dropConvTimeAllTrains();
         updateIcons();
         saveStationState();
@@ -2508,8 +2501,7 @@ public bool IsResUnlockedById(int resId)
                 Forex.OnContractLaunched(((ResourseInfo)sortedFabProd[idRes]).typeID);
                 convers_resource = ((ResourseInfo)sortedFabProd[idRes]).typeID;
                 lastConversResource = convers_resource;
-                double time = Core.getTime();
-                convers_start = time;
+                convers_start = Core.getTime();
                 dropConvTimeAllTrains();
                 if (((ResourseInfo)sortedFabProd[idRes]).pos < 5)
                 {
@@ -2617,8 +2609,7 @@ public bool IsResUnlockedById(int resId)
         // gives 1, tier 2 gives 2, tier 3 and up gives 3.
         if (convers_resource == 0 || (convers_resource == 1 && getLevel() == 2) || (convers_resource == 2 && getLevel() >= 3))
         {
-            double time = Core.getTime();
-            convers_start = time;
+            convers_start = Core.getTime();
             dropConvTimeAllTrains();
             convers_resource = 1;
             if (getLevel() > 2)
@@ -2693,8 +2684,7 @@ public bool IsResUnlockedById(int resId)
             }
             else
             {
-                double time = Core.getTime();
-                convers_start = time;
+                convers_start = Core.getTime();
                 dropConvTimeAllTrains();
                 IsSpecialTransport = true;
                 tempTask.objName = "1";
@@ -2848,16 +2838,14 @@ public bool IsResUnlockedById(int resId)
             localAirship.transform.localPosition = new Vector3(localAirship.transform.position.x-0.3f, localAirship.transform.position.y-airshipZOrder, localAirship.transform.position.z - 0.9f);
             localAirship.transform.parent = this.myTransform;
             AirshipObj = localAirship;
-            AirshipScript AirshipScrp = AirshipObj.GetComponent<AirshipScript>();
-            AirshipScrp.setStartTime(0);
+            AirshipObj.GetComponent<AirshipScript>().setStartTime(0);
         }
         else
         {
             GameObject localAirship = (GameObject)UnityEngine.Object.Instantiate(AirshipPrefab, new Vector3(15, 15, 15), this.transform.rotation);
             localAirship.transform.parent = this.myTransform;
             AirshipObj = localAirship;
-            AirshipScript AirshipScrp = AirshipObj.GetComponent<AirshipScript>();
-            AirshipScrp.setStartTime(airship_time);
+            AirshipObj.GetComponent<AirshipScript>().setStartTime(airship_time);
         }
     }
 
@@ -3045,8 +3033,7 @@ public bool IsResUnlockedById(int resId)
 		airship_friend = string.Empty;
 		treasurer = 0.0;
 		immortalTreasurer = false;
-		double time = Core.getTime();
-		convers_start = time;
+		convers_start = Core.getTime();
 		ArrayList param = new ArrayList();
 		param.Add(idOnServer);
 		if (isCity)
@@ -3082,8 +3069,7 @@ public bool IsResUnlockedById(int resId)
         nameObj = _nameObj;
         libraryItemName = _libraryItemName;
         // The server id is the object name after its first two characters.
-        string num = nameObj.Remove(0, 2);
-        idOnServer = System.Convert.ToInt32(num);
+        idOnServer = System.Convert.ToInt32(nameObj.Remove(0, 2));
         if (libraryItemName == "City")
         {
             isCity = true;
