@@ -63,7 +63,7 @@ public class UIGoldMoneyDialog : UIDialog
 		this.width = this.dlgWidth;
 		this.height = this.dlgHeight;
 		base.BasicStart();
-		this.MoneyInfo2Rect.x = (float)this.width * 0.61f;
+		this.MoneyInfo2Rect.x = this.width * 0.61f;
 		this.MoneyInfo2Rect.y = 50f;
 		this.strikeout = base.UILoadTexture("GUI/panels/strikeout");
 		this.title = DialogBase._("moneyTitle");
@@ -74,13 +74,13 @@ public class UIGoldMoneyDialog : UIDialog
 	{
 		// Centers the window on a 1024-wide layout. For width 745 that gives (1024 - 745) / 2 =
 		// 139, then minus left.
-		this.TopDialogRealrect = new Rect((float)((1024 - this.dlgWidth) / 2 - this.left), 10f, (float)(this.dlgWidth - 2), (float)(this.dlgHeight - 4));
+		this.TopDialogRealrect = new Rect((1024 - this.dlgWidth) / 2 - this.left, 10f, this.dlgWidth - 2, this.dlgHeight - 4);
 		base.DrawWindowCenter(this.TopDialogRealrect);
 		base.DrawWindowBorder(this.TopDialogRealrect);
 		// The inner panel leaves 133 pixels at the bottom of the dialog height. The free-coins or
 		// starter kit area is drawn in that space.
-		base.DrawWindowCenter(UIDialog.backWnd, new Rect(45f, 55f, (float)(this.dlgWidth - 55), (float)(this.dlgHeight - 133)), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f), false);
-		base.DrawWindowBorder(UIDialog.backWnd, new Rect(45f, 55f, (float)(this.dlgWidth - 55), (float)(this.dlgHeight - 133)), 8f, 8f, 8f, 8f);
+		base.DrawWindowCenter(UIDialog.backWnd, new Rect(45f, 55f, this.dlgWidth - 55, this.dlgHeight - 133), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f), false);
+		base.DrawWindowBorder(UIDialog.backWnd, new Rect(45f, 55f, this.dlgWidth - 55, this.dlgHeight - 133), 8f, 8f, 8f, 8f);
 	}
 
 	/// <summary>
@@ -90,9 +90,8 @@ public class UIGoldMoneyDialog : UIDialog
 	/// </summary>
 	private void DrawStrikedOutText(Rect rc, string text, UITextStyle tStyle)
 	{
-		Vector2 vector2 = new Vector2((float)text.Length * 9f, 20f);
-		TextAnchor alignment = tStyle.alignment;
-		switch (alignment)
+		Vector2 textSize = new Vector2(text.Length * 9f, 20f);
+		switch (tStyle.alignment)
 		{
 			case TextAnchor.MiddleLeft:
 			{
@@ -100,13 +99,13 @@ public class UIGoldMoneyDialog : UIDialog
 				// The bar is 10% of a 20-pixel line tall, so 2 pixels, and it is centered
 				// vertically. Each end sticks out by 1 pixel. For "1500" it is 4 * 9 + 2 = 38
 				// wide.
-				base.GUIDrawTexture(new Rect(rc.xMin - vector2.y * 0.05f, rc.yMin + rc.height * 0.5f - vector2.y * 0.05f, vector2.x + vector2.y * 0.1f, vector2.y * 0.1f), this.strikeout);
+				base.GUIDrawTexture(new Rect(rc.xMin - textSize.y * 0.05f, rc.yMin + rc.height * 0.5f - textSize.y * 0.05f, textSize.x + textSize.y * 0.1f, textSize.y * 0.1f), this.strikeout);
 				break;
 			}
 			case TextAnchor.MiddleRight:
 			{
 				base.GUILabel(rc, text, tStyle);
-				base.GUIDrawTexture(new Rect(rc.xMax - vector2.x - vector2.y * 0.05f, rc.yMin + rc.height * 0.5f - vector2.y * 0.05f, vector2.x + vector2.y * 0.1f, vector2.y * 0.1f), this.strikeout);
+				base.GUIDrawTexture(new Rect(rc.xMax - textSize.x - textSize.y * 0.05f, rc.yMin + rc.height * 0.5f - textSize.y * 0.05f, textSize.x + textSize.y * 0.1f, textSize.y * 0.1f), this.strikeout);
 				break;
 			}
 			default:
@@ -118,150 +117,142 @@ public class UIGoldMoneyDialog : UIDialog
 
 	public override void DialogInit(int wnd)
 	{
-		UITextStyle uITextStyle = new UITextStyle(UIDialog.smallStyle)
+		UITextStyle rowStyle = new UITextStyle(UIDialog.smallStyle)
 		{
 			alignment = TextAnchor.MiddleLeft,
 			color = DialogBase.labelColor
 		};
-		UITextStyle uITextStyle1 = new UITextStyle(UIDialog.titleStyle)
+		UITextStyle headerStyle = new UITextStyle(UIDialog.titleStyle)
 		{
 			alignment = TextAnchor.MiddleCenter
 		};
-		Rect rect = new Rect(45f, this.MoneyInfo2Rect.y + 15f, 342f, 100f);
-		base.GUILabel(rect, DialogBase._("GoldMoneyInfo"), uITextStyle1);
-		base.GUIDrawTexture(new Rect(285f, 180f, (float)this.dollagBag.width * 1.5f, (float)this.dollagBag.height * 1.5f), this.dollagBag);
+		base.GUILabel(new Rect(45f, this.MoneyInfo2Rect.y + 15f, 342f, 100f), DialogBase._("GoldMoneyInfo"), headerStyle);
+		base.GUIDrawTexture(new Rect(285f, 180f, this.dollagBag.width * 1.5f, this.dollagBag.height * 1.5f), this.dollagBag);
 		// Row pitch for the pack list. Pack i is drawn at MoneyInfo2Rect.y + 20 + 60 * i, so a
 		// tall list runs into the lower section.
-		int num = 60;
+		int rowPitch = 60;
 		for (int i = 0; i < Bank.GetNumberOfPaymentItems(); i++)
 		{
-			int num2 = 0;
+			int packIndex = 0;
 			// A fresh copy made inside each loop pass, so every button's lambda keeps its own pack
 			// index rather than the final value of i.
-			num2 = i;
-			float single = 2f;
-			Rect rect1 = new Rect(395f, this.MoneyInfo2Rect.y + 20f + (float)(num * i), (float)UIDialog.btnGold1.width * single, (float)UIDialog.btnGold1.height);
-			UIZoomButton uIZoomButton = (UIZoomButton)base.GUIButton(rect1, UIDialog.btnGold1, () => this.BuyButtonOnClick(num2, true), new Action<UIButton>(this.BuyButtonOnEnter));
-			uIZoomButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
+			packIndex = i;
+			float scale = 2f;
+			UIZoomButton buyButton = (UIZoomButton)base.GUIButton(new Rect(395f, this.MoneyInfo2Rect.y + 20f + rowPitch * i, UIDialog.btnGold1.width * scale, UIDialog.btnGold1.height), UIDialog.btnGold1, () => this.BuyButtonOnClick(packIndex, true), new Action<UIButton>(this.BuyButtonOnEnter));
+			buyButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
 		}
 		// Column layout. The 200-wide right-aligned amount ends at x 470 and its coin sits at 475.
 		// The bonus ends at 595, and the price starts at 650.
-		int num3 = 200;
-		int num4 = 5;
-		int num5 = 470;
-		int num6 = 595;
-		int num7 = 650;
+		int columnWidth = 200;
+		int coinGap = 5;
+		int amountRight = 470;
+		int bonusRight = 595;
+		int priceLeft = 650;
 		for (int j = 0; j < Bank.GetNumberOfPaymentItems(); j++)
 		{
 			// The style is shared with the price label. It is set to right-aligned for the amounts
 			// here and set back to left at the end of each row.
-			uITextStyle.alignment = TextAnchor.MiddleRight;
-			Rect rect2 = new Rect((float)(num5 - num3), this.MoneyInfo2Rect.y + 20f + (float)(num * j), (float)num3, (float)UIDialog.btnGold1.height);
+			rowStyle.alignment = TextAnchor.MiddleRight;
+			Rect cellRect = new Rect(amountRight - columnWidth, this.MoneyInfo2Rect.y + 20f + rowPitch * j, columnWidth, UIDialog.btnGold1.height);
 			// During a discount the old value is struck out and drawn 10% lower. The new value is
 			// drawn 10% higher than the row. The false argument appears to ask for the amount
 			// without the discount.
 			if (Bank.GetPaymentDiscount() != 0)
 			{
-				rect2.y = rect2.y + rect2.height * 0.1f;
+				cellRect.y = cellRect.y + cellRect.height * 0.1f;
 				// Amounts are scaled by Core.deflatio and then cut to int, so 1000 * 0.95 gives
 				// 950 and fractions are dropped.
-				this.DrawStrikedOutText(rect2, ((int)((float)Bank.GetPaymentGoldBase(j, false) * Core.deflatio)).ToString(), uITextStyle);
-				rect2.y = rect2.y - rect2.height * 0.2f;
-				base.GUILabel(rect2, ((int)((float)Bank.GetPaymentGoldBase(j) * Core.deflatio)).ToString(), uITextStyle);
+				this.DrawStrikedOutText(cellRect, ((int)((float)Bank.GetPaymentGoldBase(j, false) * Core.deflatio)).ToString(), rowStyle);
+				cellRect.y = cellRect.y - cellRect.height * 0.2f;
+				base.GUILabel(cellRect, ((int)((float)Bank.GetPaymentGoldBase(j) * Core.deflatio)).ToString(), rowStyle);
 			}
 			else
 			{
-				base.GUILabel(rect2, ((int)((float)Bank.GetPaymentGoldBase(j) * Core.deflatio)).ToString(), uITextStyle);
+				base.GUILabel(cellRect, ((int)((float)Bank.GetPaymentGoldBase(j) * Core.deflatio)).ToString(), rowStyle);
 			}
-			base.GUIDrawTexture(new Rect((float)(num5 + num4), this.MoneyInfo2Rect.y + 25f + (float)(num * j), (float)UIDialog.coinsGold.width, (float)UIDialog.coinsGold.height), UIDialog.coinsGold);
+			base.GUIDrawTexture(new Rect(amountRight + coinGap, this.MoneyInfo2Rect.y + 25f + rowPitch * j, UIDialog.coinsGold.width, UIDialog.coinsGold.height), UIDialog.coinsGold);
 			// The bonus column and its coin icon are drawn only for packs whose bonus is above
 			// zero.
 			if (Bank.GetPaymentGoldBonus(j) > 0)
 			{
-				rect2 = new Rect((float)(num6 - num3), this.MoneyInfo2Rect.y + 20f + (float)(num * j), (float)num3, (float)UIDialog.btnGold1.height);
+				cellRect = new Rect(bonusRight - columnWidth, this.MoneyInfo2Rect.y + 20f + rowPitch * j, columnWidth, UIDialog.btnGold1.height);
 				if (Bank.GetPaymentDiscount() != 0)
 				{
-					rect2.y = rect2.y + rect2.height * 0.1f;
-					this.DrawStrikedOutText(rect2, string.Concat("+ ", ((int)((float)Bank.GetPaymentGoldBonus(j, false) * Core.deflatio)).ToString()), uITextStyle);
-					rect2.y = rect2.y - rect2.height * 0.2f;
-					base.GUILabel(rect2, string.Concat("+ ", ((int)((float)Bank.GetPaymentGoldBonus(j) * Core.deflatio)).ToString()), uITextStyle);
+					cellRect.y = cellRect.y + cellRect.height * 0.1f;
+					this.DrawStrikedOutText(cellRect, string.Concat("+ ", ((int)((float)Bank.GetPaymentGoldBonus(j, false) * Core.deflatio)).ToString()), rowStyle);
+					cellRect.y = cellRect.y - cellRect.height * 0.2f;
+					base.GUILabel(cellRect, string.Concat("+ ", ((int)((float)Bank.GetPaymentGoldBonus(j) * Core.deflatio)).ToString()), rowStyle);
 				}
 				else
 				{
-					base.GUILabel(rect2, string.Concat("+ ", ((int)((float)Bank.GetPaymentGoldBonus(j) * Core.deflatio)).ToString()), uITextStyle);
+					base.GUILabel(cellRect, string.Concat("+ ", ((int)((float)Bank.GetPaymentGoldBonus(j) * Core.deflatio)).ToString()), rowStyle);
 				}
-				base.GUIDrawTexture(new Rect((float)(num6 + num4), this.MoneyInfo2Rect.y + 25f + (float)(num * j), (float)UIDialog.coinsGold.width, (float)UIDialog.coinsGold.height), UIDialog.coinsGold);
+				base.GUIDrawTexture(new Rect(bonusRight + coinGap, this.MoneyInfo2Rect.y + 25f + rowPitch * j, UIDialog.coinsGold.width, UIDialog.coinsGold.height), UIDialog.coinsGold);
 			}
-			uITextStyle.alignment = TextAnchor.MiddleLeft;
+			rowStyle.alignment = TextAnchor.MiddleLeft;
 			// The price is printed as it is, with no deflatio scaling, unlike the coin amounts.
-			base.GUILabel(new Rect((float)num7, this.MoneyInfo2Rect.y + 20f + (float)(num * j), (float)num3, (float)UIDialog.btnGold1.height), string.Concat("= $", Bank.GetPaymentPrice(j).ToString()), uITextStyle);
+			base.GUILabel(new Rect(priceLeft, this.MoneyInfo2Rect.y + 20f + rowPitch * j, columnWidth, UIDialog.btnGold1.height), string.Concat("= $", Bank.GetPaymentPrice(j).ToString()), rowStyle);
 		}
 		if (!this.specialOffer)
 		{
 			base.GUIDrawTexture(new Rect(20f, 143f, 246.00002f, 370.80002f), this.GirlDone);
-			UIZoomButton uIZoomButton1 = (UIZoomButton)base.GUIButton(new Rect(200f, 445f, 500f, (float)(UIDialog.btnGold1.height + 10)), UIDialog.btnGold1, () => {
+			UIZoomButton freeCoinsButton = (UIZoomButton)base.GUIButton(new Rect(200f, 445f, 500f, UIDialog.btnGold1.height + 10), UIDialog.btnGold1, () => {
 				DialogController.ShowElriNixGoldMoneyDialog();
 				// The dialog closes itself after it opens the free-coins dialog, so the two are
 				// not shown at once.
 				this.Deactivate();
 			}, new Action<UIButton>(this.BuyButtonOnEnter));
-			uIZoomButton1.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
-			UITextStyle uITextStyle2 = new UITextStyle(UIDialog.titleStyle)
+			freeCoinsButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
+			UITextStyle freeCoinsStyle = new UITextStyle(UIDialog.titleStyle)
 			{
 				color = DialogBase.shadowColor,
 				alignment = TextAnchor.MiddleCenter
 			};
-			base.GUILabel(new Rect(200f, 440f, 500f, (float)UIDialog.btnGold1.height * 1.25f), DialogBase._("gj_freeCoins"), uITextStyle2);
-			base.GUIDrawTexture(new Rect(235f, 450f, (float)this.elrinixCoins.width, (float)this.elrinixCoins.height), this.elrinixCoins, -1);
+			base.GUILabel(new Rect(200f, 440f, 500f, UIDialog.btnGold1.height * 1.25f), DialogBase._("gj_freeCoins"), freeCoinsStyle);
+			base.GUIDrawTexture(new Rect(235f, 450f, this.elrinixCoins.width, this.elrinixCoins.height), this.elrinixCoins, -1);
 		}
 		else
 		{
 			base.DrawWindowCenter(UIDialog.backWnd, new Rect(180f, 430f, 540f, 215f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f), false);
 			base.DrawWindowBorder(UIDialog.backWnd, new Rect(180f, 430f, 540f, 215f), 8f, 8f, 8f, 8f);
 			base.GUIDrawTexture(new Rect(-10f, 178f, 369f, 556.2f), this.GirlDone);
-			base.GUILabel(new Rect(330f, 440f, 350f, 30f), DialogBase._("StarterKit"), uITextStyle1);
-			float single1 = 2f;
-			Rect rect8 = new Rect(345f, 467f, (float)UIDialog.btnGold1.width * single1, (float)UIDialog.btnGold1.height);
-			base.GUIButton(rect8, UIDialog.btnGold1, () => this.SpecialOfferButtonClick(), new Action<UIButton>(this.BuyButtonOnEnter));
-			UITextStyle uITextStyle3 = new UITextStyle(UIDialog.titleStyle)
+			base.GUILabel(new Rect(330f, 440f, 350f, 30f), DialogBase._("StarterKit"), headerStyle);
+			float scale = 2f;
+			base.GUIButton(new Rect(345f, 467f, UIDialog.btnGold1.width * scale, UIDialog.btnGold1.height), UIDialog.btnGold1, () => this.SpecialOfferButtonClick(), new Action<UIButton>(this.BuyButtonOnEnter));
+			UITextStyle buttonLabelStyle = new UITextStyle(UIDialog.titleStyle)
 			{
 				color = DialogBase.shadowColor,
 				alignment = TextAnchor.MiddleCenter
 			};
-			base.GUILabel(new Rect(360f, 467f, 300f, 50f), string.Concat(DialogBase._("buy"), "!    $", Bank.GetStarterKitPrice().ToString()), uITextStyle3);
+			base.GUILabel(new Rect(360f, 467f, 300f, 50f), string.Concat(DialogBase._("buy"), "!    $", Bank.GetStarterKitPrice().ToString()), buttonLabelStyle);
 			// The tile background is drawn at half its texture size. The five reward tiles are
 			// spaced 100 apart, from x 210 to 610.
-			UITexture uITexture = base.UILoadTexture("emptyPanel");
-			Rect rect3 = new Rect(210f, 525f, (float)(uITexture.width / 2), (float)(uITexture.height / 2));
-			base.GUIDrawTexture(rect3, uITexture);
-			base.GUIDrawTexture(new Rect(240f, 545f, (float)UIDialog.coinsSilver.width, (float)UIDialog.coinsSilver.height), UIDialog.coinsSilver);
-			base.Label3D(new Rect(208f, 580f, (float)(uITexture.width / 2), 50f), Core.getConstant("SpecialOfferSilver").ToString(), DialogBase.shadowColor);
-			Rect rect4 = new Rect(310f, 525f, (float)(uITexture.width / 2), (float)(uITexture.height / 2));
-			base.GUIDrawTexture(rect4, uITexture);
-			base.GUIDrawTexture(new Rect(340f, 545f, (float)UIDialog.coinsGold.width, (float)UIDialog.coinsGold.height), UIDialog.coinsGold);
-			base.Label3D(new Rect(308f, 580f, (float)(uITexture.width / 2), 50f), Core.getConstant("SpecialOfferGold").ToString(), DialogBase.shadowColor);
-			Rect rect5 = new Rect(410f, 525f, (float)(uITexture.width / 2), (float)(uITexture.height / 2));
-			base.GUIDrawTexture(rect5, uITexture);
-			UITexture uITexture1 = base.UILoadTexture("GUI/trains/parr4");
-			base.GUIDrawTexture(new Rect(410f, 530f, (float)uITexture1.width / 1.9f, (float)uITexture1.height / 1.9f), uITexture1);
-			base.Label3D(new Rect(410f, 580f, (float)(uITexture.width / 2), 50f), "x5", DialogBase.shadowColor);
-			Rect rect6 = new Rect(510f, 525f, (float)(uITexture.width / 2), (float)(uITexture.height / 2));
-			base.GUIDrawTexture(rect6, uITexture);
-			UITexture uITexture2 = base.UILoadTexture("GUI/unlock_rails_dialog/railtype2");
-			base.GUIDrawTexture(new Rect(515f, 540f, (float)uITexture2.width, (float)uITexture2.height), uITexture2);
-			base.Label3D(new Rect(510f, 580f, (float)(uITexture.width / 2), 50f), DialogBase._("unlock"), DialogBase.shadowColor);
-			Rect rect7 = new Rect(610f, 525f, (float)(uITexture.width / 2), (float)(uITexture.height / 2));
-			base.GUIDrawTexture(rect7, uITexture);
-			UITexture uITexture3 = base.UILoadTexture("GUI/task/townhall_upgrade");
-			base.GUIDrawTexture(new Rect(625f, 530f, (float)uITexture3.width / 1.1f, (float)uITexture3.height / 1.1f), uITexture3);
-			base.Label3D(new Rect(610f, 581f, (float)(uITexture.width / 2), 50f), DialogBase._("Upgrade"), DialogBase.shadowColor);
-			UIZoomButton uIZoomButton2 = (UIZoomButton)base.GUIButton(new Rect(200f, 665f, 500f, (float)(UIDialog.btnGold1.height + 10)), UIDialog.btnGold1, () => {
+			UITexture emptyPanel = base.UILoadTexture("emptyPanel");
+			base.GUIDrawTexture(new Rect(210f, 525f, emptyPanel.width / 2, emptyPanel.height / 2), emptyPanel);
+			base.GUIDrawTexture(new Rect(240f, 545f, UIDialog.coinsSilver.width, UIDialog.coinsSilver.height), UIDialog.coinsSilver);
+			base.Label3D(new Rect(208f, 580f, emptyPanel.width / 2, 50f), Core.getConstant("SpecialOfferSilver").ToString(), DialogBase.shadowColor);
+			base.GUIDrawTexture(new Rect(310f, 525f, emptyPanel.width / 2, emptyPanel.height / 2), emptyPanel);
+			base.GUIDrawTexture(new Rect(340f, 545f, UIDialog.coinsGold.width, UIDialog.coinsGold.height), UIDialog.coinsGold);
+			base.Label3D(new Rect(308f, 580f, emptyPanel.width / 2, 50f), Core.getConstant("SpecialOfferGold").ToString(), DialogBase.shadowColor);
+			base.GUIDrawTexture(new Rect(410f, 525f, emptyPanel.width / 2, emptyPanel.height / 2), emptyPanel);
+			UITexture trainIcon = base.UILoadTexture("GUI/trains/parr4");
+			base.GUIDrawTexture(new Rect(410f, 530f, (float)trainIcon.width / 1.9f, (float)trainIcon.height / 1.9f), trainIcon);
+			base.Label3D(new Rect(410f, 580f, emptyPanel.width / 2, 50f), "x5", DialogBase.shadowColor);
+			base.GUIDrawTexture(new Rect(510f, 525f, emptyPanel.width / 2, emptyPanel.height / 2), emptyPanel);
+			UITexture railIcon = base.UILoadTexture("GUI/unlock_rails_dialog/railtype2");
+			base.GUIDrawTexture(new Rect(515f, 540f, railIcon.width, railIcon.height), railIcon);
+			base.Label3D(new Rect(510f, 580f, emptyPanel.width / 2, 50f), DialogBase._("unlock"), DialogBase.shadowColor);
+			base.GUIDrawTexture(new Rect(610f, 525f, emptyPanel.width / 2, emptyPanel.height / 2), emptyPanel);
+			UITexture townhallIcon = base.UILoadTexture("GUI/task/townhall_upgrade");
+			base.GUIDrawTexture(new Rect(625f, 530f, (float)townhallIcon.width / 1.1f, (float)townhallIcon.height / 1.1f), townhallIcon);
+			base.Label3D(new Rect(610f, 581f, emptyPanel.width / 2, 50f), DialogBase._("Upgrade"), DialogBase.shadowColor);
+			UIZoomButton freeCoinsButton = (UIZoomButton)base.GUIButton(new Rect(200f, 665f, 500f, UIDialog.btnGold1.height + 10), UIDialog.btnGold1, () => {
 				DialogController.ShowElriNixGoldMoneyDialog();
 				this.Deactivate();
 			}, new Action<UIButton>(this.BuyButtonOnEnter));
-			uIZoomButton2.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
-			base.GUILabel(new Rect(200f, 660f, 500f, (float)UIDialog.btnGold1.height * 1.25f), DialogBase._("gj_freeCoins"), uITextStyle3);
-			base.GUIDrawTexture(new Rect(235f, 670f, (float)this.elrinixCoins.width, (float)this.elrinixCoins.height), this.elrinixCoins, -1);
+			freeCoinsButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
+			base.GUILabel(new Rect(200f, 660f, 500f, UIDialog.btnGold1.height * 1.25f), DialogBase._("gj_freeCoins"), buttonLabelStyle);
+			base.GUIDrawTexture(new Rect(235f, 670f, this.elrinixCoins.width, this.elrinixCoins.height), this.elrinixCoins, -1);
 		}
 	}
 
