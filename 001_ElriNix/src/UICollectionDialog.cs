@@ -270,11 +270,11 @@ public class UICollectionDialog : UIDialog
     //Вишлист - это то что там наверху есть. А чтобы нормально общаться с японцами, необходимо вот так называть, сейчас в игре называется ПОсылка
     private void createWishList()
     {
-        string str = DialogBase._("wishList");
-        Rect label1Pos = new Rect(65f, 25f, 740f, btnGold1.height * 0.8f);
+        string wishListTitle = DialogBase._("wishList");
+        Rect wishListLabelPos = new Rect(65f, 25f, 740f, btnGold1.height * 0.8f);
 
-        var label1 = GUILabel(label1Pos, str, (useBigFonts ? collectNameStyleBig : collectNameStyle));
-        scroller.addChild(label1);
+        var wishListLabel = GUILabel(wishListLabelPos, wishListTitle, (useBigFonts ? collectNameStyleBig : collectNameStyle));
+        scroller.addChild(wishListLabel);
 
         // Five fixed wish slots; each gets a background, a tap target that rebuys the slot's item,
         // and a frame, all spaced by the panel texture width.
@@ -341,9 +341,9 @@ public class UICollectionDialog : UIDialog
             this.scroller.addChild(BackgroundCenter);
             this.scroller.addChild(BackgroundBorder);
 
-            var label2Pos = new Rect(94 + CollectionPanelTex.width * 5, 80, 170, 30);
-            UITextInstance label2 = this.GUILabel(label2Pos, DialogBase._("share"), (useBigFonts ? collectNameStyleBig : collectNameStyle));
-            this.scroller.addChild(label2);
+            var shareLabelPos = new Rect(94 + CollectionPanelTex.width * 5, 80, 170, 30);
+            UITextInstance shareLabel = this.GUILabel(shareLabelPos, DialogBase._("share"), (useBigFonts ? collectNameStyleBig : collectNameStyle));
+            this.scroller.addChild(shareLabel);
         }
 
         updateWishList();
@@ -513,9 +513,9 @@ public class UICollectionDialog : UIDialog
             }
             // Centres the item picture in slot i; charge item textures are drawn at half size, so
             // their half-extents are divided by 4 instead of 2.
-            var rect1 = new Rect(leftWishShift + 4 + CollectionPanelTex.width * (i + 0.5f) - collTexture.width / (isItemForCharge ? 4 : 2), 140 - collTexture.height / (isItemForCharge ? 4 : 2) - 20, collTexture.width / (isItemForCharge ? 2 : 1), collTexture.height / (isItemForCharge ? 2 : 1));
+            var itemPictureRect = new Rect(leftWishShift + 4 + CollectionPanelTex.width * (i + 0.5f) - collTexture.width / (isItemForCharge ? 4 : 2), 140 - collTexture.height / (isItemForCharge ? 4 : 2) - 20, collTexture.width / (isItemForCharge ? 2 : 1), collTexture.height / (isItemForCharge ? 2 : 1));
 
-            wishItemsSprites[i] = GUIDrawTexture(rect1, collTexture, 5);
+            wishItemsSprites[i] = GUIDrawTexture(itemPictureRect, collTexture, 5);
             wishItemsSprites[i].color = new Color(1, 1, 1, 1);
             this.scroller.addChild(this.wishItemsSprites[i]);
 
@@ -700,7 +700,7 @@ public class UICollectionDialog : UIDialog
         // CollectionPanelTex.height + 102 apart.
         for (int i = 0; i < this.collection.Count - 1; i++)
         {
-            var rect = new Rect(58, (float)(230 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)(this.dlgWidth - 95), 2);
+            var rect = new Rect(58, 230 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, this.dlgWidth - 95, 2);
             var sprite = this.GraphicsDrawTexture(rect, backWnd, new Rect(10, 0, 10, 1));
             this.scroller.addChild(sprite);
         }
@@ -765,9 +765,9 @@ public class UICollectionDialog : UIDialog
         {
             DrawCollection(i, true);
         }
-        // i is copied into num so the button lambdas keep this row's index.
-        int num = 0;
-        num = i;
+        // i is copied into rowIndex so the button lambdas keep this row's index.
+        int rowIndex = 0;
+        rowIndex = i;
         UISprite[] sprites = null;
         UITextInstance[][] instanceArrays = null;
 
@@ -775,46 +775,44 @@ public class UICollectionDialog : UIDialog
 
         // The constant named Item2 feeds the bottom charge slot and Item1 the top one; swapping
         // them swaps which counter each panel shows.
-        float numItem1 = (float)Core.getConstant("collection" + (i + 1).ToString() + "Item2");
-        int numItem12 = Convert.ToInt32(numItem1.ToString());
-        float numItem2 = (float)Core.getConstant("collection" + (i + 1).ToString() + "Item1");
-        int numItem22 = Convert.ToInt32(numItem2.ToString());
-        int countItemForCharge1 = DataServerCS.getCountItemForChargeCollection(numItem22);
-        int countItemForCharge2 = DataServerCS.getCountItemForChargeCollection(numItem12);
+        int item2 = Convert.ToInt32(Core.getConstant("collection" + (i + 1).ToString() + "Item2").ToString());
+        int item1 = Convert.ToInt32(Core.getConstant("collection" + (i + 1).ToString() + "Item1").ToString());
+        int countItemForCharge1 = DataServerCS.getCountItemForChargeCollection(item1);
+        int countItemForCharge2 = DataServerCS.getCountItemForChargeCollection(item2);
         if (top)
         {
-            var rect1 = new Rect(740, (float)(75 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)itemForChargePanel.width * 0.6f, (float)itemForChargePanel.height * 0.6f);
-            var sprite1Fon = this.GUIDrawTexture(new Rect(rect1.x + 4, rect1.y + 4, rect1.width - 8, rect1.height - 8), this.CollectionPanelFonTex, 6);
-            this.scroller.addChild(sprite1Fon);
+            var topChargeRect = new Rect(740, 75 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, itemForChargePanel.width * 0.6f, itemForChargePanel.height * 0.6f);
+            var topChargeFon = this.GUIDrawTexture(new Rect(topChargeRect.x + 4, topChargeRect.y + 4, topChargeRect.width - 8, topChargeRect.height - 8), this.CollectionPanelFonTex, 6);
+            this.scroller.addChild(topChargeFon);
 
-            var sprite1 = this.GUIDrawTexture(rect1, this.itemForChargePanel, 6);
-            this.scroller.addChild(sprite1);
+            var topChargePanel = this.GUIDrawTexture(topChargeRect, this.itemForChargePanel, 6);
+            this.scroller.addChild(topChargePanel);
 
             int itemNumber = 0;
-            itemNumber = numItem22;
-            UIButton itemButton1 = this.GUIButton(rect1, string.Empty, () => buyItemForCharge(itemNumber));
-            this.scroller.addChild(itemButton1);
+            itemNumber = item1;
+            UIButton topChargeButton = this.GUIButton(topChargeRect, string.Empty, () => buyItemForCharge(itemNumber));
+            this.scroller.addChild(topChargeButton);
 
-            string callTexture = Core.getStrConstant("itemTextureName" + numItem22).ToString();
-            UITexture sp1 = UILoadTexture(callTexture);
+            string callTexture = Core.getStrConstant("itemTextureName" + item1).ToString();
+            UITexture chargeTexture = UILoadTexture(callTexture);
 
-            float xCenter = rect1.x + rect1.width / 2;
-            float yCenter = rect1.y + rect1.height / 2;
+            float xCenter = topChargeRect.x + topChargeRect.width / 2;
+            float yCenter = topChargeRect.y + topChargeRect.height / 2;
             float callScale = 1;
             // Scales the charge item so its longer side fits the panel height less 8; e.g. a
             // 100x50 texture in a 60-high panel gets scale 52/100 and is drawn 52x26.
-            if (sp1.width > sp1.height)
+            if (chargeTexture.width > chargeTexture.height)
             {
-                callScale = (rect1.height - 8) / sp1.width;
+                callScale = (topChargeRect.height - 8) / chargeTexture.width;
             }
             else
             {
-                callScale = (rect1.height - 8) / sp1.height;
+                callScale = (topChargeRect.height - 8) / chargeTexture.height;
             }
-            float callWidth = sp1.width * callScale;
-            float callHeight = sp1.height * callScale;
+            float callWidth = chargeTexture.width * callScale;
+            float callHeight = chargeTexture.height * callScale;
 
-            topItemForCharge[i] = this.GUIDrawTexture(new Rect(xCenter - callWidth / 2, yCenter - callHeight / 2, callWidth, callHeight), sp1, 5);
+            topItemForCharge[i] = this.GUIDrawTexture(new Rect(xCenter - callWidth / 2, yCenter - callHeight / 2, callWidth, callHeight), chargeTexture, 5);
             this.scroller.addChild(topItemForCharge[i]);
             if (countItemForCharge1 > 0)
             {
@@ -823,29 +821,29 @@ public class UICollectionDialog : UIDialog
             {
                 topItemForCharge[i].color = new Color(0.3f, 0.3f, 0.3f, 0.3f);
             }
-            this.topItemsCountLabels[i] = Label3D(new Rect(rect1.x + rect1.width * 40 / 100, rect1.y + rect1.height * 54 / 100, rect1.width / 2, rect1.height / 2), "x" + countItemForCharge1, shadowColor, highlightColor, textStyle);
+            this.topItemsCountLabels[i] = Label3D(new Rect(topChargeRect.x + topChargeRect.width * 40 / 100, topChargeRect.y + topChargeRect.height * 54 / 100, topChargeRect.width / 2, topChargeRect.height / 2), "x" + countItemForCharge1, shadowColor, highlightColor, textStyle);
             this.scroller.addChild(topItemsCountLabels[i]);
 
             sprites = new UISprite[6];
-            Rect rect2 = new Rect(105, (float)(25 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), 740, btnGold1.height * 0.8f);
-            UITextInstance label2 = this.GUILabel(rect2, DialogBase._("collectionName" + (i + 1)), useBigFonts ? collectNameStyleBig : collectNameStyle);
-            this.scroller.addChild(label2);
+            Rect collectionNameRect = new Rect(105, 25 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, 740, btnGold1.height * 0.8f);
+            UITextInstance collectionNameLabel = this.GUILabel(collectionNameRect, DialogBase._("collectionName" + (i + 1)), useBigFonts ? collectNameStyleBig : collectNameStyle);
+            this.scroller.addChild(collectionNameLabel);
 
             for (int j = 0; j < 6; j++)
             {
                 // Items 0 to 4 sit side by side; item 5 is pushed 130 further right, past the
                 // arrow, as the collection's result.
-                var rect2a = new Rect((float)(80 + this.CollectionPanelTex.width * j + (j < 5 ? 0 : 130)), (float)(75 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), this.CollectionPanelTex.width - 10, this.CollectionPanelTex.height - 20);
-                var sprite2 = this.GUIDrawTexture(rect2a, this.CollectionPanelFonTex, 6);
-                this.scroller.addChild(sprite2);
-                int index2 = 0;
-                index2 = j;
-                UIButton button = this.GUIButton(rect2a, string.Empty, () => buyItem(num, index2));
+                var itemFonRect = new Rect(80 + this.CollectionPanelTex.width * j + (j < 5 ? 0 : 130), 75 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, this.CollectionPanelTex.width - 10, this.CollectionPanelTex.height - 20);
+                var itemFon = this.GUIDrawTexture(itemFonRect, this.CollectionPanelFonTex, 6);
+                this.scroller.addChild(itemFon);
+                int itemIndex = 0;
+                itemIndex = j;
+                UIButton button = this.GUIButton(itemFonRect, string.Empty, () => buyItem(rowIndex, itemIndex));
                 this.scroller.addChild(button);
 
-                var rect3 = new Rect((float)(74 + this.CollectionPanelTex.width * j + (j < 5 ? 0 : 130)), (float)(70 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)this.CollectionPanelTex.width, (float)this.CollectionPanelTex.height);
-                var sprite3 = this.GUIDrawTexture(rect3, this.CollectionPanelTex);
-                this.scroller.addChild(sprite3);
+                var itemFrameRect = new Rect(74 + this.CollectionPanelTex.width * j + (j < 5 ? 0 : 130), 70 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, this.CollectionPanelTex.width, this.CollectionPanelTex.height);
+                var itemFrame = this.GUIDrawTexture(itemFrameRect, this.CollectionPanelTex);
+                this.scroller.addChild(itemFrame);
                 int countItem = Convert.ToInt32(count[j]);
                 // While the turn-in animation runs, the newly created result item is not shown
                 // yet, so its count is lowered by one until the animation ends.
@@ -853,12 +851,12 @@ public class UICollectionDialog : UIDialog
                 {
                     countItem--;
                 }
-                UITexture texture2 = UILoadTexture("colekcii" + i + "_0" + (j + 1) + ".png");
-                Rect rect4 = new Rect(74 + this.CollectionPanelTex.width * (j + 0.5f) + (j < 5 ? 0 : 130) - texture2.width / 2, (float)(140 + (this.CollectionPanelTex.height + 102) * i - texture2.height / 2 - 20 + freeSpaceSize), (float)texture2.width, (float)texture2.height);
-                UISprite sprite4 = this.GUIDrawTexture(rect4, texture2, 5);
-                sprite4.color = ((countItem == 0) ? new Color(0.3f, 0.3f, 0.3f, 0.3f) : new Color(1, 1, 1, 1));
-                this.scroller.addChild(sprite4);
-                sprites[j] = sprite4;
+                UITexture itemTexture = UILoadTexture("colekcii" + i + "_0" + (j + 1) + ".png");
+                Rect itemPictureRect = new Rect(74 + this.CollectionPanelTex.width * (j + 0.5f) + (j < 5 ? 0 : 130) - itemTexture.width / 2, 140 + (this.CollectionPanelTex.height + 102) * i - itemTexture.height / 2 - 20 + freeSpaceSize, itemTexture.width, itemTexture.height);
+                UISprite itemSprite = this.GUIDrawTexture(itemPictureRect, itemTexture, 5);
+                itemSprite.color = ((countItem == 0) ? new Color(0.3f, 0.3f, 0.3f, 0.3f) : new Color(1, 1, 1, 1));
+                this.scroller.addChild(itemSprite);
+                sprites[j] = itemSprite;
             }
 
             // The cooldown bar starts at height 0; Update grows it while the row's cooldown runs.
@@ -872,7 +870,7 @@ public class UICollectionDialog : UIDialog
 
         for (int k = 0; k < 6; k++)
         {
-            Rect rect5 = new Rect((float)(74 + this.CollectionPanelTex.width * k + (k < 5 ? 0 : 130)), (float)(70 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)this.CollectionPanelTex.width, (float)this.CollectionPanelTex.height);
+            Rect frameRect = new Rect(74 + this.CollectionPanelTex.width * k + (k < 5 ? 0 : 130), 70 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, this.CollectionPanelTex.width, this.CollectionPanelTex.height);
             if (!top)
             {
                 int countItem = Convert.ToInt32(count[k]);
@@ -880,7 +878,7 @@ public class UICollectionDialog : UIDialog
                 {
                     countItem--;
                 }
-                UITextInstance[] labels = this.Label3D(new Rect(rect5.x + 14, rect5.y + 68, 95, 30), "x" + countItem, shadowColor, highlightColor, collectCountElementStyle);
+                UITextInstance[] labels = this.Label3D(new Rect(frameRect.x + 14, frameRect.y + 68, 95, 30), "x" + countItem, shadowColor, highlightColor, collectCountElementStyle);
                 // Label3D returns five text instances (a shadowed label), and all five are added.
                 for (int l = 0; l < 5; l++)
                 {
@@ -890,53 +888,53 @@ public class UICollectionDialog : UIDialog
             }
             else
             {
-                Rect label1Pos = new Rect(rect5.x + 10, rect5.y + 10, 105, 50);
+                Rect nameLabelPos = new Rect(frameRect.x + 10, frameRect.y + 10, 105, 50);
 
                 //куча баловства с укорачиванием название под разные языки, можно доп пару строк в текст и ха смысловых строчки
-                string str = DialogBase._("itemName" + (i + 1).ToString() + "_" + (k + 1).ToString());
+                string itemName = DialogBase._("itemName" + (i + 1).ToString() + "_" + (k + 1).ToString());
 
                 if (( i == 2) && (k == 5) && useBigFonts)
                 {
-                    str = DialogBase._("itemName" + (i + 1).ToString() + "_" + (k + 1).ToString() + "_Short");
+                    itemName = DialogBase._("itemName" + (i + 1).ToString() + "_" + (k + 1).ToString() + "_Short");
                 }
                 else if ((i == 7) && (k == 4) && useBigFonts)
                 {
-                    str = DialogBase._("itemName" + (i + 1).ToString() + "_" + (k + 1).ToString() + "_Short");
+                    itemName = DialogBase._("itemName" + (i + 1).ToString() + "_" + (k + 1).ToString() + "_Short");
                 }
 
-                UITextInstance label2 = this.GUILabel(label1Pos, str, nameElementStyle);
-                this.scroller.addChild(label2);
+                UITextInstance nameLabel = this.GUILabel(nameLabelPos, itemName, nameElementStyle);
+                this.scroller.addChild(nameLabel);
             }
         }
         if (!top)
         {
-            Rect r3 = new Rect(740, (float)(135 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)itemForChargePanel.width * 0.6f, (float)itemForChargePanel.height * 0.6f);
-            var sprite1Fon = this.GUIDrawTexture(new Rect(r3.x + 4, r3.y + 4, r3.width - 8, r3.height - 8), this.CollectionPanelFonTex, 6);
-            this.scroller.addChild(sprite1Fon);
-            UISprite sprite1 = this.GUIDrawTexture(r3, this.itemForChargePanel, 6);
-            this.scroller.addChild(sprite1);
+            Rect bottomChargeRect = new Rect(740, 135 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, itemForChargePanel.width * 0.6f, itemForChargePanel.height * 0.6f);
+            var bottomChargeFon = this.GUIDrawTexture(new Rect(bottomChargeRect.x + 4, bottomChargeRect.y + 4, bottomChargeRect.width - 8, bottomChargeRect.height - 8), this.CollectionPanelFonTex, 6);
+            this.scroller.addChild(bottomChargeFon);
+            UISprite bottomChargePanel = this.GUIDrawTexture(bottomChargeRect, this.itemForChargePanel, 6);
+            this.scroller.addChild(bottomChargePanel);
             int itemNumber = 0;
-            itemNumber = numItem12;
-            UIButton itemButton1 = this.GUIButton(r3, string.Empty, () => buyItemForCharge(itemNumber));
-            this.scroller.addChild(itemButton1);
+            itemNumber = item2;
+            UIButton bottomChargeButton = this.GUIButton(bottomChargeRect, string.Empty, () => buyItemForCharge(itemNumber));
+            this.scroller.addChild(bottomChargeButton);
 
-            string callTexture = Core.getStrConstant("itemTextureName" + numItem12).ToString();
-            UITexture sp1 = UILoadTexture(callTexture);
+            string callTexture = Core.getStrConstant("itemTextureName" + item2).ToString();
+            UITexture chargeTexture = UILoadTexture(callTexture);
 
-            float xCenter = r3.x + r3.width / 2;
-            float yCenter = r3.y + r3.height / 2;
+            float xCenter = bottomChargeRect.x + bottomChargeRect.width / 2;
+            float yCenter = bottomChargeRect.y + bottomChargeRect.height / 2;
             float callScale = 1;
-            if (sp1.width > sp1.height)
+            if (chargeTexture.width > chargeTexture.height)
             {
-                callScale = (r3.height - 8) / sp1.width;
+                callScale = (bottomChargeRect.height - 8) / chargeTexture.width;
             }else
             {
-                callScale = (r3.height - 8) / sp1.height;
+                callScale = (bottomChargeRect.height - 8) / chargeTexture.height;
             }
-            float callWidth = sp1.width * callScale;
-            float callHeight = sp1.height * callScale;
+            float callWidth = chargeTexture.width * callScale;
+            float callHeight = chargeTexture.height * callScale;
 
-            bottomItemForCharge[i] = this.GUIDrawTexture(new Rect(xCenter - callWidth/2, yCenter - callHeight/2, callWidth, callHeight), sp1, 5);
+            bottomItemForCharge[i] = this.GUIDrawTexture(new Rect(xCenter - callWidth/2, yCenter - callHeight/2, callWidth, callHeight), chargeTexture, 5);
             this.scroller.addChild(bottomItemForCharge[i]);
             if (countItemForCharge2 > 0)
             {
@@ -945,100 +943,100 @@ public class UICollectionDialog : UIDialog
             {
                 bottomItemForCharge[i].color = new Color(0.3f, 0.3f, 0.3f, 0.3f);
             }
-            this.bottomItemsCountLabels[i] = Label3D(new Rect(r3.x + r3.width * 40 / 100, r3.y + r3.height * 54 / 100, r3.width / 2, r3.height / 2), "x" + countItemForCharge2, shadowColor, highlightColor, textStyle);
+            this.bottomItemsCountLabels[i] = Label3D(new Rect(bottomChargeRect.x + bottomChargeRect.width * 40 / 100, bottomChargeRect.y + bottomChargeRect.height * 54 / 100, bottomChargeRect.width / 2, bottomChargeRect.height / 2), "x" + countItemForCharge2, shadowColor, highlightColor, textStyle);
             this.scroller.addChild(bottomItemsCountLabels[i]);
 
             // Only the first five items have buy and want buttons; the result item is opened
             // through buyItem's info dialog instead.
             for (int k = 0; k < 5; k++)
             {
-                var r = new Rect((float)(74 + this.CollectionPanelTex.width * k), (float)(70 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)this.CollectionPanelTex.width, (float)this.CollectionPanelTex.height);
+                var frameRect = new Rect(74 + this.CollectionPanelTex.width * k, 70 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, this.CollectionPanelTex.width, this.CollectionPanelTex.height);
 
-                Rect buttonPosition = new Rect((float)(76 + this.CollectionPanelTex.width * k), 165 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, btnGold1.width * 0.71f, btnGold1.height * 0.5f);
+                Rect buttonPosition = new Rect(76 + this.CollectionPanelTex.width * k, 165 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, btnGold1.width * 0.71f, btnGold1.height * 0.5f);
                 int index = 0;
                 index = k;
-                UIZoomButton buyButton = (UIZoomButton)this.GUIButton(buttonPosition, btnGold1, () => buyItem(num, index));
+                UIZoomButton buyButton = (UIZoomButton)this.GUIButton(buttonPosition, btnGold1, () => buyItem(rowIndex, index));
                 buyButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
                 this.scroller.addChild(buyButton);
 
-                UIZoomButton wantButton = (UIZoomButton)this.GUIButton(new Rect(buttonPosition.x, buttonPosition.y + buttonPosition.height, buttonPosition.width, buttonPosition.height), btnGold1, () => addItemToWishList(num, index));
+                UIZoomButton wantButton = (UIZoomButton)this.GUIButton(new Rect(buttonPosition.x, buttonPosition.y + buttonPosition.height, buttonPosition.width, buttonPosition.height), btnGold1, () => addItemToWishList(rowIndex, index));
                 wantButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
                 this.scroller.addChild(wantButton);
                 UITextInstance wantLabel = this.GUILabel(new Rect(buttonPosition.x, buttonPosition.y + buttonPosition.height, buttonPosition.width, buttonPosition.height), DialogBase._("wantCollectionItem"), nameElementStyle);
                 this.scroller.addChild(wantLabel);
 
-                UITextInstance label2;
+                UITextInstance priceLabel;
                 if (this.useBigFonts)
                 {
                     // Screen.height 320 and big fonts change only the label offsets and width so
                     // the price fits beside the coin.
                     if (Screen.height == 320)
                     {
-                        label2 = this.GUILabel(new Rect(buttonPosition.x - 50 + buttonPosition.width * 0.3f, buttonPosition.y, buttonPosition.width + 20, buttonPosition.height), DialogBase._("buy") + " " + ((int)(Core.getConstant("itemCost" + (i + 1).ToString() + "_" + (k + 1).ToString()) * Core.deflatio)).ToString(), this.costStyle);
+                        priceLabel = this.GUILabel(new Rect(buttonPosition.x - 50 + buttonPosition.width * 0.3f, buttonPosition.y, buttonPosition.width + 20, buttonPosition.height), DialogBase._("buy") + " " + ((int)(Core.getConstant("itemCost" + (i + 1).ToString() + "_" + (k + 1).ToString()) * Core.deflatio)).ToString(), this.costStyle);
                     }
                     else
                     {
-                        label2 = this.GUILabel(new Rect(buttonPosition.x - 30 + buttonPosition.width * 0.3f, buttonPosition.y, buttonPosition.width, buttonPosition.height), DialogBase._("buy") + " " + ((int)(Core.getConstant("itemCost" + (i + 1).ToString() + "_" + (k + 1).ToString()) * Core.deflatio)).ToString(), this.costStyle);
+                        priceLabel = this.GUILabel(new Rect(buttonPosition.x - 30 + buttonPosition.width * 0.3f, buttonPosition.y, buttonPosition.width, buttonPosition.height), DialogBase._("buy") + " " + ((int)(Core.getConstant("itemCost" + (i + 1).ToString() + "_" + (k + 1).ToString()) * Core.deflatio)).ToString(), this.costStyle);
                     }
-                    label2.scale = new Vector3(0.8f, 0.8f, 0.8f);
+                    priceLabel.scale = new Vector3(0.8f, 0.8f, 0.8f);
                 }
                 else if (Screen.height == 320)
                 {
-                    label2 = this.GUILabel(new Rect(buttonPosition.x - 50, buttonPosition.y, buttonPosition.width + 20, buttonPosition.height), DialogBase._("buy") + " " + ((int)(Core.getConstant("itemCost" + (i + 1).ToString() + "_" + (k + 1).ToString()) * Core.deflatio)).ToString(), this.costStyle);
+                    priceLabel = this.GUILabel(new Rect(buttonPosition.x - 50, buttonPosition.y, buttonPosition.width + 20, buttonPosition.height), DialogBase._("buy") + " " + ((int)(Core.getConstant("itemCost" + (i + 1).ToString() + "_" + (k + 1).ToString()) * Core.deflatio)).ToString(), this.costStyle);
                 }
                 else
                 {
-                    label2 = this.GUILabel(new Rect(buttonPosition.x - 30, buttonPosition.y, buttonPosition.width, buttonPosition.height), DialogBase._("buy") + " " + ((int)(Core.getConstant("itemCost" + (i + 1).ToString() + "_" + (k + 1).ToString()) * Core.deflatio)).ToString(), this.costStyle);
+                    priceLabel = this.GUILabel(new Rect(buttonPosition.x - 30, buttonPosition.y, buttonPosition.width, buttonPosition.height), DialogBase._("buy") + " " + ((int)(Core.getConstant("itemCost" + (i + 1).ToString() + "_" + (k + 1).ToString()) * Core.deflatio)).ToString(), this.costStyle);
 
                 }
-                this.scroller.addChild(label2);
-                var sprite2 = this.GUIDrawTexture(new Rect(r.x + 100, r.y + 95, (float)UIDialog.coinsGold.width * 0.6f, (float)UIDialog.coinsGold.height * 0.6f), UIDialog.coinsGold);
-                this.scroller.addChild(sprite2);
+                this.scroller.addChild(priceLabel);
+                var coinSprite = this.GUIDrawTexture(new Rect(frameRect.x + 100, frameRect.y + 95, UIDialog.coinsGold.width * 0.6f, UIDialog.coinsGold.height * 0.6f), UIDialog.coinsGold);
+                this.scroller.addChild(coinSprite);
 
 
             }
-            Rect buttonPosition2 = new Rect(126 + this.CollectionPanelTex.width * 5 + 80, 195 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, btnGold1.width * 0.71f, btnGold1.height * 0.5f);
-            UIZoomButton buyButton2 = (UIZoomButton)this.GUIButton(buttonPosition2, btnGold1, () => chargeCollection(num + 1));
-            buyButton2.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
-            this.chargeButtons[i] = buyButton2;
-            UITextInstance label3;
+            Rect chargeButtonPosition = new Rect(126 + this.CollectionPanelTex.width * 5 + 80, 195 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, btnGold1.width * 0.71f, btnGold1.height * 0.5f);
+            UIZoomButton chargeButton = (UIZoomButton)this.GUIButton(chargeButtonPosition, btnGold1, () => chargeCollection(rowIndex + 1));
+            chargeButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
+            this.chargeButtons[i] = chargeButton;
+            UITextInstance chargeLabel;
             if (this.useBigFonts)
             {
                 if (Screen.height == 320)
                 {
-                    label3 = this.GUILabel(new Rect(buttonPosition2.x - 30 + buttonPosition2.width * 0.15f, buttonPosition2.y, buttonPosition2.width * 1.2f, buttonPosition2.height), this.getChargeString(), this.costStyle);
+                    chargeLabel = this.GUILabel(new Rect(chargeButtonPosition.x - 30 + chargeButtonPosition.width * 0.15f, chargeButtonPosition.y, chargeButtonPosition.width * 1.2f, chargeButtonPosition.height), this.getChargeString(), this.costStyle);
                 }
                 else
                 {
-                    label3 = this.GUILabel(new Rect(buttonPosition2.x - 30 + buttonPosition2.width * 0.15f, buttonPosition2.y, buttonPosition2.width * 1.2f, buttonPosition2.height), this.getChargeString(), this.costStyle);
+                    chargeLabel = this.GUILabel(new Rect(chargeButtonPosition.x - 30 + chargeButtonPosition.width * 0.15f, chargeButtonPosition.y, chargeButtonPosition.width * 1.2f, chargeButtonPosition.height), this.getChargeString(), this.costStyle);
 
                 }
-                label3.scale = new Vector3(0.8f, 0.8f, 0.8f);
+                chargeLabel.scale = new Vector3(0.8f, 0.8f, 0.8f);
             }
             else if (Screen.height == 320)
             {
-                label3 = this.GUILabel(new Rect(buttonPosition2.x - 30, buttonPosition2.y, buttonPosition2.width, buttonPosition2.height), this.getChargeString(), this.costStyle);
+                chargeLabel = this.GUILabel(new Rect(chargeButtonPosition.x - 30, chargeButtonPosition.y, chargeButtonPosition.width, chargeButtonPosition.height), this.getChargeString(), this.costStyle);
             }
             else
             {
-                label3 = this.GUILabel(new Rect(buttonPosition2.x - 20, buttonPosition2.y, buttonPosition2.width, buttonPosition2.height), this.getChargeString(), this.costStyle);
+                chargeLabel = this.GUILabel(new Rect(chargeButtonPosition.x - 20, chargeButtonPosition.y, chargeButtonPosition.width, chargeButtonPosition.height), this.getChargeString(), this.costStyle);
             }
-            this.chargeLabels[i] = label3;
-            var sprite3 = this.GUIDrawTexture(new Rect(buttonPosition2.x + 100, -95 + buttonPosition2.y + 95, (float)UIDialog.coinsGold.width * 0.6f, (float)UIDialog.coinsGold.height * 0.6f), UIDialog.coinsGold);
-            this.chargeCoins[i] = sprite3;
-            this.scroller.addChild(buyButton2);
-            this.scroller.addChild(label3);
-            this.scroller.addChild(sprite3);
+            this.chargeLabels[i] = chargeLabel;
+            var chargeCoin = this.GUIDrawTexture(new Rect(chargeButtonPosition.x + 100, -95 + chargeButtonPosition.y + 95, UIDialog.coinsGold.width * 0.6f, UIDialog.coinsGold.height * 0.6f), UIDialog.coinsGold);
+            this.chargeCoins[i] = chargeCoin;
+            this.scroller.addChild(chargeButton);
+            this.scroller.addChild(chargeLabel);
+            this.scroller.addChild(chargeCoin);
             // The turn-in button appears only when each of the five parts is owned at least once.
-            bool flag = true;
+            bool hasAllItems = true;
             for (int j = 0; j < 5; j++)
             {
                 if (Convert.ToInt32(count[j]) == 0)
                 {
-                    flag = false;
+                    hasAllItems = false;
                 }
             }
-            if (!flag)
+            if (!hasAllItems)
             {
                 this.scroller.showChild(this.chargeButtons[i], false);
                 this.scroller.showChild(this.chargeLabels[i], false);
@@ -1059,15 +1057,15 @@ public class UICollectionDialog : UIDialog
                 this.chargeLabels[i] = GUILabel(this.chargeLabels[i], this.getChargeString());
             }
 
-            var label5Pos = new Rect(buttonPosition2.x, buttonPosition2.y - 50, buttonPosition2.width, buttonPosition2.height);
-            UITextInstance label5 = this.GUILabel(label5Pos, string.Empty, this.timeStyle);
-            this.timesUsingItemLabel[i] = label5;
-            this.scroller.addChild(label5);
+            var timerLabelPos = new Rect(chargeButtonPosition.x, chargeButtonPosition.y - 50, chargeButtonPosition.width, chargeButtonPosition.height);
+            UITextInstance timerLabel = this.GUILabel(timerLabelPos, string.Empty, this.timeStyle);
+            this.timesUsingItemLabel[i] = timerLabel;
+            this.scroller.addChild(timerLabel);
         }
         if (top)
         {
             this.itemsSprites[i] = sprites;
-            this.scroller.addChild(this.GUIDrawTexture(new Rect(693, 120 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, (float)this.arrowRight.width, (float)this.arrowRight.height), this.arrowRight));
+            this.scroller.addChild(this.GUIDrawTexture(new Rect(693, 120 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, this.arrowRight.width, this.arrowRight.height), this.arrowRight));
         }
         else
         {
@@ -1142,20 +1140,20 @@ public class UICollectionDialog : UIDialog
                 this.bottomItemForCharge[i].color = new Color(0.3f, 0.3f, 0.3f, 0.3f);
             }
 
-            Rect rect = new Rect(740, (float)(75 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)this.itemForChargePanel.width * 0.6f, (float)this.
+            Rect topChargeRect = new Rect(740, 75 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, this.itemForChargePanel.width * 0.6f, this.
            itemForChargePanel.height * 0.6f);
             if (this.topItemsCountLabels[i] == null)
             {
-                this.topItemsCountLabels[i] = this.Label3D(new Rect(rect.x + rect.width * 40 / 100, rect.y + rect.height * 54 / 100, rect.width / 2, rect.height / 2), "x" + countItemForCharge1, shadowColor, highlightColor, textStyle);
+                this.topItemsCountLabels[i] = this.Label3D(new Rect(topChargeRect.x + topChargeRect.width * 40 / 100, topChargeRect.y + topChargeRect.height * 54 / 100, topChargeRect.width / 2, topChargeRect.height / 2), "x" + countItemForCharge1, shadowColor, highlightColor, textStyle);
             }else
             {
                 this.topItemsCountLabels[i] = this.Label3D(this.topItemsCountLabels[i], "x" + countItemForCharge1);
             }
             
-            Rect rect2 = new Rect(740, (float)(135 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize), (float)this.itemForChargePanel.width * 0.6f, (float)this.itemForChargePanel.height * 0.6f);
+            Rect bottomChargeRect = new Rect(740, 135 + (this.CollectionPanelTex.height + 102) * i + freeSpaceSize, this.itemForChargePanel.width * 0.6f, this.itemForChargePanel.height * 0.6f);
             if (this.bottomItemsCountLabels[i] == null)
             {
-                this.bottomItemsCountLabels[i] = this.Label3D(new Rect(rect2.x + rect2.width * 40 / 100, rect2.y + rect2.height * 54 / 100, rect2.width / 2, rect2.height / 2), "x" + countItemForCharge2, shadowColor, highlightColor, textStyle);
+                this.bottomItemsCountLabels[i] = this.Label3D(new Rect(bottomChargeRect.x + bottomChargeRect.width * 40 / 100, bottomChargeRect.y + bottomChargeRect.height * 54 / 100, bottomChargeRect.width / 2, bottomChargeRect.height / 2), "x" + countItemForCharge2, shadowColor, highlightColor, textStyle);
 
             }
             else
@@ -1163,16 +1161,16 @@ public class UICollectionDialog : UIDialog
                 this.bottomItemsCountLabels[i] = this.Label3D(this.bottomItemsCountLabels[i], "x" + countItemForCharge2);
 
             }
-            ArrayList array = (ArrayList)this.collection[(i + 1).ToString()];
-            bool flag = true;
+            ArrayList itemCounts = (ArrayList)this.collection[(i + 1).ToString()];
+            bool hasAllItems = true;
             for (int j = 0; j < 5; j++)
             {
-                if (Convert.ToInt32(array[j]) == 0)
+                if (Convert.ToInt32(itemCounts[j]) == 0)
                 {
-                    flag = false;
+                    hasAllItems = false;
                 }
             }
-            if (flag)
+            if (hasAllItems)
             {
                 if (countItemForCharge1 > 0 && countItemForCharge2 > 0)
                 {
@@ -1204,13 +1202,13 @@ public class UICollectionDialog : UIDialog
     {
         for (int i = 0; i < this.collection.Count - 1; i++)
         {
-            ArrayList array = (ArrayList)this.collection[(i + 1).ToString()];
+            ArrayList itemCounts = (ArrayList)this.collection[(i + 1).ToString()];
             if (this.itemsCountsLabels[i] != null)
             {
-                UITextInstance[][] array2 = this.itemsCountsLabels[i] as UITextInstance[][];
+                UITextInstance[][] countLabels = this.itemsCountsLabels[i] as UITextInstance[][];
                 for (int j = 0; j < 6; j++)
                 {
-                    int countItem = Convert.ToInt32(array[j]);
+                    int countItem = Convert.ToInt32(itemCounts[j]);
                     // Same one-less adjustment for the result item as in DrawCollection, so counts
                     // stay consistent during the animation.
                     if (j == 5 && this.isCreating && i == this.creatingCollection - 1)
@@ -1219,21 +1217,21 @@ public class UICollectionDialog : UIDialog
                     }
                     for (int k = 0; k < 5; k++)
                     {
-                        this.GUILabel(array2[j][k], "x" + countItem);
+                        this.GUILabel(countLabels[j][k], "x" + countItem);
                     }
                 }
             }
             if (this.itemsSprites[i] != null)
             {
-                UISprite[] array3 = this.itemsSprites[i] as UISprite[];
+                UISprite[] sprites = this.itemsSprites[i] as UISprite[];
                 for (int l = 0; l < 6; l++)
                 {
-                    int num2 = Convert.ToInt32(array[l]);
+                    int countItem = Convert.ToInt32(itemCounts[l]);
                     if (l == 5 && this.isCreating && i == this.creatingCollection - 1)
                     {
-                        num2--;
+                        countItem--;
                     }
-                    array3[l].color = ((num2 == 0) ? new Color(0.3f, 0.3f, 0.3f, 0.3f) : new Color(1, 1, 1, 1));
+                    sprites[l].color = ((countItem == 0) ? new Color(0.3f, 0.3f, 0.3f, 0.3f) : new Color(1, 1, 1, 1));
                 }
             }
         }
@@ -1289,9 +1287,9 @@ public class UICollectionDialog : UIDialog
         {
             // While within the cooldown, the remaining seconds are shown and the progress bar
             // shrinks with them.
-            if (Core.getTime() - this.timesLeftForItems[i] < (double)this.collectionUseTime)
+            if (Core.getTime() - this.timesLeftForItems[i] < this.collectionUseTime)
             {
-                float time = (float)((double)this.collectionUseTime - (Core.getTime() - this.timesLeftForItems[i])) / 1000f;
+                float time = (float)(this.collectionUseTime - (Core.getTime() - this.timesLeftForItems[i])) / 1000f;
                 this.GUILabel(this.timesUsingItemLabel[i], Functions.TimeToShortString((int)time));
                 if (this.progressSprite[i] != null)
                 {
@@ -1393,12 +1391,12 @@ public class UICollectionDialog : UIDialog
             return;
         }
 
-        ArrayList array = (ArrayList)this.collection[(colId + 1).ToString()];
+        ArrayList itemCounts = (ArrayList)this.collection[(colId + 1).ToString()];
         if (Core.getTime() - this.timesLeftForItems[colId] < Core.getConstant("COLLECTION_USE_TIME") * 60f * 1000f)
         {
             DialogController.ShowCollectionInfoDialog(colId, false);
         }
-        else if (Convert.ToInt32(array[5]) == 0)
+        else if (Convert.ToInt32(itemCounts[5]) == 0)
         {
             DialogController.ShowCollectionInfoDialog(colId, false);
         }
