@@ -102,73 +102,73 @@ public class UIHammersDialog : UIDialog
 
 	public override void DialogPreInit(int wnd)
 	{
-		this.TopDialogRealrect = new Rect((float)((1024 - this.dlgWidth) / 2 - this.left), 10f, (float)(this.dlgWidth - 2), (float)(this.dlgHeight - 4));
+		this.TopDialogRealrect = new Rect((1024 - this.dlgWidth) / 2 - this.left, 10f, this.dlgWidth - 2, this.dlgHeight - 4);
 		base.DrawWindowCenter(this.TopDialogRealrect);
 		base.DrawWindowBorder(this.TopDialogRealrect);
 	}
 
 	public override void DialogInit(int wnd)
 	{
-		int num = 470;
-		int num1 = 460;
-		base.GUIDrawTexture(new Rect(-28f, 161f, (float)this.GirlDone.width, (float)this.GirlDone.height), this.GirlDone, -1);
-		this.DrawBackPanel(new Rect((float)(num - num1 / 2 - 15), 45f, (float)num1 * 1.15f, 430f));
-		base.GUILabel(new Rect((float)this.dlgWidth * 0.3f + 15f, 15f, 500f, 200f), DialogBase._(this.textBuy));
+		int panelCenterX = 470;
+		int panelBaseWidth = 460;
+		base.GUIDrawTexture(new Rect(-28f, 161f, this.GirlDone.width, this.GirlDone.height), this.GirlDone, -1);
+		this.DrawBackPanel(new Rect(panelCenterX - panelBaseWidth / 2 - 15, 45f, panelBaseWidth * 1.15f, 430f));
+		base.GUILabel(new Rect(this.dlgWidth * 0.3f + 15f, 15f, 500f, 200f), DialogBase._(this.textBuy));
 		// Silver cost grows with the square of the level. At level 5: one hammer costs 25 * 10 =
 		// 250, and ten cost 2250, which is nine times the single price.
 		this.costSilver1 = Core.getLevel() * Core.getLevel() * 10;
 		this.costSilver2 = this.costSilver1 * 9;
-		int num2 = 0;
+		int columnShift = 0;
 		// With only one hammer kind available, its column is moved toward the center by 140.
 		// Silver columns add it and gold columns subtract it.
 		if (this.silverHammer == null || this.goldHammer == null)
 		{
-			num2 = 140;
+			columnShift = 140;
 		}
-		UITextStyle uITextStyle = new UITextStyle(UIDialog.textStyle)
+		UITextStyle rightAlignedStyle = new UITextStyle(UIDialog.textStyle)
 		{
 			color = DialogBase.labelColor
 		};
-		uITextStyle.alignment = TextAnchor.UpperRight;
+		rightAlignedStyle.alignment = TextAnchor.UpperRight;
 		if (this.silverHammer != null)
 		{
-			base.GUILabel(new Rect((float)num2 + (float)this.dlgWidth * 0.35f + 45f, 180f, 100f, 50f), DialogBase._(this.SilverBrooms));
-			this.DrawSilverHammer(new Vector2((float)num2 + (float)this.dlgWidth * 0.42f, 252f), 0.5f, 0.5f, this.costSilver1);
-			Rect rect = new Rect((float)num2 + (float)this.dlgWidth * 0.35f - 10f, 350f, (float)UIDialog.btnGold1.width * 1.3f, (float)UIDialog.btnGold1.height);
+			base.GUILabel(new Rect(columnShift + this.dlgWidth * 0.35f + 45f, 180f, 100f, 50f), DialogBase._(this.SilverBrooms));
+			this.DrawSilverHammer(new Vector2(columnShift + this.dlgWidth * 0.42f, 252f), 0.5f, 0.5f, this.costSilver1);
+			Rect silverOneRect = new Rect(columnShift + this.dlgWidth * 0.35f - 10f, 350f, UIDialog.btnGold1.width * 1.3f, UIDialog.btnGold1.height);
 			// The lambdas read the cost fields when clicked, not when drawn, so they use the
 			// values computed in the last DialogInit.
-			base.GUIButton(rect, UIDialog.btnGold1, string.Empty, uITextStyle, () => this.OnSilverHammerClicked(this.costSilver1, this.countSilver1));
-			base.GUILabel(new Rect(rect.x + 20f, rect.y + 15f, 80f, 10f), string.Concat(this.countSilver1.ToString(), "    ="), uITextStyle);
-			base.GUIDrawTexture(new Rect((float)num2 + (float)this.dlgWidth * 0.35f + 48f, 357f, (float)this.silverHammer.width * 0.3f, (float)this.silverHammer.height * 0.3f), this.silverHammer, -1);
-			base.GUILabel(new Rect(rect.x + 130f, rect.y + 15f, 40f, 10f), Functions.numberToShortStr((double)this.costSilver1), uITextStyle);
-			base.GUIDrawTexture(new Rect((float)num2 + (float)this.dlgWidth * 0.35f + 165f, 355f, (float)UIDialog.coinsSilver.width, (float)UIDialog.coinsSilver.height), UIDialog.coinsSilver);
-			this.AddButton("silverHammersBtn", rect);
-			Rect rect1 = new Rect((float)num2 + (float)this.dlgWidth * 0.35f - 10f, 410f, (float)UIDialog.btnGold1.width * 1.3f, (float)UIDialog.btnGold1.height);
-			base.GUIButton(rect1, UIDialog.btnGold1, string.Empty, uITextStyle, () => this.OnSilverHammerClicked(this.costSilver2, this.countSilver2));
-			base.GUILabel(new Rect(rect1.x + 20f, rect1.y + 15f, 80f, 10f), string.Concat(this.countSilver2.ToString(), "    ="), uITextStyle);
-			base.GUIDrawTexture(new Rect((float)num2 + (float)this.dlgWidth * 0.35f + 48f, 417f, (float)this.silverHammer.width * 0.3f, (float)this.silverHammer.height * 0.3f), this.silverHammer, -1);
-			base.GUILabel(new Rect(rect1.x + 100f, rect1.y + 15f, 70f, 10f), Functions.numberToShortStr((double)this.costSilver2), uITextStyle);
-			base.GUIDrawTexture(new Rect((float)num2 + (float)this.dlgWidth * 0.35f + 165f, 415f, (float)UIDialog.coinsSilver.width, (float)UIDialog.coinsSilver.height), UIDialog.coinsSilver);
-			this.AddButton("silverHammersBtn", rect1);
+			base.GUIButton(silverOneRect, UIDialog.btnGold1, string.Empty, rightAlignedStyle, () => this.OnSilverHammerClicked(this.costSilver1, this.countSilver1));
+			base.GUILabel(new Rect(silverOneRect.x + 20f, silverOneRect.y + 15f, 80f, 10f), string.Concat(this.countSilver1.ToString(), "    ="), rightAlignedStyle);
+			base.GUIDrawTexture(new Rect(columnShift + this.dlgWidth * 0.35f + 48f, 357f, this.silverHammer.width * 0.3f, this.silverHammer.height * 0.3f), this.silverHammer, -1);
+			base.GUILabel(new Rect(silverOneRect.x + 130f, silverOneRect.y + 15f, 40f, 10f), Functions.numberToShortStr(this.costSilver1), rightAlignedStyle);
+			base.GUIDrawTexture(new Rect(columnShift + this.dlgWidth * 0.35f + 165f, 355f, UIDialog.coinsSilver.width, UIDialog.coinsSilver.height), UIDialog.coinsSilver);
+			this.AddButton("silverHammersBtn", silverOneRect);
+			Rect silverTenRect = new Rect(columnShift + this.dlgWidth * 0.35f - 10f, 410f, UIDialog.btnGold1.width * 1.3f, UIDialog.btnGold1.height);
+			base.GUIButton(silverTenRect, UIDialog.btnGold1, string.Empty, rightAlignedStyle, () => this.OnSilverHammerClicked(this.costSilver2, this.countSilver2));
+			base.GUILabel(new Rect(silverTenRect.x + 20f, silverTenRect.y + 15f, 80f, 10f), string.Concat(this.countSilver2.ToString(), "    ="), rightAlignedStyle);
+			base.GUIDrawTexture(new Rect(columnShift + this.dlgWidth * 0.35f + 48f, 417f, this.silverHammer.width * 0.3f, this.silverHammer.height * 0.3f), this.silverHammer, -1);
+			base.GUILabel(new Rect(silverTenRect.x + 100f, silverTenRect.y + 15f, 70f, 10f), Functions.numberToShortStr(this.costSilver2), rightAlignedStyle);
+			base.GUIDrawTexture(new Rect(columnShift + this.dlgWidth * 0.35f + 165f, 415f, UIDialog.coinsSilver.width, UIDialog.coinsSilver.height), UIDialog.coinsSilver);
+			this.AddButton("silverHammersBtn", silverTenRect);
 		}
 		if (this.goldHammer != null)
 		{
-			base.GUILabel(new Rect((float)-num2 + (float)this.dlgWidth * 0.7f + 45f, 180f, 100f, 50f), DialogBase._(this.GoldBrooms));
-			this.DrawGoldHammer(new Vector2((float)-num2 + (float)this.dlgWidth * 0.77f, 252f), 0.5f, 0.5f);
-			Rect rect2 = new Rect((float)-num2 + (float)this.dlgWidth * 0.7f - 10f, 350f, (float)UIDialog.btnGold1.width * 1.3f, (float)UIDialog.btnGold1.height);
-			base.GUIButton(rect2, UIDialog.btnGold1, string.Empty, uITextStyle, () => this.OnGoldHammerClicked(this.costGold1, this.countGold1));
-			base.GUILabel(new Rect(rect2.x + 20f, rect2.y + 15f, 120f, 10f), string.Concat(this.countGold1.ToString(), "      =  "), uITextStyle);
-			base.GUIDrawTexture(new Rect((float)-num2 + (float)this.dlgWidth * 0.7f + 52f, 357f, (float)this.goldHammer.width * 0.3f, (float)this.goldHammer.height * 0.3f), this.goldHammer, -1);
-			base.GUILabel(new Rect(rect2.x + 130f, rect2.y + 15f, 40f, 10f), this.costGold1.ToString(), uITextStyle);
-			base.GUIDrawTexture(new Rect((float)-num2 + (float)this.dlgWidth * 0.7f + 165f, 355f, (float)UIDialog.coinsGold.width, (float)UIDialog.coinsGold.height), UIDialog.coinsGold);
-			this.AddButton("goldHammersBtn", rect2);
-			Rect rect3 = new Rect((float)-num2 + (float)this.dlgWidth * 0.7f - 10f, 410f, (float)UIDialog.btnGold1.width * 1.3f, (float)UIDialog.btnGold1.height);
-			base.GUIButton(rect3, UIDialog.btnGold1, string.Empty, uITextStyle, () => this.OnGoldHammerClicked(this.costGold2, this.countGold2));
-			base.GUILabel(new Rect(rect3.x + 20f, rect3.y + 15f, 120f, 10f), string.Concat(this.countGold2.ToString(), "      =  "), uITextStyle);
-			base.GUIDrawTexture(new Rect((float)-num2 + (float)this.dlgWidth * 0.7f + 52f, 417f, (float)this.goldHammer.width * 0.3f, (float)this.goldHammer.height * 0.3f), this.goldHammer, -1);
-			base.GUILabel(new Rect(rect3.x + 100f, rect3.y + 15f, 70f, 10f), this.costGold2.ToString(), uITextStyle);
-			base.GUIDrawTexture(new Rect((float)-num2 + (float)this.dlgWidth * 0.7f + 165f, 415f, (float)UIDialog.coinsGold.width, (float)UIDialog.coinsGold.height), UIDialog.coinsGold);
-			this.AddButton("goldHammersBtn", rect3);
+			base.GUILabel(new Rect(-columnShift + this.dlgWidth * 0.7f + 45f, 180f, 100f, 50f), DialogBase._(this.GoldBrooms));
+			this.DrawGoldHammer(new Vector2(-columnShift + this.dlgWidth * 0.77f, 252f), 0.5f, 0.5f);
+			Rect goldOneRect = new Rect(-columnShift + this.dlgWidth * 0.7f - 10f, 350f, UIDialog.btnGold1.width * 1.3f, UIDialog.btnGold1.height);
+			base.GUIButton(goldOneRect, UIDialog.btnGold1, string.Empty, rightAlignedStyle, () => this.OnGoldHammerClicked(this.costGold1, this.countGold1));
+			base.GUILabel(new Rect(goldOneRect.x + 20f, goldOneRect.y + 15f, 120f, 10f), string.Concat(this.countGold1.ToString(), "      =  "), rightAlignedStyle);
+			base.GUIDrawTexture(new Rect(-columnShift + this.dlgWidth * 0.7f + 52f, 357f, this.goldHammer.width * 0.3f, this.goldHammer.height * 0.3f), this.goldHammer, -1);
+			base.GUILabel(new Rect(goldOneRect.x + 130f, goldOneRect.y + 15f, 40f, 10f), this.costGold1.ToString(), rightAlignedStyle);
+			base.GUIDrawTexture(new Rect(-columnShift + this.dlgWidth * 0.7f + 165f, 355f, UIDialog.coinsGold.width, UIDialog.coinsGold.height), UIDialog.coinsGold);
+			this.AddButton("goldHammersBtn", goldOneRect);
+			Rect goldTenRect = new Rect(-columnShift + this.dlgWidth * 0.7f - 10f, 410f, UIDialog.btnGold1.width * 1.3f, UIDialog.btnGold1.height);
+			base.GUIButton(goldTenRect, UIDialog.btnGold1, string.Empty, rightAlignedStyle, () => this.OnGoldHammerClicked(this.costGold2, this.countGold2));
+			base.GUILabel(new Rect(goldTenRect.x + 20f, goldTenRect.y + 15f, 120f, 10f), string.Concat(this.countGold2.ToString(), "      =  "), rightAlignedStyle);
+			base.GUIDrawTexture(new Rect(-columnShift + this.dlgWidth * 0.7f + 52f, 417f, this.goldHammer.width * 0.3f, this.goldHammer.height * 0.3f), this.goldHammer, -1);
+			base.GUILabel(new Rect(goldTenRect.x + 100f, goldTenRect.y + 15f, 70f, 10f), this.costGold2.ToString(), rightAlignedStyle);
+			base.GUIDrawTexture(new Rect(-columnShift + this.dlgWidth * 0.7f + 165f, 415f, UIDialog.coinsGold.width, UIDialog.coinsGold.height), UIDialog.coinsGold);
+			this.AddButton("goldHammersBtn", goldTenRect);
 		}
 	}
 
@@ -183,27 +183,26 @@ public class UIHammersDialog : UIDialog
 		{
 			return;
 		}
-		float single = 110f;
-		float single1 = 105f;
-		float single2 = -10f;
-		float single3 = -15f;
-		Rect rect = new Rect(dstVect.x + single2, dstVect.y + single3, single, single1);
+		float tileWidth = 110f;
+		float tileHeight = 105f;
+		float offsetX = -10f;
+		float offsetY = -15f;
+		Rect tileRect = new Rect(dstVect.x + offsetX, dstVect.y + offsetY, tileWidth, tileHeight);
 		// Clicking the silver tile buys a single hammer at the cost passed in.
-		base.GUIButton(rect, string.Empty, () => this.OnSilverHammerClicked(cost, 1));
-		UISprite uISprite = base.GUIDrawTexture(rect, UIDialog.resfon);
-		uISprite.color = Color.white;
-		base.GUIDrawTexture(new Rect(rect.x - 4f, rect.y - 4f, rect.width * 1.1f, rect.height * 1.1f), this.borderItemSmall);
-		float single4 = (float)this.silverHammer.width * coefX;
-		float silverHammer = (float)this.silverHammer.height * coefY;
-		Rect rect1 = new Rect(rect.x + (rect.width - single4) * 0.5f, rect.y + (rect.height - silverHammer) * 0.5f, single4, silverHammer);
-		base.GUIDrawTexture(new Rect(rect1.x, rect1.y + 10f, rect1.width, rect1.height), this.silverHammer, -1);
-		UITextStyle uITextStyle = new UITextStyle(UIDialog.textStyle)
+		base.GUIButton(tileRect, string.Empty, () => this.OnSilverHammerClicked(cost, 1));
+		base.GUIDrawTexture(tileRect, UIDialog.resfon).color = Color.white;
+		base.GUIDrawTexture(new Rect(tileRect.x - 4f, tileRect.y - 4f, tileRect.width * 1.1f, tileRect.height * 1.1f), this.borderItemSmall);
+		float pictureWidth = this.silverHammer.width * coefX;
+		float pictureHeight = this.silverHammer.height * coefY;
+		Rect pictureRect = new Rect(tileRect.x + (tileRect.width - pictureWidth) * 0.5f, tileRect.y + (tileRect.height - pictureHeight) * 0.5f, pictureWidth, pictureHeight);
+		base.GUIDrawTexture(new Rect(pictureRect.x, pictureRect.y + 10f, pictureRect.width, pictureRect.height), this.silverHammer, -1);
+		UITextStyle countStyle = new UITextStyle(UIDialog.textStyle)
 		{
 			color = DialogBase.labelColor
 		};
-		uITextStyle.alignment = TextAnchor.UpperRight;
+		countStyle.alignment = TextAnchor.UpperRight;
 		int additionalLoot = Core.getAdditionalLoot(this.silverLoot);
-		this.silverHammmers = base.Label3D(new Rect(rect.x + 79f, rect.y + 9f, 20f, 20f), string.Concat("x", additionalLoot), DialogBase.shadowColor, DialogBase.highlightColor, uITextStyle);
+		this.silverHammmers = base.Label3D(new Rect(tileRect.x + 79f, tileRect.y + 9f, 20f, 20f), string.Concat("x", additionalLoot), DialogBase.shadowColor, DialogBase.highlightColor, countStyle);
 	}
 
 	private void DrawGoldHammer(Vector2 dstVect, float coefX, float coefY)
@@ -212,28 +211,27 @@ public class UIHammersDialog : UIDialog
 		{
 			return;
 		}
-		float single = 110f;
-		float single1 = 105f;
-		float single2 = -10f;
-		float single3 = -15f;
-		Rect rect = new Rect(dstVect.x + single2, dstVect.y + single3, single, single1);
+		float tileWidth = 110f;
+		float tileHeight = 105f;
+		float offsetX = -10f;
+		float offsetY = -15f;
+		Rect tileRect = new Rect(dstVect.x + offsetX, dstVect.y + offsetY, tileWidth, tileHeight);
 		// Unlike the silver tile, the gold tile has an empty click handler and buys nothing.
-		base.GUIButton(rect, string.Empty, () => {
+		base.GUIButton(tileRect, string.Empty, () => {
 		});
-		UISprite uISprite = base.GUIDrawTexture(rect, UIDialog.resfon);
-		uISprite.color = Color.white;
-		base.GUIDrawTexture(new Rect(rect.x - 4f, rect.y - 4f, rect.width * 1.1f, rect.height * 1.1f), this.borderItemSmall);
-		float single4 = (float)this.goldHammer.width * coefX;
-		float goldHammer = (float)this.goldHammer.height * coefY;
-		Rect rect1 = new Rect(rect.x + (rect.width - single4) * 0.5f, rect.y + (rect.height - goldHammer) * 0.5f, single4, goldHammer);
-		base.GUIDrawTexture(new Rect(rect1.x, rect1.y + 10f, rect1.width, rect1.height), this.goldHammer, -1);
-		UITextStyle uITextStyle = new UITextStyle(UIDialog.textStyle)
+		base.GUIDrawTexture(tileRect, UIDialog.resfon).color = Color.white;
+		base.GUIDrawTexture(new Rect(tileRect.x - 4f, tileRect.y - 4f, tileRect.width * 1.1f, tileRect.height * 1.1f), this.borderItemSmall);
+		float pictureWidth = this.goldHammer.width * coefX;
+		float pictureHeight = this.goldHammer.height * coefY;
+		Rect pictureRect = new Rect(tileRect.x + (tileRect.width - pictureWidth) * 0.5f, tileRect.y + (tileRect.height - pictureHeight) * 0.5f, pictureWidth, pictureHeight);
+		base.GUIDrawTexture(new Rect(pictureRect.x, pictureRect.y + 10f, pictureRect.width, pictureRect.height), this.goldHammer, -1);
+		UITextStyle countStyle = new UITextStyle(UIDialog.textStyle)
 		{
 			color = DialogBase.labelColor
 		};
-		uITextStyle.alignment = TextAnchor.UpperRight;
+		countStyle.alignment = TextAnchor.UpperRight;
 		int additionalLoot = Core.getAdditionalLoot(this.goldLoot);
-		this.goldHammmers = base.Label3D(new Rect(rect.x + 79f, rect.y + 9f, 20f, 20f), string.Concat("x", additionalLoot), DialogBase.shadowColor, DialogBase.highlightColor, uITextStyle);
+		this.goldHammmers = base.Label3D(new Rect(tileRect.x + 79f, tileRect.y + 9f, 20f, 20f), string.Concat("x", additionalLoot), DialogBase.shadowColor, DialogBase.highlightColor, countStyle);
 	}
 
 	private void DrawBackPanel(Rect rectToRender)
@@ -268,7 +266,7 @@ public class UIHammersDialog : UIDialog
 	{
 		SoundManagerController.PlaySound(SoundType.onClick);
 		int additionalLoot = Core.getAdditionalLoot(this.goldLoot);
-		if (Core.addGold((double)(-cost), 3301, true))
+		if (Core.addGold(-cost, 3301, true))
 		{
 			Core.addAdditionalLoot(_count, this.goldLoot);
 		}
