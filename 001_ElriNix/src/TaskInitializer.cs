@@ -39,10 +39,10 @@ public class TaskInitializer
 		{
 			numToComplete = 1;
 		}
-		float num = (float)numToComplete;
+		float headerCount = numToComplete;
 		// The factor is 1, so the count is unchanged. The header shows the rounded-up value of the
 		// same number.
-		numToComplete = (int)((float)numToComplete * 1f);
+		numToComplete = (int)(numToComplete * 1f);
 		Task task = new Task(quest, numToComplete, 600, 800, 0, "GUI/task/wwwws", resId);
 		task.stationId = stationId;
 		task.AddGameAction(0, 11, new object[]
@@ -52,8 +52,8 @@ public class TaskInitializer
 		});
 		task.stateIndexToRenderComposition = 0;
 		task.needSpecialDrawing = true;
-		string s = ((int)Math.Ceiling((double)num)).ToString();
-		task.HeaderText = string.Format(Initializer.Localize(task.quest), s);
+		string countText = ((int)Math.Ceiling(headerCount)).ToString();
+		task.HeaderText = string.Format(Initializer.Localize(task.quest), countText);
 		return task;
 	}
 
@@ -80,8 +80,7 @@ public class TaskInitializer
 		});
 		task.stateIndexToRenderStation = 0;
 		task.railWay = railWay;
-		int num = task.baseStationId;
-		Station station = AllStationsInfo.getStation(num);
+		Station station = AllStationsInfo.getStation(task.baseStationId);
 		if (station == null)
 		{
 			return null;
@@ -126,16 +125,16 @@ public class TaskInitializer
 		task.needSpecialDrawing = true;
 		task.needSpecialDrawingForStation = true;
 		task.stateIndexToRenderStation = 0;
-		int num = 5;
-		int num2 = 2;
-		Station station = AllStationsInfo.getStation(num);
-		Station station2 = AllStationsInfo.getStation(num2);
-		if (station == null || station2 == null)
+		int firstStationId = 5;
+		int secondStationId = 2;
+		Station firstStation = AllStationsInfo.getStation(firstStationId);
+		Station secondStation = AllStationsInfo.getStation(secondStationId);
+		if (firstStation == null || secondStation == null)
 		{
 			return null;
 		}
-		task.HeaderText = string.Format(Initializer.Localize(task.quest), station.getName(), station2.getName());
-		task.stateText[0] = string.Format(Initializer.Localize(task.quest + "Tutor_0"), station.getName());
+		task.HeaderText = string.Format(Initializer.Localize(task.quest), firstStation.getName(), secondStation.getName());
+		task.stateText[0] = string.Format(Initializer.Localize(task.quest + "Tutor_0"), firstStation.getName());
 		return task;
 	}
 
@@ -191,8 +190,8 @@ public class TaskInitializer
 		task.stateIndexToRenderDecoration = 0;
 		task.needSpecialDrawing = true;
 		task.needSpecialDrawingForDecoration = true;
-		string s = Decorations.titles[task.decorId];
-		task.HeaderText = string.Format(Initializer.Localize(task.quest), s);
+		string decorTitle = Decorations.titles[task.decorId];
+		task.HeaderText = string.Format(Initializer.Localize(task.quest), decorTitle);
 		task.stateText[0] = string.Format(Initializer.Localize(task.quest + "Tutor_0"), Decorations.titles[task.decorId]);
 		return task;
 	}
@@ -271,8 +270,7 @@ public class TaskInitializer
 		{
 			"railviews/railview-2-3"
 		});
-		int num = 2;
-		Station station = AllStationsInfo.getStation(num);
+		Station station = AllStationsInfo.getStation(2);
 		if (station == null)
 		{
 			return null;
