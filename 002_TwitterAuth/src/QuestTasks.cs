@@ -236,8 +236,7 @@ public class Quests
     /// </summary>
     public static int GetTransportQuestType()
     {
-        int num = PlayerPrefs.GetInt("TransportQuestType", -1);
-        return TaskData.GetInt("TaskTransportQuestType", num);
+        return TaskData.GetInt("TaskTransportQuestType", PlayerPrefs.GetInt("TransportQuestType", -1));
     }
 
     /// <summary>
@@ -258,7 +257,7 @@ public class Quests
         if (!cached)
         {
             // -1 means no transport start stop has been stored.
-            int num = (tempStartId = PlayerPrefs.GetInt(TransportStartId, -1));
+            tempStartId = PlayerPrefs.GetInt(TransportStartId, -1);
             cached = true;
         }
         return tempStartId;
@@ -322,22 +321,21 @@ public class Quests
     /// </summary>
     public static Coins OnGetTransportQuestLoot()
     {
-        float value = 0.3333f;
-        float num = (float)Convert.ToDouble(PlayerPrefs.GetString(NumberTransportLastTask, "300"));
-        float num2 = num * value;
+        float chanceFactor = 0.3333f;
+        float goldChance = (float)Convert.ToDouble(PlayerPrefs.GetString(NumberTransportLastTask, "300")) * chanceFactor;
         // Chances under 0.1 percent are dropped to zero. Once the stored number falls below about
         // 0.3, gold can never be rolled again until OnBanditCaught resets it.
-        if (num2 < 0.1f)
+        if (goldChance < 0.1f)
         {
-            num2 = 0f;
+            goldChance = 0f;
         }
         bool isGold = false;
         int amount = 0;
-        if (UnityEngine.Random.Range(0f, 100f) < num2)
+        if (UnityEngine.Random.Range(0f, 100f) < goldChance)
         {
             // Each gold win stores the reduced chance, so repeated wins shrink it geometrically:
             // 300 → 99.99 → 33.33 → 11.11 percent, and so on. Silver rolls leave it unchanged.
-            PlayerPrefs.SetString(NumberTransportLastTask, num2.ToString());
+            PlayerPrefs.SetString(NumberTransportLastTask, goldChance.ToString());
             isGold = true;
             amount = 1;
         }
