@@ -23,23 +23,23 @@ public class UITutorialStepDialog : UIDialog
 
     public override void DialogPreInit(int wnd)
     {
-        UnityEngine.Rect rect = new UnityEngine.Rect((float)((1024 - this.dlgWidth) / 2) - (float)base.left, 10f, (float)(this.dlgWidth - 2), (float)(this.dlgHeight - 4));
+        UnityEngine.Rect rect = new UnityEngine.Rect((1024 - this.dlgWidth) / 2 - base.left, 10f, this.dlgWidth - 2, this.dlgHeight - 4);
         base.DrawWindowCenter(rect);
         base.DrawWindowBorder(rect);
     }
 
     public override void DialogInit(int wnd)
     {
-        int num = 480;
-        int num2 = 450;
-        base.GUIDrawTexture(new UnityEngine.Rect(20f, 76f, (float)this.GirlDone.width, (float)this.GirlDone.height), this.GirlDone);
-        int num3 = 0;
+        int columnCenterX = 480;
+        int columnWidth = 450;
+        base.GUIDrawTexture(new UnityEngine.Rect(20f, 76f, this.GirlDone.width, this.GirlDone.height), this.GirlDone);
+        int titleOffsetX = 0;
         // Any task other than these two leaves the texts from the previous draw, or empty on the
         // first draw.
         if (this.taskName == "addStation")
         {
             // Only this title is moved 15 units left of the centred column.
-            num3 -= 15;
+            titleOffsetX -= 15;
             this.TitleText = DialogBase.@_("youDoingWell");
             this.InfoText = DialogBase.@_("nowConstractNewRailForFurnitureMall");
             this.InfoText2 = " ";
@@ -51,11 +51,11 @@ public class UITutorialStepDialog : UIDialog
             this.InfoText2 = DialogBase.@_("itCouldStartTranspGoods");
         }
         // The column is centred on x = 480 with width 450, so it spans 255 to 705.
-        base.GUILabel(new UnityEngine.Rect((float)(num - num2 / 2 + num3), 82f, (float)num2, 50f), this.TitleText);
-        base.DrawWindowCenter(UIDialog.backWnd, new UnityEngine.Rect((float)(num - num2 / 2), 140f, (float)num2 * 1f, 115f), 8f, 8f, 8f, 8f, new UnityEngine.Rect(8f, 8f, 16f, 16f), false);
-        base.DrawWindowBorder(UIDialog.backWnd, new UnityEngine.Rect((float)(num - num2 / 2), 140f, (float)num2 * 1f, 115f), 8f, 8f, 8f, 8f);
-        base.GUILabel(new UnityEngine.Rect((float)(num - num2 / 2), 140f, (float)num2, 120f), this.InfoText);
-        base.GUILabel(new UnityEngine.Rect((float)(num - num2 / 2), 230f, (float)num2, 120f), this.InfoText2);
+        base.GUILabel(new UnityEngine.Rect(columnCenterX - columnWidth / 2 + titleOffsetX, 82f, columnWidth, 50f), this.TitleText);
+        base.DrawWindowCenter(UIDialog.backWnd, new UnityEngine.Rect(columnCenterX - columnWidth / 2, 140f, columnWidth * 1f, 115f), 8f, 8f, 8f, 8f, new UnityEngine.Rect(8f, 8f, 16f, 16f), false);
+        base.DrawWindowBorder(UIDialog.backWnd, new UnityEngine.Rect(columnCenterX - columnWidth / 2, 140f, columnWidth * 1f, 115f), 8f, 8f, 8f, 8f);
+        base.GUILabel(new UnityEngine.Rect(columnCenterX - columnWidth / 2, 140f, columnWidth, 120f), this.InfoText);
+        base.GUILabel(new UnityEngine.Rect(columnCenterX - columnWidth / 2, 230f, columnWidth, 120f), this.InfoText2);
     }
 
     public void SetTask(string task)
