@@ -88,8 +88,7 @@ public class UIForceStopGoodDialog : UIDialog
 		ObjectBackPic = UILoadTexture("GUI/panels/resfon");
 		PanelPic = UILoadTexture("GUI/panels/oo01o");
 		// Resource ids are 1-based, so id 1 maps to image slot 0; id 0 would index out of range.
-		string text = "GUI/product/" + AllStationsInfo.RealImageNameOfResourse[resId - 1];
-		ESDebug.Log("texture_to_Load = " + text + "\n");
+		ESDebug.Log("texture_to_Load = " + ("GUI/product/" + AllStationsInfo.RealImageNameOfResourse[resId - 1]) + "\n");
 		ObjectPic = UILoadTexture("GUI/product/" + AllStationsInfo.RealImageNameOfResourse[resId - 1]);
 		PanelPicCoords = default(Vector2);
 		PanelPicCoords.x = width / 3f - 10f;
@@ -110,16 +109,15 @@ public class UIForceStopGoodDialog : UIDialog
 		{
 			// Remaining minutes = run length minus elapsed milliseconds / 60000. With convTime 10
 			// and 4 minutes elapsed, 6 minutes remain and the label shows 360 seconds.
-			double num = fri.convTime - (Core.getTime() - fabric.convers_start) / 60000.0;
-			string str = Functions.TimeToShortString((int)(num * 60.0));
-			base.GUILabel(timeLabel, str);
+			double remainingMinutes = fri.convTime - (Core.getTime() - fabric.convers_start) / 60000.0;
+			base.GUILabel(timeLabel, Functions.TimeToShortString((int)(remainingMinutes * 60.0)));
 			// Percent done; the overlay height shrinks from 107 px at 0% to 0 at 100%, and is only
 			// resized when the height actually changes.
-			int num2 = (int)((Core.getTime() - fabric.convers_start) / 60000.0 * 100.0 / fri.convTime);
-			int num3 = (resfonHeight - 8) * (100 - num2) / 100;
-			if ((int)progressSprite.height != num3)
+			int percentDone = (int)((Core.getTime() - fabric.convers_start) / 60000.0 * 100.0 / fri.convTime);
+			int overlayHeight = (resfonHeight - 8) * (100 - percentDone) / 100;
+			if ((int)progressSprite.height != overlayHeight)
 			{
-				progressSprite.resize(resfonWidth - 8, num3);
+				progressSprite.resize(resfonWidth - 8, overlayHeight);
 			}
 		}
 		else
@@ -130,40 +128,39 @@ public class UIForceStopGoodDialog : UIDialog
 
 	public override void DialogInit(int wnd)
 	{
-		UITextStyle uITextStyle = new UITextStyle(UIDialog.buttonStyle);
-		uITextStyle.alignment = TextAnchor.MiddleRight;
-		UITextStyle uITextStyle2 = new UITextStyle(UIDialog.labelStyle);
-		uITextStyle2.alignment = TextAnchor.MiddleCenter;
-		UITextStyle uITextStyle3 = new UITextStyle(UIDialog.buttonStyle);
-		uITextStyle3.alignment = TextAnchor.MiddleCenter;
+		UITextStyle priceStyle = new UITextStyle(UIDialog.buttonStyle);
+		priceStyle.alignment = TextAnchor.MiddleRight;
+		UITextStyle centeredLabelStyle = new UITextStyle(UIDialog.labelStyle);
+		centeredLabelStyle.alignment = TextAnchor.MiddleCenter;
+		UITextStyle buttonTextStyle = new UITextStyle(UIDialog.buttonStyle);
+		buttonTextStyle.alignment = TextAnchor.MiddleCenter;
 		UITextStyle labelStyle = new UITextStyle(UIDialog.labelStyle);
 		labelStyle.alignment = TextAnchor.UpperLeft;
-		Rect position = new Rect(50f, 20f, 450f, 100f);
-		GUILabel(position, Text_1);
+		GUILabel(new Rect(50f, 20f, 450f, 100f), Text_1);
 		DrawWindowCenter(UIDialog.backWnd, new Rect(70f, 110f, 413f, 270f), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f), false);
 		DrawWindowBorder(UIDialog.backWnd, new Rect(70f, 110f, 413f, 270f), 8f, 8f, 8f, 8f);
 		GUIDrawTexture(new Rect(PanelPicCoords.x + 60f, PanelPicCoords.y + 30f - 30f, resfonWidth, resfonHeight), ObjectBackPic);
-		GUIDrawTexture(new Rect(PanelPicCoords.x + 60f - 5f, PanelPicCoords.y + 30f - 4f - 30f, (float)resfonWidth * 1.1f, (float)resfonHeight * 1.1f), PanelPic);
-		GUIDrawTexture(new Rect(PanelPicCoords.x + 55f + (float)resfonWidth * 1.1f * 0.5f - (float)ObjectPic.width * 0.5f, PanelPicCoords.y + 26f - 30f + (float)resfonHeight * 1.1f * 0.5f - (float)ObjectPic.height * 0.5f, ObjectPic.width, ObjectPic.height), ObjectPic);
+		GUIDrawTexture(new Rect(PanelPicCoords.x + 60f - 5f, PanelPicCoords.y + 30f - 4f - 30f, resfonWidth * 1.1f, resfonHeight * 1.1f), PanelPic);
+		GUIDrawTexture(new Rect(PanelPicCoords.x + 55f + resfonWidth * 1.1f * 0.5f - ObjectPic.width * 0.5f, PanelPicCoords.y + 26f - 30f + resfonHeight * 1.1f * 0.5f - ObjectPic.height * 0.5f, ObjectPic.width, ObjectPic.height), ObjectPic);
 		GUILabel(new Rect(PanelPicCoords.x + 60f + 8f, PanelPicCoords.y + 30f - 30f - 35f, resfonWidth - 16, resfonHeight), mObjectName, new UITextStyle((!useBigFonts || mObjectName.Length > 8) ? UIDialog.smallStyle : UIDialog.textStyle)
 		{
 			color = DialogBase.labelColor
 		});
 		// Placeholder time until the first Update overwrites it with the real remaining time.
-		string text = Functions.TimeToShortString(600);
-		float num2 = useBigFonts ? 35 : 32;
-		timeLabel = GUILabel(new Rect(PanelPicCoords.x + 60f, PanelPicCoords.y + 30f - 30f + 80f - num2, resfonWidth, resfonHeight), text, new UITextStyle(useBigFonts ? UIDialog.textStyle : UIDialog.smallStyle)
+		string placeholderTime = Functions.TimeToShortString(600);
+		float timeOffsetY = useBigFonts ? 35 : 32;
+		timeLabel = GUILabel(new Rect(PanelPicCoords.x + 60f, PanelPicCoords.y + 30f - 30f + 80f - timeOffsetY, resfonWidth, resfonHeight), placeholderTime, new UITextStyle(useBigFonts ? UIDialog.textStyle : UIDialog.smallStyle)
 		{
 			color = DialogBase.labelColor
 		});
 		progressSprite = GUIDrawTexture(new Rect(PanelPicCoords.x + 60f + 4f, PanelPicCoords.y + 30f - 30f + 4f, resfonWidth - 8, resfonHeight - 8), UIDialog.resProgress);
-		Rect rect = new Rect(130f, 270f, 280f, 50f);
-		UIZoomButton uIZoomButton = (UIZoomButton)(object)GUIButton(new Rect(90f, 270f, 380f, 50f), UIDialog.btnGold1, onForceButton);
-		base.GUILabel(new Rect(60f, 270f, 380f, 50f), _("forceContract"), uITextStyle3);
-		uIZoomButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
+		Rect forcePriceRect = new Rect(130f, 270f, 280f, 50f);
+		UIZoomButton forceButton = (UIZoomButton)GUIButton(new Rect(90f, 270f, 380f, 50f), UIDialog.btnGold1, onForceButton);
+		base.GUILabel(new Rect(60f, 270f, 380f, 50f), _("forceContract"), buttonTextStyle);
+		forceButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
 		// The finish price shown is scaled by the deflation factor, but the charge in
 		// onForceButton uses the unscaled value.
-		base.GUILabel(rect, ((int)((float)coinsPermomentValue * Core.deflatio)).ToString(), uITextStyle);
+		base.GUILabel(forcePriceRect, ((int)((float)coinsPermomentValue * Core.deflatio)).ToString(), priceStyle);
 		if (isGoldPermoment)
 		{
 			GUIDrawTexture(new Rect(415f, 272f, UIDialog.coinsGold.width, UIDialog.coinsGold.height), UIDialog.coinsGold);
@@ -172,18 +169,18 @@ public class UIForceStopGoodDialog : UIDialog
 		{
 			GUIDrawTexture(new Rect(415f, 272f, UIDialog.coinsSilver.width, UIDialog.coinsSilver.height), UIDialog.coinsSilver);
 		}
-		Rect position2 = new Rect(130f, 320f, 280f, 50f);
-		UIZoomButton uIZoomButton2 = (UIZoomButton)(object)GUIButton(new Rect(90f, 320f, 380f, 50f), UIDialog.btnSilver1, onStopButton);
-		base.GUILabel(new Rect(20f, 320f, 380f, 50f), _("stopContract"), uITextStyle3);
-		uIZoomButton2.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
+		Rect stopPriceRect = new Rect(130f, 320f, 280f, 50f);
+		UIZoomButton stopButton = (UIZoomButton)GUIButton(new Rect(90f, 320f, 380f, 50f), UIDialog.btnSilver1, onStopButton);
+		base.GUILabel(new Rect(20f, 320f, 380f, 50f), _("stopContract"), buttonTextStyle);
+		stopButton.animationTargetScale = new Vector3(1.1f, 1.1f, 1.1f);
 		// Only a gold stop price is scaled for display; a silver price is shown as is.
 		if (isGoldStop)
 		{
-			base.GUILabel(position2, ((int)((float)coinsStopValue * Core.deflatio)).ToString(), uITextStyle);
+			base.GUILabel(stopPriceRect, ((int)((float)coinsStopValue * Core.deflatio)).ToString(), priceStyle);
 		}
 		else
 		{
-			base.GUILabel(position2, coinsStopValue.ToString(), uITextStyle);
+			base.GUILabel(stopPriceRect, coinsStopValue.ToString(), priceStyle);
 		}
 		if (isGoldStop)
 		{
@@ -239,7 +236,7 @@ public class UIForceStopGoodDialog : UIDialog
 			{
 				// Shifts the train's time back by the run's remaining time so the delivery
 				// calculation counts the full run as already carried.
-				train.conv_time = Core.getTime() - (fabric.convers_start + (double)fri.convTime * 60000.0 - Core.getTime());
+				train.conv_time = Core.getTime() - (fabric.convers_start + fri.convTime * 60000.0 - Core.getTime());
 				train.saveTrainState();
 				RailWay railWay = (RailWay)fabric.railWays[i];
 				Station station;
@@ -263,23 +260,23 @@ public class UIForceStopGoodDialog : UIDialog
 		}
 		// Places the run start one second beyond a full run length so isWorking reads false from
 		// now on.
-		fabric.convers_start = Core.getTime() - (double)fri.convTime * 60000.0 - 1000.0;
+		fabric.convers_start = Core.getTime() - fri.convTime * 60000.0 - 1000.0;
 		fabric.saveStationState();
 		fabric.updateIcons();
 		ESDebug.Log("Fabric is working=" + fabric.isWorking);
 		// The next good is queued only when at least one rail way has a train.
 		if (i_NextGood != -1)
 		{
-			RailWay railWay2 = null;
+			RailWay railWayWithTrain = null;
 			for (int j = 0; j < fabric.railWays.Count; j++)
 			{
 				if (((RailWay)fabric.railWays[j]).GetTrain() != null)
 				{
-					railWay2 = (RailWay)fabric.railWays[j];
+					railWayWithTrain = (RailWay)fabric.railWays[j];
 					break;
 				}
 			}
-			if (railWay2 != null)
+			if (railWayWithTrain != null)
 			{
 				fabric.setClickedOnRes(i_NextGood);
 			}
@@ -289,8 +286,7 @@ public class UIForceStopGoodDialog : UIDialog
 
 	private void GoToCity()
 	{
-		Station station = fabric;
-		Station deliveryCity = AllStationsInfo.getDeliveryCity(station);
+		Station deliveryCity = AllStationsInfo.getDeliveryCity(fabric);
 		if (deliveryCity != null)
 		{
 			TaskCamera.MoveToStation(deliveryCity.idOnServer);
@@ -303,10 +299,10 @@ public class UIForceStopGoodDialog : UIDialog
 					UICityDialog.SetArrowOnResParams(resId);
 				}, this);
 			}
-			UIFabricDialog dialogByType = DialogController.GetDialogByType<UIFabricDialog>();
-			if (dialogByType != null)
+			UIFabricDialog fabricDialog = DialogController.GetDialogByType<UIFabricDialog>();
+			if (fabricDialog != null)
 			{
-				dialogByType.Deactivate();
+				fabricDialog.Deactivate();
 			}
 		}
 	}
@@ -344,7 +340,7 @@ public class UIForceStopGoodDialog : UIDialog
 	/// </summary>
 	public void DoStop()
 	{
-		fabric.convers_start = Core.getTime() - (double)fri.convTime * 60000.0 - 1000.0;
+		fabric.convers_start = Core.getTime() - fri.convTime * 60000.0 - 1000.0;
 		fabric.saveStationState();
 		fabric.updateIcons();
 		for (int i = 0; i < fabric.railWays.Count; i++)
@@ -368,8 +364,7 @@ public class UIForceStopGoodDialog : UIDialog
 		Deactivate();
 		if (i_NextGood != -1)
 		{
-			UIFabricDialog dialogByType = DialogController.GetDialogByType<UIFabricDialog>();
-			dialogByType.ResClicked(i_NextGood);
+			DialogController.GetDialogByType<UIFabricDialog>().ResClicked(i_NextGood);
 		}
 	}
 
