@@ -88,7 +88,7 @@ public class UICongratulationsCollectionCollectedDialog : UIDialog
 
 	public override void DialogPreInit(int wnd)
 	{
-		TopDialogRealrect = new Rect((float)(1024 - dlgWidth) / 2f - left + 10f, 10f, dlgWidth - 22, dlgHeight - 4);
+		TopDialogRealrect = new Rect((1024 - dlgWidth) / 2f - left + 10f, 10f, dlgWidth - 22, dlgHeight - 4);
 		DrawWindowCenter(TopDialogRealrect);
 		DrawWindowBorder(TopDialogRealrect);
 	}
@@ -103,10 +103,10 @@ public class UICongratulationsCollectionCollectedDialog : UIDialog
 		DrawWindowCenter(UIDialog.backWnd, new Rect(215f, 60f, dlgWidth - 233, dlgHeight - 90), 8f, 8f, 8f, 8f, new Rect(8f, 8f, 16f, 16f));
 		DrawWindowBorder(UIDialog.backWnd, new Rect(215f, 60f, dlgWidth - 233, dlgHeight - 90), 8f, 8f, 8f, 8f);
 		GUIDrawTexture(new Rect(20f, 120f, girl.width, girl.height), girl);
-		float num = 1.4f;
-		resRect = new Rect(420f - (float)collectionsTex.width * num / 2f, 160f - (float)collectionsTex.height * num / 2f, (float)collectionsTex.width * num, (float)collectionsTex.height * num);
-		float num2 = 1.8f;
-		CollectionPanelRect = new Rect(420f - (float)panel.width * num2 / 2f, 160f - (float)panel.height * num2 / 2f, (float)panel.width * num2, (float)panel.height * num2);
+		float resScale = 1.4f;
+		resRect = new Rect(420f - collectionsTex.width * resScale / 2f, 160f - collectionsTex.height * resScale / 2f, collectionsTex.width * resScale, collectionsTex.height * resScale);
+		float panelScale = 1.8f;
+		CollectionPanelRect = new Rect(420f - panel.width * panelScale / 2f, 160f - panel.height * panelScale / 2f, panel.width * panelScale, panel.height * panelScale);
 		// Layer order is 0, -1 and -2 here, one step above the collection dialogs.
 		GUIDrawTexture(new Rect(CollectionPanelRect.x + 8f, CollectionPanelRect.y + 8f, CollectionPanelRect.width - 16f, CollectionPanelRect.height - 16f), CollectionPanelFonTex, 0);
 		GUIDrawTexture(CollectionPanelRect, panel, -1);
@@ -131,12 +131,12 @@ public class UICongratulationsCollectionCollectedDialog : UIDialog
 				// 10.
 				return;
 			}
-			float num3 = 50f;
-			float num4 = 50f;
-			float num5 = -10f;
-			AddFBButton(new Vector2(310f - num3, 355f - num5));
-			AddTWButton(new Vector2(430f - num3, 355f - num5));
-			AddVKButton(new Vector2(450f + num4, 355f - num5));
+			float offsetLeft = 50f;
+			float vkOffsetRight = 50f;
+			float offsetUp = -10f;
+			AddFBButton(new Vector2(310f - offsetLeft, 355f - offsetUp));
+			AddTWButton(new Vector2(430f - offsetLeft, 355f - offsetUp));
+			AddVKButton(new Vector2(450f + vkOffsetRight, 355f - offsetUp));
 		}
 	}
 
@@ -146,9 +146,9 @@ public class UICongratulationsCollectionCollectedDialog : UIDialog
 		{
 			if (DataServerCS.ShouldUseActionsOnFacebook())
 			{
-				Dictionary<string, string> dictionary = new Dictionary<string, string>();
-				dictionary.Add("collection", collectId.ToString());
-				PostActionFacebook("collection", "complete", itemName, _SocialId("fbCollectionCharged"), itemName, string.Empty, dictionary);
+				Dictionary<string, string> actionParams = new Dictionary<string, string>();
+				actionParams.Add("collection", collectId.ToString());
+				PostActionFacebook("collection", "complete", itemName, _SocialId("fbCollectionCharged"), itemName, string.Empty, actionParams);
 			}
 			else
 			{
