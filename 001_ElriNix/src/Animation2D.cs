@@ -51,12 +51,7 @@ public class Animation2D : MonoBehaviour
 			myRenderer = renderer;
 		}
 		updateSize();
-		int indexU = index % colCount;
-		int indexV = fixedRow != -1 ? fixedRow : index / colCount;
-		var offset = myRenderer.material.GetTextureOffset ("_MainTex");
-		offset.x = indexU * size.x;
-		offset.y = 1.0f - (indexV + 1) * size.y;
-		myRenderer.material.SetTextureOffset ("_MainTex", offset);
+		ShowFrame();
 	}
 
 	public void gotoAndPlay(int i)
@@ -154,28 +149,36 @@ public class Animation2D : MonoBehaviour
 				index = (index + 1) % (colCount * rowCount);
 			}
 
-			//This converts "index" into a 2 dimensional offset.
-			//It first works out the column that we're on, and then works out which row row we're on.
-			int indexU = index % colCount;
-			int indexV = index / colCount;
-			// A fixed row keeps the animation on that one row while only the column cycles.
-			if (fixedRow != -1)
-			{
-				indexV = fixedRow;
-			}
-
-			if (index == colCount * rowCount)
-			{
-				indexV = rowCount - 1;
-			}
-
-			//Set the texture offset.
-			var offset = myRenderer.material.GetTextureOffset ("_MainTex");
-			offset.x = indexU * size.x;
-			// Texture V runs bottom to top, so row 0 of the sheet sits at the top: with 2 rows,
-			// row 0 gets offset 0.5 and row 1 gets 0.
-			offset.y = 1.0f - (indexV + 1) * size.y;
-			myRenderer.material.SetTextureOffset ("_MainTex", offset);
+			ShowFrame();
 		}
+	}
+
+	/// <summary>
+	/// Shows the frame at index: its column, and its row unless fixedRow holds one.
+	/// </summary>
+	void ShowFrame ()
+	{
+		//This converts "index" into a 2 dimensional offset.
+		//It first works out the column that we're on, and then works out which row row we're on.
+		int indexU = index % colCount;
+		int indexV = index / colCount;
+		// A fixed row keeps the animation on that one row while only the column cycles.
+		if (fixedRow != -1)
+		{
+			indexV = fixedRow;
+		}
+
+		if (index == colCount * rowCount)
+		{
+			indexV = rowCount - 1;
+		}
+
+		//Set the texture offset.
+		var offset = myRenderer.material.GetTextureOffset ("_MainTex");
+		offset.x = indexU * size.x;
+		// Texture V runs bottom to top, so row 0 of the sheet sits at the top: with 2 rows,
+		// row 0 gets offset 0.5 and row 1 gets 0.
+		offset.y = 1.0f - (indexV + 1) * size.y;
+		myRenderer.material.SetTextureOffset ("_MainTex", offset);
 	}
 }
