@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using UnityEngine;
 using Xunit;
 
@@ -55,10 +56,17 @@ public class JobsEventsTests
 			&& !(bool)Play.Field(o, "isSingleLive") && new Rect(o.rect.x - 30, o.rect.y - 30, o.rect.width + 60, o.rect.height + 60).Contains(p));
 	}
 
-	// Taps a character until the tap is its own, each time once no bird of the map's own is near it.
+	// Taps a character until the tap is its own, each time once no bird of the map's own is near it and the collection
+	// panel that a found item brings down over the map is gone (2 s of the clock after the item lands).
 	internal static void TapUntil(GameObject g, Func<bool> done)
 	{
-		for (int i = 0; i < 5 && !done(); i++) { Fly(() => !BirdNear(g)); JobsMapTests.TapWorld(g.transform.position); Play.Wait(2); }
+		for (int i = 0; i < 5 && !done(); i++)
+		{
+			for (int k = 0; k < 1000 && CollectionPanelBase.instance.isPanelShowing(); k++) { Thread.Sleep(10); Engine.Frame(); }
+			Fly(() => !BirdNear(g));
+			JobsMapTests.TapWorld(g.transform.position);
+			Play.Wait(2);
+		}
 		Assert.True(done());
 	}
 
