@@ -172,9 +172,11 @@ public class DecorIcon : MonoBehaviour {
 					else
 					{
 						// Target slot is filled: the two decorations trade slots, recorded as two
-						// setDecor calls.
+						// setDecor calls. The target's bonus comes off first, since each slot adds
+						// the bonus of the decoration it takes.
 						if(decorForDrop.id > -1)
 						{
+							Decorations.RemoveActiveBonus(decorForDrop.id);
 							decorForDrag.UnMark(decorForDrop.id);
 							DataServerCS.setDecor((int)Decorations.GetIdByIndex(decorForDrop.id), decorForDrop.placeid, decorForDrag.placeid);
 						}

@@ -360,6 +360,30 @@ public class JobsMapTests
 			Assert.True(first.isMarked);
 			Assert.Equal(1, Decorations.counts[0]);
 			Assert.Equal("-1,19", Placed());
+			// Decoration 93, which raises every good: two pages on, unlocked for 3 gold, bought for 750 and dragged onto the free place.
+			Play.Tap(Screen.width - 16, Screen.height - 40);
+			Play.Tap(Screen.width - 16, Screen.height - 40);
+			TapItem(2);
+			Play.Wait(20);
+			Play.TapLabel("3");
+			Play.Wait(30);
+			TapItem(2);
+			Play.Wait(20);
+			Play.TapLabel("750");
+			Play.Wait(30);
+			at = Camera.main.WorldToScreenPoint(first.transform.position);
+			Play.Drag(32 + 140 * 2 + 70, Screen.height - 40, at.x, Screen.height - at.y);
+			Play.Wait(10);
+			Assert.Equal(14, first.id);
+			int bonus = Decorations.GetTotalBonusOnResource(5);
+			// The one on place 19 dragged onto it: the two trade places and each bonus still counts once.
+			at = Camera.main.WorldToScreenPoint(second.transform.position);
+			Vector3 to = Camera.main.WorldToScreenPoint(first.transform.position);
+			Play.Drag(at.x, Screen.height - at.y, to.x, Screen.height - to.y);
+			Play.Wait(10);
+			Assert.Equal(0, first.id);
+			Assert.Equal(14, second.id);
+			Assert.Equal(bonus, Decorations.GetTotalBonusOnResource(5));
 			Assert.Empty(Engine.Exceptions);
 		}
 		finally
