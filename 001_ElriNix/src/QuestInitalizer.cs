@@ -2724,8 +2724,8 @@ public class QuestInitalizer {
 
         string taskID = "VictoryQuest";
 
-        // stationId names the selling station. Its id is kept only until stationId is reassigned
-        // to the route end below.
+        // stationId names the selling station. stationId is reassigned to the route end below, so
+        // the selling station is kept in specificValue_3.
         Station station = AllStationsInfo.getStation(stationId);
         float resCost = ResGetterForCitys.countResForTimeForQuest(station, null, resId, timeRequired);
         List<Station> fabrics = new List<Station>();
@@ -2812,8 +2812,9 @@ public class QuestInitalizer {
         tsk.objName = loot;
         
         tsk.baseStationId = cityIds[0];
-        // This overwrites stationId with the route end. The sell action in InsertStates then uses
-        // the end city.
+        // stationId becomes the route end, where the move steps lead. The sell action in
+        // InsertStates takes the selling station from specificValue_3.
+        tsk.specificValue_3 = stationId;
         tsk.stationId = cityIds[cityIds.Count - 1];
         if(roadsCount > 1) {
             tsk.decorId = cityIds[1];
@@ -3858,7 +3859,7 @@ public class QuestInitalizer {
             tsk.stateIndexToRenderStation = 0;
         } else if(tsk.DailyId == "VictoryQuest") {
             tsk.AddGameAction(0, TaskController.OPEN_TRANSPORTATION, new object[] { tsk });
-            tsk.AddGameAction(1, TaskController.OPEN_STATION_FOR_SELL, new object[] { tsk.stationId, tsk.specificValue });
+            tsk.AddGameAction(1, TaskController.OPEN_STATION_FOR_SELL, new object[] { tsk.specificValue_3, tsk.specificValue });
             tsk.hasSpecialBackground = true;
             tsk.needSpecialDrawing = true;
             tsk.stateIndexToRenderStation = 0;
