@@ -303,8 +303,8 @@ public class BuySellTrainDialog : Dialog
 		ArrayList trainDataToServer2 = new ArrayList();
 		
 		trainDataToServer2.Add(idTrain);
-		// Both the buy message and the unlock branch use this payload; the setTrain message later
-		// clears and reuses the same list.
+		// Both the buy message and the unlock branch use this payload; the setTrain and deleteTrain
+		// messages later clear and reuse the same list.
 		trainDataToServer2.Add(Train.getBrokenTime(idTrain));
 		
         if (isUnlocking)
@@ -403,6 +403,28 @@ public class BuySellTrainDialog : Dialog
             {
                 MenuPanel.Instance.SelectTrain(idTrain);
             }
+            MenuPanel.Instance.updateTrainCount();
+        }
+        else if (railWay != null)
+        {
+            // Selling pays the price shown and takes the train off its railway.
+            if (isGold)
+            {
+                Core.addGold(costTrain, true);
+            }
+            else
+            {
+                Core.addMoney(costTrain, true);
+            }
+
+            //DataServer.cs
+            trainDataToServer2.Clear();
+            trainDataToServer2.Add(railWay.station1.idOnServer);
+            trainDataToServer2.Add(railWay.station2.idOnServer);
+            trainDataToServer2.Add(idTrain);
+            serverObj.SendMessage("deleteTrain", trainDataToServer2);
+
+            railWay.DeleteTrain();
             MenuPanel.Instance.updateTrainCount();
         }
         

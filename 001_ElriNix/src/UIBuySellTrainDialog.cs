@@ -63,8 +63,8 @@ public class UIBuySellTrainDialog : UIDialog
     }
 
     /// <summary>
-    /// Keeps the railway so a later purchase path can see it; the sell title and price come from
-    /// the train's type.
+    /// Keeps the railway whose train OK sells; the sell title and price come from the train's
+    /// type.
     /// </summary>
     public void sellTrainFromRailway(RailWay _railWay)
     {
@@ -443,6 +443,24 @@ public class UIBuySellTrainDialog : UIDialog
                     MenuPanel.Instance.SelectTrain(trainLevel);
                 }
 
+                MenuPanel.Instance.updateTrainCount();
+            }
+            else if (railWay != null)
+            {
+                // Selling pays the price shown and takes the train off its railway.
+                if (isGold)
+                    Core.addGold(costTrain, 250 + idTrain);
+                else
+                    Core.addMoney(costTrain, 250 + idTrain);
+
+                idsArr.Clear();
+                idsArr.Add(railWay.station1.idOnServer);
+                idsArr.Add(railWay.station2.idOnServer);
+                idsArr.Add(idTrain);
+                DataServerCS.deleteTrain(idsArr);
+
+                railWay.DeleteTrain();
+                Deactivate();
                 MenuPanel.Instance.updateTrainCount();
             }
     }
