@@ -14,8 +14,8 @@ public class allBridgesParse : MonoBehaviour
 
 	
 	/// <summary>
-	/// Nothing shown calls Init; Start and Update are empty. tx, ty, x, y and m carry over between
-	/// instances, so an attribute absent on one instance keeps the previous instance's value.
+	/// Nothing shown calls Init; Start and Update are empty. tx, ty, x, y and m start again from 0
+	/// and the identity at each instance, so an absent attribute takes its default.
 	/// </summary>
 	private void Init()
 	{		
@@ -37,6 +37,9 @@ public class allBridgesParse : MonoBehaviour
 			if(reader.NodeType == XmlNodeType.Element)
 				if(reader.Name == "DOMSymbolInstance")
 			{
+				m = new Matrix3x3();
+				tx = 0; ty = 0;
+				x = 0; y = 0;
 				libraryItemName = reader.GetAttribute("libraryItemName", string.Empty);			
 				XmlReader outer = reader;
 				reader = reader.ReadSubtree();
@@ -61,14 +64,14 @@ public class allBridgesParse : MonoBehaviour
 				string StrZ = reader.GetAttribute("c", string.Empty);
 				string Str = reader.GetAttribute("d", string.Empty);
 				
-				// Only "a" is checked; if it is present but b, c or d is missing,
-				// float.Parse(null) throws.
+				// Read only when "a" is present; a missing b or c is 0 and a missing d is 1, as in
+				// the identity.
 				if (StrX != null)
 				{
 					m._a = float.Parse(StrX, CultureInfo.InvariantCulture);
 					m._b = StrY != null ? float.Parse(StrY, CultureInfo.InvariantCulture) : 0f;
 					m._c = StrZ != null ? float.Parse(StrZ, CultureInfo.InvariantCulture) : 0f;
-					m._d = float.Parse(Str, CultureInfo.InvariantCulture);
+					m._d = Str != null ? float.Parse(Str, CultureInfo.InvariantCulture) : 1f;
 				}
 				
 				reader.ReadToFollowing("Point");
@@ -120,6 +123,9 @@ public class allBridgesParse : MonoBehaviour
 				if(reader.NodeType == XmlNodeType.Element)
 				if(reader.Name == "DOMBitmapInstance")
 				{							
+					_m = new Matrix3x3();
+					tx = 0; ty = 0;
+					x = 0; y = 0;
 					libraryItemName = reader.GetAttribute("libraryItemName", string.Empty);			
 					XmlReader outer = reader;
 					reader = reader.ReadSubtree();
@@ -146,7 +152,7 @@ public class allBridgesParse : MonoBehaviour
 						_m._a = float.Parse(StrX, CultureInfo.InvariantCulture);
 						_m._b = StrY != null ? float.Parse(StrY, CultureInfo.InvariantCulture) : 0f;
 						_m._c = StrZ != null ? float.Parse(StrZ, CultureInfo.InvariantCulture) : 0f;
-						_m._d = float.Parse(Str, CultureInfo.InvariantCulture);
+						_m._d = Str != null ? float.Parse(Str, CultureInfo.InvariantCulture) : 1f;
 					}
 			
 					reader.ReadToFollowing("Point");

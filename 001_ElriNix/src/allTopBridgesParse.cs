@@ -14,8 +14,8 @@ public class allTopBridgesParse : MonoBehaviour
 
 	
 	/// <summary>
-	/// Nothing shown calls Init. Matrix fields are parsed one by one here, so a missing component
-	/// keeps its value from the previous instance.
+	/// Nothing shown calls Init. Matrix fields are parsed one by one here, from the identity and 0
+	/// at each instance, so a missing component takes its default.
 	/// </summary>
 	private void Init()
 	{		
@@ -128,6 +128,9 @@ public class allTopBridgesParse : MonoBehaviour
 			if(reader.NodeType == XmlNodeType.Element)
 				if(reader.Name == "DOMBitmapInstance")
 			{							
+				_m = new Matrix3x3();
+				tx = 0; ty = 0;
+				x = 0; y = 0;
 				libraryItemName = reader.GetAttribute("libraryItemName", string.Empty);			
 				reader.ReadToFollowing("Matrix");
 				string strTx = reader.GetAttribute("tx", string.Empty);			
