@@ -1944,6 +1944,8 @@ public class QuestInitalizer {
         // For example, level 16 gives 9600 and 5600.
         Task tsk = new Task(freeId, 1, valRewardLoot, valToComplete, 0, "GUI/task/helpgirl");
         tsk.ResetStates();
+        // Set before the states go in: InsertState keeps the texts given here only for a daily task.
+        tsk.IsDaily = true;
 
         ArrayList cityArray = new ArrayList();
 
@@ -2135,7 +2137,6 @@ public class QuestInitalizer {
             }
         }
 
-        tsk.IsDaily = true;
         tsk.DailyId = taskID;
 
         Hashtable head = new Hashtable();

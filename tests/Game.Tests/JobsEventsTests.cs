@@ -697,6 +697,35 @@ public class JobsEventsTests
 	}
 
 	[Fact]
+	public void AtLevelSevenTheVictoryDaySaleGivesItsQuestWhoseSaleStepLeadsToTheWagonworksAndTheSpecialDailyQuestStarts()
+	{
+		try
+		{
+			Play.Start();
+			Play.EndTutorial();
+			// The Wagonworks (4) between the two cities.
+			Play.BuildRail(2, 4);
+			Play.BuildRail(4, 5);
+			Play.BuildRail(2, 5);
+			Play.Wait(5);
+			Play.CloseDialogs();
+			StartSale("VictoryDaySale1", 7);
+			Play.CloseDialogs();
+			Fly(() => QuestCreator.GetTaskById("VictoryQuest") != null);
+			// The character rides to a city; the goods are then sold from the Wagonworks that makes them.
+			Task victory = QuestCreator.GetTaskById("VictoryQuest");
+			Assert.Contains(victory.stationId, new[] { 2, 5 });
+			Assert.Equal(4, Play.Field(victory.gameActions[1], "stationId"));
+			Assert.NotNull(QuestCreator.GetTaskById("DailySpesialQuest"));
+			Assert.Empty(Engine.Exceptions);
+		}
+		finally
+		{
+			Stop();
+		}
+	}
+
+	[Fact]
 	public void SantaOfTheNewYearDropsAPresentOverACityWithARoadToAnother()
 	{
 		try
